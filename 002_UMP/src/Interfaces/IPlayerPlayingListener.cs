@@ -1,0 +1,10 @@
+namespace UMP.Interfaces
+{
+    public interface IPlayerPlayingListener
+    {
+        /// <summary>
+        /// Called when the player enters the playing state.
+        /// </summary>
+        void OnPlayerPlaying();
+    }
+}

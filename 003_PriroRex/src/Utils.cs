@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+public static class Utils
+{
+	/// <summary>
+	/// Sorts strings naturally by padding every digit run with spaces and every non-digit run with
+	/// U+FFFF to the longest length, so "a2" sorts before "a10". Max throws on an empty sequence.
+	/// </summary>
+	public static IEnumerable<string> CustomSort(this IEnumerable<string> list)
+	{
+		int maxLen = list.Select((string s) => s.Length).Max();
+		return list.Select((string s) => new
+		{
+			OrgStr = s,
+			SortStr = Regex.Replace(s, "(\\d+)|(\\D+)", (Match m) => m.Value.PadLeft(maxLen, char.IsDigit(m.Value[0]) ? ' ' : '\uffff'))
+		}).OrderBy(x => x.SortStr).Select(x => x.OrgStr);
+	}
+
+	public static FileInfo[] GetFilesInNumericalOrder(DirectoryInfo dirInfo)
+	{
+		Dictionary<string, FileInfo> dictionary = new Dictionary<string, FileInfo>();
+		List<string> list = new List<string>();
+		foreach (FileInfo fileInfo in dirInfo.GetFiles())
+		{
+			dictionary[fileInfo.Name] = fileInfo;
+			list.Add(fileInfo.Name);
+		}
+		FileInfo[] array = new FileInfo[list.Count];
+		// The count check matters because CustomSort would throw on an empty list.
+		if (list.Count > 0)
+		{
+			int num = 0;
+			foreach (string item in list.CustomSort())
+			{
+				array[num] = dictionary[item];
+				num++;
+			}
+		}
+		return array;
+	}
+}

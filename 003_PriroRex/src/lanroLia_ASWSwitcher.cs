@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class lanroLia_ASWSwitcher : MonoBehaviour {
+    void Update () {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+
+public class lanroLia_ActivationSpeed46Extansion : MonoBehaviour
+{
+    public float activationSpeed2 = 3.0f;
+}
