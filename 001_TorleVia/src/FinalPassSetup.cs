@@ -51,15 +51,15 @@ namespace TorleVia
 			// renderer. It returns false while loading is unfinished, when r is null, or when the
 			// mode's gate is closed.
 			switch(finalPassShaderType){
-				case FinalPassShaderType.OmnityDefault:
+				case FinalPassShaderType.TalsanoDefault:
 					return ApplySettings("Mitebex/Omnity/FinalPass4", r);
-				case FinalPassShaderType.Omnity4Channel:
+				case FinalPassShaderType.Talsano4Channel:
 					return ApplySettings("Mitebex/Omnity/FinalPass4", r);
-				case FinalPassShaderType.Omnity4ChannelAlpha:
+				case FinalPassShaderType.Talsano4ChannelAlpha:
 					return ApplySettings("Mitebex/Omnity/FinalPass4Alpha", r);
-				case FinalPassShaderType.Omnity6Channel:
+				case FinalPassShaderType.Talsano6Channel:
 					return ApplySettings("Mitebex/Omnity/FinalPass6", r);
-				case FinalPassShaderType.OmnityPosterWarp:
+				case FinalPassShaderType.TalsanoPosterWarp:
 					return ApplySettings("Mitebex/Omnity/FinalPassShaderPosterWarp", r);
 				case FinalPassShaderType.Cobra_TrueDimensionOff:
 					// When registration fails, a fatal error is spawned and nothing on the
@@ -82,9 +82,9 @@ namespace TorleVia
 					}else{
 						FatalErrorExtension.Spawn(ActivationCobra.errorMessage);
 						return false;}
-				case FinalPassShaderType.Omnity6ChannelWarpPreview:
+				case FinalPassShaderType.Talsano6ChannelWarpPreview:
 					return ApplySettings("Mitebex/Omnity/Omnity6ChannelWarpPreview", r);
-				case FinalPassShaderType.Omnity6ChannelWarpPreviewUniformity:
+				case FinalPassShaderType.Talsano6ChannelWarpPreviewUniformity:
 					return ApplySettings("Mitebex/Omnity/Omnity6ChannelWarpPreviewUniformity", r);
 				case FinalPassShaderType.Equirectangular3:
 					return ApplySettings("Mitebex/Omnity/Equirectangular3", r);
@@ -135,15 +135,15 @@ namespace TorleVia
 			// owns, or null. The gates are not all the same: Multiply also opens when only the
 			// BiclopsBlender driver is enabled.
 			switch(finalPassShaderType){
-				case FinalPassShaderType.OmnityDefault:
+				case FinalPassShaderType.TalsanoDefault:
 					return ApplySettings("Mitebex/Omnity/FinalPass4");
-				case FinalPassShaderType.Omnity4Channel:
+				case FinalPassShaderType.Talsano4Channel:
 					return ApplySettings("Mitebex/Omnity/FinalPass4");
-				case FinalPassShaderType.Omnity4ChannelAlpha:
+				case FinalPassShaderType.Talsano4ChannelAlpha:
 					return ApplySettings("Mitebex/Omnity/FinalPass4Alpha");
-				case FinalPassShaderType.Omnity6Channel:
+				case FinalPassShaderType.Talsano6Channel:
 					return ApplySettings("Mitebex/Omnity/FinalPass6");
-				case FinalPassShaderType.OmnityPosterWarp:
+				case FinalPassShaderType.TalsanoPosterWarp:
 					return ApplySettings("Mitebex/Omnity/FinalPassShaderPosterWarp");
 				case FinalPassShaderType.Cobra_TrueDimensionOff:
 					if(ActivationCobra.Registered()){
@@ -163,9 +163,9 @@ namespace TorleVia
 					}else{
 						FatalErrorExtension.Spawn(ActivationCobra.errorMessage);
 						return null;}
-				case FinalPassShaderType.Omnity6ChannelWarpPreview:
+				case FinalPassShaderType.Talsano6ChannelWarpPreview:
 					return ApplySettings("Mitebex/Omnity/Omnity6ChannelWarpPreview");
-				case FinalPassShaderType.Omnity6ChannelWarpPreviewUniformity:
+				case FinalPassShaderType.Talsano6ChannelWarpPreviewUniformity:
 					return ApplySettings("Mitebex/Omnity/Omnity6ChannelWarpPreviewUniformity");
 				case FinalPassShaderType.Equirectangular3:
 					return ApplySettings("Mitebex/Omnity/Equirectangular3");

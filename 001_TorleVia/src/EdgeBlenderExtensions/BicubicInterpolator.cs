@@ -12,7 +12,7 @@ namespace TorleVia.EdgeBlenderExtensions
 			{
 				// The driver check runs once and is cached; later calls reuse the first answer.
 				if (_IsRegisteredSuccessful == null)
-					_IsRegisteredSuccessful = !OmniDrivers.DisabledDrivers(TalsanoPluginsIDs.EdgeBlender);
+					_IsRegisteredSuccessful = !OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender);
 				return (bool)_IsRegisteredSuccessful;
 			}
 		}

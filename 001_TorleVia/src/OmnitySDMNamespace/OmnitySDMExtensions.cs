@@ -1,6 +1,5 @@
 using TorleVia;
-using TorleVia.OmnityExtensionsNamespace;
-using TorleVia.OmnityTransformNamespace;
+using TorleVia.TalsanoSDMNamespace;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,7 +9,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Graphics = UnityEngine.Graphics;
-using Projector = TorleVia.OmnitySDMNamespace.SDMPROJECTOR;
+using Projector = TorleVia.TalsanoSDMNamespace.SDMPROJECTOR;
 
 namespace TorleVia.OmnitySDMNamespace
 {

@@ -8,7 +8,7 @@ namespace TorleVia.OmnitySDMNamespace
 {
     public class OmnitySDMMeshMono : MonoBehaviour
     {
-        public OmnitySDMBlendMesh sdmBlendMesh = new OmnitySDMBlendMesh();
+        public TalsanoSDMNamespace.TalsanoSDMBlendMesh sdmBlendMesh = new TalsanoSDMNamespace.TalsanoSDMBlendMesh();
         public Mesh m;
         public MeshFilter mf;
 

@@ -1,4 +1,3 @@
-using TorleVia.OmnityTransformNamespace;
 using System.Diagnostics;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

@@ -1,4 +1,3 @@
-using TorleVia.OmnityTransformNamespace;
 using System;
 using UnityEngine;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using TorleVia.OmnitySDMNamespace;
 
 namespace TorleVia.TalsanoSDMNamespace
 {
@@ -29,7 +30,7 @@ namespace TorleVia.TalsanoSDMNamespace
 
 		public void Read(string filename)
 		{
-			if (!TalsanoSDMExtensions.IsRegisteredSuccessful)
+			if (!OmnitySDMExtensions.IsRegisteredSuccessful)
 				return;
 			string[] lines = File.ReadAllLines(filename);
 			foreach (string data0 in lines)

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// The engine host's part: sets the paths, builds the scenes that the code loads, runs the frame
+    /// loop and feeds it the start's input commands (one a line: key, click, look, text, wait, quit).
+    /// </summary>
+    public class Host
+    {
+        private readonly Queue<string> pending = new Queue<string>();
+        private int waitFrames;
+
+        /// <summary>Lays out the engine's folders below root, as a built player has them.</summary>
+        public static void SetPaths(string root)
+        {
+            root = Path.GetFullPath(root);
+            Directory.CreateDirectory(root);
+            Application.dataPath = Path.Combine(root, "Player_Data");
+            Application.streamingAssetsPath = Path.Combine(Application.dataPath, "StreamingAssets");
+            Application.persistentDataPath = Path.Combine(root, "persistent");
+            Application.temporaryCachePath = Path.Combine(root, "temp");
+            Directory.CreateDirectory(Application.dataPath);
+        }
+
+        /// <summary>Queues one input command for the loop.</summary>
+        public void Enqueue(string command)
+        {
+            lock (pending) pending.Enqueue(command);
+        }
+
+        public bool Idle
+        {
+            get { lock (pending) return pending.Count == 0 && waitFrames == 0; }
+        }
+
+        /// <summary>Runs one frame, after the commands that come before it; false once the program quits.</summary>
+        public bool Frame()
+        {
+            if (waitFrames > 0) waitFrames--;
+            else
+                while (true)
+                {
+                    string line;
+                    lock (pending)
+                    {
+                        if (pending.Count == 0) break;
+                        line = pending.Dequeue();
+                    }
+                    if (!Execute(line)) break;
+                }
+            if (EngineHost.quitRequested) return false;
+            EngineHost.RunFrame();
+            return !EngineHost.quitRequested;
+        }
+
+        /// <summary>Carries out one command; true when the next command may follow in the same frame.</summary>
+        private bool Execute(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return true;
+            switch (parts[0])
+            {
+                case "key":
+                    var keys = line.Trim().Split(' ').Skip(1).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+                    UnityEngine.Input.PressKeys(keys);
+                    return false;
+                case "wait":
+                    waitFrames = Math.Max(0, int.Parse(parts[1]) - 1);
+                    return false;
+                case "quit":
+                    Application.Quit();
+                    return false;
+                default:
+                    UnityEngine.Debug.LogError("Unknown input command: " + line);
+                    return true;
+            }
+        }
+
+        /// <summary>Loads the first scene, as the engine does at start.</summary>
+        public void Boot()
+        {
+            if (EngineHost.sceneNames.Count > 0) EngineHost.LoadSceneNow(EngineHost.sceneNames[0]);
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            for (int i = 0; i < args.Length - 1; i++)
+                if (args[i] == "--root") root = args[i + 1];
+            Host.SetPaths(root);
+            var host = new Host();
+            bool inputEnded = false;
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null) host.Enqueue(line);
+                inputEnded = true;
+            }) { IsBackground = true };
+            reader.Start();
+            host.Boot();
+            var clock = Stopwatch.StartNew();
+            long frame = 0;
+            while (true)
+            {
+                if (inputEnded && host.Idle) break;
+                if (!host.Frame()) break;
+                frame++;
+                // Keep the frame clock close to real time, so that waits match outside work.
+                long ahead = (long)(frame * EngineHost.frameStep * 1000) - clock.ElapsedMilliseconds;
+                if (ahead > 0) Thread.Sleep((int)ahead);
+            }
+            EngineHost.Quit();
+            return 0;
+        }
+    }
+}
