@@ -1,5 +1,4 @@
 using UnityEngine;
-using MediaPlayer_Panorab;
 
 public class Gizmo : MonoBehaviour {
 

@@ -219,7 +219,7 @@ public class LANROLIA_Editor : lanroLia_iInputPanelActivator {
 		}
 
 		editorObjects = new List<GameObject>();
-		if(lanroLia_XML.currentActivateEditorMode == lanroLia_XML.activateEditorMode.tripleClickRightHand) {
+		if(lanroLia_XML.currentActivateEditorMode == lanroLia_XML.activateEditorMode.doubleClick) {
 			maxTimesActivateCount = 2;
 		}
 		else if (lanroLia_XML.currentActivateEditorMode == lanroLia_XML.activateEditorMode.quintupleClick) {

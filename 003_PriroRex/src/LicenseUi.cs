@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class LicenseUi : IResponseHandler
 {
-    private LicenseManager cpymngrinstance;
+    private cpymngr cpymngrinstance;
     
     // The input field
     public InputField serial;
@@ -37,7 +37,7 @@ public class LicenseUi : IResponseHandler
 
 	// Use this for initialization
 	void Start () {
-        cpymngrinstance = FindObjectOfType<LicenseManager>();
+        cpymngrinstance = FindObjectOfType<cpymngr>();
 	}
 	
 	// Update is called once per frame
@@ -95,7 +95,7 @@ public class LicenseUi : IResponseHandler
     private void refresh()
     {
         
-        if (!LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Locked))
+        if (!cpymngr.Get(cpymngrinstance.stt, (int)MTS.Locked))
         {
             unlockd();
         }
@@ -117,12 +117,12 @@ public class LicenseUi : IResponseHandler
       
         clearName.text = cpymngrinstance.ClearName;
         licenseText.text = cpymngrinstance.clrnm;
-        deviceStatus.text = LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Editor) ? "Editor" : "Viewer";
+        deviceStatus.text = cpymngr.Get(cpymngrinstance.stt, (int)MTS.Editor) ? "Editor" : "Viewer";
 
         
         
            
-        if (LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Editor))
+        if (cpymngr.Get(cpymngrinstance.stt, (int)MTS.Editor))
         {
             switchModeButtonText.text = "Deactivate Editor License";
             switchModeButtonText.transform.parent.gameObject.SetActive(true);
@@ -131,7 +131,7 @@ public class LicenseUi : IResponseHandler
         {
             switchModeButtonText.transform.parent.gameObject.SetActive(false);
         }
-        logoSplashStatus.text = (LicenseManager.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateLogo) ? "Valid" : "Invalid") + "/" + (LicenseManager.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateSplash) ? "Valid" : "Invalid");
+        logoSplashStatus.text = (cpymngr.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateLogo) ? "Valid" : "Invalid") + "/" + (cpymngr.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateSplash) ? "Valid" : "Invalid");
 
         licensePhotos.interactable = logoSplashStatus.text.Contains("Invalid");
         if (logoSplashStatus.text.Contains("Invalid"))
@@ -146,7 +146,7 @@ public class LicenseUi : IResponseHandler
 
     public void SwitchBetweenViewerAndEditor()
     {
-        if (!LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Editor))
+        if (!cpymngr.Get(cpymngrinstance.stt, (int)MTS.Editor))
         {
             lockd();
         }

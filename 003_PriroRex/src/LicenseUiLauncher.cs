@@ -89,7 +89,7 @@ public class LicenseUiLauncher : IResponseHandler
     private void refresh()
     {
 
-        if (!LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Locked))
+        if (!cpymngr.Get(cpymngrinstance.stt, (int)MTS.Locked))
         {
             unlockd();
         }
@@ -112,13 +112,13 @@ public class LicenseUiLauncher : IResponseHandler
                 clearName.text = cpymngrinstance.ClearName;
             }
             licenseText.text = cpymngrinstance.clrnm;
-            deviceStatus.text = LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Editor) ? "Editor" : "Viewer";
+            deviceStatus.text = cpymngr.Get(cpymngrinstance.stt, (int)MTS.Editor) ? "Editor" : "Viewer";
 
             if (switchModeButtonText != null && cpymngrLauncher.Get(cpymngrinstance.stt, (int)MTS.Editor))
             {
                 switchModeButtonText.text = "Deactivate Editor";
             }
-            logoSplashStatus.text = (LicenseManager.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateLogo) ? "Valid" : "Invalid") + "/" + (LicenseManager.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateSplash) ? "Valid" : "Invalid");
+            logoSplashStatus.text = (cpymngr.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateLogo) ? "Valid" : "Invalid") + "/" + (cpymngr.Get(cpymngrinstance.stt, (int)MTS.HasUpToDateSplash) ? "Valid" : "Invalid");
 
             if (licensePhotos != null)
             {
@@ -141,7 +141,7 @@ public class LicenseUiLauncher : IResponseHandler
 
     public void SwitchBetweenViewerAndEditor()
     {
-        if (!LicenseManager.Get(cpymngrinstance.stt, (int)MTS.Editor))
+        if (!cpymngr.Get(cpymngrinstance.stt, (int)MTS.Editor))
         {
             lockd();
         }

@@ -8,7 +8,7 @@ using System.Linq;
 
 public class PanoramaLicenseGate : MonoBehaviour
 {
-	private LicenseManager mngr;
+	private cpymngr mngr;
     int panoChangeCounter = 0;
     int showAdvRate = 2;
     private lanroLia_HotspotFactory hotspotFactory;
@@ -17,7 +17,7 @@ public class PanoramaLicenseGate : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        mngr = FindObjectOfType<LicenseManager>();
+        mngr = FindObjectOfType<cpymngr>();
         hotspotFactory = FindObjectOfType<lanroLia_HotspotFactory>();
         scene = FindObjectOfType<lanroLia_SceneManager>();
         brandingreasons = new List<string>();
@@ -41,7 +41,7 @@ public class PanoramaLicenseGate : MonoBehaviour
     }
     private bool validatePanorama(string id)
     {
-        if(LicenseManager.Get(lanroLia_SceneManager.ST,(int)MTS.Unrestricted) || !LicenseManager.Get(lanroLia_SceneManager.ST, (int)MTS.HasValidLicense))
+        if(cpymngr.Get(lanroLia_SceneManager.ST,(int)MTS.Unrestricted) || !cpymngr.Get(lanroLia_SceneManager.ST, (int)MTS.HasValidLicense))
             return true;
 
         brandingreasons.Clear();
@@ -49,7 +49,7 @@ public class PanoramaLicenseGate : MonoBehaviour
 
         if (Network.isServer || Network.isClient)
         {
-            bool restricted = LicenseManager.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("MULTIUSER");
+            bool restricted = cpymngr.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("MULTIUSER");
             if (restricted)
             {
                 brandingreasons.Add("Conference Mode");
@@ -60,7 +60,7 @@ public class PanoramaLicenseGate : MonoBehaviour
         //groups
         if (lanroLia_XML.LeadingMode)
         {
-            bool restricted = LicenseManager.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("MU_SYNC");
+            bool restricted = cpymngr.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("MU_SYNC");
             if (restricted)
             {
                 brandingreasons.Add("WebMirror Mode");
@@ -70,7 +70,7 @@ public class PanoramaLicenseGate : MonoBehaviour
 
         if (lanroLia_XML.showGuidedTourArrow)
         {
-            bool restricted = LicenseManager.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("TOUR_ARROW");
+            bool restricted = cpymngr.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("TOUR_ARROW");
             if (restricted)
             {
                 brandingreasons.Add("Guided Tour");
@@ -80,7 +80,7 @@ public class PanoramaLicenseGate : MonoBehaviour
 
         if(scene.getCurrentLocationType() == LocationType.panoramaEquirectStereo || scene.getCurrentLocationType() == LocationType.panoramaStereo || scene.getCurrentLocationType() == LocationType.panoramaVideoStereo)
         {
-            bool restricted = LicenseManager.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("STEREOSCOPIC");
+            bool restricted = cpymngr.Get(lanroLia_SceneManager.ST, (int)MTS.Locked) || !lanroLia_SceneManager.LCL("STEREOSCOPIC");
             if (restricted)
             {
                 brandingreasons.Add("Stereoscopic Content");
@@ -104,7 +104,7 @@ public class PanoramaLicenseGate : MonoBehaviour
 
     private bool checkIfAdvShouldBeShown()
     {
-			if(LicenseManager.Get(lanroLia_SceneManager.ST,(int)MTS.Locked)  || !lanroLia_SceneManager.LCL("NOADVERTISMENTS") || lanroLia_SceneManager.DemoMode)
+			if(cpymngr.Get(lanroLia_SceneManager.ST,(int)MTS.Locked)  || !lanroLia_SceneManager.LCL("NOADVERTISMENTS") || lanroLia_SceneManager.DemoMode)
 			{
                 if(hotspotFactory.isActiveAndEnabled)
                 {

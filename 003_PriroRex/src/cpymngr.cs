@@ -19,13 +19,13 @@ using UnityEngine.Events;
 public class cpymngr:MonoBehaviour
 {
 	lanroLia_XML xml;
-	cpypnrmunlckr panoramaunlocker;
+	PanoramaLicenseGate panoramaunlocker;
 	lcns lc;
 	int cpylv;
 	bool showedHashWarnings;
 	byte state;
 
-	cpyui cpyUI;
+	LicenseUi cpyUI;
 
 	public bool instantCheck = true;
 
@@ -35,8 +35,8 @@ public class cpymngr:MonoBehaviour
 	{
 		xml = FindObjectOfType<lanroLia_XML> ();
 		lc = new lcns ();
-		panoramaunlocker = GetComponent<cpypnrmunlckr> ();
-		cpyUI = GetComponentInChildren<cpyui> ();
+		panoramaunlocker = GetComponent<PanoramaLicenseGate> ();
+		cpyUI = GetComponentInChildren<LicenseUi> ();
 		DemoMode = false;
 	}
 
@@ -59,13 +59,13 @@ public class cpymngr:MonoBehaviour
 
 	public string ClearName{
 		get{ 
-			return cpyprsstnt.Instance.GetString ("clearname", "-");
+			return LicenseStore.Instance.GetString ("clearname", "-");
 		}
 	}
 
 	public string cid{
 		get{ 
-				return cpyprsstnt.Instance.GetString ("cstid", null);
+				return LicenseStore.Instance.GetString ("cstid", null);
 		}
 	}
 
@@ -104,7 +104,7 @@ public class cpymngr:MonoBehaviour
 	void CheckLocalLicense()
 	{
         //if has not downloaded license, download agency license data
-        if (!cpyprsstnt.Instance.xsts())
+        if (!LicenseStore.Instance.LicenseFileExists())
         {
             StartCoroutine(DownloadpPlayerLicense("jvv-fof"));
             return;
@@ -115,14 +115,14 @@ public class cpymngr:MonoBehaviour
 		string localLicenseSigned = EncryptedPlayerPrefs.GetString ("SignedDeviceLicense", string.Empty);
 
 		//get pk
-		string pk =  Encoding.Default.GetString(System.Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+		string pk =  Encoding.Default.GetString(System.Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
 
 		//set license
-		int lv = cpyprsstnt.Instance.GetInt ("License", 0);
-		string vsSigLic = cpyprsstnt.Instance.GetString ("SignedLicense", string.Empty);
-		string vsSigSplsh = cpyprsstnt.Instance.GetString ("SignedSplash", string.Empty);
-		string vsSigLogo = cpyprsstnt.Instance.GetString ("SignedLogo", string.Empty);
-        string demo = cpyprsstnt.Instance.GetString("dbid", string.Empty);
+		int lv = LicenseStore.Instance.GetInt ("License", 0);
+		string vsSigLic = LicenseStore.Instance.GetString ("SignedLicense", string.Empty);
+		string vsSigSplsh = LicenseStore.Instance.GetString ("SignedSplash", string.Empty);
+		string vsSigLogo = LicenseStore.Instance.GetString ("SignedLogo", string.Empty);
+        string demo = LicenseStore.Instance.GetString("dbid", string.Empty);
 
 		if (id.Equals(string.Empty))
         {
@@ -252,7 +252,7 @@ public class cpymngr:MonoBehaviour
 		StartCoroutine (UpdateHashValues (actionAfterTry));
 	}
 
-	public void AL(string serial, i_cpyrspnshndlr responseHandler)
+	public void AL(string serial, IResponseHandler responseHandler)
 	{
 		if (Get (state, 5)) {
 			StartCoroutine (ReleaseLicense());
@@ -291,13 +291,13 @@ public class cpymngr:MonoBehaviour
 		return did + "_______________@_____________" + l;
 	}
 
-	cpyrspns parseResponse(string code){
-		return new cpyrspns (code);
+	ServerResponse parseResponse(string code){
+		return new ServerResponse (code);
 	}
 
-	cpyrspns parseResponse(int code, string message)
+	ServerResponse parseResponse(int code, string message)
 	{
-		return new cpyrspns (code, message);
+		return new ServerResponse (code, message);
 	}
 
 	string calchashstring(string file)
@@ -346,7 +346,7 @@ public class cpymngr:MonoBehaviour
 
         string base64E = Convert.ToBase64String(stream);
 
-        string publicKey = Encoding.Default.GetString(System.Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+        string publicKey = Encoding.Default.GetString(System.Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
 
 		//append and convert
 		byte[] bytes = Encoding.Default.GetBytes (base64E + publicKey);
@@ -367,7 +367,7 @@ public class cpymngr:MonoBehaviour
 
 	#region Functions
 
-	IEnumerator ActivateLicense(string serial, i_cpyrspnshndlr responseHandler)
+	IEnumerator ActivateLicense(string serial, IResponseHandler responseHandler)
 	{
 		//customer info
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
@@ -394,7 +394,7 @@ public class cpymngr:MonoBehaviour
 			yield break;
 		}
 
-		cpyrspns result = parseResponse (request.Response.DataAsText);
+		ServerResponse result = parseResponse (request.Response.DataAsText);
 		if (result.ResponseType == -1) {
 			Debug.Log ("Error: " + result.ResponseMessage);
 			ResetLocalLicenses ();
@@ -415,7 +415,7 @@ public class cpymngr:MonoBehaviour
 				lanroLia_SceneManager.RefreshDataPath();
 
 				//Download other info from database
-				cpyprsstnt.Instance.lddocu();
+				LicenseStore.Instance.LoadDocument();
 
 				//get license
 				int license;
@@ -425,16 +425,16 @@ public class cpymngr:MonoBehaviour
 
 				EncryptedPlayerPrefs.SetString ("SignedDeviceLicense", result.XML.Element ("deviceLicense").Value);
 				EncryptedPlayerPrefs.SetString ("LastValidated", DateTime.Now.ToString ());
-				cpyprsstnt.Instance.SetInt ("License", license);
-				cpyprsstnt.Instance.SetString ("SignedLicense", result.XML.Element ("licenseTypeSigned").Value);
-				cpyprsstnt.Instance.SetString ("SignedSplash", result.XML.Element ("splashHashSigned").Value);
-				cpyprsstnt.Instance.SetString ("SignedLogo", result.XML.Element ("logoHashSigned").Value);
-				cpyprsstnt.Instance.SetString ("SvPublicKey", result.XML.Element ("pk").Value);
-				cpyprsstnt.Instance.SetString ("svFtp", result.XML.Element ("svftp").Value);
-				cpyprsstnt.Instance.SetString ("EditorPassword", result.XML.Element ("editorPassword").Value);
-				cpyprsstnt.Instance.SetString ("dbid", result.XML.Element ("dbid").Value);
-				cpyprsstnt.Instance.SetString ("cstid", result.XML.Element ("cstid").Value);
-				cpyprsstnt.Instance.SetString ("clearname", result.XML.Element ("clearname").Value);
+				LicenseStore.Instance.SetInt ("License", license);
+				LicenseStore.Instance.SetString ("SignedLicense", result.XML.Element ("licenseTypeSigned").Value);
+				LicenseStore.Instance.SetString ("SignedSplash", result.XML.Element ("splashHashSigned").Value);
+				LicenseStore.Instance.SetString ("SignedLogo", result.XML.Element ("logoHashSigned").Value);
+				LicenseStore.Instance.SetString ("SvPublicKey", result.XML.Element ("pk").Value);
+				LicenseStore.Instance.SetString ("svFtp", result.XML.Element ("svftp").Value);
+				LicenseStore.Instance.SetString ("EditorPassword", result.XML.Element ("editorPassword").Value);
+				LicenseStore.Instance.SetString ("dbid", result.XML.Element ("dbid").Value);
+				LicenseStore.Instance.SetString ("cstid", result.XML.Element ("cstid").Value);
+				LicenseStore.Instance.SetString ("clearname", result.XML.Element ("clearname").Value);
 
 				string xmlKey = calchashstring ("lanroLia__" + result.XML.Element ("dbid").Value);
 				FindObjectOfType<lanroLia_XML> ().SetServerKey (xmlKey);
@@ -462,7 +462,7 @@ public class cpymngr:MonoBehaviour
 		}
 	}
 
-	IEnumerator DownloadpPlayerLicense(string cstid, i_cpyrspnshndlr responseHandler = null)
+	IEnumerator DownloadpPlayerLicense(string cstid, IResponseHandler responseHandler = null)
 	{
 		string url = basepath + "getPlayerInformations.php";
 
@@ -484,7 +484,7 @@ public class cpymngr:MonoBehaviour
 		}
             
 
-		cpyrspns result = parseResponse(request.Response.DataAsText);
+		ServerResponse result = parseResponse(request.Response.DataAsText);
 		if (result.ResponseType == -1)
         {
 			Debug.Log("Error: " + result.ResponseMessage);
@@ -499,15 +499,15 @@ public class cpymngr:MonoBehaviour
                 license = 0;
             }
 
-            cpyprsstnt.Instance.SetInt("License", license);
-            cpyprsstnt.Instance.SetString("SignedLicense", result.XML.Element("licenseTypeSigned").Value);
-            cpyprsstnt.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
-            cpyprsstnt.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
-            cpyprsstnt.Instance.SetString("SvPublicKey", result.XML.Element("pk").Value);
-            cpyprsstnt.Instance.SetString("svFtp", result.XML.Element("svftp").Value);
-            cpyprsstnt.Instance.SetString("EditorPassword", result.XML.Element("editorPassword").Value);
-            cpyprsstnt.Instance.SetString("dbid", result.XML.Element("dbid").Value);
-            cpyprsstnt.Instance.SetString("clearname", result.XML.Element("clearname").Value);
+            LicenseStore.Instance.SetInt("License", license);
+            LicenseStore.Instance.SetString("SignedLicense", result.XML.Element("licenseTypeSigned").Value);
+            LicenseStore.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
+            LicenseStore.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
+            LicenseStore.Instance.SetString("SvPublicKey", result.XML.Element("pk").Value);
+            LicenseStore.Instance.SetString("svFtp", result.XML.Element("svftp").Value);
+            LicenseStore.Instance.SetString("EditorPassword", result.XML.Element("editorPassword").Value);
+            LicenseStore.Instance.SetString("dbid", result.XML.Element("dbid").Value);
+            LicenseStore.Instance.SetString("clearname", result.XML.Element("clearname").Value);
 
             string xmlKey = calchashstring("lanroLia__" + result.XML.Element("dbid").Value);
             FindObjectOfType<lanroLia_XML>().SetServerKey(xmlKey);
@@ -526,11 +526,11 @@ public class cpymngr:MonoBehaviour
 	}
 
 
-	IEnumerator ReleaseLicense(bool instantRefresh = false, i_cpyrspnshndlr responseHandler = null)
+	IEnumerator ReleaseLicense(bool instantRefresh = false, IResponseHandler responseHandler = null)
 	{
 		//customer info
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
-		string dbid = cpyprsstnt.Instance.GetString ("dbid", "-1");
+		string dbid = LicenseStore.Instance.GetString ("dbid", "-1");
 
 		Debug.Log ("RELEASE: " + myDeviceId + " my db: " + dbid);
 
@@ -555,7 +555,7 @@ public class cpymngr:MonoBehaviour
 
 
 
-		cpyrspns result = parseResponse (request.Response.DataAsText);
+		ServerResponse result = parseResponse (request.Response.DataAsText);
 		if (result.ResponseType == -1) {
 			Debug.Log ("Error: " + result.ResponseMessage);
 			lanroLia_Notification.Warning ("Database Connection Failed");
@@ -568,15 +568,15 @@ public class cpymngr:MonoBehaviour
 		}
 	}
 
-    public void RefreshLicenseNow(i_cpyrspnshndlr responseHandler = null)
+    public void RefreshLicenseNow(IResponseHandler responseHandler = null)
     {
         StartCoroutine(RefreshLicense(responseHandler));
     }
 
-    IEnumerator RefreshLicense(i_cpyrspnshndlr responseHandler = null)
+    IEnumerator RefreshLicense(IResponseHandler responseHandler = null)
     {
         Debug.Log("Refreshing License!");
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = EncryptedPlayerPrefs.GetString("DeviceId", string.Empty);
 
         if (dbid == "-1")
@@ -607,7 +607,7 @@ public class cpymngr:MonoBehaviour
         }
 
 
-        cpyrspns result = parseResponse(request.Response.DataAsText);
+        ServerResponse result = parseResponse(request.Response.DataAsText);
         Debug.Log(request.Response.DataAsText);
         if (result.ResponseType == -1)
         {
@@ -633,18 +633,18 @@ public class cpymngr:MonoBehaviour
                 ResetLocalDeviceLicense();
             }
 
-            cpyprsstnt.Instance.SetInt("License", license);
-            cpyprsstnt.Instance.SetString("SignedLicense", result.XML.Element("licenseTypeSigned").Value);
-            cpyprsstnt.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
-            cpyprsstnt.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
-            cpyprsstnt.Instance.SetString("SvPublicKey", result.XML.Element("pk").Value);
-            cpyprsstnt.Instance.SetString("svFtp", result.XML.Element("svftp").Value);
-            cpyprsstnt.Instance.SetString("EditorPassword", result.XML.Element("editorPassword").Value);
-            cpyprsstnt.Instance.SetString("dbid", result.XML.Element("dbid").Value);
-            cpyprsstnt.Instance.SetString("cstid", result.XML.Element("cstid").Value);
+            LicenseStore.Instance.SetInt("License", license);
+            LicenseStore.Instance.SetString("SignedLicense", result.XML.Element("licenseTypeSigned").Value);
+            LicenseStore.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
+            LicenseStore.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
+            LicenseStore.Instance.SetString("SvPublicKey", result.XML.Element("pk").Value);
+            LicenseStore.Instance.SetString("svFtp", result.XML.Element("svftp").Value);
+            LicenseStore.Instance.SetString("EditorPassword", result.XML.Element("editorPassword").Value);
+            LicenseStore.Instance.SetString("dbid", result.XML.Element("dbid").Value);
+            LicenseStore.Instance.SetString("cstid", result.XML.Element("cstid").Value);
             Debug.Log("Customer ID: " + result.XML.Element("cstid").Value);
             Debug.Log("Customer ID: " + result.XML.ToString());
-            cpyprsstnt.Instance.SetString("clearname", result.XML.Element("clearname").Value);
+            LicenseStore.Instance.SetString("clearname", result.XML.Element("clearname").Value);
 
 
             string id2key = calchashstring("lanroLia__" + result.XML.Element("dbid").Value);
@@ -662,7 +662,7 @@ public class cpymngr:MonoBehaviour
     IEnumerator UpdateHashValues(System.Action actionAfterTry = null)
     {
         //customer info
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string setPath = lanroLia_SceneManager.DataFilePath + "/" + lanroLia_SceneManager.DataTourPath;
         string hashSplash = calchash(setPath + "/splash.png", true);
         string hashLogo = calchash(setPath + "/logo.png", true);
@@ -693,7 +693,7 @@ public class cpymngr:MonoBehaviour
             }
 
 
-            cpyrspns result = parseResponse(request.Response.DataAsText);
+            ServerResponse result = parseResponse(request.Response.DataAsText);
             if (result.ResponseType < 0)
             {
                 lanroLia_Notification.Warning(result.ResponseMessage);
@@ -708,8 +708,8 @@ public class cpymngr:MonoBehaviour
             else if (result.ResponseType == 1)
             {
                 //we only need the graphics hash
-                cpyprsstnt.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
-                cpyprsstnt.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
+                LicenseStore.Instance.SetString("SignedSplash", result.XML.Element("splashHashSigned").Value);
+                LicenseStore.Instance.SetString("SignedLogo", result.XML.Element("logoHashSigned").Value);
                 Debug.Log("Logo Hashes Updated: " + result.ResponseMessage);
 
                 CheckLocalLicense();
@@ -727,7 +727,7 @@ public class cpymngr:MonoBehaviour
     {
         yield return Ninja.JumpToUnity;
 
-        string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+        string svftp = LicenseStore.Instance.GetString("svFtp", null);
 
         if (svftp != null)
         {
@@ -739,7 +739,7 @@ public class cpymngr:MonoBehaviour
             if (password == string.Empty)
             {
                 //password is derived from the public key
-                string publicKey = Encoding.Default.GetString(Convert.FromBase64String(cpyprsstnt.Instance.GetString("SvPublicKey", string.Empty)));
+                string publicKey = Encoding.Default.GetString(Convert.FromBase64String(LicenseStore.Instance.GetString("SvPublicKey", string.Empty)));
                 MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
                 StringBuilder encoded = new StringBuilder();
                 byte[] hash = md5.ComputeHash(Encoding.Default.GetBytes(publicKey));
@@ -772,7 +772,7 @@ public class cpymngr:MonoBehaviour
 	void ResetLocalLicenses()
 	{
 		ResetLocalDeviceLicense ();
-		cpyprsstnt.Instance.ResetLicense ();
+		LicenseStore.Instance.ResetLicense ();
 		cpylv = 0;
 
 		state = 0;
@@ -851,7 +851,7 @@ public class cpymngr:MonoBehaviour
         lanroLia_Working.ShowWorkingIcon("Downloading License", false);
         Set(ref state, 0, true);
 
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = EncryptedPlayerPrefs.GetString("DeviceId", string.Empty);
         string url = basepath + "agencyunlock.php";
 
@@ -879,7 +879,7 @@ public class cpymngr:MonoBehaviour
         else
         {
 
-            cpyrspns result = parseResponse(request.Response.DataAsText);
+            ServerResponse result = parseResponse(request.Response.DataAsText);
             if (result.ResponseType == -1)
             {
                 Debug.Log("Error: " + result.ResponseMessage);
@@ -903,7 +903,7 @@ public class cpymngr:MonoBehaviour
         lanroLia_Working.WorkIsDone();
     }
 
-    public void GetLicensingInformations(i_cpyrspnshndlr responseHandler)
+    public void GetLicensingInformations(IResponseHandler responseHandler)
     {
         if (Get(state, 5) && !Get(state, 6))
         {
@@ -938,9 +938,9 @@ public class cpymngr:MonoBehaviour
         return toBeUnlocked;
     }
 
-    IEnumerator downloadLicensingInformation(Dictionary<string, string> toBeUnlocked, i_cpyrspnshndlr responseHandler)
+    IEnumerator downloadLicensingInformation(Dictionary<string, string> toBeUnlocked, IResponseHandler responseHandler)
     {
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = EncryptedPlayerPrefs.GetString("DeviceId", string.Empty);
         string url = basepath + "agencyunlock.php";
 
@@ -966,7 +966,7 @@ public class cpymngr:MonoBehaviour
         }
         else
         {
-            cpyrspns result = parseResponse(request.Response.DataAsText);
+            ServerResponse result = parseResponse(request.Response.DataAsText);
             if (result.ResponseType == -1)
             {
                 Debug.Log("Error: " + result.ResponseMessage);
@@ -979,7 +979,7 @@ public class cpymngr:MonoBehaviour
         }
     }
 
-    public void buyCurrentLocationLicense(i_cpyrspnshndlr responseHandler)
+    public void buyCurrentLocationLicense(IResponseHandler responseHandler)
     {
         Dictionary<string, string> toBeUnlocked = new Dictionary<string, string>();
 
@@ -1003,18 +1003,18 @@ public class cpymngr:MonoBehaviour
         StartCoroutine(buyLicensses(toBeUnlocked, responseHandler));
     }
 
-    public void buyAllLocationLicenses(i_cpyrspnshndlr responseHandler)
+    public void buyAllLocationLicenses(IResponseHandler responseHandler)
     {
         Dictionary<string, string> toBeUnlocked = GetToBeUnlckedDictionary();
 
         StartCoroutine(buyLicensses(toBeUnlocked, responseHandler));
     }
 
-    IEnumerator buyLicensses(Dictionary<string, string> toBeUnlocked, i_cpyrspnshndlr responseHandler)
+    IEnumerator buyLicensses(Dictionary<string, string> toBeUnlocked, IResponseHandler responseHandler)
     {
         Set(ref state, 0, true);
 
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = EncryptedPlayerPrefs.GetString("DeviceId", string.Empty);
         string url = basepath + "agencyunlock.php";
 
@@ -1042,7 +1042,7 @@ public class cpymngr:MonoBehaviour
         else
         {
 
-            cpyrspns result = parseResponse(request.Response.DataAsText);
+            ServerResponse result = parseResponse(request.Response.DataAsText);
             if (result.ResponseType == -1)
             {
                 Debug.Log("Error: " + result.ResponseMessage);
@@ -1092,8 +1092,8 @@ public class cpymngr:MonoBehaviour
 
 	public bool ValidateEdiorPassword(string enteredPassword)
 	{
-		string s = cpyprsstnt.Instance.GetString ("EditorPassword", string.Empty);
-		string sLocal = cpyprsstnt.Instance.GetString ("EditorPasswordLocal", null);
+		string s = LicenseStore.Instance.GetString ("EditorPassword", string.Empty);
+		string sLocal = LicenseStore.Instance.GetString ("EditorPasswordLocal", null);
 		return enteredPassword.Equals(s) || (sLocal != null && enteredPassword.Equals(sLocal)) || enteredPassword.Equals(getBackupPassword());
 	}
 
@@ -1125,13 +1125,13 @@ public class cpymngr:MonoBehaviour
 
 	public string GetOnlineEditorPassword()
 	{
-		return cpyprsstnt.Instance.GetString ("EditorPassword", string.Empty);
+		return LicenseStore.Instance.GetString ("EditorPassword", string.Empty);
 	}
 
-	IEnumerator SetEditorPasswordAsync(string editorPassword, i_cpyrspnshndlr responseHandler = null)
+	IEnumerator SetEditorPasswordAsync(string editorPassword, IResponseHandler responseHandler = null)
 	{
 		//customer info
-		string dbid = cpyprsstnt.Instance.GetString ("dbid", "-1");
+		string dbid = LicenseStore.Instance.GetString ("dbid", "-1");
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
 
 		string url = basepath + "customerconfig.php";
@@ -1158,7 +1158,7 @@ public class cpymngr:MonoBehaviour
             UnityEvent setLocal = new UnityEvent();
             setLocal.AddListener(() => {
                 lanroLia_Notification.Warning("Your local(!) editor password was changed.");
-                cpyprsstnt.Instance.SetString("EditorPasswordLocal", editorPassword);
+                LicenseStore.Instance.SetString("EditorPasswordLocal", editorPassword);
             });
 
             UnityEvent noChange = new UnityEvent();
@@ -1171,12 +1171,12 @@ public class cpymngr:MonoBehaviour
         }
 
 	
-		cpyrspns result = parseResponse (request.Response.DataAsText);
+		ServerResponse result = parseResponse (request.Response.DataAsText);
 		if (result.ResponseType == -1) {
 			Debug.Log ("Error: " + result.ResponseMessage);
 			lanroLia_Notification.Warning ("Editor password was not changed for all devices, server responded:  " + result.ResponseMessage);
 		} else if (result.ResponseType == 1) {
-			cpyprsstnt.Instance.SetString ("EditorPassword", result.XML.Element ("editorPassword").Value);
+			LicenseStore.Instance.SetString ("EditorPassword", result.XML.Element ("editorPassword").Value);
 			lanroLia_Notification.Info ("Editor password was changed for all devices.");
 		}   
 
@@ -1211,7 +1211,7 @@ public class cpymngr:MonoBehaviour
 
             string fileHsh = calchash(fileToHash);
             string remoteHsh = lanroLia_XML.id2List[id];
-            string skey = Encoding.Default.GetString(Convert.FromBase64String(cpyprsstnt.Instance.GetString("SvPublicKey", string.Empty)));
+            string skey = Encoding.Default.GetString(Convert.FromBase64String(LicenseStore.Instance.GetString("SvPublicKey", string.Empty)));
 
             return (cpycrypt.Verify(fileHsh, remoteHsh, skey, true));
         }

@@ -23,7 +23,7 @@ public class cpymngrLauncher : MonoBehaviour
     // base path of the php stuff.
     string basepath = lanroLia_ShareTour.TOUR_SERVER_HTTP+"/vrsuite/";
 
-    cpypnrmunlckr panoramaunlocker;
+    PanoramaLicenseGate panoramaunlocker;
 
     private lcns lc;
 
@@ -46,12 +46,12 @@ public class cpymngrLauncher : MonoBehaviour
 	void Awake(){
 		xml = FindObjectOfType<lanroLia_XML> ();
         lc = new lcns();
-        panoramaunlocker = GetComponent<cpypnrmunlckr>();
-		cpyUI = GetComponentInChildren<cpyuiLauncher> ();
+        panoramaunlocker = GetComponent<PanoramaLicenseGate>();
+		cpyUI = GetComponentInChildren<LicenseUiLauncher> ();
 		DemoMode = false;
 	}
 
-	cpyuiLauncher cpyUI;
+	LicenseUiLauncher cpyUI;
 
 	// Use this for initialization
 	void Start () {
@@ -71,14 +71,14 @@ public class cpymngrLauncher : MonoBehaviour
 
     public string ClearName {
         get {
-            return cpyprsstnt.Instance.GetString("clearname", "-");
+            return LicenseStore.Instance.GetString("clearname", "-");
         }
     }
 
     public string cid {
         get {
 
-            return cpyprsstnt.Instance.GetString("cstid",null);
+            return LicenseStore.Instance.GetString("cstid",null);
         }
     }
 
@@ -113,20 +113,20 @@ public class cpymngrLauncher : MonoBehaviour
     /// Checks the locally stored license data.
     /// </summary>
     void CheckLocalLicense(){
-        if(!cpyprsstnt.Instance.xsts()){
+        if(!LicenseStore.Instance.LicenseFileExists()){
             StartCoroutine(DownloadpPlayerLicense("jvv-fof"));
             return;
         }
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
         string signedDeviceLicense = EncryptedPlayerPrefs.GetString ("SignedDeviceLicense", string.Empty);
         
-        string pubKey = Encoding.Default.GetString (Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+        string pubKey = Encoding.Default.GetString (Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
         
-        int license = cpyprsstnt.Instance.GetInt ("License", 0);
-        string signedLicense = cpyprsstnt.Instance.GetString ("SignedLicense", string.Empty);
-        string signedSplash = cpyprsstnt.Instance.GetString ("SignedSplash", string.Empty);
-        string signedLogo = cpyprsstnt.Instance.GetString ("SignedLogo", string.Empty);
-        string dbid = cpyprsstnt.Instance.GetString("dbid", string.Empty);
+        int license = LicenseStore.Instance.GetInt ("License", 0);
+        string signedLicense = LicenseStore.Instance.GetString ("SignedLicense", string.Empty);
+        string signedSplash = LicenseStore.Instance.GetString ("SignedSplash", string.Empty);
+        string signedLogo = LicenseStore.Instance.GetString ("SignedLogo", string.Empty);
+        string dbid = LicenseStore.Instance.GetString("dbid", string.Empty);
 
         if (myDeviceId.Equals (string.Empty)) {
 			EncryptedPlayerPrefs.SetString ("DeviceId", SystemInfo.deviceUniqueIdentifier);
@@ -223,7 +223,7 @@ public class cpymngrLauncher : MonoBehaviour
 		StartCoroutine (UpdateHashValues (actionAfterTry));
 	}
 
-	public void AL(string serial, i_cpyrspnshndlr responseHandler){
+	public void AL(string serial, IResponseHandler responseHandler){
 		if (Get (state, 5)) {
 			// On after the other only!
 			StartCoroutine(ReleaseLicense(false, null));
@@ -271,10 +271,10 @@ public class cpymngrLauncher : MonoBehaviour
 	/// <summary>
 	/// Cleans char ids from http response.
 	/// </summary>
-	/// <returns>The cpyrspns.</returns>
+	/// <returns>The ServerResponse.</returns>
 	/// <param name="code">Code.</param>
-	private cpyrspns parseResponse(string code){
-		return new cpyrspns (code);
+	private ServerResponse parseResponse(string code){
+		return new ServerResponse (code);
 	}
 
     string cstring(string did, int l)
@@ -338,7 +338,7 @@ public class cpymngrLauncher : MonoBehaviour
         }
 
 		string bth = System.Convert.ToBase64String (bytesToHash);
-		string pubKey = Encoding.Default.GetString (Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+		string pubKey = Encoding.Default.GetString (Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
 		byte[] bytesToHashSalty = Encoding.Default.GetBytes (bth + pubKey);
 
 		var md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
@@ -353,7 +353,7 @@ public class cpymngrLauncher : MonoBehaviour
 	}
 
     
-    IEnumerator ActivateLicense(string serial, i_cpyrspnshndlr responseHandler){
+    IEnumerator ActivateLicense(string serial, IResponseHandler responseHandler){
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
 		Debug.Log ("myDeviceID:" + myDeviceId);
 		string url = basepath+"deviceactivation.php";
@@ -371,7 +371,7 @@ public class cpymngrLauncher : MonoBehaviour
             lanroLia_Notification.Warning("Server Connection failed.");
             HTTPHelper.LogHttpRequestError(request);
         }else{
-            cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+            ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
             if (cpyResponse.ResponseType == -1){
 					Debug.Log("Error: " + cpyResponse.ResponseMessage);
 					ResetLocalLicenses();
@@ -388,25 +388,25 @@ public class cpymngrLauncher : MonoBehaviour
 
 				EncryptedPlayerPrefs.SetString("LastValidated", System.DateTime.Now.ToString ());
 
-                cpyprsstnt.Instance.SetInt ("License", license);
+                LicenseStore.Instance.SetInt ("License", license);
 
-				cpyprsstnt.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
+				LicenseStore.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
+				LicenseStore.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
+				LicenseStore.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
+				LicenseStore.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
 
-				cpyprsstnt.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
+				LicenseStore.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
 
-                cpyprsstnt.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
+                LicenseStore.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
 
-                cpyprsstnt.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
+                LicenseStore.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
 
-                cpyprsstnt.Instance.SetString ("cstid", cpyResponse.XML.Element("cstid").Value);
+                LicenseStore.Instance.SetString ("cstid", cpyResponse.XML.Element("cstid").Value);
 
-                cpyprsstnt.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
+                LicenseStore.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
 
                 
                 string cpkCheck = calchashstring ("lanroLia__" + cpyResponse.XML.Element("dbid").Value);
@@ -440,7 +440,7 @@ public class cpymngrLauncher : MonoBehaviour
         cpyTourDLConfig.DownloadCustomerInformation(clientID);    
     }
 
-    IEnumerator DownloadpPlayerLicense(string cstid, i_cpyrspnshndlr responseHandler = null){
+    IEnumerator DownloadpPlayerLicense(string cstid, IResponseHandler responseHandler = null){
 		string url = basepath +"getPlayerInformations.php";
 
         HTTPRequest request = HTTPHelper.GetDefaultHttpRequest(url, HTTPMethods.Post);
@@ -453,7 +453,7 @@ public class cpymngrLauncher : MonoBehaviour
             lanroLia_Notification.Warning("Server Connection failed.");
             HTTPHelper.LogHttpRequestError(request);
         }else{
-            cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+            ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
             if (cpyResponse.ResponseType == -1){
                     Debug.Log("Error: " + cpyResponse.ResponseMessage);
                     ResetLocalLicenses();
@@ -466,23 +466,23 @@ public class cpymngrLauncher : MonoBehaviour
                     license = 0;
                 }
 
-                cpyprsstnt.Instance.SetInt ("License", license);
+                LicenseStore.Instance.SetInt ("License", license);
 
-                cpyprsstnt.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
+                LicenseStore.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
 
-                cpyprsstnt.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
+                LicenseStore.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
 
-                cpyprsstnt.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
+                LicenseStore.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
 
-                cpyprsstnt.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
+                LicenseStore.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
 
-                cpyprsstnt.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
+                LicenseStore.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
 
-                cpyprsstnt.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
+                LicenseStore.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
 
-                cpyprsstnt.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
+                LicenseStore.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
 
-                cpyprsstnt.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
+                LicenseStore.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
 
                 
                 string cpkCheck = calchashstring ("lanroLia__" + cpyResponse.XML.Element("dbid").Value);
@@ -502,9 +502,9 @@ public class cpymngrLauncher : MonoBehaviour
         }
     }
 
-	IEnumerator ReleaseLicense(bool instantRefresh, i_cpyrspnshndlr responseHandler = null){
+	IEnumerator ReleaseLicense(bool instantRefresh, IResponseHandler responseHandler = null){
 		string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
-		string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+		string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         Debug.Log ("RELEASE: " + myDeviceId+" my db: "+dbid);
 		string url = basepath +"releasedevice.php";
 		if(myDeviceId == string.Empty || dbid == "-1"){
@@ -522,7 +522,7 @@ public class cpymngrLauncher : MonoBehaviour
             if(HTTPHelper.HasError(request)){
                 HTTPHelper.LogHttpRequestError(request);
             }else{
-                cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+                ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
 				
 				if (cpyResponse.ResponseType == -1){
                     Debug.Log("Error: " + cpyResponse.ResponseMessage);
@@ -539,15 +539,15 @@ public class cpymngrLauncher : MonoBehaviour
         }
 	}
 
-    public void RefreshLicenseNow(i_cpyrspnshndlr responseHandler = null)
+    public void RefreshLicenseNow(IResponseHandler responseHandler = null)
     {
         StartCoroutine(RefreshLicense(responseHandler));
     }
 
 	// Refreshes the License information.
-	IEnumerator RefreshLicense(i_cpyrspnshndlr responseHandler = null){
+	IEnumerator RefreshLicense(IResponseHandler responseHandler = null){
         Debug.Log("Refreshing License!");
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = EncryptedPlayerPrefs.GetString("DeviceId", string.Empty);
 
         if(dbid == "-1"){
@@ -572,7 +572,7 @@ public class cpymngrLauncher : MonoBehaviour
             HTTPHelper.LogHttpRequestError(request);
             Set(ref state, 2, false);
         }else{
-            cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+            ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
             if (cpyResponse.ResponseType == -1){
                 Debug.Log("Error: " + cpyResponse.ResponseMessage);
                 ResetLocalLicenses();
@@ -596,27 +596,27 @@ public class cpymngrLauncher : MonoBehaviour
                     ResetLocalDeviceLicense ();
                 }
 
-                cpyprsstnt.Instance.SetInt ("License", license);
+                LicenseStore.Instance.SetInt ("License", license);
 
-				cpyprsstnt.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
+				LicenseStore.Instance.SetString ("SignedLicense", cpyResponse.XML.Element("licenseTypeSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
+				LicenseStore.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
+				LicenseStore.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
 
-				cpyprsstnt.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
+				LicenseStore.Instance.SetString ("SvPublicKey", cpyResponse.XML.Element ("pk").Value);
 
-				cpyprsstnt.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
+				LicenseStore.Instance.SetString ("svFtp", cpyResponse.XML.Element ("svftp").Value);
 
-                cpyprsstnt.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
+                LicenseStore.Instance.SetString ("EditorPassword", cpyResponse.XML.Element ("editorPassword").Value);
 
-                cpyprsstnt.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
+                LicenseStore.Instance.SetString ("dbid", cpyResponse.XML.Element("dbid").Value);
 
-                cpyprsstnt.Instance.SetString ("cstid", cpyResponse.XML.Element("cstid").Value);
+                LicenseStore.Instance.SetString ("cstid", cpyResponse.XML.Element("cstid").Value);
 
                 Debug.Log("Customer ID: " + cpyResponse.XML.Element("cstid").Value);
 
-                cpyprsstnt.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
+                LicenseStore.Instance.SetString ("clearname", cpyResponse.XML.Element("clearname").Value);
 
 
                 // There was a hash check from server here, i donno why.
@@ -648,7 +648,7 @@ public class cpymngrLauncher : MonoBehaviour
 	/// </summary>
 	/// <returns>The hash values.</returns>
 	private IEnumerator UpdateHashValues(System.Action actionAfterTry = null){
-		string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+		string dbid = LicenseStore.Instance.GetString("dbid", "-1");
 
         string setPath = lanroLia_SceneManager.DataFilePath + "/" + lanroLia_SceneManager.DataTourPath; 
 
@@ -676,7 +676,7 @@ public class cpymngrLauncher : MonoBehaviour
                 lanroLia_Notification.Warning ("Please contact us regarding this issue.");
                 HTTPHelper.LogHttpRequestError(request);
             } else {
-                cpyrspns cpyResponse = parseResponse (request.Response.DataAsText);
+                ServerResponse cpyResponse = parseResponse (request.Response.DataAsText);
 
                 if (cpyResponse.ResponseType < 0) {
                     lanroLia_Notification.Warning (cpyResponse.ResponseMessage);
@@ -686,9 +686,9 @@ public class cpymngrLauncher : MonoBehaviour
                         ResetLocalLicenses ();
                     }
                 } else if (cpyResponse.ResponseType == 1) {
-                    cpyprsstnt.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
+                    LicenseStore.Instance.SetString ("SignedSplash", cpyResponse.XML.Element("splashHashSigned").Value);
 
-                    cpyprsstnt.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
+                    LicenseStore.Instance.SetString ("SignedLogo", cpyResponse.XML.Element("logoHashSigned").Value);
                     Debug.Log ("Logo Hashes Updated: " + cpyResponse.ResponseMessage);
                     CheckLocalLicense ();
                     this.StartCoroutineAsync(UploadLogoFile());
@@ -706,7 +706,7 @@ public class cpymngrLauncher : MonoBehaviour
 	/// </summary>
 	IEnumerator UploadLogoFile(){
 		yield return Ninja.JumpToUnity;
-        string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+        string svftp = LicenseStore.Instance.GetString("svFtp", null);
         
 			if(svftp != null){
 			string[] ftpdata = svftp.Split(':');
@@ -715,7 +715,7 @@ public class cpymngrLauncher : MonoBehaviour
 			string password = ftpdata[2];
 			// calc a Make a password if none provided.
 			if(password == string.Empty){
-				string pubKey = Encoding.Default.GetString (Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+				string pubKey = Encoding.Default.GetString (Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
 				System.Security.Cryptography.MD5CryptoServiceProvider x = new System.Security.Cryptography.MD5CryptoServiceProvider();
 				StringBuilder ret = new StringBuilder();
 				byte[] bs = x.ComputeHash(System.Text.Encoding.Default.GetBytes(pubKey));
@@ -750,7 +750,7 @@ public class cpymngrLauncher : MonoBehaviour
     /// </summary>
     void ResetLocalLicenses (){
 		ResetLocalDeviceLicense ();
-		cpyprsstnt.Instance.ResetLicense ();
+		LicenseStore.Instance.ResetLicense ();
 		cpylv = 0;
 		state = 0x00;
 	}
@@ -840,7 +840,7 @@ public class cpymngrLauncher : MonoBehaviour
 	private IEnumerator downloadLicensedLocationLicenses(Dictionary<string, string> hashs){
             lanroLia_Working.ShowWorkingIcon("Downloading License", false, false);
             Set(ref state, 0, true);
-            string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+            string dbid = LicenseStore.Instance.GetString("dbid", "-1");
 
 			string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
 
@@ -871,7 +871,7 @@ public class cpymngrLauncher : MonoBehaviour
                 lanroLia_Notification.Warning(request.Exception.Message);
                 HTTPHelper.LogHttpRequestError(request);
             }else{
-                cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+                ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
                     if (cpyResponse.ResponseType == -1){
                         Debug.Log("Error: " + cpyResponse.ResponseMessage);
                         lanroLia_Notification.Warning(cpyResponse.ResponseMessage);
@@ -895,7 +895,7 @@ public class cpymngrLauncher : MonoBehaviour
             lanroLia_Working.WorkIsDone();
     }
 
-    public void GetLicensingInformations(i_cpyrspnshndlr responseHandler){
+    public void GetLicensingInformations(IResponseHandler responseHandler){
         if (Get (state, 5) && !Get (state, 6)) {
             Dictionary<string, string> uhDict = GetToBeUnlckedDictionary();
 
@@ -930,8 +930,8 @@ public class cpymngrLauncher : MonoBehaviour
         return hashDictionary;
     }
 
-	private IEnumerator downloadLicensingInformation(Dictionary<string, string> toBeUnlocked, i_cpyrspnshndlr responseHandler){
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+	private IEnumerator downloadLicensingInformation(Dictionary<string, string> toBeUnlocked, IResponseHandler responseHandler){
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
 
         string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
 
@@ -963,7 +963,7 @@ public class cpymngrLauncher : MonoBehaviour
         }
         else
         {
-            cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+            ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
             if (cpyResponse.ResponseType == -1)
             {
                 Debug.Log("Error: " + cpyResponse.ResponseMessage);
@@ -981,7 +981,7 @@ public class cpymngrLauncher : MonoBehaviour
     /// Buys the license of the current location.
     /// </summary>
     /// <param name="responseHandler">The Response Handler that handles the server response after the location license has been bought.</param>
-    public void buyCurrentLocationLicense(i_cpyrspnshndlr responseHandler){
+    public void buyCurrentLocationLicense(IResponseHandler responseHandler){
         Dictionary<string, string> uhDict = new Dictionary<string, string> ();
         // lets check a couple of prerequesites first!
         string curLocId = lanroLia_SceneManager.currentId;
@@ -1005,15 +1005,15 @@ public class cpymngrLauncher : MonoBehaviour
     }
 
 
-    public void buyAllLocationLicenses(i_cpyrspnshndlr responseHandler){
+    public void buyAllLocationLicenses(IResponseHandler responseHandler){
         Dictionary<string, string> uhDict = GetToBeUnlckedDictionary ();
 
         StartCoroutine (buyLicensses (uhDict, responseHandler));
     }
 
-    private IEnumerator buyLicensses(Dictionary<string, string> toBeUnlocked, i_cpyrspnshndlr responseHandler){
+    private IEnumerator buyLicensses(Dictionary<string, string> toBeUnlocked, IResponseHandler responseHandler){
         Set(ref state, 0, true);
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
 
         string myDeviceId = EncryptedPlayerPrefs.GetString ("DeviceId", string.Empty);
 
@@ -1045,7 +1045,7 @@ public class cpymngrLauncher : MonoBehaviour
             lanroLia_Notification.Warning ("Server Error");
         }else{
 
-            cpyrspns cpyResponse = parseResponse(request.Response.DataAsText);
+            ServerResponse cpyResponse = parseResponse(request.Response.DataAsText);
             if (cpyResponse.ResponseType == -1){
                 Debug.Log("Error: " + cpyResponse.ResponseMessage);
             }
@@ -1099,8 +1099,8 @@ public class cpymngrLauncher : MonoBehaviour
     /// <param name="enteredPassword">The password the user entered.</param>
     /// <returns></returns>
     public bool ValidateEdiorPassword(string enteredPassword){
-        string pubKey = Encoding.Default.GetString (Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
-        string sPass = cpyprsstnt.Instance.GetString ("EditorPassword", string.Empty);
+        string pubKey = Encoding.Default.GetString (Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
+        string sPass = LicenseStore.Instance.GetString ("EditorPassword", string.Empty);
         return cpycrypt.Verify (enteredPassword, sPass, pubKey, true);
     }
 
@@ -1130,7 +1130,7 @@ public class cpymngrLauncher : MonoBehaviour
 
 			string downloadedHash = lanroLia_XML.id2List [id];
 
-			string pubKey = Encoding.Default.GetString (Convert.FromBase64String(cpyprsstnt.Instance.GetString ("SvPublicKey", string.Empty)));
+			string pubKey = Encoding.Default.GetString (Convert.FromBase64String(LicenseStore.Instance.GetString ("SvPublicKey", string.Empty)));
 
 			return cpycrypt.Verify (filehash, downloadedHash, pubKey, true);
 		}

@@ -1,4 +1,3 @@
-using OmnityMedia;
 using System.Diagnostics;
 using System.IO;
 using UnityEngine;

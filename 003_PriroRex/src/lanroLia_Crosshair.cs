@@ -176,7 +176,7 @@ public class lanroLia_Crosshair : MonoBehaviour {
 		}
 
 		if (!checkAlpha || c.GetComponent<Renderer>().material.color.a > 0) {
-			if (c.GetComponent<lanroLia_MouseListener>() != null && c.GetComponent<lanroLia_EditFunction>() == null || (c.GetComponent<lanroLia_EditFunction>() != null && LANROLIA_Editor.EditorMode) || c.GetComponent<lanroLia_Hotspot_behavior>() != null || c.GetComponent<HotSpot>() != null || c.GetComponent<Button>() != null || c.GetComponent<lanroLia_iSelectable>() != null) {
+			if (c.GetComponent<lanroLia_MouseListener>() != null && c.GetComponent<lanroLia_EditFunction>() == null || (c.GetComponent<lanroLia_EditFunction>() != null && LANROLIA_Editor.EditorMode) || c.GetComponent<lanroLia_Hotspot_behavior>() != null || c.GetComponent<lanroLia_Hotspot>() != null || c.GetComponent<Button>() != null || c.GetComponent<lanroLia_iSelectable>() != null) {
 				if (!this.recognizedUiColliders.Contains(c)) {
 					this.recognizedUiColliders.Add(c);
 				}

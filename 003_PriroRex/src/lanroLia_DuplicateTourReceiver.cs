@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.IO;
-using sym;
 
 public class lanroLia_DuplicateTourReceiver : lanroLia_iInputPanelActivator
 {

@@ -12,7 +12,7 @@ public class lanroLia_Gestures : MonoBehaviour {
 		if (UnityEngine.XR.XRSettings.enabled &&
 			UnityEngine.XR.XRDevice.isPresent &&
 			UnityEngine.XR.XRSettings.loadedDeviceName == "oculus" &&
-			FindObjectOfType<lanroLia_CameraManager>().mode == lanroLia_CameraManager.CameraMode.Simple)
+			FindObjectOfType<lanroLia_CameraManager>().mode == lanroLia_CameraManager.screenModes.oculusMode)
 		{
 			// proceed
 		}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public delegate void OnBtnEvents(object sender, lanroLia_CustomEvent.EventType type);
 /// <summary>
 /// Clickable spot in the tour: on Command it plays its sound and loads a panorama or realtime 3D
 /// location; temporary spots show only between startTime and endTime of the video.
@@ -254,7 +253,7 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
         if(this.iconType == lanroLia_HotSpotInfo.IconType.rotation) {
             GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.rotate;
         }
-        else if (this.iconType == lanroLia_HotSpotInfo.IconType.dropIcon) {
+        else if (this.iconType == lanroLia_HotSpotInfo.IconType.fade) {
             GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade;
         }
         else if (this.iconType == lanroLia_HotSpotInfo.IconType.solid) {
@@ -470,6 +469,37 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
 	public void isInteractive (bool enable)
 	{
 		this.GetComponent<Collider>().enabled = enable;
+    }
+
+    public void changeVisibility(IconVisiblity visibility)
+    {
+        this.visibility = visibility;
+        this.hotSpotIcon.enabled = visibility != IconVisiblity.Hidden;
+        this.GetComponent<lanroLia_PanelButton>().Visiblity = visibility;
+    }
+
+    public void setText(string text, string addInfo = "")
+    {
+        if (this.textMesh != null)
+            this.textMesh.text = text;
+    }
+
+    public void executeSpot()
+    {
+        Command();
+    }
+
+    public void ExecuteSpot()
+    {
+    }
+
+    public void changeIcon(string iconName)
+    {
+        if (iconName != string.Empty)
+        {
+            this.customMaterial = lanroLia_SceneManager.Instance.getIcon(iconName);
+            this.GetComponentInChildren<Renderer>().material = this.customMaterial;
+        }
     }
     #endregion
 }

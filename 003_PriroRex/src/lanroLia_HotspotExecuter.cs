@@ -1,5 +1,4 @@
 using UnityEngine;
-using VRStandardAssets.Utils;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -202,7 +202,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
         // Icon types other than rotation, alphaFade and solid fall back to alphaFade.
         if (hsi.iconType == lanroLia_HotSpotInfo.IconType.rotation) { uSpot.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.rotate; }
-        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.alphaFade) { uSpot.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
+        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.fade) { uSpot.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
         else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.solid) { uSpot.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.solid; }
         else { uSpot.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
 
@@ -762,7 +762,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
 
         if (hsi.iconType == lanroLia_HotSpotInfo.IconType.rotation) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.rotate; }
-        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.alphaFade) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
+        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.fade) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
         else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.solid) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.solid; }
         else { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
 

@@ -19,7 +19,7 @@ public class lanroLia_InactivityReset : MonoBehaviour {
 	}
 
 	void OnCameraWasSet() {
-		if (camMan.mode == lanroLia_CameraManager.screenModes.Oculus) {
+		if (camMan.mode == lanroLia_CameraManager.screenModes.oculusMode) {
 			timeThrehsoldSeconds = (float)lanroLia_XML.inactivityResetTime;
 			inactivityLocation = lanroLia_XML.inactivityResetLocation;
 			// A negative threshold leaves the reset inactive; no headset events are subscribed.

@@ -50,7 +50,7 @@ public class lanroLia_ItemBar : MonoBehaviour, lanroLia_OnLocationChangeListener
         public int time;
         public List<lanroLia_CustomEvent> allCustomEvents;
 
-        public event lanroLia_ObservableCustomEvent.OnBtnEvents OnBtnEvents;
+        public event OnBtnEvents OnBtnEvents;
 
         /// <summary>
         /// Each call adds the handler again, so calling init more than once makes later events
@@ -72,7 +72,7 @@ public class lanroLia_ItemBar : MonoBehaviour, lanroLia_OnLocationChangeListener
             OnBtnEvents(this, lanroLia_CustomEvent.EventType.onItemCollected);
         }
 
-        public void changeVisibility(lanroLia_ObservableCustomEvent.IconVisiblity visibility)
+        public void changeVisibility(IconVisiblity visibility)
         {
             throw new NotImplementedException();
         }

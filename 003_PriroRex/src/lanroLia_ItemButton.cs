@@ -13,9 +13,9 @@ public class lanroLia_ItemButton : MonoBehaviour, lanroLia_ObservableCustomEvent
     private lanroLia_ItemBar.Item currentItem;
     Image image;
 
-    public event lanroLia_ObservableCustomEvent.OnBtnEvents OnBtnEvents;
+    public event OnBtnEvents OnBtnEvents;
 
-    public void changeVisibility(lanroLia_ObservableCustomEvent.IconVisiblity visibility)
+    public void changeVisibility(IconVisiblity visibility)
     {
         throw new NotImplementedException();
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using sym;
 using System.Media;
 
 public class lanroLia_LauncherDebug : MonoBehaviour

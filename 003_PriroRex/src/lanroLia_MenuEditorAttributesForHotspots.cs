@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MediaPlayer;
 
 /// <summary>
 /// Hover panel for one hotspot link from the current location to another location; every toggle

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MediaPlayer;
 
 /// <summary>
 /// Hover panel for one location or category, covering lens flare, video controls, headline and

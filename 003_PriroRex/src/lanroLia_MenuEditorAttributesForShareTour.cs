@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MediaPlayer;
 
 /// <summary>
 /// Hover row for one cloud tour. Share and delete act on the tour by its name.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MediaPlayer;
 
 /// <summary>
 /// Hover panel for a media spot. typeOfSpot decides which sub-panel is used: slideshow, 3D sound or

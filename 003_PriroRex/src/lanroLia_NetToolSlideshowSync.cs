@@ -1,5 +1,4 @@
 using UnityEngine;
-using OmnityMedia;
 
 public class lanroLia_NetToolSlideshowSync : lanroLia_NetworkFunction
 {

@@ -42,7 +42,7 @@ public class lanroLia_NetworkMenu : MonoBehaviour {
 	//Uses DataHashingBecause of copyproperty Network marker
 	public static string TypeName{
 		get{
-			return "MiteTra" + calchashstring (cpyprsstnt.Instance.GetString ("dbid", "47"));
+			return "MiteTra" + calchashstring (LicenseStore.Instance.GetString ("dbid", "47"));
 		}
 	}
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using VRStandardAssets.Utils;
 
 public class lanroLia_NetworkPlayerManager : lanroLia_NetworkFunction
 {

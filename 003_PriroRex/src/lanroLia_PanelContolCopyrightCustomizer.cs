@@ -6,7 +6,7 @@ public class lanroLia_PanelContolCopyrightCustomizer : lanroLia_iPanoControlCust
 
 	private cpymngr cpymngrinstance;
 
-	public cpyui ccpyuiInstance;
+	public LicenseUi ccpyuiInstance;
 
 	public override bool allowFadeOut()
 	{

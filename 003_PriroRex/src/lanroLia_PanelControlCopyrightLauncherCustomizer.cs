@@ -6,7 +6,7 @@ public class lanroLia_PanelControlCopyrightLauncherCustomizer : lanroLia_iPanoCo
 
 	private cpymngrLauncher cpymngrinstance;
 
-	public cpyuiLauncher ccpyuiInstance;
+	public LicenseUiLauncher ccpyuiInstance;
 
 	public override bool allowFadeOut()
 	{

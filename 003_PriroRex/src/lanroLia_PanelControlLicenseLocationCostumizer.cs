@@ -4,7 +4,7 @@ public class lanroLia_PanelControlLicenseLocationCostumizer : lanroLia_iPanoCont
 {
 	public cpybuyui buyui;
 
-	private cpypnrmunlckr pnrmunlcker;
+	private PanoramaLicenseGate pnrmunlcker;
 
 	public GameObject loading;
 
@@ -41,7 +41,7 @@ public class lanroLia_PanelControlLicenseLocationCostumizer : lanroLia_iPanoCont
 
 	public override void customStart(lanroLia_PanelControl pc)
 	{
-		pnrmunlcker = Object.FindObjectOfType<cpypnrmunlckr>();
+		pnrmunlcker = Object.FindObjectOfType<PanoramaLicenseGate>();
 	}
 
 	public override void customUpdate()

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Talsaren.ImageViewer;
-using lanroliaImageViewer;
 
 /// <summary>
 /// Slideshow panel customizer: opens, syncs and closes a picture show for one hotspot and keeps the

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Wrapper;
 
 /// <summary>
 /// Shows progress of the oldest registered download only; finished entries are dropped one per

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using MediaPlayer_Panorab;
 using UnityEngine;
 
 public class lanroLia_RegistrationProcess : MonoBehaviour
@@ -49,13 +48,13 @@ public class lanroLia_RegistrationProcess : MonoBehaviour
     public static float brandingTime = 13f;
     private bool firstTimeMenu = true;
 
-    private cpypnrmunlckr pnrmunlckr;
+    private PanoramaLicenseGate pnrmunlckr;
     lanroLia_SceneManager sceneManager;
     public lanroLia_PanelControl BuyMenuPanel;
 
     void Awake()
     {
-        pnrmunlckr = GetComponent<cpypnrmunlckr>();
+        pnrmunlckr = GetComponent<PanoramaLicenseGate>();
     }
 
     // Use this for initialization
@@ -128,7 +127,7 @@ public class lanroLia_RegistrationProcess : MonoBehaviour
         lanroLia_PanelControlSlideshowCustomizer actualControl = FindObjectOfType<lanroLia_PanelControlSlideshowCustomizer>();
         lanroLia_PanelControl controlPanelControl = actualControl.GetComponent<lanroLia_PanelControl>();
 
-        actualControl.loadSlideshowLocal(Path.Combine(Application.streamingAssetsPath, "Advertisement/"), 20, false, 0, panelAnimationsContent, null, false, 3.75f);
+        actualControl.loadSlideshowLocal(Path.Combine(Application.streamingAssetsPath, "Advertisement/"), 20, false, 0, panelAnimationsContent, null, false, 3.75f, null, false, false, string.Empty, string.Empty);
         Debug.Log("ADV: " + Path.Combine(Application.streamingAssetsPath, "Advertisment/"));
 
         controlPanelControl.fadeIn();

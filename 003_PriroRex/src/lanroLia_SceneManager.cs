@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.FtpClient;
 using System;
-using Omnity.Network;
 
 
 public class lanroLia_SceneManager : MonoBehaviour

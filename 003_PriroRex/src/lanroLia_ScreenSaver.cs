@@ -37,7 +37,7 @@ public class lanroLia_ScreenSaver : MonoBehaviour {
         }
 
 		//only activate screensaver in mono view or spectator mode
-		if (screensaverFilesFound && (cameraManager.mode == CameraManager.MonoView || lanroLia_XML.spectatorMode))
+		if (screensaverFilesFound && (cameraManager.mode == lanroLia_CameraManager.screenModes.RegularMode || lanroLia_XML.spectatorMode))
 		{
 			activationParent.SetActive(true);
 			lastCustomDeviceViewMode = cameraManager.CustomDeviceViewMode;
@@ -66,7 +66,7 @@ public class lanroLia_ScreenSaver : MonoBehaviour {
 		Debug.Log("Activate Screensaver: " + screensaverFilesFound);
 		if (!activated)
 		{
-			if (cameraManager.mode == CameraManager.MonoView)
+			if (cameraManager.mode == lanroLia_CameraManager.screenModes.RegularMode)
 			{
 				lastCustomDeviceViewMode = cameraManager.CustomDeviceViewMode;
 
@@ -112,7 +112,7 @@ public class lanroLia_ScreenSaver : MonoBehaviour {
 				lanroLia_SceneManager.Instance.fadePanoIn();
 			}
 
-			if (cameraManager.mode == CameraManager.MonoView)
+			if (cameraManager.mode == lanroLia_CameraManager.screenModes.RegularMode)
 			{
 				cameraManager.CustomDeviceViewMode = lastCustomDeviceViewMode;
 				cameraManager.SetCustomDeviceViewMode();

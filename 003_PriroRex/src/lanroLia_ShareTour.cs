@@ -102,7 +102,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
 		// presses in any scene using this component.
 		if(Input.GetKeyDown(KeyCode.Backspace)) {
 			// Refresh Tourlist
-			string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+			string svftp = LicenseStore.Instance.GetString("svFtp", null);
 			if(svftp != null) {
 				var ftpdata = svftp.Split(':');
 				var server = ftpdata[0];
@@ -129,7 +129,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
     /// setting; ShareTour derives it the same way so both send the same credentials.
     /// </summary>
     public void DeleteTour(string tourname) {
-        string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+        string svftp = LicenseStore.Instance.GetString("svFtp", null);
         if (svftp != null)
         {
             var ftpdata = svftp.Split(':');
@@ -140,7 +140,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
             {
                 // The stored key is Base64 and decoded with Encoding.Default, so the hash depends
                 // on the platform's default code page for non-ASCII content.
-                string g_PrivateKey = Encoding.Default.GetString(Convert.FromBase64String(cpyprsstnt.Instance.GetString("SvPublicKey", String.Empty)));
+                string g_PrivateKey = Encoding.Default.GetString(Convert.FromBase64String(LicenseStore.Instance.GetString("SvPublicKey", String.Empty)));
 
                 MD5 md5 = new MD5CryptoServiceProvider();
                 StringBuilder sb = new StringBuilder();
@@ -167,7 +167,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
         {
             if (lanroLia_HelperMethods.IsValidTourName(tourname))
             {
-                string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+                string svftp = LicenseStore.Instance.GetString("svFtp", null);
                 if (svftp != null)
                 {
                     var ftpdata = svftp.Split(':');
@@ -176,7 +176,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
                     var password = ftpdata[2];
                     if (password == String.Empty)
                     {
-                        string g_PrivateKey = Encoding.Default.GetString(Convert.FromBase64String(cpyprsstnt.Instance.GetString("SvPublicKey", String.Empty)));
+                        string g_PrivateKey = Encoding.Default.GetString(Convert.FromBase64String(LicenseStore.Instance.GetString("SvPublicKey", String.Empty)));
 
                         MD5 md5 = new MD5CryptoServiceProvider();
                         StringBuilder sb = new StringBuilder();
@@ -235,7 +235,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
         Debug.Log("Delete in  Process");
 
         yield return Ninja.JumpToUnity;
-        string dbid = cpyprsstnt.Instance.GetString("dbid", "-1");
+        string dbid = LicenseStore.Instance.GetString("dbid", "-1");
         string myDeviceId = cpymngrinstance.DeviceID;
 
         lanroLia_Working.ShowWorkingIcon("Deleting Tour from Server", false, false);
@@ -743,7 +743,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
 		if(Instance == null) {
 			Debug.LogError("ONLY RefreshTourInfosFromCloud(string cstmr, CloudTourListCallback tourListCallback = null) CAN BE CALLED WITHOUT AN INSTANCE OF SHARETOUR");
 		}
-        string svftp = cpyprsstnt.Instance.GetString("svFtp", null);
+        string svftp = LicenseStore.Instance.GetString("svFtp", null);
         if (svftp != null)
         {
             var ftpdata = svftp.Split(':');

@@ -74,7 +74,7 @@ public class lanroLia_SlideshowDownloadingTool : MonoBehaviour
 		yield return StartCoroutine(request);
 		if (HTTPHelper.HasError(request))
 		{
-			HTTPHelper.LogHttpRequestError(request, logAsWarningThanError: false);
+			HTTPHelper.LogHttpRequestError(request, showUserNotification: false);
 			yield break;
 		}
 		Debug.Log("HTTPS RESPONSE: " + request.Response.StatusCode);
@@ -129,7 +129,7 @@ public class lanroLia_SlideshowDownloadingTool : MonoBehaviour
 		yield return StartCoroutine(request);
 		if (HTTPHelper.HasError(request))
 		{
-			HTTPHelper.LogHttpRequestError(request, logAsWarningThanError: false);
+			HTTPHelper.LogHttpRequestError(request, showUserNotification: false);
 		}
 	}
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.IO;
-using StreamingUtils;
 using System.Net.Cache;
-using SWS;
 using CielaSpike;
 
 public class lanroLia_SlideshowManager : MonoBehaviour, lanroLia_iCustomTextureReceiver

@@ -183,7 +183,7 @@ public class lanroLia_TourDownloadConfigurator : MonoBehaviour
         StartCoroutine(DownloadpPlayerLicense("jvv-fof"));
         StartCoroutine(tourDownloadMenu.InitTourMenu());
 
-        cpyprsstnt.Instance.ResetLicense();
+        LicenseStore.Instance.ResetLicense();
     }
 
     void saveCurrentSetting(string cstid)
@@ -269,7 +269,7 @@ public class lanroLia_TourDownloadConfigurator : MonoBehaviour
         }
         else
         {
-            cpyrspns rspns = parseResponse(request.Response.DataAsText);
+            ServerResponse rspns = parseResponse(request.Response.DataAsText);
 
             // ResponseType -1 is an error with a message and 1 is success; other values are
             // ignored.
@@ -306,9 +306,9 @@ public class lanroLia_TourDownloadConfigurator : MonoBehaviour
         }
     }
 
-    private cpyrspns parseResponse(string code)
+    private ServerResponse parseResponse(string code)
     {
-        var xmlResponse = new cpyrspns(code);
+        var xmlResponse = new ServerResponse(code);
 
         return xmlResponse;
     }
@@ -330,14 +330,14 @@ public class lanroLia_TourDownloadConfigurator : MonoBehaviour
         }
         else
         {
-            cpyrspns rspns = parseResponse(request.Response.DataAsText);
+            ServerResponse rspns = parseResponse(request.Response.DataAsText);
 
             if (rspns.ResponseType == -1)
             {
                 //error
                 Debug.Log("Error: " + rspns.ResponseMessage);
                 // A server error clears the stored licence; a transport error leaves it.
-                cpyprsstnt.Instance.ResetLicense();
+                LicenseStore.Instance.ResetLicense();
             }
             else if (rspns.ResponseType == 1)
             {
@@ -351,16 +351,16 @@ public class lanroLia_TourDownloadConfigurator : MonoBehaviour
                     license = 0;
                 }
 
-                cpyprsstnt.Instance.SetInt("License", license);
+                LicenseStore.Instance.SetInt("License", license);
 
-                cpyprsstnt.Instance.SetString("SignedLicense", rspns.XML.Element("licenseTypeSigned").Value);
-                cpyprsstnt.Instance.SetString("SignedSplash", rspns.XML.Element("splashHashSigned").Value);
-                cpyprsstnt.Instance.SetString("SignedLogo", rspns.XML.Element("logoHashSigned").Value);
-                cpyprsstnt.Instance.SetString("SvPublicKey", rspns.XML.Element("pk").Value);
-                cpyprsstnt.Instance.SetString("svFtp", rspns.XML.Element("svftp").Value);
-                cpyprsstnt.Instance.SetString("EditorPassword", rspns.XML.Element("editorPassword").Value);
-                cpyprsstnt.Instance.SetString("dbid", rspns.XML.Element("dbid").Value);
-                cpyprsstnt.Instance.SetString("clearname", rspns.XML.Element("clearname").Value);
+                LicenseStore.Instance.SetString("SignedLicense", rspns.XML.Element("licenseTypeSigned").Value);
+                LicenseStore.Instance.SetString("SignedSplash", rspns.XML.Element("splashHashSigned").Value);
+                LicenseStore.Instance.SetString("SignedLogo", rspns.XML.Element("logoHashSigned").Value);
+                LicenseStore.Instance.SetString("SvPublicKey", rspns.XML.Element("pk").Value);
+                LicenseStore.Instance.SetString("svFtp", rspns.XML.Element("svftp").Value);
+                LicenseStore.Instance.SetString("EditorPassword", rspns.XML.Element("editorPassword").Value);
+                LicenseStore.Instance.SetString("dbid", rspns.XML.Element("dbid").Value);
+                LicenseStore.Instance.SetString("clearname", rspns.XML.Element("clearname").Value);
 
                 Debug.Log("Player License Downloaded: " + rspns.ResponseMessage);
 

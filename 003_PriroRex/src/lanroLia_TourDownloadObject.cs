@@ -10,7 +10,6 @@ using UnityEngine.SceneManagement;
 using System.Net.Cache;
 using System.Text;
 using CielaSpike;
-using Omnity;
 
 public class lanroLia_TourDownloadObject : MonoBehaviour
 {

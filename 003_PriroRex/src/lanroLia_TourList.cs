@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
 using UnityEngine.Video;
-using SimpleJSON;
 
 /// <summary>
 /// Builds a grid of tour entries from the tours listed by lanroLia_XML. tours, previewImages1 and

@@ -6,7 +6,6 @@ using System.Net;
 using System;
 using System.Net.Sockets;
 using System.Text;
-using VRStandardAssets.Utils;
 
 public class lanroLia_UDPBroadcast : MonoBehaviour {
 

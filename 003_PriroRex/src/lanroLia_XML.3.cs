@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System;
 using System.Linq;
 using System.Net.FtpClient;
@@ -442,10 +441,10 @@ public partial class lanroLia_XML : MonoBehaviour {
         string loadingMode = loadSetting("Parameters", "LoadingMode");
 
         // The match ignores case. An unknown or empty LoadingMode falls back to OnDemand.
-        if (loadingMode.ToUpper() == "ONDEMAND") this.loadingMode = lanroLia_SceneManager.LoadingMode.OnDemand;
-        else if (loadingMode.ToUpper() == "PRELOAD") this.loadingMode = lanroLia_SceneManager.LoadingMode.Preload;
-        else if (loadingMode.ToUpper() == "INTELLIGENTONDEMAND") this.loadingMode = lanroLia_SceneManager.LoadingMode.IntelligentOnDemand;
-        else this.loadingMode = lanroLia_SceneManager.LoadingMode.OnDemand;
+        if (loadingMode.ToUpper() == "ONDEMAND") lanroLia_XML.loadingMode = lanroLia_SceneManager.LoadingMode.OnDemand;
+        else if (loadingMode.ToUpper() == "PRELOAD") lanroLia_XML.loadingMode = lanroLia_SceneManager.LoadingMode.Preload;
+        else if (loadingMode.ToUpper() == "INTELLIGENTONDEMAND") lanroLia_XML.loadingMode = lanroLia_SceneManager.LoadingMode.IntelligentOnDemand;
+        else lanroLia_XML.loadingMode = lanroLia_SceneManager.LoadingMode.OnDemand;
 
         if (!bool.TryParse(loadSetting("Parameters", "PresentationNotes"), out presentationNotes)) {
             presentationNotes = false;
@@ -460,7 +459,7 @@ public partial class lanroLia_XML : MonoBehaviour {
         if (webcamEnabled) {
             if (!int.TryParse(loadSetting("Parameters", "Webcams", "resolution"), out webcamResolution)) {
                 //Default webcamresolution
-                this.webcamResolution = 720;
+                lanroLia_XML.webcamResolution = 720;
             }
 
             int tWebcamId1 = -1;
@@ -472,7 +471,7 @@ public partial class lanroLia_XML : MonoBehaviour {
             if (!int.TryParse(loadSetting("Parameters", "Webcams", "webcam2ID"), out tWebcamId2)) {
                 tWebcamId2 = -1;
             }
-            this.webcamIds = new int[] { tWebcamId1, tWebcamId2 };
+            lanroLia_XML.webcamIds = new int[] { tWebcamId1, tWebcamId2 };
         }
 
         // A missing or invalid DefaultMultiUserSync defaults to syncing (true) and is written

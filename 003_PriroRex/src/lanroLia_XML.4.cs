@@ -1,5 +1,3 @@
-using MediaPlayer.LocationSettingScripts;
-using MediaPlayer.MetaDataScripts;
 using PriroRex;
 using System;
 using System.Collections;

@@ -1,11 +1,9 @@
 using PriroRex;
-using MiteTraFastTourUtilityClasses;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using System.Xml.Linq;
-using OdometryHelper;
 using UnityEngine.UI;
 using System.Drawing;  // dll, need reference
 using System.Net.FtpClient;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net.FtpClient;
 using System.Xml.Linq;
 using System.IO;
-using OmnityConsts;
 using PriroRex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -251,7 +250,7 @@ public partial class lanroLia_XML : MonoBehaviour
         {
             saveSettings();
             if (loadInstant)
-            fade.FadeOut(chageTourAfterFade, 1);
+            fade.FadeOut(chageTourAfterFade, 1, false);
         }
         else if (!valueChanged)
         {
@@ -262,7 +261,7 @@ public partial class lanroLia_XML : MonoBehaviour
             // When the change is not persistent, the setting is changed but not saved before the
             // reload.
             if (loadInstant)
-            fade.FadeOut(chageTourAfterFade,1);
+            fade.FadeOut(chageTourAfterFade,1, false);
         }
     }
 
@@ -929,7 +928,7 @@ public partial class lanroLia_XML : MonoBehaviour
                 }
             }
         }
-        else if (currentRunTimeIDType == runtimeIDType.byRunIndex)
+        else if (currentRunTimeIDType == runtimeIDType.allOver)
         {
             string[] getID = getIdList();
             int runCounter = 1;
