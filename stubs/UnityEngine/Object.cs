@@ -180,6 +180,7 @@ namespace UnityEngine
                 {
                     object v = f.GetValue(source);
                     if (v is Array && !(v is Object)) v = ((Array)v).Clone();
+                    else if (v is Events.UnityEventBase) v = ((Events.UnityEventBase)v).CopyForClone();
                     else if (v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
                         v = Activator.CreateInstance(v.GetType(), v);
                     f.SetValue(target, v);
@@ -195,6 +196,7 @@ namespace UnityEngine
                     object v = f.GetValue(c);
                     object mapped;
                     if (v != null && map.TryGetValue(v, out mapped)) f.SetValue(c, mapped);
+                    else if (v is Events.UnityEventBase) ((Events.UnityEventBase)v).Remap(map);
                     else if (v is Object[])
                     {
                         var arr = (Object[])v;
@@ -309,9 +311,31 @@ namespace UnityEngine
             }
             c.gameObjectValue = this;
             c.name = name;
+            Events.UnityEventBase.FillSerializedEvents(c);
+            if (c is Transform && transformValue != null) { UseTransform((Transform)c); return c; }
             components.Add(c);
             if (live && c is MonoBehaviour) EngineHost.OnAdded((MonoBehaviour)c);
             return c;
+        }
+
+        // A Transform subtype added later (RectTransform) replaces the Transform in its place in the
+        // hierarchy, keeping its local values and children.
+        private void UseTransform(Transform t)
+        {
+            Transform old = transformValue;
+            t.CopyLocalFrom(old);
+            foreach (Transform child in old.Children.ToArray()) child.SetParent(t, false);
+            Transform p = old.parent;
+            if (p != null)
+            {
+                int index = old.GetSiblingIndex();
+                t.SetParent(p, false);
+                p.Children.Remove(old);
+                t.SetSiblingIndex(index);
+            }
+            components[components.IndexOf(old)] = t;
+            transformValue = t;
+            old.destroyed = true;
         }
 
         internal static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
@@ -331,6 +355,7 @@ namespace UnityEngine
                 {
                     cc = (Component)Activator.CreateInstance(c.GetType(), true);
                     ((Transform)cc).CopyLocalFrom((Transform)c);
+                    if (cc is RectTransform) ((RectTransform)cc).CopyRectFrom((RectTransform)c);
                     copy.transformValue = (Transform)cc;
                 }
                 else
