@@ -217,6 +217,7 @@ namespace UnityEngine
         public float mipMapBias { get; set; }
         public Vector2 texelSize { get { return new Vector2(1f / Math.Max(1, width), 1f / Math.Max(1, height)); } }
         public IntPtr GetNativeTexturePtr() { return new IntPtr(GetInstanceID()); }
+        public int GetNativeTextureID() { return GetInstanceID(); }
     }
 
     public class Texture2D : Texture
