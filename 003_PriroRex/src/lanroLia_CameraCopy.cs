@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.PostProcessing;
 
 /// <summary>
 /// Copies camera settings from source to target once, or every Update, FixedUpdate or LateUpdate.
