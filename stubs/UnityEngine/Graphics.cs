@@ -216,7 +216,20 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
         public float mipMapBias { get; set; }
         public Vector2 texelSize { get { return new Vector2(1f / Math.Max(1, width), 1f / Math.Max(1, height)); } }
-        public IntPtr GetNativeTexturePtr() { return new IntPtr(GetInstanceID()); }
+        public IntPtr GetNativeTexturePtr() { lock (nativeTextures) nativeTextures[GetInstanceID()] = new WeakReference(this); return new IntPtr(GetInstanceID()); }
+
+        /// <summary>Textures whose native pointer was handed out, for the native plugin stand-ins.</summary>
+        private static readonly Dictionary<int, WeakReference> nativeTextures = new Dictionary<int, WeakReference>();
+
+        /// <summary>The texture behind a pointer from GetNativeTexturePtr, or null once destroyed.</summary>
+        internal static Texture FromNativeTexturePtr(IntPtr ptr)
+        {
+            WeakReference r;
+            lock (nativeTextures)
+                if (!nativeTextures.TryGetValue(ptr.ToInt32(), out r)) return null;
+            var t = r.Target as Texture;
+            return t != null ? t : null;
+        }
     }
 
     public class Texture2D : Texture
