@@ -329,6 +329,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.BeginFrame(frameStep);
+            MainThread.RunPending();
             if (pendingScene != null)
             {
                 string scene = pendingScene;
