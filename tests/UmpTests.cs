@@ -131,6 +131,8 @@ namespace Tests
                 Assert.Contains(a, args);
 
             // The lookup reads libVLC's first audio output module and its devices; nothing matches this.
+            // The program's Debug logs only in debug mode.
+            lanroLia_XML.debugOutput = true;
             var logs = new List<string>();
             Application.LogCallback log = (message, stack, type) => logs.Add(message);
             Application.logMessageReceived += log;
@@ -141,6 +143,7 @@ namespace Tests
             finally
             {
                 Application.logMessageReceived -= log;
+                lanroLia_XML.debugOutput = false;
             }
             Assert.Contains(logs, l => l.StartsWith("GetAudioOutputDevice: Can't"));
             Assert.DoesNotContain(defined.GetArgs(), a => a.Contains("audio-device"));

@@ -26,7 +26,7 @@ public class TextSize
         int fontSize = textMesh.fontSize > 0 ? textMesh.fontSize : 13;
         using (Bitmap bitmap = new Bitmap(1, 1))
         using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
-        using (Font font = new Font(FontFamily.GenericSansSerif, fontSize, GraphicsUnit.Pixel))
+        using (System.Drawing.Font font = new System.Drawing.Font(FontFamily.GenericSansSerif, fontSize, GraphicsUnit.Pixel))
         {
             float pixels = graphics.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic).Width;
             return pixels * textMesh.characterSize * 0.1f;

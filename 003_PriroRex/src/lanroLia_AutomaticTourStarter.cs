@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Debug = UnityEngine.Debug;
 using System;
 using TMPro;
 using UnityEngine.EventSystems;

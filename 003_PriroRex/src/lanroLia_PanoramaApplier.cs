@@ -147,7 +147,7 @@ public class lanroLia_PanoramaApplier : MonoBehaviour {
 		}
 
 
-		if (type == MaterialType.panoramaLR) {
+		if (type == MaterialType.panoramaMono) {
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.mono, true, false, false, false, false);
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.left, true, false, false, false, false);
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.right, true, false, false, false, true);
@@ -276,7 +276,7 @@ public class lanroLia_PanoramaApplier : MonoBehaviour {
 			pMovie.Stop ();
 		}
 
-		if (type == MaterialType.panoramaLR) {
+		if (type == MaterialType.panoramaMono) {
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.mono, true, false, false, false, false);
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.left, true, false, false, false, false);
 			cameraManager.handleCameraLayers (lanroLia_CameraManager.lanroLia_CameraType.right, true, false, false, false, true);

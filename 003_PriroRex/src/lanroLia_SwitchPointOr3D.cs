@@ -23,7 +23,7 @@ public class lanroLia_SwitchPointOr3D : MonoBehaviour
 		}
 		if (currentIndex == 0)
 		{
-			industrialCADEffect.activateEffects(value: false);
+			industrialCADEffect.activateEffects(enable: false);
 			pointCloud.SetActive(value: true);
 			model3D.SetActive(value: false);
 		}
@@ -35,7 +35,7 @@ public class lanroLia_SwitchPointOr3D : MonoBehaviour
 		}
 		else if (currentIndex == 2)
 		{
-			industrialCADEffect.activateEffects(value: true);
+			industrialCADEffect.activateEffects(enable: true);
 			pointCloud.SetActive(value: false);
 			model3D.SetActive(value: true);
 		}
@@ -46,7 +46,7 @@ public class lanroLia_SwitchPointOr3D : MonoBehaviour
 		// This throws below if no effects object exists in the scene. The setup matches state 0,
 		// the default index.
 		industrialCADEffect = UnityEngine.Object.FindObjectOfType<lanroLia_IndustrailCADEffects>();
-		industrialCADEffect.activateEffects(value: false);
+		industrialCADEffect.activateEffects(enable: false);
 		pointCloud.SetActive(value: true);
 		model3D.SetActive(value: false);
 	}

@@ -14,6 +14,11 @@ namespace RenderHeads.Media.AVProVideo
         float GetCurrentTimeMs();
     }
 
+    public interface ITextureProducer
+    {
+        Texture GetTexture();
+    }
+
     public interface IMediaInfo
     {
         float GetDurationMs();
@@ -48,8 +53,10 @@ namespace RenderHeads.Media.AVProVideo
             public Windows.VideoApi videoApi = Windows.VideoApi.MediaFoundation;
         }
 
-        private class Player : IMediaControl, IMediaInfo
+        private class Player : IMediaControl, IMediaInfo, ITextureProducer
         {
+            // Nothing is decoded, so there is never a frame.
+            public Texture GetTexture() { return null; }
             public readonly VideoClock clock = new VideoClock();
 
             public bool IsPlaying() { return clock.IsPlaying; }
@@ -70,6 +77,7 @@ namespace RenderHeads.Media.AVProVideo
         /// <summary>The open video's control; null until a video is opened.</summary>
         public IMediaControl Control { get { return player; } }
         public IMediaInfo Info { get { return player; } }
+        public ITextureProducer TextureProducer { get { return player; } }
 
         public PlatformOptions GetCurrentPlatformOptions() { return _optionsWindows; }
 

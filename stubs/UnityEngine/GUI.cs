@@ -35,6 +35,7 @@ namespace UnityEngine
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
         public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
         public void Use() { }
+        public EventType GetTypeForControl(int controlID) { return type; }
     }
 
     public class GUIContent
@@ -86,6 +87,13 @@ namespace UnityEngine
 
         public GUIStyle() { }
         public GUIStyle(GUIStyle other) { fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment; wordWrap = other.wordWrap; }
+
+        public static implicit operator GUIStyle(string styleName) { return new GUIStyle(); }
+
+        public float CalcHeight(GUIContent content, float width)
+        {
+            return CalcSize(content).y;
+        }
 
         public Vector2 CalcSize(GUIContent content)
         {
@@ -165,6 +173,7 @@ namespace UnityEngine
         public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return selected; }
+        public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount, GUIStyle style) { return selected; }
         public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
         public static void DragWindow() { }
         public static void DragWindow(Rect position) { }

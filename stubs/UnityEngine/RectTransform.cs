@@ -138,5 +138,6 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
     }
 }

@@ -109,6 +109,14 @@ namespace UnityEngine
 
         public int size { get { return bytes.Length; } }
 
+        public AudioClip GetAudioClip() { return GetAudioClip(true); }
+        public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
+
+        public AudioClip GetAudioClip(bool threeD, bool stream)
+        {
+            return AudioClip.FromFileData(System.IO.Path.GetFileNameWithoutExtension(url.Split('?')[0]), bytes, AudioClip.TypeFromPath(url));
+        }
+
         public string text
         {
             get

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 using Graphics = UnityEngine.Graphics;
 using Projector = TorleVia.TalsanoSDMNamespace.SDMPROJECTOR;
 
