@@ -23,7 +23,8 @@ namespace Player
         {
             root = Path.GetFullPath(root);
             Directory.CreateDirectory(root);
-            Application.dataPath = Path.Combine(root, "Player_Data");
+            Application.productName = "VR-Suite";
+            Application.dataPath = Path.Combine(root, "VR-Suite_Data");
             Application.streamingAssetsPath = Path.Combine(Application.dataPath, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(root, "persistent");
             Application.temporaryCachePath = Path.Combine(root, "temp");
@@ -54,7 +55,17 @@ namespace Player
                         if (pending.Count == 0) break;
                         line = pending.Dequeue();
                     }
-                    if (!Execute(line)) break;
+                    bool next;
+                    try
+                    {
+                        next = Execute(line);
+                    }
+                    catch (Exception e)
+                    {
+                        UnityEngine.Debug.LogError("Input command failed: " + line + ": " + e.Message);
+                        next = true;
+                    }
+                    if (!next) break;
                 }
             if (EngineHost.quitRequested) return false;
             EngineHost.RunFrame();
@@ -78,15 +89,43 @@ namespace Player
                 case "quit":
                     Application.Quit();
                     return false;
+                case "click":
+                    Click(Find(parts[1]));
+                    return false;
+                case "look":
+                    Physics.lookTarget = parts[1] == "none" ? null : Find(parts[1]);
+                    return true;
+                case "text":
+                    var field = Find(parts[1]).GetComponent<UnityEngine.UI.InputField>();
+                    field.text = parts.Length > 2 ? parts[2] : "";
+                    field.onEndEdit.Invoke(field.text);
+                    return false;
                 default:
                     UnityEngine.Debug.LogError("Unknown input command: " + line);
                     return true;
             }
         }
 
+        private static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+                throw new ArgumentException("No active object at " + path);
+            return go;
+        }
+
+        /// <summary>A click on the object: its Button, or whatever pointer-click handler it has.</summary>
+        private static void Click(GameObject go)
+        {
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            if (!UnityEngine.EventSystems.ExecuteEvents.Execute(go, data, UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler))
+                UnityEngine.Debug.LogError("Nothing to click at " + go.name);
+        }
+
         /// <summary>Loads the first scene, as the engine does at start.</summary>
         public void Boot()
         {
+            Scenes.Register();
             if (EngineHost.sceneNames.Count > 0) EngineHost.LoadSceneNow(EngineHost.sceneNames[0]);
         }
     }

@@ -11,8 +11,9 @@ using System.Text;
 using System.Security.Cryptography;
 
 public class lanroLia_ShareTour : MonoBehaviour {
-	public static readonly string TOUR_SERVER_API = "https://www.tourcloud.example/api/";
-	public static readonly string TOUR_SERVER_HTTP = "https://www.tourcloud.example";
+	// The environment variables TOUR_SERVER_API and TOUR_SERVER_HTTP point the program at another server.
+	public static readonly string TOUR_SERVER_API = System.Environment.GetEnvironmentVariable("TOUR_SERVER_API") ?? "https://www.tourcloud.example/api/";
+	public static readonly string TOUR_SERVER_HTTP = System.Environment.GetEnvironmentVariable("TOUR_SERVER_HTTP") ?? "https://www.tourcloud.example";
 	private static string[] changedFiles = new string[]{};
 
     private lanroLia_ShareViaUSB shareViaUSB;
