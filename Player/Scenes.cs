@@ -54,6 +54,7 @@ namespace Player
             var launcherXml = b.Add<lanroLia_LauncherXML>(startUpObject, x => x.enabled = false);
             var tourStarter = b.Add<lanroLia_AutomaticTourStarter>(startUpObject, t => t.launcherXML = launcherXml);
             b.Add<lanroLia_StartParameters>(b.Make("StartParameters"));
+            b.Add<lanroLia_InternetConnectionCheck>(b.Make("InternetConnectionCheck"));
 
             var canvas = b.Make("Canvas");
             var checkPanel = b.Make("ConnectionCheckPanel", canvas);
@@ -82,6 +83,25 @@ namespace Player
                 s.proxySettings = proxySettings;
             });
             proxySettings.startUp = startUp;
+            Fader(b, canvas);
+        }
+
+        /// <summary>The fade overlay that DK_GearVRFade.FadeOut and FadeIn drive between scenes.</summary>
+        internal static void Fader(SceneBuilder b, GameObject canvas)
+        {
+            var fade = b.Make("GearVRFade");
+            var pane = b.Make("FadePane", fade);
+            b.Add<MeshRenderer>(pane).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
+            var text = b.Add<TextMesh>(b.Make("FadeText", fade));
+            var message = Label(b, "FadeMessage", canvas);
+            b.Add<DK_GearVRFade>(fade, f =>
+            {
+                f.fadeObject = pane;
+                f.textMesh = text;
+                f.images = new Image[0];
+                f.texts = new Text[0];
+                f.message = message;
+            });
         }
     }
 }

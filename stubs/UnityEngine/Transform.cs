@@ -53,6 +53,11 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentValue) return;
+            if (p != null && p.IsChildOf(this))
+            {
+                Debug.LogError("Cannot make " + name + " a child of its own descendant " + p.name + ".\n" + StackTraceUtility.ExtractStackTrace());
+                return;
+            }
             bool wasActive = gameObject != null && gameObject.activeInHierarchy;
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
