@@ -39,15 +39,18 @@ namespace TorleVia.OmnitySDMNamespace
 
         }
 
+        /// <summary>The Scalable Display (DEI) folder: SCALABLE_DISPLAY_DEI names it on this machine.</summary>
+        static string DEI { get { return Environment.GetEnvironmentVariable("SCALABLE_DISPLAY_DEI") ?? @"C:\Program Files\Scalable Display\DEI"; } }
+
         /// <summary>
         /// If this file exists, the code switches to multi-screen mode, with one sub-folder per
         /// named system.
         /// </summary>
-        const string MultipleScreensDefinitionFile = @"C:\Program Files\Scalable Display\DEI\SystemData\systems.xml";
-        const string MultipleScreensDefinitionParentFolder = @"C:\Program Files\Scalable Display\DEI\SystemData";
+        static string MultipleScreensDefinitionFile { get { return DEI + @"\SystemData\systems.xml"; } }
+        static string MultipleScreensDefinitionParentFolder { get { return DEI + @"\SystemData"; } }
 
-        public const string directory = @"C:\Program Files\Scalable Display\DEI\LocalCalibration\";
-        public const string maskDirectory = @"C:\Program Files\Scalable Display\DEI\SystemData\DefaultSystem\Config\";
+        public static string directory { get { return DEI + @"\LocalCalibration\"; } }
+        public static string maskDirectory { get { return DEI + @"\SystemData\DefaultSystem\Config\"; } }
 
         public static List<Texture2D> masks = new List<Texture2D>();
 
