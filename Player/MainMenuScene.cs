@@ -84,7 +84,7 @@ namespace Player
                 c.vrCrosshairParent = hud.transform;
             });
             b.Add<LANROLIA_LoadOnElementHover>(crosshair.gameObject, h => h.ring = crosshair.GetComponent<Image>() ?? b.Add<Image>(b.Make("Ring", crosshair.gameObject)));
-            b.AddWired<lanroLia_HotspotExecuter>(b.Make("HotspotExecuter", hud), h =>
+            b.AddWired<lanroLia_HotspotExecuter>(player, h =>
             {
                 h.crosshair = crosshair.transform;
                 h.noculusCrosshair = crosshair.transform;
@@ -102,12 +102,47 @@ namespace Player
             // The panels that fade in front of the viewer, each with its customizer.
             var locationMenu = b.Make("lanroLia_LocationMenu46", app);
             var menuManager = b.AddWired<lanroLia_MenuManager>(locationMenu);
+            menuManager.markerControl = b.AddWired<lanroLia_MarkerControl>(b.Make("Marker", locationMenu), m => m.menuMan = menuManager);
+            var marker = b.Make("CurrentLocationMarker", locationMenu);
+            b.Add<Image>(marker);
+            menuManager.currentLocationMarker = b.AddWired<lanroLia_CurrentLocationMarker>(marker);
             b.AddWired<lanroLia_PanelControlLocationMenuCustomizer>(locationMenu, c => c.menuManager = menuManager);
             var locationPanel = b.AddWired<lanroLia_PanelControl>(locationMenu, p => p.menuManager = menuManager);
             menuManager.panelControlOfLocationMenu = locationPanel;
             var infoPane = b.Make("InfoPane", app);
             b.AddWired<lanroLia_PanelControlMainMenuCustomizer>(infoPane);
             var infoPanel = b.AddWired<lanroLia_PanelControl>(infoPane);
+
+            b.AddWired<lanroLia_UseSceneLightingSettings>(panorama);
+            b.AddWired<lanroLia_loadAssetbundleR3DScene>(panorama);
+            var loaders = b.Make("ObjectLoader", app);
+            b.Add<lanroLia_TriLibLoader>(loaders);
+            b.Add<lanroLia_ObjectScaler>(loaders);
+            b.Add<lanroLia_ObjectLoaderManager>(loaders, m => m.customShaders = new[] { Shader.Find("Standard"), Shader.Find("Lanrolia/Ambient"), Shader.Find("Lanrolia/Specular") });
+
+            // Licence, splash, logic and the editor.
+            var licence = b.Make("cpymngr", app);
+            b.AddWired<PanoramaLicenseGate>(licence);
+            var copyright = b.Make("CopyrightPanel", licence);
+            b.AddWired<LicenseUi>(copyright);
+            b.AddWired<lanroLia_PanelContolCopyrightCustomizer>(copyright, c => c.ccpyuiInstance = copyright.GetComponent<LicenseUi>());
+            copyright.GetComponent<LicenseUi>().panelcontrol = b.AddWired<lanroLia_PanelControl>(copyright);
+            b.AddWired<cpymngr>(licence);
+            var splash = b.Make("Splashbox", app);
+            b.AddWired<lanroLia_Splashbox>(splash, x => x.panelCrtl = b.AddWired<lanroLia_PanelControl>(splash));
+            var slideshow = b.Make("SlideshowPanel", app);
+            var slideManager = b.AddWired<lanroLia_SlideshowManager>(b.Make("SlideshowManager", slideshow));
+            b.AddWired<lanroLia_PanelControlSlideshowCustomizer>(slideshow, c =>
+            {
+                c.SlideManager = slideManager;
+                c.player = panorama.GetComponent<lanroLia_MovieManager>();
+            });
+            var slideshowPanel = b.AddWired<lanroLia_PanelControl>(slideshow);
+            b.AddWired<lanroLia_GlobalCustomEventScript>(b.Make("GlobalCustomEvents", app), g => g.panelControlOfSlideshow = slideshowPanel);
+            b.AddWired<lanroLia_Notification>(b.Make("Notification", hud));
+            b.AddWired<lanroLia_UniversalUserRequest>(b.Make("UniversalUserRequest", hud));
+            b.AddWired<lanroLia_ToolTip>(b.Make("ToolTip", hud));
+            b.AddWired<LANROLIA_Editor>(b.Make("Editor", app));
 
             b.AddWired<lanroLia_SceneManager>(panorama, m =>
             {

@@ -70,9 +70,7 @@ namespace Player
                 return Array.CreateInstance(type.GetElementType(), 0);
             if (type == typeof(GameObject))
                 return Make(name, parent);
-            if (type == typeof(Transform))
-                return Make(name, parent).transform;
-            if (type == typeof(RectTransform))
+            if (type == typeof(Transform) || type == typeof(RectTransform))
                 return Make(name, parent).AddComponent<RectTransform>();
             if (type == typeof(Material))
                 return new Material(Shader.Find("Unlit/Texture")) { name = name };
@@ -109,8 +107,7 @@ namespace Player
         /// <summary>Activates what the scene holds active, parents first.</summary>
         public void Finish()
         {
-            foreach (var pair in made)
-                pair.Key.SetActive(pair.Value);
+            EngineHost.ActivateScene(made);
         }
     }
 }

@@ -49,6 +49,29 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { gameObjects.Add(go); }
 
+        private static bool loadingScene;
+
+        /// <summary>
+        /// Activates a loaded scene's objects as the engine does: all of them are active first, so
+        /// that Awake and OnEnable, called next object by object, find every object of the scene.
+        /// </summary>
+        public static void ActivateScene(IList<KeyValuePair<GameObject, bool>> objects)
+        {
+            loadingScene = true;
+            try
+            {
+                foreach (var pair in objects) pair.Key.SetActive(pair.Value);
+            }
+            finally
+            {
+                loadingScene = false;
+            }
+            foreach (var pair in objects)
+                if (pair.Key.IsAlive && pair.Key.activeInHierarchy)
+                    foreach (var c in pair.Key.components.ToArray())
+                        if (c is MonoBehaviour) OnBecameActive((MonoBehaviour)c);
+        }
+
         internal static IEnumerable<GameObject> AllGameObjects()
         {
             return gameObjects.Where(g => g.IsAlive).ToArray();
@@ -70,7 +93,7 @@ namespace UnityEngine
         internal static void OnBecameActive(MonoBehaviour mb)
         {
             Track(mb);
-            if (!mb.IsAlive) return;
+            if (!mb.IsAlive || loadingScene) return;
             if (!mb.awoken)
             {
                 mb.awoken = true;
