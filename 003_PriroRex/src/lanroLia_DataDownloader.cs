@@ -11,6 +11,8 @@ using UnityEngine;
 /// This class handles the download of the default data package & settings xml.
 /// </summary>
 public class lanroLia_DataDownloader : MonoBehaviour {
+	// The environment variable DATA_DOWNLOAD_HOST ("host" or "host:port") points the download at another server.
+	static readonly string[] dataHost = (Environment.GetEnvironmentVariable("DATA_DOWNLOAD_HOST") ?? "www.mitetra.de").Split(':');
 	private WWW downloadTour;
 	private WWW downloadSettings;
 
@@ -39,7 +41,7 @@ public class lanroLia_DataDownloader : MonoBehaviour {
 			this.Status = ("Initialize Download of Default Tour.");
 			if (ForceDownload || !File.Exists(lanroLia_SceneManager.DataFilePath + "/data.zip")) {
 
-				StartCoroutine(this.StartDownload("www.mitetra.de", "/Tours/data.zip", lanroLia_SceneManager.DataFilePath + "/data.zip", HandleTourZip, kiloBytesPerFrame));
+				StartCoroutine(this.StartDownload(dataHost[0], "/Tours/data.zip", lanroLia_SceneManager.DataFilePath + "/data.zip", HandleTourZip, kiloBytesPerFrame));
 			}
 			else {
 				this.HandleTourZip();
@@ -55,7 +57,7 @@ public class lanroLia_DataDownloader : MonoBehaviour {
 	private void CheckSettingsXMLDownload() {
 		if (ReinitTrigger || !File.Exists(lanroLia_SceneManager.DataFilePath + "/settings.xml")) {
 			this.Status = "Initialize Download of Default settings.xml";
-			StartCoroutine(this.StartDownload("www.mitetra.de", "/Tours/settings.xml", lanroLia_SceneManager.DataFilePath + "/settings.xml", this.HandleSettingsXml, 4));
+			StartCoroutine(this.StartDownload(dataHost[0], "/Tours/settings.xml", lanroLia_SceneManager.DataFilePath + "/settings.xml", this.HandleSettingsXml, 4));
 		}
 		else {
 			handeldSettings = true;
@@ -110,7 +112,7 @@ public class lanroLia_DataDownloader : MonoBehaviour {
 			Debug.Log(query);
 
 			Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
-			client.Connect(host, 80);
+			client.Connect(host, dataHost.Length > 1 ? int.Parse(dataHost[1]) : 80);
 
 			NetworkStream stream = new NetworkStream(client);
 			Byte[] data = System.Text.Encoding.Default.GetBytes(query);

@@ -83,7 +83,8 @@ public class lanroLia_IssueReporter : MonoBehaviour
 
     IEnumerator PostIssue(string message, string version, string license, string outputlog)
     {
-        using (HTTPRequest request = HTTPHelper.GetDefaultHttpRequest("http://www.reports.example/vrs_error_reporter/app_exception_reporter.php", HTTPMethods.Post))
+        // The environment variable REPORT_SERVER_HTTP points the report at another server.
+        using (HTTPRequest request = HTTPHelper.GetDefaultHttpRequest((Environment.GetEnvironmentVariable("REPORT_SERVER_HTTP") ?? "http://www.reports.example") + "/vrs_error_reporter/app_exception_reporter.php", HTTPMethods.Post))
         {
             request.AddField("error_message", message);
             request.AddField("version", version);

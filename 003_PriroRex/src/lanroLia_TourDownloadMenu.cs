@@ -379,7 +379,7 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
 
             if (language != null && language != String.Empty)
 			{
-                if (tour.Language !=string.Empty && tour.Language.ToUpper().Contains("_" + language))
+                if (tour.Language !=string.Empty && !tour.Language.ToUpper().Contains("_" + language))
                 {
                     continue;
                 }
@@ -630,7 +630,7 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
         {
             Uri res = new Uri(host + "/" + client + "/settings.xml");
             Debug.Log("SETTINGS URI: " + res);
-            var xxx = StartCoroutine(SilentDownloaderText(res.Host, res.LocalPath, lanroLia_SceneManager.DataFilePath + "/settings.xml", UpdateLogo));
+            var xxx = StartCoroutine(SilentDownloaderText(res.Authority, res.LocalPath, lanroLia_SceneManager.DataFilePath + "/settings.xml", UpdateLogo));
         }
         else
         {
@@ -642,7 +642,7 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
     {
         Uri logoRes = new Uri(host + "/" + client + "/logo.png");
         Debug.Log("LOGO URI: " + logoRes);
-        StartCoroutine(SilentDownloaderData(logoRes.Host, logoRes.LocalPath, lanroLia_SceneManager.DataFilePath + "/logo.png",
+        StartCoroutine(SilentDownloaderData(logoRes.Authority, logoRes.LocalPath, lanroLia_SceneManager.DataFilePath + "/logo.png",
          refreshLogo));
 
         CreateDefaultSettingsIfNecessary(true);

@@ -671,7 +671,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
                 if (imageurl != string.Empty)
                 {
                     Uri image_uri = new Uri(imageurl);
-                    StartCoroutine(SilentDownloaderData(image_uri.Host, image_uri.LocalPath, localImage, loadImageAgain));
+                    StartCoroutine(SilentDownloaderData(image_uri.Authority, image_uri.LocalPath, localImage, loadImageAgain));
                 }
             }
             else
@@ -717,7 +717,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
                 {
                     Debug.Log("REDOWNLOAD: " + localImage);
                     File.Delete(localImage);
-                    StartCoroutine(SilentDownloaderData(image_uri.Host, image_uri.LocalPath, localImage, loadImageAgain));
+                    StartCoroutine(SilentDownloaderData(image_uri.Authority, image_uri.LocalPath, localImage, loadImageAgain));
                 }
             }
             else
@@ -1275,7 +1275,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
         yield return Ninja.JumpToUnity; //Springe in den Main, hier auf gar keinen Fall in einem Thread arbeiten -> Wir nutzen bei allen in diesem Beispiel die Main Thread
         // The XML is fetched into memory and written in one step, replacing any older file at that
         // path.
-        yield return StartCoroutine(SilentDownloaderText(file.Host, file.AbsolutePath, pathWithFile, null));
+        yield return StartCoroutine(SilentDownloaderText(file.Authority, file.AbsolutePath, pathWithFile, null));
         if (methofAfterFinish != null)
         {
             methofAfterFinish();

@@ -1,0 +1,287 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Player;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The launcher (job 3) and the update check, issue report and scraped value (job 4), against the tour server stand-in.</summary>
+    [Collection("engine")]
+    public class LauncherTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
+
+        public LauncherTests()
+        {
+            TestEngine.Init();
+            EngineHost.Reset();
+            TourServerStandIn.Clear();
+            TourServerStandIn.Customer("MiteTra");
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            lanroLia_TourDownloadMenu.isDownloading = false;
+            lanroLia_TourDownloadConfigurator.StartedATourOnce = false;
+            lanroLia_XML.debugOutput = false;
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        [Fact]
+        public void TheLauncherDownloadsATourAndStartsIt()
+        {
+            TourServerStandIn.Tour("MiteTra", "Alpha");
+            TourServerStandIn.Tour("MiteTra", "Beta");
+            Boot();
+            Assert.Equal(new[] { "Alpha", "Beta" }, Listed());
+            Send("click Launcher/Menu/TourObject_Alpha/DownloadArea");
+            string tour = Path.Combine(data, "data_Alpha");
+            Assert.True(Run(() => File.Exists(tour + "/tour.version") && !File.Exists(tour + "/DownloadInProgress.lock")), "the tour is installed");
+            Assert.Equal("1", File.ReadAllText(tour + "/tour.version"));
+            Assert.True(File.Exists(tour + "/1_0/1.jpg") && File.Exists(tour + "/media.xml") && !File.Exists(tour + "/data.zip"));
+            Assert.False(lanroLia_ShareTour.DidFileSizesChange(tour));
+
+            // The next start shows Alpha installed; starting it loads the tour player with it.
+            host.Boot();
+            Assert.True(Run(() => Tour("Alpha") != null && Tour("Alpha").IsInstalled));
+            Assert.Empty(EngineHost.exceptions);
+            Send("click Launcher/Menu/TourObject_Alpha/InstalledArea/Start");
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu"), "the tour starts");
+            Assert.Equal("data_Alpha", lanroLia_XML.CUSTOMTOURFOLDER);
+        }
+
+        [Fact]
+        public void TheDefaultDataPackageArrives()
+        {
+            string package = Path.Combine(TestEngine.Root, "package");
+            Directory.CreateDirectory(package);
+            File.WriteAllText(Path.Combine(package, "media.xml"), "<config />");
+            Directory.CreateDirectory(Path.Combine(TourServerStandIn.Folder, "Tours"));
+            ZipUtil.Zip(Path.Combine(TourServerStandIn.Folder, "Tours/data.zip"), package, Path.Combine(package, "media.xml"));
+            Boot(false);
+            Send("click Launcher/DataDownloader/Download");
+            var status = GameObject.Find("Launcher/DataDownloader/Status").GetComponent<Text>();
+            Assert.True(Run(() => status.text == "Done."), "the package arrives");
+            Assert.True(File.Exists(Path.Combine(data, "data/media.xml")));
+            Assert.True(GameObject.Find("Launcher/DataDownloader/Restart").GetComponent<Button>().interactable);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void ATypedCustomerIdShowsThatCustomersTours()
+        {
+            TourServerStandIn.Customer("abc-123");
+            TourServerStandIn.Tour("abc-123", "Harbour");
+            Boot(false);
+            Send("click Launcher/EnterCustomerId", "text Launcher/CustomerIdInput/Panel/CustomerId abc123", "click Launcher/CustomerIdInput/Panel/Ok");
+            Assert.True(Run(() => Tour("Harbour") != null));
+            Assert.Equal("abc-123", PlayerPrefs.GetString("cstmr_id", ""));
+            Assert.Equal(Path.Combine(TestEngine.Root, "abc-123"), lanroLia_SceneManager.DataFilePath);
+
+            Send("click Launcher/EnterCustomerId", "text Launcher/CustomerIdInput/Panel/CustomerId xyz-999", "click Launcher/CustomerIdInput/Panel/Ok");
+            var error = GameObject.Find("Launcher/ErrorText").GetComponent<Text>();
+            Assert.True(Run(() => error.text == "Client ID is not registered."));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void LocalToursAreCreatedDuplicatedAndDeleted()
+        {
+            Boot(false);
+            Send("click Launcher/CreateTour", "wait 40", "text Launcher/InputPanel/Keyboard/InputField Mine", "key Return");
+            Assert.True(Run(() => Directory.Exists(Path.Combine(data, "data_Mine/Input")) && Tour("Mine") != null));
+            Assert.Equal("Create the Presentation \"Mine\"", GameObject.Find("Launcher/Request/Headline").GetComponent<Text>().text);
+            Send("click Launcher/Request/Left", "wait 40");
+
+            Send("click Launcher/Menu/TourObject_Mine/InstalledArea/Duplicate", "wait 40", "key Return");
+            Assert.True(Run(() => Directory.Exists(Path.Combine(data, "data_Mine_2/Input")) && Tour("Mine_2") != null));
+            Send("click Launcher/Request/Center", "wait 40");
+
+            Send("click Launcher/Menu/TourObject_Mine_2/InstalledArea/Delete", "click Launcher/Request/Left");
+            Assert.True(Run(() => !Directory.Exists(Path.Combine(data, "data_Mine_2")) && Listed().SequenceEqual(new[] { "Mine" })));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>After the download the files must match the server's files.xml; an abort removes what came.</summary>
+        [Fact]
+        public void TheDownloadCheckRemovesAFailedOrAbortedTour()
+        {
+            TourServerStandIn.Tour("MiteTra", "Bad");
+            TourServerStandIn.Put("Customers/MiteTra/Bad/files.xml", "\ufeff<data><file path=\"/1_0/1.jpg\" size=\"64\" /><file path=\"/readme.txt\" size=\"999\" /></data>");
+            TourServerStandIn.Tour("MiteTra", "Big", bytes: 400000);
+            Boot();
+            Send("click Launcher/Menu/TourObject_Bad/DownloadArea");
+            var warning = UnityEngine.Object.FindObjectOfType<lanroLia_TourDownloadMenu>().NotEnoughSpaceWarningText;
+            Assert.True(Run(() => warning.text.StartsWith("File validation after download failed") &&
+                !Directory.Exists(Path.Combine(data, "data_Bad")) && !lanroLia_TourDownloadMenu.isDownloading), "the tour is removed");
+            Assert.Contains("/readme.txt", lanroLia_ShareTour.ChangedFiles);
+
+            var big = Tour("Big");
+            var status = big.DownloadingStatus;
+            Send("click Launcher/Menu/TourObject_Big/DownloadArea");
+            Assert.True(Run(() => status.text.EndsWith("%") && status.text != "0%"), "the download runs");
+            // (The input's click can't name an object with a space, as the code names the one downloading.)
+            Click(big.DownloadStatusArea.gameObject);
+            Assert.False(lanroLia_TourDownloadMenu.isDownloading);
+            Assert.False(Directory.Exists(Path.Combine(data, "data_Big")));
+            Assert.True(big.DownloadArea.gameObject.activeInHierarchy, "it can be downloaded again");
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>Six tours a page; a language shows the tours of that language (by their language, or a "___XX" name) and those without one.</summary>
+        [Fact]
+        public void TheListComesInPagesAndTheLanguageFilterKeepsTheChosenLanguage()
+        {
+            foreach (string name in new[] { "Alpha", "Delta___DE", "Eps___EN", "Kappa" })
+                TourServerStandIn.Tour("MiteTra", name);
+            TourServerStandIn.Tour("MiteTra", "Beta", "{\"language\": \"_DE\"}");
+            TourServerStandIn.Tour("MiteTra", "Gamma", "{\"language\": \"_EN\"}");
+            TourServerStandIn.Tour("MiteTra", "Zeta", "{\"language\": \"_DE_EN\"}");
+            Boot();
+            var page = GameObject.Find("Launcher/Page").GetComponent<Text>();
+            Assert.Equal(new[] { "Alpha", "Beta", "Delta", "Eps", "Gamma", "Kappa" }, Listed());
+            Assert.Equal("1/2", page.text);
+            Send("click Launcher/PageRight");
+            Assert.True(Run(() => page.text == "2/2" && Listed().SequenceEqual(new[] { "Zeta" })));
+            Send("click Launcher/PageLeft");
+            Assert.True(Run(() => page.text == "1/2" && Listed().Length == 6));
+
+            Assert.NotNull(GameObject.Find("Launcher/Language"));
+            Send("click Launcher/Language");
+            Assert.NotNull(GameObject.Find("Launcher/LanguageMenu/DE"));
+            Assert.NotNull(GameObject.Find("Launcher/LanguageMenu/EN"));
+            Assert.Null(GameObject.Find("Launcher/LanguageMenu/FR"));
+            Send("click Launcher/LanguageMenu/DE");
+            Assert.True(Run(() => Listed().SequenceEqual(new[] { "Alpha", "Beta", "Delta", "Kappa" })));
+            Assert.Equal("Deutsch", GameObject.Find("Launcher/Language/Label").GetComponent<Text>().text);
+            Assert.Equal("DE", PlayerPrefs.GetString("cstmr_lang", ""));
+            Send("click Launcher/Language", "click Launcher/LanguageMenu/All");
+            Assert.True(Run(() => Listed().Length == 6 && GameObject.Find("Launcher/Language/Label").GetComponent<Text>().text == "All"));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>files.xml against the tour folder: sizes as decimal strings, paths from the folder, the program's own files left out.</summary>
+        [Fact]
+        public void TheFilesXmlComparisonFindsChangedMissingAndNewFiles()
+        {
+            string tour = Path.Combine(TestEngine.Root, "compare");
+            if (Directory.Exists(tour)) Directory.Delete(tour, true);
+            Directory.CreateDirectory(Path.Combine(tour, "1_0"));
+            File.WriteAllText(Path.Combine(tour, "1_0/1.jpg"), "12345");
+            File.WriteAllText(Path.Combine(tour, "readme.txt"), "abc");
+            foreach (string own in new[] { "media.xml", "tour.version", "DownloadInProgress.lock", "data.zip" })
+                File.WriteAllText(Path.Combine(tour, own), "x");
+            Func<string, bool> changed = files =>
+            {
+                File.WriteAllText(Path.Combine(tour, "files.xml"), "<data>" + files + "</data>");
+                return lanroLia_ShareTour.DidFileSizesChange(tour);
+            };
+
+            Assert.False(changed("<file path=\"/1_0/1.jpg\" size=\"5\" /><file path=\"/readme.txt\" size=\"3\" /><file path=\"/Thumbs.db\" size=\"1\" />"));
+            Assert.Empty(lanroLia_ShareTour.ChangedFiles);
+            Assert.True(changed("<file path=\"/1_0/1.jpg\" size=\"05\" /><file path=\"/readme.txt\" size=\"3\" />"));
+            Assert.Equal(new[] { "/1_0/1.jpg" }, lanroLia_ShareTour.ChangedFiles);
+            Assert.True(changed("<file path=\"/1_0/1.jpg\" size=\"5\" /><file path=\"/readme.txt\" size=\"3\" /><file path=\"/2_0/1.jpg\" size=\"7\" />"));
+            Assert.Equal(new[] { "File not Found in Zip: /2_0/1.jpg" }, lanroLia_ShareTour.ChangedFiles);
+            Assert.True(changed("<file path=\"/1_0/1.jpg\" size=\"5\" />"));
+            Assert.Equal(new[] { "/readme.txt" }, lanroLia_ShareTour.ChangedFiles);
+            File.Delete(Path.Combine(tour, "files.xml"));
+            Assert.True(lanroLia_ShareTour.DidFileSizesChange(tour));
+            Assert.Null(lanroLia_ShareTour.ChangedFiles);
+        }
+
+        [Fact]
+        public void TheUpdateCheckTheIssueReportAndAScrapedValue()
+        {
+            TourServerStandIn.Put("vrsuite/cv.dat", "1.7.0-1900");
+            Boot(false);
+            var version = GameObject.Find("Launcher/Version").GetComponent<Text>();
+            Assert.True(Run(() => version.text.EndsWith(" UPDATE AVAILABLE: 1.7.0-1900")));
+
+            // The tour player's issue reporter (F4 in debug mode) and an advanced POI's value cut from a page.
+            var b = new SceneBuilder();
+            var reporter = b.Make("IssueReporter");
+            var licence = b.Add<cpymngr>(reporter, c => c.instantCheck = false);
+            b.Add<lanroLia_IssueReporter>(reporter, r => r.cpy = licence);
+            var poi = b.Make("POI");
+            var text = b.Add<TextMesh>(b.Make("Subheadline", poi));
+            var scraper = b.Add<lanroLia_OnlineWebSiteScrawler>(poi);
+            b.Finish();
+            int refreshes = 0;
+            scraper.StartRefreshingData(TourServerStandIn.Address + "/reports.html", "<b>", "</b>", text, () => refreshes++, 0.2f);
+            Assert.True(Run(() => text.text == "0"));
+
+            Send("key F4");
+            string reports = Path.Combine(TourServerStandIn.Folder, "reports");
+            Assert.False(Directory.Exists(reports), "outside debug mode F4 sends nothing");
+            lanroLia_XML.debugOutput = true;
+            Send("key F4");
+            Assert.True(Run(() => Directory.Exists(reports) && Directory.GetFiles(reports).Length == 1), "the report arrives");
+            string report = File.ReadAllText(Directory.GetFiles(reports)[0]);
+            Assert.Contains("error_message: Issue Report!", report);
+            Assert.Contains("version: 1.6.0-1780", report);
+            Assert.True(Run(() => text.text == "1"), "the value is refreshed");
+            Assert.True(refreshes >= 2);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>Starts the program (scene 0, the online check) and waits for the launcher's tour list.</summary>
+        private void Boot(bool withTours = true)
+        {
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Launcher/Menu") != null && GameObject.Find("Launcher/RefreshingTourList") == null &&
+                (withTours ? Listed().Length > 0 : GameObject.Find("Launcher/NoToursFound") != null)), "the launcher is up");
+        }
+
+        private void Send(params string[] commands)
+        {
+            foreach (string command in commands) host.Enqueue(command);
+            Assert.True(Run(() => host.Idle));
+        }
+
+        /// <summary>Runs frames until the condition holds (at most a few seconds of real time).</summary>
+        private bool Run(Func<bool> condition, double seconds = 15)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                if (condition()) return true;
+                host.Frame();
+                Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        private static void Click(GameObject go)
+        {
+            ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        }
+
+        private static lanroLia_TourDownloadObject Tour(string name)
+        {
+            var go = GameObject.Find("Launcher/Menu/TourObject_" + name);
+            return go == null ? null : go.GetComponent<lanroLia_TourDownloadObject>();
+        }
+
+        /// <summary>The tours that the menu shows, in order.</summary>
+        private static string[] Listed()
+        {
+            var menu = GameObject.Find("Launcher/Menu");
+            if (menu == null) return new string[0];
+            return Enumerable.Range(0, menu.transform.childCount).Select(i => menu.transform.GetChild(i).GetComponent<lanroLia_TourDownloadObject>())
+                .Where(t => t != null && t.gameObject.activeInHierarchy).Select(t => t.tourID).ToArray();
+        }
+    }
+}
