@@ -90,10 +90,11 @@ namespace Player
                     Application.Quit();
                     return false;
                 case "click":
-                    Click(Find(parts[1]));
+                    Click(Find(line.Trim().Substring(6).Trim()));
                     return false;
                 case "look":
-                    Physics.lookTarget = parts[1] == "none" ? null : Find(parts[1]);
+                    string target = line.Trim().Substring(5).Trim();
+                    Physics.lookTarget = target == "none" ? null : Find(target);
                     return true;
                 case "text":
                     var field = Find(parts[1]).GetComponent<UnityEngine.UI.InputField>();
