@@ -3,8 +3,28 @@ using UnityEngine.UI;
 
 namespace Player
 {
+    /// <summary>The MainMenu scene's shared objects, for the parts that the job files add to it.</summary>
+    public class MainMenuContext
+    {
+        public SceneBuilder b;
+        public GameObject app, player, mono, hud, panorama, crosshair;
+        public lanroLia_SceneManager sceneManager;
+        public lanroLia_MovieManager movieManager;
+        public lanroLia_HotspotFactory hotspotFactory;
+        public lanroLia_MenuManager menuManager;
+    }
+
     public static partial class Scenes
     {
+        // Each job's file adds its own parts of the MainMenu scene.
+        static partial void MainMenuHotspots(MainMenuContext ctx);
+        static partial void MainMenuLicence(MainMenuContext ctx);
+        static partial void MainMenuConference(MainMenuContext ctx);
+        static partial void MainMenuExport(MainMenuContext ctx);
+        static partial void MainMenuDevices(MainMenuContext ctx);
+        static partial void MainMenuLogicAndEditor(MainMenuContext ctx);
+        static partial void MainMenuMedia(MainMenuContext ctx);
+
         private static Material Mat(string shader)
         {
             return new Material(Shader.Find(shader));
@@ -38,8 +58,11 @@ namespace Player
             var childrenL = b.Make("ChildrenLCam", app);
             var childrenR = b.Make("ChildrenRCam", app);
             var crosshairParent = b.Make("MonoCrosshairParent", mono);
+            var ovrRig = b.Make("OVRCameraRig", player);
+            b.Add<OVRManager>(b.Make("OVRManager", app));
             b.Add<lanroLia_CameraManager>(player, c =>
             {
+                c.ovrCameraParent = ovrRig;
                 c.monocamCameraParent = mono;
                 c.ChildrenCCam = childrenC.transform;
                 c.ChildrenLCam = childrenL.transform;
@@ -131,17 +154,70 @@ namespace Player
             var splash = b.Make("Splashbox", app);
             b.AddWired<lanroLia_Splashbox>(splash, x => x.panelCrtl = b.AddWired<lanroLia_PanelControl>(splash));
             var slideshow = b.Make("SlideshowPanel", app);
-            var slideManager = b.AddWired<lanroLia_SlideshowManager>(b.Make("SlideshowManager", slideshow));
-            b.AddWired<lanroLia_PanelControlSlideshowCustomizer>(slideshow, c =>
+            var slideInfo = b.Make("InfoPanel", slideshow);
+            var slideScreen = b.Make("SlideshowManager", slideInfo);
+            b.Add<MeshFilter>(slideScreen).sharedMesh = new Mesh { name = "Quad" };
+            b.Add<MeshRenderer>(slideScreen).sharedMaterial = Mat("Unlit/Texture");
+            var slideStereo = b.Make("StereoPanel", slideInfo);
+            b.Add<MeshRenderer>(slideStereo).sharedMaterial = Mat("Unlit/Texture");
+            var slideUmp = b.Make("SlideshowUMP", slideInfo, false);
+            b.Add<lanroLia_WindowsUMPMoviePlayer>(slideUmp);
+            b.Add<lanroLia_MovieManager>(b.Make("SlideshowMovie", slideInfo), m =>
             {
+                m.standalonePlayer = lanroLia_MovieManager.VideoPlugins.UMP;
+                m.UMPReference = slideUmp;
+            });
+            var slideManager = b.AddWired<lanroLia_SlideshowManager>(slideScreen, m => m.stereoPanel = slideStereo);
+            var slideCustomizer = b.AddWired<lanroLia_PanelControlSlideshowCustomizer>(slideshow, c =>
+            {
+                c.infoPanel = slideInfo;
                 c.SlideManager = slideManager;
                 c.player = panorama.GetComponent<lanroLia_MovieManager>();
             });
             var slideshowPanel = b.AddWired<lanroLia_PanelControl>(slideshow);
+            slideManager.PanelControlCustomizer = slideCustomizer;
             b.AddWired<lanroLia_GlobalCustomEventScript>(b.Make("GlobalCustomEvents", app), g => g.panelControlOfSlideshow = slideshowPanel);
             b.AddWired<lanroLia_Notification>(b.Make("Notification", hud));
             b.AddWired<lanroLia_UniversalUserRequest>(b.Make("UniversalUserRequest", hud));
-            b.AddWired<lanroLia_ToolTip>(b.Make("ToolTip", hud));
+            b.AddWired<lanroLia_ToolTip>(b.Make("ToolTip", hud), t =>
+            {
+                t.crosshair = crosshair.transform;
+                t.noculusCrosshair = crosshair.transform;
+            });
+            var inputPanel = b.Make("InputPanel", app);
+            var inputManager = b.AddWired<lanroLia_InputManager>(inputPanel);
+            b.AddWired<lanroLia_InputPanelCustomizer>(inputPanel, c =>
+            {
+                c.inputManager = inputManager;
+                c.locationMenuCustomizer = locationMenu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>();
+            });
+            inputManager.panelConrtol = b.AddWired<lanroLia_PanelControl>(inputPanel);
+            var videoControls = b.Make("VideoControls", app);
+            var videoPanel = b.AddWired<lanroLia_PanelControl>(videoControls);
+            var scrollbarObject = b.Make("VideoScrollbar", videoControls);
+            b.Add<BoxCollider>(scrollbarObject);
+            var scrollbar = b.AddWired<LANROLIA_VideoScrollbarMenu>(scrollbarObject, v => v.panelControl = videoPanel);
+            b.AddWired<lanroLia_PanelControlVideoControlCustomizer>(videoControls, c => c.videoScrollBar = scrollbar);
+            b.AddWired<lanroLia_PanelControlFadeInOnDegree>(videoControls, f => f.pc = videoPanel);
+            // Gestures, keys and the presentation notes.
+            var menuGesture = b.Make("MenuGesture", hud);
+            b.Add<BoxCollider>(menuGesture);
+            b.Add<MeshRenderer>(menuGesture).sharedMaterial = Mat("Unlit/Transparent");
+            b.AddWired<lanroLia_MenuGesture>(menuGesture, g =>
+            {
+                g.locationMenuControl = locationPanel;
+                g.crosshair = crosshair.transform;
+            });
+            b.Add<lanroLia_VRTap>(menuGesture);
+            b.AddWired<lanroLia_LocationSelector>(b.Make("LocationSelector", app), l => l.panelControlOfLocationMenu = locationPanel);
+            b.AddWired<lanroLia_MenuScrolling>(b.Make("PresentationNotes", hud));
+            var loadInfo = b.Make("LoadingInfo", hud);
+            b.AddWired<lanroLia_LoadingInfoNot>(loadInfo);
+            b.AddWired<lanroLia_ShowOptionalLoadingNot>(b.Make("OptionalLoadingNotification", hud), n => n.loadInfoNot = loadInfo);
+            b.Add<lanroLia_CrosshairColliderSize>(crosshair.gameObject);
+            b.AddWired<lanroLia_DataBase>(licence);
+            b.AddWired<lanroLia_RegistrationProcess>(licence, r => r.cameraManager = player.GetComponent<lanroLia_CameraManager>());
+            var cad = b.AddWired<lanroLia_IndustrailCADEffects>(b.Make("IndustrialCADEffects", app));
             b.AddWired<LANROLIA_Editor>(b.Make("Editor", app));
 
             b.AddWired<lanroLia_SceneManager>(panorama, m =>
@@ -149,8 +225,25 @@ namespace Player
                 m.panelControlOfLocationMenu = locationPanel;
                 m.menuManagerOfLocationMenu = menuManager;
                 m.panelCOntrolInfoPane = infoPanel;
+                m.industrailCADEffects = cad;
             });
             menuManager.scene = panorama.GetComponent<lanroLia_SceneManager>();
+
+            var ctx = new MainMenuContext
+            {
+                b = b, app = app, player = player, mono = mono, hud = hud, panorama = panorama, crosshair = crosshair.gameObject,
+                sceneManager = panorama.GetComponent<lanroLia_SceneManager>(),
+                movieManager = panorama.GetComponent<lanroLia_MovieManager>(),
+                hotspotFactory = panorama.GetComponent<lanroLia_HotspotFactory>(),
+                menuManager = menuManager,
+            };
+            MainMenuHotspots(ctx);
+            MainMenuLicence(ctx);
+            MainMenuConference(ctx);
+            MainMenuExport(ctx);
+            MainMenuDevices(ctx);
+            MainMenuLogicAndEditor(ctx);
+            MainMenuMedia(ctx);
         }
     }
 }

@@ -48,8 +48,14 @@ namespace Player
         /// </summary>
         public T AddWired<T>(GameObject go, Action<T> wire = null) where T : Component
         {
-            T c = Add(go, wire);
-            for (Type t = typeof(T); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            return Fill(Add(go, wire));
+        }
+
+        /// <summary>Fills the empty plain scene parts of a component already added (see AddWired).</summary>
+        public T Fill<T>(T c) where T : Component
+        {
+            GameObject go = c.gameObject;
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0)
