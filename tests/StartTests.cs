@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Boot (job 1) and proxy (job 2): scene 0 through the start's loop, against the tour server stand-in.</summary>
+    [Collection("engine")]
+    public class StartTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
+        private readonly List<string> log = new List<string>();
+        private readonly Application.LogCallback onLog;
+        private static readonly FieldInfo serverField = typeof(lanroLia_ShareTour).GetField("TOUR_SERVER_HTTP");
+
+        public StartTests()
+        {
+            TestEngine.Init();
+            TourServerStandIn.Start();
+            EngineHost.Reset();
+            TourServerStandIn.Clear();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            lanroLia_XML.lanMode = false;
+            lanroLia_XML.useHTTPProxy = false;
+            lanroLia_XML.debugOutput = true;
+            onLog = (message, stack, type) => { lock (log) log.Add(message); };
+            Application.logMessageReceived += onLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= onLog;
+            serverField.SetValue(null, TourServerStandIn.Address);
+            BestHTTP.HTTPManager.Proxy = null;
+            EngineHost.Reset();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        [Fact]
+        public void OnlineTheCheckPassesAndTheLauncherLoads()
+        {
+            host.Boot();
+            Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads");
+            Assert.False(lanroLia_XML.lanMode);
+            Assert.Contains("GET /onlinecheck/onlinecheck.php", TourServerStandIn.Requests);
+        }
+
+        [Fact]
+        public void AFailedCheckIsRetriedOnceThenTheConnectionIssueShows()
+        {
+            serverField.SetValue(null, "http://127.0.0.1:" + ClosedPort());
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Canvas/ConnectionIssue") != null), "the connection-issue panel shows");
+            Assert.Equal(2, Logged("Internet ConnectionCheck: Start Checking"));
+            Assert.NotEmpty(GameObject.Find("Canvas/ConnectionIssue/IssueText").GetComponent<Text>().text);
+            Assert.Null(GameObject.Find("Canvas/ConnectionCheckPanel"));
+            for (int i = 0; i < 60; i++) host.Frame();
+            Assert.Equal("StartUp", Scene);
+        }
+
+        [Fact]
+        public void OfflineBootThroughTheIgnoreFileOrADoubleEscape()
+        {
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            host.Boot();
+            Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "boots offline");
+            Assert.True(lanroLia_XML.lanMode);
+            Assert.Equal(0, Logged("Internet ConnectionCheck: Start Checking"));
+
+            // A server that never answers keeps the check waiting; two presses of Escape boot offline.
+            File.Delete(Path.Combine(data, "connectionCheck.ignore"));
+            lanroLia_XML.lanMode = false;
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                serverField.SetValue(null, "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+                host.Boot();
+                Send("wait 30", "key Escape", "wait 5", "key Escape");
+                Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "double Escape boots offline");
+                Assert.True(lanroLia_XML.lanMode);
+            }
+            finally
+            {
+                silent.Stop();
+            }
+        }
+
+        [Fact]
+        public void AnAutomaticStartTourStartsThatTourInsteadOfTheLauncher()
+        {
+            Directory.CreateDirectory(Path.Combine(data, "data_demo", "Input"));
+            File.WriteAllText(Path.Combine(data, "settings.xml"),
+                "<Settings><Parameters><OculusMode>0</OculusMode><automaticStartTour>demo</automaticStartTour></Parameters></Settings>");
+            File.WriteAllText(Path.Combine(data, "data_demo", "media.xml"), "<config><tourSettings /></config>");
+            host.Boot();
+            Assert.True(Run(() => Scene == "MainMenu"), "the tour starts");
+            Assert.Equal("data_demo", lanroLia_XML.CUSTOMTOURFOLDER);
+        }
+
+        [Fact]
+        public void TheConnectionCheckGoesThroughTheProxy()
+        {
+            EncryptedPlayerPrefs.SetInt("enc_proxyEnabled", 1);
+            var seen = new List<string>();
+            var proxy = Proxy(seen);
+            try
+            {
+                host.Boot();
+                Assert.True(Run(() => GameObject.Find("Canvas/ProxySettings") != null), "the proxy panel shows");
+                Send("wait 2", "text Canvas/ProxySettings/Server 127.0.0.1", "text Canvas/ProxySettings/Port " + ((IPEndPoint)proxy.LocalEndpoint).Port,
+                    "click Canvas/ProxySettings/ConnectViaProxy");
+                Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads");
+                lock (seen) Assert.Contains("GET " + TourServerStandIn.Address + "/onlinecheck/onlinecheck.php HTTP/1.1", seen);
+                Assert.Equal("127.0.0.1", EncryptedPlayerPrefs.GetString("enc_proxyServer", ""));
+            }
+            finally
+            {
+                proxy.Stop();
+            }
+        }
+
+        [Fact]
+        public void ProceedingWithoutTheProxyClearsTheFlagAndProxyXmlIsRead()
+        {
+            EncryptedPlayerPrefs.SetInt("enc_proxyEnabled", 1);
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Canvas/ProxySettings") != null), "the proxy panel shows");
+            Directory.CreateDirectory(data);
+            File.WriteAllText(Path.Combine(data, "proxy.xml"), "<Parameters><ProxyServer enabled=\"yes\" /></Parameters>");
+            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().setProxySettingsFromXML();
+            Assert.False(lanroLia_XML.useHTTPProxy);
+            File.WriteAllText(Path.Combine(data, "proxy.xml"), "<Parameters><ProxyServer enabled=\"true\" /></Parameters>");
+            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().setProxySettingsFromXML();
+            Assert.True(lanroLia_XML.useHTTPProxy);
+
+            Send("click Canvas/ProxySettings/ProceedWithStartup");
+            Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads");
+            Assert.Equal(0, EncryptedPlayerPrefs.GetInt("enc_proxyEnabled", 1));
+        }
+
+        private static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        private int Logged(string start)
+        {
+            lock (log) return log.Count(l => l.StartsWith(start));
+        }
+
+        private void Send(params string[] commands)
+        {
+            foreach (string command in commands) host.Enqueue(command);
+            Assert.True(Run(() => host.Idle));
+        }
+
+        private bool Run(Func<bool> condition, double seconds = 20)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                if (condition()) return true;
+                host.Frame();
+                Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        private static int ClosedPort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>A plain HTTP proxy on 127.0.0.1: records each request line and fetches it directly.</summary>
+        private static TcpListener Proxy(List<string> seen)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = listener.AcceptTcpClient(); }
+                    catch (Exception) { return; }
+                    using (client)
+                    using (var stream = client.GetStream())
+                    {
+                        var reader = new StreamReader(stream, Encoding.ASCII);
+                        string first = reader.ReadLine();
+                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        lock (seen) seen.Add(first);
+                        var request = (HttpWebRequest)WebRequest.Create(first.Split(' ')[1]);
+                        request.Proxy = null;
+                        byte[] body;
+                        using (var response = request.GetResponse())
+                        using (var ms = new MemoryStream())
+                        {
+                            response.GetResponseStream().CopyTo(ms);
+                            body = ms.ToArray();
+                        }
+                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        stream.Write(body, 0, body.Length);
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+    }
+}
