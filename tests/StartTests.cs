@@ -37,6 +37,7 @@ namespace Tests
             if (Directory.Exists(data)) Directory.Delete(data, true);
             lanroLia_XML.lanMode = false;
             lanroLia_XML.useHTTPProxy = false;
+            Input.allowInput = true;
             lanroLia_XML.debugOutput = true;
             onLog = (message, stack, type) => { lock (log) log.Add(message); };
             Application.logMessageReceived += onLog;
@@ -92,7 +93,7 @@ namespace Tests
             {
                 serverField.SetValue(null, "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
                 host.Boot();
-                Send("wait 30", "key Escape", "wait 5", "key Escape");
+                Send("wait 30", "key Escape", "wait 30", "key Escape");
                 Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "double Escape boots offline");
                 Assert.True(lanroLia_XML.lanMode);
             }
