@@ -32,6 +32,73 @@ namespace Player
             return label;
         }
 
+        /// <summary>A child of a template with a renderer (and a text, when named).</summary>
+        private static GameObject Part(GameObject parent, string name, bool text = false)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            if (text) go.AddComponent<TextMesh>();
+            return go;
+        }
+
+        /// <summary>A point of interest: the marker quad, its label and the editor handle as a child.</summary>
+        private static GameObject PoiTemplate()
+        {
+            var poi = SceneBuilder.Template("PointOfInterest");
+            poi.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            poi.AddComponent<SphereCollider>();
+            poi.AddComponent<lanroLia_PointOfInterest>();
+            Part(poi, "Text", true);
+            var edit = Part(poi, "Edit");
+            edit.AddComponent<SphereCollider>();
+            edit.AddComponent<lanroLia_POIEdit>();
+            return poi;
+        }
+
+        /// <summary>The panel POI with a headline and a subheadline, its three stretching parts and its editor handle.</summary>
+        private static GameObject AdvancedPoiTemplate(SceneBuilder b)
+        {
+            var poi = SceneBuilder.Template("AdvancedPOI");
+            poi.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            poi.AddComponent<BoxCollider>();
+            var a = poi.AddComponent<lanroLia_AdvancedPOI>();
+            a.headline = Part(poi, "Headline", true).GetComponent<TextMesh>();
+            a.subheadline = Part(poi, "Subheadline", true).GetComponent<TextMesh>();
+            a.leftObject = Part(poi, "Left").transform;
+            a.centerObject = Part(poi, "Center").transform;
+            a.rightObject = Part(poi, "Right").transform;
+            var edit = Part(poi, "Edit");
+            edit.AddComponent<BoxCollider>();
+            edit.AddComponent<lanroLia_advPOIEdit>();
+            b.Fill(a);
+            return poi;
+        }
+
+        /// <summary>The button of a rotatable 3D object: its icon, its label and the editor on the same object.</summary>
+        private static GameObject RotatableTemplate(SceneBuilder b)
+        {
+            var r = SceneBuilder.Template("Rotatable3D");
+            r.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            r.AddComponent<SphereCollider>();
+            var button = r.AddComponent<lanroLia_btnActivateRotatableR3D>();
+            r.AddComponent<lanroLia_RotatableObjectEdit>();
+            Part(r, "Text", true);
+            button.runtime3DModelParent = new GameObject("ModelParent").transform;
+            button.runtime3DModelParent.SetParent(r.transform, false);
+            return r;
+        }
+
+        /// <summary>A 3D effect of the scene (snow, dust, leaves, lens flare): inactive until a location has one.</summary>
+        private static GameObject Effect(SceneBuilder b, string name, GameObject parent)
+        {
+            var effect = b.Make(name, parent, false);
+            var particles = b.Make("Particles", effect);
+            b.Add<ParticleSystem>(particles);
+            b.Add<lanroLia_ParticleManager>(effect, m => m.objectsWithParticleSystem = new[] { particles });
+            return effect;
+        }
+
         static partial void MainMenuHotspots(MainMenuContext ctx)
         {
             var label = LabelTemplate();
@@ -43,6 +110,18 @@ namespace Player
             link.AddComponent<lanroLia_HotspotEdit>();
             link.GetComponent<lanroLia_PanelButton>().OnExecute = linkSpot;
             ctx.hotspotFactory.HotSpotPrefab = link;
+            ctx.hotspotFactory.pointOfInterestPrefab = PoiTemplate();
+            ctx.hotspotFactory.advancedPOIPrefab = AdvancedPoiTemplate(ctx.b);
+            ctx.hotspotFactory.rotatable3DPrefab = RotatableTemplate(ctx.b);
+            ctx.hotspotFactory.snow3DPrefab = Effect(ctx.b, "Snow", ctx.panorama);
+            ctx.hotspotFactory.dust3DPrefab = Effect(ctx.b, "Dust", ctx.panorama);
+            ctx.hotspotFactory.leaves3DPrefab = Effect(ctx.b, "Leaves", ctx.panorama);
+            var flare = Effect(ctx.b, "LensFlare", ctx.panorama);
+            var flareEdit = ctx.b.Make("Edit", flare);
+            ctx.b.Add<SphereCollider>(flareEdit);
+            var flareEditor = ctx.b.Add<lanroLia_3DEffectEditor>(flare);
+            flareEditor.edit = ctx.b.Add<lanroLia_EffectEdit>(flareEdit);
+            ctx.hotspotFactory.lensFlare3DPrefab = flare;
 
             ctx.b.Fill(ctx.hotspotFactory);
 

@@ -212,6 +212,7 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 			// Video and realtime locations load nothing here, so the flag is cleared at once.
 			isLoading = false;
 		}
+		while (isLoading) yield return null;
 	}
 
 	/// <summary>
