@@ -125,6 +125,9 @@ namespace Player
 
             ctx.b.Fill(ctx.hotspotFactory);
 
+            // The gaze sees every layer but "Ignore Raycast".
+            ctx.player.GetComponent<lanroLia_HotspotExecuter>().detectionLayers = ~(1 << 2);
+
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);
             ctx.b.Add<TextMesh>(sizeTool);

@@ -49,7 +49,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
   <TourGeneratorDefaultValues><POI><DefaultScale>0.5</DefaultScale><DefaultDistance>6</DefaultDistance></POI></TourGeneratorDefaultValues>
   <location id='1_1' title='Hall' category='Ground' pan='30' tilt='0' northCorrection='90' backgroundMusic='' dateUpId='1_3' dateDownId='1_2' loadLocAfterVideo='false'>
     <hotspot text='to the yard' pan='0' tilt='-10' distanceH='6' scaleH='0.3'><location id='1_2' /></hotspot>
-    <hotspot text='note' pan='40' tilt='0'><poi /></hotspot>
+    <hotspot text='note' pan='40' tilt='0'><poi headline='' subheadline='' /></hotspot>
     <hotspot text='board' pan='80' tilt='0'><poi headline='Board' subheadline='of the hall' /></hotspot>
     <hotspot text='vase' pan='120' tilt='0'><rotatable3DObject distance='8' lookRadius='20' tiltRadius='20' rotationSpeed='1' closeRadius='5' modelIndex='0' /></hotspot>
     <hotspot pan='0' tilt='0'><effect3D type3D='snow' emission='10' /></hotspot>
@@ -63,7 +63,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
 </config>";
 
         /// <summary>Writes the player folder below root (root/VR-Suite) and returns the tour folder.</summary>
-        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia)
+        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia, bool withLocations = true)
         {
             string data = Path.Combine(root, "VR-Suite");
             if (Directory.Exists(data)) Directory.Delete(data, true);
@@ -71,6 +71,8 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Directory.CreateDirectory(tour);
             File.WriteAllText(Path.Combine(data, "settings.xml"), Settings(loadingMode, runtimeIDType));
             File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            if (media != null) File.WriteAllText(Path.Combine(tour, "media.xml"), media);
+            if (!withLocations) return tour;
             Cube(Path.Combine(tour, "1_1"), Color.Red);
             Cube(Path.Combine(tour, "1_2"), Color.Green);
             Cube(Path.Combine(tour, "1_3"), Color.Blue);
@@ -80,7 +82,6 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             File.Copy(Path.Combine(DataFolder, "red.mp4"), Path.Combine(tour, "1_5", "film.mp4"));
             Image(Path.Combine(tour, "splash.png"), Color.White, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "logo.png"), Color.Yellow, 8, 8, ImageFormat.Png);
-            if (media != null) File.WriteAllText(Path.Combine(tour, "media.xml"), media);
             return tour;
         }
 
@@ -106,6 +107,14 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             {
                 using (var g = Graphics.FromImage(bitmap)) g.Clear(color);
                 bitmap.Save(file, format ?? ImageFormat.Jpeg);
+            }
+            // libgdiplus writes a JFIF header without a resolution; a camera's jpg has one (72 dpi here).
+            byte[] bytes = File.ReadAllBytes(file);
+            if (bytes.Length > 18 && bytes[3] == 0xE0 && bytes[6] == (byte)'J')
+            {
+                bytes[13] = 1;
+                bytes[15] = bytes[17] = 72;
+                File.WriteAllBytes(file, bytes);
             }
         }
     }

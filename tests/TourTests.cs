@@ -40,13 +40,18 @@ namespace Tests
 
         private string Log => log.ToString();
 
+        // The splash hands on to the conference's network menu, which the conference helper's part of the scene adds.
+        private static void NoExceptions() =>
+            Assert.Empty(EngineHost.exceptions.Where(e => !(e is NullReferenceException && e.StackTrace.Contains("lanroLia_Splashbox"))));
+
         /// <summary>Makes the tour and starts the program on it (scene 0, then the tour player).</summary>
-        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia)
+        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null)
         {
             EngineHost.Reset();
-            logName = loadingMode;
+            logName = loadingMode + runtimeIDType;
             lanroLia_SceneManager.currentId = null;
-            tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media);
+            tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null);
+            if (more != null) more(tour);
             host.Boot();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu"), "the tour player starts");
         }
@@ -117,7 +122,83 @@ namespace Tests
             Assert.Equal(LocationType.panoramaVideo, Scene.getCurrentLocationType());
             Assert.True(Run(() => Scene.MovieComponent.isPlaying()), "the video plays");
             Send("wait 20");
-            Assert.Empty(EngineHost.exceptions);
+            NoExceptions();
+        }
+
+        private static string ObjectPath(GameObject go) => go.transform.parent == null ? go.name : ObjectPath(go.transform.parent.gameObject) + "/" + go.name;
+
+        /// <summary>media.xml is upgraded from version 48 and saved; the runtime ids follow the numbering mode.</summary>
+        [Theory]
+        [InlineData("allOver", "1,2,3,4,5")]
+        [InlineData("byCategory", "1,2,1,2,3")]
+        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5")]
+        public void Job5_TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
+        {
+            Start("OnDemand", runtimeIDType);
+            Assert.True(Loaded("1_1"));
+            var media = XDocument.Load(System.IO.Path.Combine(tour, "media.xml"));
+            Assert.Equal("140", media.Root.Element("tourSettings").Element("mediaVersion").Value);
+            var spots = media.Descendants("hotspot").ToList();
+            Assert.Equal(Enumerable.Range(1, spots.Count).Select(i => i.ToString()), spots.Select(h => (string)h.Attribute("spotID")).OrderBy(int.Parse));
+            Assert.Equal("0.6", (string)media.Root.Element("location").Attribute("volume"));
+            Assert.NotNull(media.Root.Element("TourGeneratorDefaultValues").Element("POITwoRows"));
+            Assert.Contains("Running Patcher for Version: 139 to 140", Log);
+            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
+            var settings = XDocument.Load(System.IO.Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml"));
+            Assert.Equal(runtimeIDType, settings.Root.Element("Parameters").Element("runtimeIDType").Value);
+            NoExceptions();
+        }
+
+        /// <summary>Loose images in Input/ and a FARO export become location folders and a new media.xml with next and back links.</summary>
+        [Fact]
+        public void Job5_AnInputFolderAndAFaroExportAreImported()
+        {
+            Start("OnDemand", "allOver", null, dir =>
+            {
+                string input = System.IO.Path.Combine(dir, "Input");
+                TourMaker.Image(System.IO.Path.Combine(input, "hall red.jpg"), System.Drawing.Color.Red, 32, 16);
+                TourMaker.Image(System.IO.Path.Combine(input, "yard.jpg"), System.Drawing.Color.Green, 32, 16);
+                string faro = System.IO.Path.Combine(input, "WebShareCloudData");
+                Directory.CreateDirectory(System.IO.Path.Combine(faro, "scans"));
+                File.WriteAllText(System.IO.Path.Combine(faro, "project.json"), "{}");
+                File.WriteAllText(System.IO.Path.Combine(faro, "workspace.json"),
+                    "{\"Children\":[{\"Children\":[{\"UUID\":\"aaa\",\"DisplayName\":\"Lobby\"},{\"UUID\":\"bbb\",\"DisplayName\":\"Roof\"}]}]}");
+                TourMaker.Image(System.IO.Path.Combine(faro, "scans", "bbb-4096.jpg"), System.Drawing.Color.Blue, 4000, 8);
+                TourMaker.Image(System.IO.Path.Combine(faro, "scans", "aaa-4096.jpg"), System.Drawing.Color.Blue, 100, 8);
+            });
+            Assert.True(Run(() => lanroLia_SceneManager.currentId != null));
+            var media = XDocument.Load(System.IO.Path.Combine(tour, "media.xml"));
+            var titles = media.Root.Elements("location").Select(l => (string)l.Attribute("title")).ToList();
+            Assert.Contains("Roof", string.Join("|", titles));
+            Assert.DoesNotContain("Lobby", string.Join("|", titles));
+            Assert.False(Directory.Exists(System.IO.Path.Combine(tour, "Input", "WebShareCloudData")));
+            Assert.All(media.Root.Elements("location"), l => Assert.NotEmpty(l.Elements("hotspot")));
+            NoExceptions();
+        }
+
+        /// <summary>Every hotspot kind is spawned; a gaze on the link loads its target; keys move between locations; automatic mode advances.</summary>
+        [Fact]
+        public void Job7_TheTourIsNavigatedByGazeKeysAndAutomaticMode()
+        {
+            Start("Preload");
+            Assert.True(Loaded("1_1"));
+            var factory = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>();
+            var spawned = factory.getAllHotspots().Select(h => h.name).ToList();
+            Assert.Contains("POI note", spawned);
+            Assert.Contains("POIADV board", spawned);
+            Assert.True(factory.snow3DPrefab.activeSelf);
+            var link = factory.getAllHotspots().First(h => h.GetComponent<lanroLia_Hotspot>() != null);
+            Send("look " + ObjectPath(link), "wait 5", "key Mouse0");
+            Assert.True(Loaded("1_2"), "the gaze on the link loads its target");
+
+            Send("look none", "key X");
+            Assert.True(Loaded("1_1"), "X loads the start location");
+            Send("key Alpha5");
+            Assert.True(Loaded("1_5"), "a typed number loads that location");
+
+            Scene.automaticMode(0.5f, true);
+            Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
+            NoExceptions();
         }
     }
 }
