@@ -1,0 +1,204 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Load, show and navigate a tour (jobs 5, 6 and 7) through the MainMenu scene, on a tour made for the run.</summary>
+    [Collection("engine")]
+    public class TourTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        private readonly StringWriter log = new StringWriter();
+        private readonly TextWriter console = Console.Out;
+        private string tour;
+        private string logName = "last";
+
+        public TourTests()
+        {
+            TestEngine.Init();
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            Console.SetOut(log);
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), "tourtests-" + logName + ".log"), log.ToString());
+            EngineHost.Reset();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        private string Log => log.ToString();
+
+        // The splash hands on to the conference's network menu, which the conference helper's part of the scene adds.
+        private static void NoExceptions() =>
+            Assert.Empty(EngineHost.exceptions.Where(e => !(e is NullReferenceException && e.StackTrace.Contains("lanroLia_Splashbox"))));
+
+        /// <summary>Makes the tour and starts the program on it (scene 0, then the tour player).</summary>
+        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null)
+        {
+            EngineHost.Reset();
+            logName = loadingMode + runtimeIDType;
+            lanroLia_SceneManager.currentId = null;
+            tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null);
+            if (more != null) more(tour);
+            host.Boot();
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu"), "the tour player starts");
+        }
+
+        private void Send(params string[] commands)
+        {
+            foreach (string command in commands) host.Enqueue(command);
+            Assert.True(Run(() => host.Idle));
+        }
+
+        private bool Run(Func<bool> condition, double seconds = 20)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                if (condition()) return true;
+                host.Frame();
+                Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        private bool Loaded(string id) => Run(() => lanroLia_SceneManager.currentId == id && Log.Contains("Loading Panorama: " + id));
+
+        private static lanroLia_SceneManager Scene => UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>();
+
+        private static Color Face(string skyboxObject, string id)
+        {
+            var sky = GameObject.Find(skyboxObject).GetComponent<lanroLia_SkyboxMesh>().skybox;
+            Assert.NotNull(sky);
+            return ((Texture2D)sky.GetTexture("_FrontTex")).GetPixel(0, 0);
+        }
+
+        /// <summary>Each loader in a run: the cube start location with its start rotation and north correction, then the stereo, equirect and video locations.</summary>
+        [Theory]
+        [InlineData("Preload")]
+        [InlineData("OnDemand")]
+        [InlineData("IntelligentOnDemand")]
+        public void Job6_EachKindOfLocationIsShownThroughEachLoader(string loadingMode)
+        {
+            Start(loadingMode);
+            Assert.True(Loaded("1_1"), "the start location is shown");
+            Assert.True(Face("app_folder/lanroLia_PanoramaWindows", "1_1").r > 0.9f);
+            var viewer = GameObject.Find("Player").transform;
+            // The start pan (30) is turned by 90, north correction (90) by 180 the other way.
+            Assert.Equal(120f, viewer.rotation.eulerAngles.y, 1);
+            Assert.Equal(90f, Scene.transform.rotation.eulerAngles.y, 1);
+            Assert.Equal(LocationType.panoramaMono, Scene.getCurrentLocationType());
+
+            Scene.LoadNewLocation("1_3");
+            Assert.True(Loaded("1_3"));
+            Assert.Equal(LocationType.panoramaStereo, Scene.getCurrentLocationType());
+            Assert.True(Face("app_folder/lanroLia_PanoramaWindows", "1_3").b > 0.9f);
+            Assert.True(Face("app_folder/lanroLia_PanoramaWindowsStereo", "1_3").b < 0.7f);
+
+            if (loadingMode == "OnDemand")
+            {
+                // Only the OnDemand loader knows single-image (equirect) locations.
+                Scene.LoadNewLocation("1_4");
+                Assert.True(Loaded("1_4"));
+                Assert.Equal(LocationType.panoramaEquirect, Scene.getCurrentLocationType());
+                var dome = GameObject.Find("app_folder/VideoDome").GetComponent<Renderer>().material.mainTexture;
+                Assert.Equal(32, dome.width);
+            }
+
+            Scene.LoadNewLocation("1_5");
+            Assert.True(Loaded("1_5"));
+            Assert.Equal(LocationType.panoramaVideo, Scene.getCurrentLocationType());
+            Assert.True(Run(() => Scene.MovieComponent.isPlaying()), "the video plays");
+            Send("wait 20");
+            NoExceptions();
+        }
+
+        private static string ObjectPath(GameObject go) => go.transform.parent == null ? go.name : ObjectPath(go.transform.parent.gameObject) + "/" + go.name;
+
+        /// <summary>media.xml is upgraded from version 48 and saved; the runtime ids follow the numbering mode.</summary>
+        [Theory]
+        [InlineData("allOver", "1,2,3,4,5")]
+        [InlineData("byCategory", "1,2,1,2,3")]
+        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5")]
+        public void Job5_TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
+        {
+            Start("OnDemand", runtimeIDType);
+            Assert.True(Loaded("1_1"));
+            var media = XDocument.Load(System.IO.Path.Combine(tour, "media.xml"));
+            Assert.Equal("140", media.Root.Element("tourSettings").Element("mediaVersion").Value);
+            var spots = media.Descendants("hotspot").ToList();
+            Assert.Equal(Enumerable.Range(1, spots.Count).Select(i => i.ToString()), spots.Select(h => (string)h.Attribute("spotID")).OrderBy(int.Parse));
+            Assert.Equal("0.6", (string)media.Root.Element("location").Attribute("volume"));
+            Assert.NotNull(media.Root.Element("TourGeneratorDefaultValues").Element("POITwoRows"));
+            Assert.Contains("Running Patcher for Version: 139 to 140", Log);
+            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
+            var settings = XDocument.Load(System.IO.Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml"));
+            Assert.Equal(runtimeIDType, settings.Root.Element("Parameters").Element("runtimeIDType").Value);
+            NoExceptions();
+        }
+
+        /// <summary>Loose images in Input/ and a FARO export become location folders and a new media.xml with next and back links.</summary>
+        [Fact]
+        public void Job5_AnInputFolderAndAFaroExportAreImported()
+        {
+            Start("OnDemand", "allOver", null, dir =>
+            {
+                string input = System.IO.Path.Combine(dir, "Input");
+                TourMaker.Image(System.IO.Path.Combine(input, "hall red.jpg"), System.Drawing.Color.Red, 32, 16);
+                TourMaker.Image(System.IO.Path.Combine(input, "yard.jpg"), System.Drawing.Color.Green, 32, 16);
+                string faro = System.IO.Path.Combine(input, "WebShareCloudData");
+                Directory.CreateDirectory(System.IO.Path.Combine(faro, "scans"));
+                File.WriteAllText(System.IO.Path.Combine(faro, "project.json"), "{}");
+                File.WriteAllText(System.IO.Path.Combine(faro, "workspace.json"),
+                    "{\"Children\":[{\"Children\":[{\"UUID\":\"aaa\",\"DisplayName\":\"Lobby\"},{\"UUID\":\"bbb\",\"DisplayName\":\"Roof\"}]}]}");
+                TourMaker.Image(System.IO.Path.Combine(faro, "scans", "bbb-4096.jpg"), System.Drawing.Color.Blue, 4000, 8);
+                TourMaker.Image(System.IO.Path.Combine(faro, "scans", "aaa-4096.jpg"), System.Drawing.Color.Blue, 100, 8);
+            });
+            Assert.True(Run(() => lanroLia_SceneManager.currentId != null));
+            var media = XDocument.Load(System.IO.Path.Combine(tour, "media.xml"));
+            var titles = media.Root.Elements("location").Select(l => (string)l.Attribute("title")).ToList();
+            Assert.Contains("Roof", string.Join("|", titles));
+            Assert.DoesNotContain("Lobby", string.Join("|", titles));
+            Assert.False(Directory.Exists(System.IO.Path.Combine(tour, "Input", "WebShareCloudData")));
+            Assert.All(media.Root.Elements("location"), l => Assert.NotEmpty(l.Elements("hotspot")));
+            NoExceptions();
+        }
+
+        /// <summary>Every hotspot kind is spawned; a gaze on the link loads its target; keys move between locations; automatic mode advances.</summary>
+        [Fact]
+        public void Job7_TheTourIsNavigatedByGazeKeysAndAutomaticMode()
+        {
+            Start("Preload");
+            Assert.True(Loaded("1_1"));
+            var factory = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>();
+            var spawned = factory.getAllHotspots().Select(h => h.name).ToList();
+            Assert.Contains("POI note", spawned);
+            Assert.Contains("POIADV board", spawned);
+            Assert.True(factory.snow3DPrefab.activeSelf);
+            var link = factory.getAllHotspots().First(h => h.GetComponent<lanroLia_Hotspot>() != null);
+            Send("look " + ObjectPath(link), "wait 5", "key Mouse0");
+            Assert.True(Loaded("1_2"), "the gaze on the link loads its target");
+
+            Send("look none", "key X");
+            Assert.True(Loaded("1_1"), "X loads the start location");
+            Send("key Alpha5");
+            Assert.True(Loaded("1_5"), "a typed number loads that location");
+
+            Scene.automaticMode(0.5f, true);
+            Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
+            NoExceptions();
+        }
+    }
+}
