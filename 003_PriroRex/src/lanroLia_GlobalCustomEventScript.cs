@@ -434,6 +434,14 @@ public class lanroLia_GlobalCustomEventScript : MonoBehaviour
 
     private void removeItem(FunctionStruct functionInfo)
     {
+        if (functionInfo.parameters.Length > 1)
+        {
+            lanroLia_ItemBar.Instance.removeItem(int.Parse(functionInfo.parameters[0]), functionInfo.parameters[1]);
+        }
+        else
+        {
+            lanroLia_ItemBar.Instance.removeItem(int.Parse(functionInfo.parameters[0]));
+        }
     }
 
     private void resetLevelData(FunctionStruct functionInfo)

@@ -12,7 +12,7 @@ public class lanroLia_SaveData : MonoBehaviour{
 
 	public static Dictionary<string, Dictionary<int, lanroLia_ItemBar.ItemSaveData>> itemsSaveData = new Dictionary<string, Dictionary<int, lanroLia_ItemBar.ItemSaveData> >();
 	public static Dictionary<string, string> clVariables = new Dictionary<string, string>();
-	static string path = lanroLia_SceneManager.DataFilePath + "/" + lanroLia_SceneManager.DataTourPath +  "/cld.dat";
+	static string path { get { return lanroLia_SceneManager.DataFilePath + "/" + lanroLia_SceneManager.DataTourPath +  "/cld.dat"; } }
 	public static Dictionary<string, lanroLia_ItemBar.LevelSaveData> levelSaveData = new Dictionary<string, lanroLia_ItemBar.LevelSaveData>();
 	// Use this for initialization
 	void Start () {

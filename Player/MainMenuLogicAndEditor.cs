@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// The universal spot (a hotspot with custom logic only): a quad with its own renderer and
+        /// collider, its button, the spot and its edit function.
+        /// </summary>
+        private static GameObject UniversalSpotTemplate()
+        {
+            var go = SceneBuilder.Template("UniversalSpot");
+            go.AddComponent<SphereCollider>();
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            var button = go.AddComponent<lanroLia_PanelButton>();
+            var spot = go.AddComponent<lanroLia_UniversalSpot>();
+            go.AddComponent<lanroLia_UniversalSpotEdit>();
+            button.OnExecute = spot;
+            return go;
+        }
+
+        private static TextMeshProUGUI BarText(SceneBuilder b, string name, GameObject parent)
+        {
+            return b.Add<TextMeshProUGUI>(b.Make(name, parent));
+        }
+
+        /// <summary>
+        /// The item bar of the collect-the-items game, below the view: level, time, count, location
+        /// and points on the side panels, the item slots left and right, the level timer.
+        /// </summary>
+        private static void ItemBar(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var bar = b.Make("ItemBar", ctx.hud);
+            b.Add<RectTransform>(bar);
+            var background = b.Add<Image>(b.Make("Background", bar));
+            var left = b.Make("LeftPanel", bar);
+            var right = b.Make("RightPanel", bar);
+            var itemBar = b.Add<lanroLia_ItemBar>(bar);
+            foreach (var panel in new[] { left, right })
+            {
+                b.Add<BoxCollider>(panel);
+                b.Add<lanroLia_ItemBarSidePanels>(panel, s => s.itemBar = itemBar);
+            }
+            var timerObject = b.Make("Time", left);
+            var timeText = b.Add<TextMeshProUGUI>(timerObject);
+            var timer = b.Add<lanroLia_Timer>(timerObject, t => t.isCountDown = true);
+
+            // The slot: an image that shows the icon of its status; a gaze on it runs its onClick.
+            var item = SceneBuilder.Template("Item");
+            item.AddComponent<RectTransform>();
+            item.AddComponent<Image>();
+            item.AddComponent<BoxCollider>();
+            var itemButton = item.AddComponent<lanroLia_ItemButton>();
+            item.AddComponent<Button>().onClick.AddListener(itemButton.Command);
+
+            itemBar.currentLevelText = BarText(b, "Level", left);
+            itemBar.itemsCollectedText = BarText(b, "Collected", left);
+            itemBar.currentLocationText = BarText(b, "Location", right);
+            itemBar.pointsText = BarText(b, "Points", right);
+            itemBar.timeText = timeText;
+            itemBar.timer = timer;
+            itemBar.itemPrefab = item;
+            itemBar.originLeft = b.Make("OriginLeft", bar).transform;
+            itemBar.originRight = b.Make("OriginRight", bar).transform;
+            itemBar.leftPanel = left.transform;
+            itemBar.rightPanel = right.transform;
+            itemBar.generalBackground = background;
+            itemBar.fadeCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            itemBar.fadeSpeed = 20f;
+            itemBar.showPositionLeftPanel = new Vector3(-4f, 0f, 0f);
+            itemBar.hidePositionLeftPanel = new Vector3(-1f, 0f, 0f);
+            itemBar.showPositionRightPanel = new Vector3(4f, 0f, 0f);
+            itemBar.hidePositionRightPanel = new Vector3(1f, 0f, 0f);
+            left.transform.localPosition = itemBar.hidePositionLeftPanel;
+            right.transform.localPosition = itemBar.hidePositionRightPanel;
+            AwakeBeforeTheTour(b, bar);
+        }
+
+        /// <summary>
+        /// lanroLia_XML reads the tour's gamification settings in its Awake and fills
+        /// lanroLia_ItemBar.Instance, so the bar wakes first: its objects move to the front of the
+        /// scene's activation order.
+        /// </summary>
+        private static void AwakeBeforeTheTour(SceneBuilder b, GameObject root)
+        {
+            var field = typeof(SceneBuilder).GetField("made", BindingFlags.Instance | BindingFlags.NonPublic);
+            var made = (List<KeyValuePair<GameObject, bool>>)field.GetValue(b);
+            var early = made.Where(p => p.Key.transform.IsChildOf(root.transform)).ToList();
+            made.RemoveAll(p => p.Key.transform.IsChildOf(root.transform));
+            made.InsertRange(0, early);
+        }
+
+        /// <summary>An editor helper of the scene's prefabs: a quad with a collider and its edit function.</summary>
+        private static GameObject EditHelper<T>(string name) where T : Component
+        {
+            var go = SceneBuilder.Template(name);
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
+            go.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            var text = new GameObject("Text");
+            text.transform.SetParent(go.transform, false);
+            text.AddComponent<TextMesh>();
+            go.AddComponent<T>();
+            return go;
+        }
+
+        /// <summary>
+        /// The in-tour editor (LANROLIA_Editor, made by the core): its helpers' prefabs, the branding
+        /// it fades, and the click combination check that the settings' ActivateEditorMode names.
+        /// </summary>
+        private static void EditorParts(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var editor = ctx.app.transform.Find("Editor").GetComponent<LANROLIA_Editor>();
+            editor.startRotationView = EditHelper<lanroLia_StartRotationEdit>("StartRotationView");
+            editor.hotspotTargetRotation = EditHelper<lanroLia_HotspotTargetRotationEdit>("HotspotTargetRotation");
+            editor.northCorrection = EditHelper<lanroLia_NorthCorrectionEdit>("NorthCorrection");
+            var branding = b.Make("Branding", ctx.hud);
+            b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
+            var brandingText = b.Make("Text", branding);
+            b.Add<TextMesh>(brandingText);
+            var brandingTextRenderer = b.Add<MeshRenderer>(brandingText);
+            brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
+            editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
+            editor.AllowedToCheckForEditorCombo = true;
+        }
+
+        static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
+        {
+            ctx.hotspotFactory.universalHotspot = UniversalSpotTemplate();
+            // The gaze hits every layer, unless another part has set its layers.
+            var executer = ctx.player.GetComponent<lanroLia_HotspotExecuter>();
+            if (executer.detectionLayers.value == 0)
+                executer.detectionLayers = ~0;
+            ItemBar(ctx);
+            EditorParts(ctx);
+        }
+    }
+}

@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Xml.Linq;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Tour logic (job 10) and the in-tour editor (job 11) on a made tour, through the MainMenu scene.</summary>
+    [Collection("engine")]
+    public class LogicEditorTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
+        private string Tour { get { return Path.Combine(data, "data_demo"); } }
+        private readonly List<string> log = new List<string>();
+        private readonly Application.LogCallback onLog;
+
+        public LogicEditorTests()
+        {
+            TestEngine.Init();
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            ForgetSaveData();
+            lanroLia_XML.debugOutput = true;
+            onLog = (message, stack, type) => { lock (log) log.Add(message); };
+            Application.logMessageReceived += onLog;
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= onLog;
+            if (Environment.GetEnvironmentVariable("LOGIC_TEST_LOG") != null)
+                lock (log) File.WriteAllLines(Environment.GetEnvironmentVariable("LOGIC_TEST_LOG"), log.Concat(EngineHost.exceptions.Select(e => "EXC " + e)));
+            EngineHost.Reset();
+            ForgetSaveData();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        /// <summary>What a new process starts with: no save data in memory.</summary>
+        private static void ForgetSaveData()
+        {
+            lanroLia_SaveData.clVariables = new Dictionary<string, string>();
+            lanroLia_SaveData.itemsSaveData = new Dictionary<string, Dictionary<int, lanroLia_ItemBar.ItemSaveData>>();
+            lanroLia_SaveData.levelSaveData = new Dictionary<string, lanroLia_ItemBar.LevelSaveData>();
+        }
+
+        // ---- the made tour ----
+
+        private const string TourSettings = @"
+    <startPanoramaId>1_1</startPanoramaId>
+    <automaticPanoChange enabled='false' panoTime='1.4' />
+    <tourColor red='0' green='90' blue='140' />
+    <mediaVersion>140</mediaVersion>
+    <customUI><customColors active='false' /><customTextures active='false' /></customUI>
+    <hideAllHotspotTexts>false</hideAllHotspotTexts>
+    <hideAllSlideshowTexts>false</hideAllSlideshowTexts>
+    <crosshairSize>0.0375</crosshairSize>
+    <globalPictureTime>3.5</globalPictureTime>";
+
+        /// <summary>The settings of a player folder that starts the demo tour at once, offline.</summary>
+        private const string Settings = @"<Settings>
+  <Parameters>
+    <LanMode>true</LanMode>
+    <OculusMode>0</OculusMode>
+    <CardboardMode>0</CardboardMode>
+    <LoadingMode>OnDemand</LoadingMode>
+    <DebugOutput>true</DebugOutput>
+    <PresentationNotes>false</PresentationNotes>
+    <QualitySetting>3</QualitySetting>
+    <CrosshairColliderSize>0.5</CrosshairColliderSize>
+    <CrosshairFadeDistance>2</CrosshairFadeDistance>
+    <CrosshairFadeSpeed>2</CrosshairFadeSpeed>
+    <VRTapSensitivity>1</VRTapSensitivity>
+    <UseASW>false</UseASW>
+    <ShowFPS>false</ShowFPS>
+    <useHttpServices>false</useHttpServices>
+    <DoubleClickOpensMenu>false</DoubleClickOpensMenu>
+    <GestureOffset>0</GestureOffset>
+    <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
+    <mouseLookSpeed>3</mouseLookSpeed>
+    <ServerKey>demo</ServerKey>
+    <SingleMirrorMode>false</SingleMirrorMode>
+    <LockedButtonPanoMenu>0</LockedButtonPanoMenu>
+    <AutomaticStart>disabled</AutomaticStart>
+    <SpectatorMode>false</SpectatorMode>
+    <Webcams>false</Webcams>
+    <PersistentTourChange>false</PersistentTourChange>
+    <ShowBackToMenuButton>true</ShowBackToMenuButton>
+    <ShowTourButton>true</ShowTourButton>
+    <TourDeleteButton>true</TourDeleteButton>
+    <AllowEscButton>true</AllowEscButton>
+    <ActivateEditorMode>doubleClick</ActivateEditorMode>
+    <runtimeIDType>allOver</runtimeIDType>
+    <automaticStartTour>demo</automaticStartTour>
+  </Parameters>
+  <DefaultValues>
+    <DefaultTourFolder>data_demo</DefaultTourFolder>
+    <DefaultConferenceName>conference</DefaultConferenceName>
+    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp>
+    <DefaultUsername>viewer</DefaultUsername>
+    <DefaultPassword></DefaultPassword>
+    <DefaultLaserpointer>false</DefaultLaserpointer>
+    <DefaultMultiUserSync>false</DefaultMultiUserSync>
+  </DefaultValues>
+  <MasterServer>
+    <useCustomMasterServer>false</useCustomMasterServer>
+    <ip>127.0.0.1</ip>
+    <port>23466</port>
+    <facilitatorPort>50005</facilitatorPort>
+  </MasterServer>
+</Settings>";
+
+        private static string Location(string id, string title, string spots)
+        {
+            return "<location id='" + id + "' title='" + title + "' category='halls' pan='0' tilt='0' backgroundMusic='' northCorrection='0' volume='0.6'>" + spots + "</location>";
+        }
+
+        private static string Link(int spotId, string to, string events = "")
+        {
+            return "<hotspot text='to " + to + "' scaleH='0.3' distanceH='6' pan='90' tilt='-15' color='' icon='' visibility='visible' iconType='auto' hideText='false' spotID='" + spotId + "'>"
+                + "<location id='" + to + "' goalPan='0' goalTilt='0' />" + events + "</hotspot>";
+        }
+
+        private static string Universal(int spotId, string events)
+        {
+            return "<hotspot text='' scaleH='0.3' distanceH='6' pan='0' tilt='0' color='' icon='' visibility='visible' iconType='auto' hideText='true' spotID='" + spotId + "'>" + events + "</hotspot>";
+        }
+
+        private static string Event(string type, string function, string condition = "")
+        {
+            return "<event type='" + type + "' function='" + System.Security.SecurityElement.Escape(function) + "' condition='" + System.Security.SecurityElement.Escape(condition) + "' />";
+        }
+
+        /// <summary>settings.xml, the tour's media.xml, a picture for each location and the icons.</summary>
+        private void MakeTour(string extraSettings, string icons, params string[] locations)
+        {
+            Directory.CreateDirectory(Tour);
+            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings);
+            File.WriteAllText(Path.Combine(Tour, "media.xml"), "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
+                + string.Join("", locations) + "<id2list /></config>");
+            foreach (var loc in XDocument.Load(Path.Combine(Tour, "media.xml")).Root.Elements("location"))
+                Picture(Path.Combine(Tour, loc.Attribute("id").Value, loc.Attribute("title").Value + ".jpg"), 128, 64, ImageFormat.Jpeg);
+        }
+
+        private static void Picture(string path, int width, int height, ImageFormat format)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (var bmp = new Bitmap(width, height))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(System.Drawing.Color.DarkGreen);
+                bmp.Save(path, format);
+            }
+        }
+
+        private void Icon(string name)
+        {
+            Picture(Path.Combine(Tour, "icons", name + ".png"), 16, 16, ImageFormat.Png);
+        }
+
+        // ---- running ----
+
+        private void Send(params string[] commands)
+        {
+            foreach (var c in commands) host.Enqueue(c);
+        }
+
+        private bool Run(Func<bool> condition, int frames = 900)
+        {
+            return TestEngine.RunUntil(host, condition, frames);
+        }
+
+        private bool Logged(string text)
+        {
+            lock (log) return log.Any(l => l.Contains(text));
+        }
+
+        private static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        private void Start()
+        {
+            EngineHost.Reset();
+            host.Boot();
+            Assert.True(Run(() => Scene == "MainMenu" && lanroLia_SceneManager.Instance != null && lanroLia_SceneManager.Instance.getCurrentLocationId() == "1_1"), "the tour starts");
+            Run(() => false, 30);
+        }
+
+        private static GameObject Spot(int id)
+        {
+            return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<lanroLia_iSpot>()
+                .Where(s => s.GlobalSpotID == id).Select(s => ((MonoBehaviour)s).gameObject).FirstOrDefault();
+        }
+
+        // ---- job 10 ----
+
+        [Fact]
+        public void TourLogicRunsFromTheHotspotsAndItsSaveDataComesBack()
+        {
+            using (var broker = new Broker())
+            using (var listener = new PostListener())
+            {
+                Icon("gem"); Icon("gemFound"); Icon("gemLost");
+                string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
+                string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
+                string gamification = "<gamification><itemBar active='true'><level id='L1' time='300'>"
+                    + Event("onItemCollected", "setValue(found,$%numberOfItemsCollected(L1)%$)")
+                    + "<item slot='1' " + item + " /><item slot='7' " + item + " /></level></itemBar></gamification>";
+                string logic = Universal(5,
+                    Event("onLoad", "createVariable(points,0)")
+                    + Event("onLoad", "enableItemBar(true,L1)")
+                    + Event("onClick", "setValue(points,points+1)")
+                    + Event("onClick", "collectItem(1)", "points == 1")
+                    + Event("onClick", "quitApplication()", "points == 5")
+                    + Event("onClick", "showNotification(Score: points)")
+                    + Event("onClick", "changeVisibility(hidden,1)", "$%itemCollected(1)%$ == True")
+                    + Event("onClick", "changeIcon(gemFound)")
+                    + Event("onClick", "sendPostRequest(" + listener.Url + ",points,points*10)")
+                    + Event("onClick", "mqtt_publish(127.0.0.1," + broker.Port + ",vrs,tour/result,points)")
+                    + Event("onClick", "saveValue(points)")
+                    + Event("onClick", "loadLocation(1_2)", "points >= 1"));
+                string end = Universal(6, Event("onClick", "quitApplication()", "found == 1"));
+                MakeTour(gamification, icons,
+                    Location("1_1", "hall", Link(1, "1_2") + logic),
+                    Location("1_2", "court", Link(2, "1_1") + end));
+
+                Start();
+                Assert.True(lanroLia_ItemBar.Instance.gameObject.activeSelf, "onLoad opens the item bar");
+                Assert.Equal("0/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
+
+                Send("look UniversalSpot(Clone)", "wait 2", "key Mouse0");
+                Assert.True(Run(() => lanroLia_SceneManager.Instance.getCurrentLocationId() == "1_2"), "the click loads 1_2");
+                Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
+                Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, lanroLia_ItemBar.Instance.getStatusOfItem(7));
+                Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
+                Assert.True(Logged("Score: 1"), "the notification shows the variable");
+                Assert.True(listener.Wait(), "the POST arrives");
+                Assert.Equal("points=10", listener.Body);
+                Assert.Equal("1", broker.Subscribe("tour/result"));
+
+                // The spot at 1_2 quits, as the level's onItemCollected counted one item.
+                Send("look UniversalSpot(Clone)", "wait 2", "key Mouse0");
+                Assert.True(Run(() => EngineHost.quitRequested), "quitApplication quits");
+                Assert.True(File.Exists(Path.Combine(Tour, "cld.dat")), "cld.dat is written");
+
+                // The next start reads cld.dat: the saved variable and the found item come back.
+                ForgetSaveData();
+                Start();
+                Assert.Equal("1", lanroLia_SaveData.clVariables["points"]);
+                Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
+                Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
+                Assert.Empty(EngineHost.exceptions);
+            }
+        }
+
+        // ---- outside services ----
+
+        /// <summary>An HTTP listener on 127.0.0.1 that keeps the first POST's body.</summary>
+        private sealed class PostListener : IDisposable
+        {
+            private readonly HttpListener http = new HttpListener();
+            private readonly ManualResetEventSlim got = new ManualResetEventSlim();
+            public readonly string Url;
+            public string Body;
+
+            public PostListener()
+            {
+                int port = FreePort();
+                Url = "http://127.0.0.1:" + port + "/logic";
+                http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                http.Start();
+                http.BeginGetContext(OnRequest, null);
+            }
+
+            private void OnRequest(IAsyncResult result)
+            {
+                try
+                {
+                    var context = http.EndGetContext(result);
+                    if (context.Request.HttpMethod == "POST")
+                    {
+                        using (var reader = new StreamReader(context.Request.InputStream)) Body = reader.ReadToEnd();
+                        got.Set();
+                    }
+                    context.Response.StatusCode = 200;
+                    using (var w = new StreamWriter(context.Response.OutputStream)) w.Write("ok");
+                }
+                catch (Exception) { }
+            }
+
+            public bool Wait() { return got.Wait(10000); }
+
+            public void Dispose() { http.Close(); }
+        }
+
+        /// <summary>Debian's mosquitto on 127.0.0.1, started as a child for the test.</summary>
+        private sealed class Broker : IDisposable
+        {
+            private readonly Process process;
+            public readonly int Port = FreePort();
+
+            public Broker()
+            {
+                process = Process.Start(new ProcessStartInfo("mosquitto", "-p " + Port) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+                for (int i = 0; i < 100; i++)
+                {
+                    try { using (new TcpClient("127.0.0.1", Port)) return; }
+                    catch (SocketException) { Thread.Sleep(50); }
+                }
+            }
+
+            /// <summary>What a subscriber to the topic receives (the retained message).</summary>
+            public string Subscribe(string topic)
+            {
+                var sub = Process.Start(new ProcessStartInfo("mosquitto_sub", "-h 127.0.0.1 -p " + Port + " -t " + topic + " -C 1 -W 10")
+                    { UseShellExecute = false, RedirectStandardOutput = true });
+                string line = sub.StandardOutput.ReadLine();
+                sub.WaitForExit(10000);
+                return line;
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit(5000);
+            }
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+    }
+}
