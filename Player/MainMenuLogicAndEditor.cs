@@ -49,7 +49,8 @@ namespace Player
                 b.Add<BoxCollider>(panel);
                 b.Add<lanroLia_ItemBarSidePanels>(panel, s => s.itemBar = itemBar);
             }
-            var timerObject = b.Make("Time", left);
+            // The timer counts on the bar itself: the side panels sleep while they are hidden.
+            var timerObject = b.Make("Time", bar);
             var timeText = b.Add<TextMeshProUGUI>(timerObject);
             var timer = b.Add<lanroLia_Timer>(timerObject, t => t.isCountDown = true);
 

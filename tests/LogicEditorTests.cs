@@ -199,6 +199,12 @@ namespace Tests
             Run(() => false, 30);
         }
 
+        /// <summary>The run's exceptions, but the splash's: its network menu is the conference part's.</summary>
+        private static IEnumerable<Exception> Exceptions()
+        {
+            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox"));
+        }
+
         private static GameObject Spot(int id)
         {
             return UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().OfType<lanroLia_iSpot>()
@@ -262,8 +268,110 @@ namespace Tests
                 Assert.Equal("1", lanroLia_SaveData.clVariables["points"]);
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
                 Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
-                Assert.Empty(EngineHost.exceptions);
+                Assert.Empty(Exceptions());
             }
+        }
+
+
+        // ---- the condition rules ----
+
+        /// <summary>Runs the events one after the other through the global script, as a level's events run.</summary>
+        private static Dictionary<string, string> RunEvents(params lanroLia_CustomEvent[] events)
+        {
+            lanroLia_XML.clSettings = new CustomLogicSettings();
+            var script = new GameObject("GlobalCustomEvents").AddComponent<lanroLia_GlobalCustomEventScript>();
+            var sender = new lanroLia_ItemBar.LevelInfo { allCustomEvents = events.ToList() };
+            script.OnBtnEventReceived(sender, lanroLia_CustomEvent.EventType.onLoad);
+            return (Dictionary<string, string>)typeof(lanroLia_GlobalCustomEventScript)
+                .GetField("allVariables", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+        }
+
+        private static lanroLia_CustomEvent On(string function, string condition = "")
+        {
+            return new lanroLia_CustomEvent("onLoad", function, condition);
+        }
+
+        [Fact]
+        public void ConditionsGateTheActionsAndVariablesAreTextSubstitutions()
+        {
+            var v = RunEvents(
+                On("createVariable(points,2)"),
+                On("createVariable(points,7)"),                       // never overwrites
+                On("setValue(bonus,points*3+1)"),
+                On("setValue(won,yes)", "points == 2"),
+                On("setValue(lost,yes)", "points == 3"),
+                On("setValue(odd,yes)", "points"),                    // not True or False: skipped
+                On("setValue(gap,,5)"),                               // empty slots vanish
+                On("setValue(text,hello world)"),                     // no expression: the text itself
+                On("setValue(future,yes)", "$%currentSystemTime()%$ > $%date(2020,1,1)%$"),
+                On("setValue(pointsMax,9)"),
+                On("setValue(mix,pointsMax)"),                        // "points" inside "pointsMax" is replaced first
+                On("round(ratio,1)"));
+            Assert.Equal("2", v["points"]);
+            Assert.Equal("7", v["bonus"]);
+            Assert.Equal("yes", v["won"]);
+            Assert.False(v.ContainsKey("lost"));
+            Assert.False(v.ContainsKey("odd"));
+            Assert.Equal("5", v["gap"]);
+            Assert.Equal("hello world", v["text"]);
+            Assert.Equal("yes", v["future"]);
+            Assert.Equal("2Max", v["mix"]);
+            Assert.Equal("0", v["ratio"]);
+            Assert.Throws<ArgumentException>(() => RunEvents(On("noSuchFunction(1)")));
+        }
+
+
+        // ---- the item bar's level rules ----
+
+        [Fact]
+        public void TheItemBarsLevelsCountFindsEndOnTimeAndStopWhenDone()
+        {
+            Icon("gem"); Icon("gemFound"); Icon("gemLost");
+            string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
+            string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
+            string gamification = "<gamification><itemBar active='true'>"
+                + "<level id='L1' time='300'>" + Event("onLevelEnd", "setValue(ended,L1)")
+                + "<item slot='1' " + item + " /><item slot='3' " + item + " /><item slot='9' customIcon='gem' /></level>"
+                + "<level id='L2' time='1'>" + Event("onLevelEnd", "setValue(ended,L2)") + "<item slot='1' " + item + " /></level>"
+                + "</itemBar></gamification>";
+            MakeTour(gamification, icons, Location("1_1", "hall", Universal(5, Event("onLoad", "enableItemBar(true,L1)"))));
+            Start();
+            var bar = lanroLia_ItemBar.Instance;
+            var level = lanroLia_SaveData.levelSaveData;
+
+            // Slots 1-6 go left, the others right, 2.5 apart; a custom icon does not count.
+            Assert.Equal(new Vector3(-5f, 0f, 0f), bar.originLeft.GetChild(1).localPosition);
+            Assert.Equal(new Vector3(5f, 0f, 0f), bar.originRight.GetChild(0).localPosition);
+            Assert.Equal("0/2", bar.itemsCollectedText.text);
+
+            bar.collectItem(1);
+            bar.removeItem(1);
+            Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, bar.getStatusOfItem(1));
+            bar.collectItem(1);
+            bar.collectItem(3);
+            Assert.Equal("2/2", bar.itemsCollectedText.text);
+            Assert.Equal(lanroLia_ItemBar.LevelStatus.allCollected, level["L1"].status);
+            Assert.False(bar.isCurrentLevelRunning());
+            bar.removeItem(3);                                     // a finished level keeps its finds
+            Assert.Equal(lanroLia_ItemBar.ItemStatus.found, bar.getStatusOfItem(3));
+            Assert.Equal(lanroLia_ItemBar.ItemStatus.customIcon, bar.getStatusOfItem(9));
+            int leftL1 = level["L1"].timeLeft;
+            Assert.InRange(leftL1, 290, 300);
+
+            // L2's second runs out: what was not found is over, and finds come too late.
+            bar.Init("L2");
+            Assert.True(Run(() => level["L2"].status == lanroLia_ItemBar.LevelStatus.timeOver, 300), "L2's time runs out");
+            Assert.Equal(lanroLia_ItemBar.ItemStatus.timeOver, bar.getStatusOfItem(1));
+            bar.collectItem(1);
+            Assert.Equal(lanroLia_ItemBar.ItemStatus.timeOver, bar.getStatusOfItem(1));
+            Assert.Equal(0, bar.getTimeOfItemBar("L2"));
+            Assert.Equal(leftL1, bar.getTimeOfItemBar("L1"));
+
+            // resetLevelData starts L2 again from the tour's settings.
+            bar.resetLevelData("L2");
+            Assert.Equal(lanroLia_ItemBar.LevelStatus.running, level["L2"].status);
+            Assert.Equal(1, level["L2"].timeLeft);
+            Assert.Empty(Exceptions());
         }
 
         // ---- outside services ----
