@@ -35,6 +35,8 @@ namespace Tests
 
         public void Dispose()
         {
+            lanroLia_XML.CUSTOMFLAG = false;
+            lanroLia_XML.CUSTOMTOURFOLDER = string.Empty;
             EngineHost.Reset();
             lanroLia_XML.debugOutput = false;
         }

@@ -45,6 +45,8 @@ namespace Tests
 
         public void Dispose()
         {
+            lanroLia_XML.CUSTOMFLAG = false;
+            lanroLia_XML.CUSTOMTOURFOLDER = string.Empty;
             Application.logMessageReceived -= onLog;
             serverField.SetValue(null, TourServerStandIn.Address);
             BestHTTP.HTTPManager.Proxy = null;
