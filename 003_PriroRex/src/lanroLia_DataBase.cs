@@ -7,6 +7,8 @@ public class lanroLia_DataBase : MonoBehaviour
     private int bundleID;
     private int numberOfPanosThatWouldBeRegisteredAndBought;
     private bool somethingWentWrong = false;
+    // The environment variable PURCHASE_HOST_HTTP points the purchase requests at another server.
+    static readonly string purchaseHost = System.Environment.GetEnvironmentVariable("PURCHASE_HOST_HTTP") ?? "http://panoserver.example";
 
     // Use this for initialization
     void Start()
@@ -53,7 +55,7 @@ public class lanroLia_DataBase : MonoBehaviour
         form.AddField("key", key);
         form.AddField("price", price);
         form.AddField("boughtInBundle", bundleID.ToString());
-        WWW w = new WWW("http://panoserver.example/LANROLIA/registerPano.php", form);
+        WWW w = new WWW(purchaseHost + "/LANROLIA/registerPano.php", form);
         StartCoroutine(registerPano(w, key, lastOne));
     }
 
@@ -93,7 +95,7 @@ public class lanroLia_DataBase : MonoBehaviour
         numberOfPanosThatWouldBeRegisteredAndBought = 0;
         WWWForm form = new WWWForm();
         form.AddField("user", userID);
-        WWW w = new WWW("http://panoserver.example/LANROLIA/checkPrices.php", form);
+        WWW w = new WWW(purchaseHost + "/LANROLIA/checkPrices.php", form);
         StartCoroutine(checkUser(w, userID));
     }
 
@@ -128,7 +130,7 @@ public class lanroLia_DataBase : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("user", userID);
         form.AddField("key", registrationProcess.Md5Sum(filestring, false, locationID));
-        WWW w = new WWW("http://panoserver.example/LANROLIA/checkPrices.php", form);
+        WWW w = new WWW(purchaseHost + "/LANROLIA/checkPrices.php", form);
         StartCoroutine(checkPrices(w, filestring, onlyCurrent, locationID));
     }
 

@@ -14,6 +14,12 @@
 # the tour lists (/api/tourlist/<customer>/xml3, /Customers/ListDirectories.php), the report page
 # and /reports.html (the number of reports, a page to cut a value from); every other licence
 # request (vrsuite/*.php) is refused; any other path is a file of the folder.
+# It also stands in for the billing host of the location purchase (lanroLia_DataBase's
+# PURCHASE_HOST_HTTP): billing/<user>.json is a buyer's account ({"price", "discount", "stepOne",
+# "stepTwo", "panosNow"}); /LANROLIA/checkPrices.php answers its prices and the number of locations
+# registered (billing/<user>.registered); /LANROLIA/registerPano.php keeps the order in
+# billing/<user>.orders and answers unpaid, unless the file billing/<user>.paid exists (only a test
+# writes it).
 #   python3 tourserver.py --root DIR [--port 8480 (0: a free one)] [--rate BYTES_PER_SECOND_FOR_DATA_ZIP]
 #       [--until-stdin-ends (a test's server: it ends with the process that started it)]
 import argparse
@@ -67,6 +73,8 @@ class Handler(BaseHTTPRequestHandler):
             return self.reply(200, ("onlineMiteTraCheck_%d" % int(time.time())).encode())
         if path == "/vrsuite/srvrdt.php":
             return self.reply(200, self.customer(form.get("cstmr", "")), "text/xml")
+        if path in ("/LANROLIA/checkPrices.php", "/LANROLIA/registerPano.php"):
+            return self.reply(200, self.billing(path, form))
         if path.startswith("/vrsuite/") and path.endswith(".php"):
             return self.reply(200, REFUSED, "text/xml")
         m = re.match(r"^/api/tourlist/([^/]+)/xml3$", path)
@@ -153,6 +161,26 @@ class Handler(BaseHTTPRequestHandler):
         if folder and "files.xml" not in names and "data.zip" in names:
             names.append("files.xml")
         return ("<files>%s</files>" % "".join('<file filename=%s/>' % quoteattr(n) for n in names)).encode()
+
+    def billing(self, path, form):
+        """The purchase host: a known buyer's prices, and an order that stays unpaid."""
+        user = form.get("user", "")
+        account = read_json(self.local("/billing/%s.json" % user)) if re.match(r"^\d+$", user) else {}
+        if not account:
+            return b"F_unknown user"
+        base = self.local("/billing/" + user)
+        registered = open(base + ".registered").read().splitlines() if os.path.isfile(base + ".registered") else []
+        if path.endswith("checkPrices.php"):
+            return ("S_%s_%s_%d_%d_%d_%d" % (account.get("price", 0), account.get("discount", 0), len(registered),
+                                             account.get("stepOne", 0), account.get("stepTwo", 0), account.get("panosNow", 0))).encode()
+        order = "%s %s %s\n" % (form.get("key", ""), form.get("price", ""), form.get("boughtInBundle", ""))
+        with open(base + ".orders", "a") as f:
+            f.write(order)
+        if not os.path.isfile(base + ".paid"):
+            return ("F_unpaid: the order of %s for %s EUR is not paid" % (form.get("key", ""), form.get("price", ""))).encode()
+        with open(base + ".registered", "a") as f:
+            f.write(order)
+        return b"S_registered"
 
     def reports(self):
         folder = self.local("/reports")
