@@ -223,6 +223,13 @@ namespace Tests
             Assert.True(registration.Branding.activeSelf);
             Assert.Equal("Demo Version", registration.Branding.GetComponentInChildren<TextMesh>().text);
             Assert.True(registration.Branding.GetComponent<Renderer>().enabled);
+
+            // The location licence panel waits for prices that a locked device never asks for.
+            var buyUi = Find<cpybuyui>();
+            registration.BuyMenuPanel.fadeIn();
+            Run(() => false, 30);
+            Assert.True(buyUi.loading.activeSelf && !buyUi.buying.activeSelf);
+            Assert.False(Asked("/vrsuite/agencyunlock.php"));
             NoExceptions();
         }
 
