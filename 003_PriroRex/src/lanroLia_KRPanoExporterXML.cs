@@ -194,7 +194,9 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
     {
         var bmpNew = new Bitmap(image.Width, image.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
-        bmpNew.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+        // libgdiplus reports 0 dpi where GDI+ reports 96 (new bitmaps, JPEGs without a density), and 0 is refused.
+        if (image.HorizontalResolution > 0)
+            bmpNew.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
         using (var gfx = Graphics.FromImage(bmpNew))
         using (var brush = new SolidBrush(System.Drawing.Color.FromArgb((int)(alpha * 255), 0, 0, 0)))
@@ -217,7 +219,9 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
     {
         var bmp = new Bitmap(width, height);
 
-        bmp.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+        // libgdiplus reports 0 dpi where GDI+ reports 96 (new bitmaps, JPEGs without a density), and 0 is refused.
+        if (image.HorizontalResolution > 0)
+            bmp.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
         using (var gfx = Graphics.FromImage(bmp))
         {
@@ -585,10 +589,17 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
         proc.StartInfo.UseShellExecute = false;
         proc.StartInfo.CreateNoWindow = true;
 
-        proc.Start();
-        // Blocks the frame until the encoder exits, so the steps that follow can read the produced
-        // file.
-        proc.WaitForExit();
+        try
+        {
+            proc.Start();
+            // Blocks the frame until the encoder exits, so the steps that follow can read the produced
+            // file.
+            proc.WaitForExit();
+        }
+        catch (System.ComponentModel.Win32Exception e)
+        {
+            Debug.LogError("ffmpeg could not be started, " + outfile + " is not written: " + e.Message);
+        }
 
         proc.Dispose();
     }
@@ -926,6 +937,11 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
                 imageFilename = tempPath + videos.Replace(" ", "_") + ".jpg";
 
                 this.callFfmpeg(imageFiles[0], imageFilename, "-ss 0.1", "-vframes 1");
+                if (!File.Exists(imageFilename))
+                {
+                    Debug.LogError("no frame of " + imageFiles[0] + ", location " + locID + " is left out");
+                    continue;
+                }
 
                 // Video names containing "stereo" are taken as stacked stereo frames, and only the
                 // top half is kept as the panorama.
@@ -1447,23 +1463,26 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
 
 
                             //Get Resolution and resize
-                            Image inputImage = System.Drawing.Image.FromFile(imageFilename);
+                            if (File.Exists(imageFilename))
+                            {
+                                Image inputImage = System.Drawing.Image.FromFile(imageFilename);
 
-                            Vector2 previewResolution = resizePictureToMaxResolution(new Vector2(inputImage.Width, inputImage.Height), new Vector2(750, 480));
+                                Vector2 previewResolution = resizePictureToMaxResolution(new Vector2(inputImage.Width, inputImage.Height), new Vector2(750, 480));
 
 
 
-                            var inputResolutionPreview = _resize(inputImage, (int)previewResolution.x, (int)previewResolution.y);
+                                var inputResolutionPreview = _resize(inputImage, (int)previewResolution.x, (int)previewResolution.y);
 
-                            //To have a nice preview image in the Video when loading
-                            var opacity1gray = addGrayBackground(inputResolutionPreview, 0.7f);
+                                //To have a nice preview image in the Video when loading
+                                var opacity1gray = addGrayBackground(inputResolutionPreview, 0.7f);
 
-                            opacity1gray.Save(krPanoPath + nwClear + ".jpg", jpgEncoder, myEncoderParameters);
-                            opacity1gray.Dispose();
+                                opacity1gray.Save(krPanoPath + nwClear + ".jpg", jpgEncoder, myEncoderParameters);
+                                opacity1gray.Dispose();
 
-                            //Free
-                            inputResolutionPreview.Dispose();
-                            inputImage.Dispose();
+                                //Free
+                                inputResolutionPreview.Dispose();
+                                inputImage.Dispose();
+                            }
 
 
                             // Each video is produced three times from the same source: an MP4 and
