@@ -161,6 +161,8 @@ namespace Player
                 if (ahead > 0) Thread.Sleep((int)ahead);
             }
             EngineHost.Quit();
+            // The engine ends its process on quit, whatever threads the program left running.
+            Environment.Exit(0);
             return 0;
         }
     }

@@ -16,7 +16,22 @@ namespace Tests
             Host.SetPaths(Root);
         }
 
-        public static void Init() { }
+        /// <summary>
+        /// Puts back the program's static state that one test's tour or settings leave behind (the
+        /// engine keeps it for the whole run, as the program expects).
+        /// </summary>
+        public static void Init()
+        {
+            lanroLia_XML.CUSTOMFLAG = false;
+            lanroLia_XML.CUSTOMTOURFOLDER = string.Empty;
+            lanroLia_XML.SOFTRESTARTTRIGGER = false;
+            lanroLia_XML.CHECKINPUTFOLDER = false;
+            lanroLia_XML.RESCANDATAFODLER = false;
+            lanroLia_XML.lanMode = false;
+            lanroLia_XML.useHTTPProxy = false;
+            lanroLia_XML.debugOutput = false;
+            Input.allowInput = true;
+        }
 
         /// <summary>Runs frames through the start's loop until the condition holds or the frames run out.</summary>
         public static bool RunUntil(Host host, Func<bool> condition, int maxFrames = 600)
