@@ -23,6 +23,14 @@ namespace Player
             var spot = go.AddComponent<lanroLia_UniversalSpot>();
             go.AddComponent<lanroLia_UniversalSpotEdit>();
             button.OnExecute = spot;
+            // The editor's icon changer beside the spot: gazed at, it switches to the tour's next icon.
+            var changer = SceneBuilder.Template("IconChanger");
+            changer.AddComponent<SphereCollider>();
+            changer.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
+            changer.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            var changerButton = changer.AddComponent<lanroLia_PanelButton>();
+            changerButton.OnExecute = changer.AddComponent<lanroLia_IconChangerHotspot>();
+            spot.iconChangerPrefab = changer;
             return go;
         }
 
@@ -132,6 +140,19 @@ namespace Player
             brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
             editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
             editor.AllowedToCheckForEditorCombo = true;
+
+            // The menu editor's lists save through the attribute saver of the location menu.
+            var menu = ctx.menuManager.gameObject;
+            var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
+            ctx.menuManager.editorAttributeSaver = b.AddWired<lanroLia_EditorAttributeSaver>(b.Make("EditorAttributeSaver", menu), s =>
+            {
+                s.xml = ctx.app.GetComponentInChildren<lanroLia_XML>(true);
+                s.sceneManager = ctx.sceneManager;
+                s.menuManager = ctx.menuManager;
+                s.panelControlOfLocationMenu = ctx.menuManager.panelControlOfLocationMenu;
+                s.panelControlOfLicense = licence != null ? licence.GetComponent<lanroLia_PanelControl>() : null;
+                s.shareTour = ctx.app.GetComponentInChildren<lanroLia_ShareTour>(true);
+            });
         }
 
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)

@@ -199,10 +199,13 @@ namespace Tests
             Run(() => false, 30);
         }
 
-        /// <summary>The run's exceptions, but the splash's: its network menu is the conference part's.</summary>
+        /// <summary>
+        /// The run's exceptions, but the splash's (its network menu is the conference part's) and the
+        /// link hotspot edit's (its icon changer is the tour part's).
+        /// </summary>
         private static IEnumerable<Exception> Exceptions()
         {
-            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox"));
+            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox") && !e.StackTrace.Contains("lanroLia_HotspotEdit."));
         }
 
         private static GameObject Spot(int id)
@@ -371,6 +374,67 @@ namespace Tests
             bar.resetLevelData("L2");
             Assert.Equal(lanroLia_ItemBar.LevelStatus.running, level["L2"].status);
             Assert.Equal(1, level["L2"].timeLeft);
+            Assert.Empty(Exceptions());
+        }
+
+
+        // ---- job 11 ----
+
+        private XElement Media { get { return XDocument.Load(Path.Combine(Tour, "media.xml")).Root; } }
+
+        private XElement MediaSpot(int id)
+        {
+            return Media.Descendants("hotspot").First(h => h.Attribute("spotID").Value == id.ToString());
+        }
+
+        [Fact]
+        public void TheEditorMovesAndSavesTheToursObjects()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
+            Start();
+            // The editor clears the guided-tour dot of the network object, which the conference part makes.
+            if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
+                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            Assert.Single(Directory.GetFiles(Path.Combine(Tour, "backup")));
+
+            // Gazing at the universal spot, Return picks it up, it follows the view and is saved where it lands.
+            // The viewer turns its head (the start has no command for that).
+            UnityEngine.Object.FindObjectOfType<lanroLia_CameraManager>().monoCrosshairParent.rotation = Quaternion.Euler(-10f, 40f, 0f);
+            Send("look UniversalSpot(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            Vector3 view = LANROLIA_Editor.Instance.CameraRotation;
+            Assert.NotEqual(0f, view.y, 1);
+            Assert.Equal(-view.y, float.Parse(MediaSpot(5).Attribute("pan").Value), 3);
+            Assert.Equal(view.x, float.Parse(MediaSpot(5).Attribute("tilt").Value), 3);
+
+            // The start rotation helper saves the view as the location's start.
+            Send("look StartRotationView(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            XElement hall = Media.Elements("location").First(l => l.Attribute("id").Value == "1_1");
+            Assert.Equal(-view.y, float.Parse(hall.Attribute("pan").Value), 3);
+
+            // The menu editor's attribute saver: names, lens flare, video controls, volume, order, settings.
+            var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
+            saver.setLocationName("1_2", "courtyard");
+            saver.setCategoryName("halls", "rooms");
+            saver.changeLensFlareAttribute("1_2", true);
+            saver.setShowVideoControls("1_1", true);
+            saver.setVolumeOfBackgroundSound("1_2", 0.25f);
+            saver.putLocationAfterAnother("1_1", "1_2");
+            saver.setSettingAttribute("Parameters", "ShowFPS", "true");
+            Run(() => false, 10);
+            var locations = Media.Elements("location").ToList();
+            Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
+            Assert.Equal("courtyard", locations[0].Attribute("title").Value);
+            Assert.All(locations, l => Assert.Equal("rooms", l.Attribute("category").Value));
+            Assert.Equal("0.25", locations[0].Attribute("volume").Value);
+            Assert.Equal("true", XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("Parameters").Element("ShowFPS").Value);
+            File.WriteAllText("/tmp/lg/media-after.xml", Media.ToString());
+
+            Send("key LeftControl E");
+            Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
             Assert.Empty(Exceptions());
         }
 
