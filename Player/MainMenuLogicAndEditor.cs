@@ -141,6 +141,15 @@ namespace Player
             editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
             editor.AllowedToCheckForEditorCombo = true;
 
+            // The input panel that asks for the editor password: the field keeps what is typed, Submit checks it.
+            var input = ctx.app.transform.Find("InputPanel").GetComponent<lanroLia_InputManager>();
+            input.inputField.onValueChanged.AddListener(text => input.saveKeyboardInput());
+            if (input.state.Length == 0)
+                input.state = new[] { b.Make("Capslock", input.gameObject), b.Make("Lowercase", input.gameObject), b.Make("Special", input.gameObject) };
+            var submit = b.Make("Submit", input.gameObject);
+            b.Add<Image>(submit);
+            b.Add<Button>(submit).onClick.AddListener(input.submit);
+
             // The menu editor's lists save through the attribute saver of the location menu.
             var menu = ctx.menuManager.gameObject;
             var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");

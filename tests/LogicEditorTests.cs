@@ -387,14 +387,19 @@ namespace Tests
             return Media.Descendants("hotspot").First(h => h.Attribute("spotID").Value == id.ToString());
         }
 
+        /// <summary>The editor clears the guided-tour dot of the network object, which the conference part makes.</summary>
+        private static void NetworkObject()
+        {
+            if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
+                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+        }
+
         [Fact]
         public void TheEditorMovesAndSavesTheToursObjects()
         {
             MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
             Start();
-            // The editor clears the guided-tour dot of the network object, which the conference part makes.
-            if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
-                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+            NetworkObject();
             Send("key LeftControl E");
             Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
             Assert.Single(Directory.GetFiles(Path.Combine(Tour, "backup")));
@@ -436,6 +441,64 @@ namespace Tests
             Send("key LeftControl E");
             Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
             Assert.Empty(Exceptions());
+        }
+
+
+        [Fact]
+        public void TheClickCombinationAsksForTheEditorPasswordAndEachOpeningKeepsABackup()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
+            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings.Replace("doubleClick", "quintupleClick"));
+            // 26 backups already: each opening adds one and drops the oldest.
+            string backup = Path.Combine(Tour, "backup");
+            Directory.CreateDirectory(backup);
+            for (int i = 0; i < 26; i++)
+            {
+                string file = Path.Combine(backup, "media_old" + i.ToString("D2") + ".backup");
+                File.WriteAllText(file, "<config />");
+                File.SetCreationTime(file, DateTime.Now.AddDays(-30 + i));
+                File.SetLastWriteTime(file, DateTime.Now.AddDays(-30 + i));
+            }
+            try
+            {
+                Start();
+                NetworkObject();
+                // The input field is selected through the event system, which the devices part makes.
+                if (UnityEngine.EventSystems.EventSystem.current == null)
+                    new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+                for (int i = 0; i < 10; i++) Send("key Space", "wait 3");
+                var input = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>();
+                Assert.True(Run(() => input.headline.text == "Please enter Editor password:", 100), "ten presses ask for the password");
+                Assert.False(LANROLIA_Editor.EditorMode);
+                var inputPanel = input.GetComponent<lanroLia_PanelControl>();
+                Assert.True(Run(() => inputPanel.IsFadedIn, 300), "the input panel fades in");
+                Run(() => false, 2);
+                // The editor password of this device (after the licence check has answered).
+                LicenseStore.Instance.SetString("EditorPasswordLocal", "secret");
+
+                Send("text app_folder/InputPanel/inputField guess", "click app_folder/InputPanel/Submit");
+                Run(() => false, 5);
+                Assert.False(LANROLIA_Editor.EditorMode);
+                Assert.Equal("Wrong Password", input.failedMessage.text);
+
+                Send("text app_folder/InputPanel/inputField secret", "click app_folder/InputPanel/Submit");
+                Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "the password opens the editor");
+                var files = Directory.GetFiles(backup).Select(Path.GetFileName).ToList();
+                Assert.Equal(26, files.Count);
+                Assert.DoesNotContain("media_old00.backup", files);
+                Assert.Contains(files, f => f.StartsWith("media_20"));
+
+                // Unlocked, the combination toggles the editor without asking again; each opening backs up once more.
+                Assert.True(Run(() => global::Input.allowInput, 300), "the panel closes and gives the keys back");
+                for (int i = 0; i < 2; i++) Send("key Space", "wait 3");
+                Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 20), "two presses close it");
+                Assert.Empty(Exceptions());
+            }
+            finally
+            {
+                LicenseStore.delFile();
+                LicenseStore.Instance.LoadDocument();
+            }
         }
 
         // ---- outside services ----
