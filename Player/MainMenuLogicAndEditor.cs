@@ -131,7 +131,13 @@ namespace Player
             var editor = ctx.app.transform.Find("Editor").GetComponent<LANROLIA_Editor>();
             editor.startRotationView = EditHelper<lanroLia_StartRotationEdit>("StartRotationView");
             editor.hotspotTargetRotation = EditHelper<lanroLia_HotspotTargetRotationEdit>("HotspotTargetRotation");
-            editor.northCorrection = EditHelper<lanroLia_NorthCorrectionEdit>("NorthCorrection");
+            // The north marker stands in the scene; in editor mode, picked up, it turns the location's north.
+            var north = b.Make("NorthCorrection", ctx.app);
+            b.Add<BoxCollider>(north);
+            b.Add<MeshFilter>(north).sharedMesh = new Mesh { name = "Quad" };
+            b.Add<MeshRenderer>(north).sharedMaterial = Mat("Unlit/Transparent");
+            b.Add<lanroLia_NorthCorrectionEdit>(north);
+            editor.northCorrection = north;
             var branding = b.Make("Branding", ctx.hud);
             b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
             var brandingText = b.Make("Text", branding);
@@ -150,12 +156,17 @@ namespace Player
             b.Add<Image>(submit);
             b.Add<Button>(submit).onClick.AddListener(input.submit);
 
+            // A changed welcome text shows again through the optional loading notification.
+            var xml = ctx.app.GetComponentInChildren<lanroLia_XML>(true);
+            if (xml.showOptionalLoadingNot == null)
+                xml.showOptionalLoadingNot = ctx.hud.GetComponentInChildren<lanroLia_ShowOptionalLoadingNot>(true);
+
             // The menu editor's lists save through the attribute saver of the location menu.
             var menu = ctx.menuManager.gameObject;
             var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
             ctx.menuManager.editorAttributeSaver = b.AddWired<lanroLia_EditorAttributeSaver>(b.Make("EditorAttributeSaver", menu), s =>
             {
-                s.xml = ctx.app.GetComponentInChildren<lanroLia_XML>(true);
+                s.xml = xml;
                 s.sceneManager = ctx.sceneManager;
                 s.menuManager = ctx.menuManager;
                 s.panelControlOfLocationMenu = ctx.menuManager.panelControlOfLocationMenu;

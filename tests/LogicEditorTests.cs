@@ -420,6 +420,18 @@ namespace Tests
             XElement hall = Media.Elements("location").First(l => l.Attribute("id").Value == "1_1");
             Assert.Equal(-view.y, float.Parse(hall.Attribute("pan").Value), 3);
 
+            // The target rotation helper of the link from 1_2 saves the view as that link's goal.
+            Send("look HotspotTargetRotation(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            XElement back = MediaSpot(2).Element("location");
+            Assert.Equal(-view.y, float.Parse(back.Attribute("goalPan").Value), 3);
+            Assert.Equal(view.x, float.Parse(back.Attribute("goalTilt").Value), 3);
+
+            // The north marker turns the location's north by the view's pan.
+            Send("look app_folder/NorthCorrection", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
+
             // The menu editor's attribute saver: names, lens flare, video controls, volume, order, settings.
             var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
             saver.setLocationName("1_2", "courtyard");
@@ -429,12 +441,18 @@ namespace Tests
             saver.setVolumeOfBackgroundSound("1_2", 0.25f);
             saver.putLocationAfterAnother("1_1", "1_2");
             saver.setSettingAttribute("Parameters", "ShowFPS", "true");
+            saver.changeHotspotName("1_1", "1_2", "To the court");
+            saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
+            saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
             Run(() => false, 10);
             var locations = Media.Elements("location").ToList();
             Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
             Assert.Equal("courtyard", locations[0].Attribute("title").Value);
             Assert.All(locations, l => Assert.Equal("rooms", l.Attribute("category").Value));
             Assert.Equal("0.25", locations[0].Attribute("volume").Value);
+            Assert.Equal("To the court", MediaSpot(1).Attribute("text").Value);
+            Assert.Equal("onHoverOnly", MediaSpot(1).Attribute("visibility").Value);
+            Assert.Contains("Welcome to the hall", Media.ToString());
             Assert.Equal("true", XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("Parameters").Element("ShowFPS").Value);
             File.WriteAllText("/tmp/lg/media-after.xml", Media.ToString());
 
