@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -175,6 +176,117 @@ namespace Player
             });
         }
 
+
+        /// <summary>A child of a template, with a RectTransform as UI parts have.</summary>
+        private static GameObject UiPart(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>A button of the lists: an image that a click (or the gaze's submit) presses.</summary>
+        private static GameObject ListButton(GameObject parent, string name, UnityEngine.Events.UnityAction press)
+        {
+            var go = UiPart(parent, name);
+            go.AddComponent<Image>();
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Button>().onClick.AddListener(press);
+            return go;
+        }
+
+        /// <summary>Fills a template component's still empty objects, images, texts, sprites and arrays with children.</summary>
+        private static T FillTemplate<T>(T c) where T : Component
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(c);
+                    if (value != null && !(value is UnityEngine.Object && (UnityEngine.Object)value == null))
+                        continue;
+                    if (f.FieldType.IsArray)
+                        f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType == typeof(GameObject))
+                        f.SetValue(c, UiPart(c.gameObject, f.Name));
+                    else if (f.FieldType == typeof(Image) || f.FieldType == typeof(Text))
+                        f.SetValue(c, UiPart(c.gameObject, f.Name).AddComponent(f.FieldType));
+                    else if (f.FieldType == typeof(Sprite))
+                        f.SetValue(c, Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)));
+                    else if (f.FieldType == typeof(lanroLia_ImageChanger))
+                    {
+                        var part = UiPart(c.gameObject, f.Name);
+                        part.AddComponent<Image>();
+                        f.SetValue(c, FillTemplate(part.AddComponent<lanroLia_ImageChanger>()));
+                    }
+                }
+            return c;
+        }
+
+        /// <summary>
+        /// The menu editor's lists beside each entry of the location menu (Resources "EditorAttributes",
+        /// which lanroLia_LocationHover copies): the lists of a location or category, a link hotspot, a
+        /// slideshow, a settings row, a drop place and a shared tour, with their buttons; and the entry's
+        /// runtime id (Resources "runtimeID").
+        /// </summary>
+        private static void MenuEditorLists()
+        {
+            var root = SceneBuilder.Template("EditorAttributes");
+            root.AddComponent<RectTransform>();
+            var manager = root.AddComponent<lanroLia_MenuEditorAttributesManager>();
+            var location = root.AddComponent<lanroLia_MenuEditorAttributesForLocation>();
+            var hotspots = root.AddComponent<lanroLia_MenuEditorAttributesForHotspots>();
+            var slideshow = root.AddComponent<lanroLia_MenuEditorAttributesForSlideshow>();
+            var settings = root.AddComponent<lanroLia_MenuEditorAttributesForSettings>();
+            var drop = root.AddComponent<lanroLia_MenuEditorAttributesForDropLocation>();
+            root.AddComponent<lanroLia_MenuEditorAttributesForShareTour>();
+            root.AddComponent<lanroLia_EditorMenuGlobalUI>();
+
+            manager.locationAttributes = UiPart(root, "Location");
+            manager.hotspotAttributes = UiPart(root, "Hotspot");
+            manager.slideshowAttributes = UiPart(root, "Slideshow");
+            manager.settingsAttributes = UiPart(root, "Settings");
+            manager.dropSettingsAttributes = UiPart(root, "Drop");
+            manager.shareAttributes = UiPart(root, "Share");
+
+            var loc = manager.locationAttributes;
+            location.allAttributes = loc;
+            location.locAtts = UiPart(loc, "LocationRow");
+            location.categoryAtts = UiPart(loc, "CategoryRow");
+            var flare = ListButton(location.locAtts, "LensFlare", location.toggleLensFlare);
+            location.lensFlareImageChanger = FillTemplate(flare.AddComponent<lanroLia_ImageChanger>());
+            var video = ListButton(location.locAtts, "VideoControls", location.toggleVideoControls);
+            location.videoControlsImageChanger = FillTemplate(video.AddComponent<lanroLia_ImageChanger>());
+            var headline = UiPart(location.locAtts, "Headline");
+            headline.AddComponent<Image>();
+            var headlineButton = headline.AddComponent<lanroLia_HeadlineButton>();
+            headlineButton.meafl = location;
+            headlineButton.imageChanger = FillTemplate(headline.AddComponent<lanroLia_ImageChanger>());
+            headline.AddComponent<Button>().onClick.AddListener(headlineButton.activateButton);
+            location.headlineButtonChanger = headlineButton;
+            location.startDropButton = ListButton(location.locAtts, "Drag", location.startDropLocMode);
+            location.startCatDropButton = ListButton(location.categoryAtts, "DragCategory", location.startDropLocModeWithCategory);
+            FillTemplate(location);
+
+            hotspots.allAttributes = manager.hotspotAttributes;
+            FillTemplate(hotspots);
+            slideshow.allAttributes = manager.slideshowAttributes;
+            FillTemplate(slideshow);
+            FillTemplate(settings);
+            FillTemplate(drop);
+            foreach (var c in root.GetComponents<MonoBehaviour>()) FillTemplate(c);
+
+            var runtimeId = SceneBuilder.Template("runtimeID");
+            runtimeId.AddComponent<RectTransform>();
+            runtimeId.AddComponent<Text>();
+            var id = runtimeId.AddComponent<lanroLia_RuntimeLocationID>();
+            id.folderImage = UiPart(runtimeId, "Folder").AddComponent<Image>();
+            id.openFolderButton = ListButton(runtimeId, "OpenFolder", id.openFolder);
+
+            UnityEngine.Resources.templates["EditorAttributes"] = root;
+            UnityEngine.Resources.templates["runtimeID"] = runtimeId;
+        }
+
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
         {
             ctx.hotspotFactory.universalHotspot = UniversalSpotTemplate();
@@ -184,6 +296,7 @@ namespace Player
                 executer.detectionLayers = ~0;
             ItemBar(ctx);
             EditorParts(ctx);
+            MenuEditorLists();
         }
     }
 }

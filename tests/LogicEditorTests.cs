@@ -436,16 +436,24 @@ namespace Tests
             var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
             saver.setLocationName("1_2", "courtyard");
             saver.setCategoryName("halls", "rooms");
-            saver.changeLensFlareAttribute("1_2", true);
-            saver.setShowVideoControls("1_1", true);
             saver.setVolumeOfBackgroundSound("1_2", 0.25f);
             saver.putLocationAfterAnother("1_1", "1_2");
             saver.setSettingAttribute("Parameters", "ShowFPS", "true");
             saver.changeHotspotName("1_1", "1_2", "To the court");
             saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
             saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
+            // The lists beside a location entry, as the location menu copies them: the lens flare.
+            var lists = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EditorAttributes", typeof(GameObject)));
+            var forLocation = lists.GetComponent<lanroLia_MenuEditorAttributesForLocation>();
+            forLocation.initAttributes(saver.loadLocAttributes("1_2"), saver, saver.menuManager);
+            forLocation.onHoverEntry();                            // the gaze rests on the entry
+            Send("click EditorAttributes(Clone)/Location/LocationRow/LensFlare");
+            Run(() => false, 3);
+            saver.setShowVideoControls("1_1", true);               // its button shows for video locations only
             Run(() => false, 10);
             var locations = Media.Elements("location").ToList();
+            Assert.NotNull(locations[0].Elements("hotspot").Select(h => h.Element("effect3D")).FirstOrDefault(e => e != null && e.Attribute("type3D").Value == "lensFlare"));
+            Assert.NotNull(locations[1].Element("showVideoControls"));
             Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
             Assert.Equal("courtyard", locations[0].Attribute("title").Value);
             Assert.All(locations, l => Assert.Equal("rooms", l.Attribute("category").Value));
