@@ -237,10 +237,10 @@ namespace Tests
                     + Event("onClick", "showNotification(Score: points)")
                     + Event("onClick", "changeVisibility(hidden,1)", "$%itemCollected(1)%$ == True")
                     + Event("onClick", "changeIcon(gemFound)")
-                    + Event("onClick", "sendPostRequest(" + listener.Url + ",points,points*10)")
-                    + Event("onClick", "mqtt_publish(127.0.0.1," + broker.Port + ",vrs,tour/result,points)")
+                    + Event("onClick", "sendPostRequest(" + listener.Url + ",points,points*10)", "points == 1")
+                    + Event("onClick", "mqtt_publish(127.0.0.1," + broker.Port + ",vrs,tour/result,points)", "points == 1")
                     + Event("onClick", "saveValue(points)")
-                    + Event("onClick", "loadLocation(1_2)", "points >= 1"));
+                    + Event("onClick", "loadLocation(1_2)", "points >= 2"));
                 string end = Universal(6, Event("onClick", "quitApplication()", "found == 1"));
                 MakeTour(gamification, icons,
                     Location("1_1", "hall", Link(1, "1_2") + logic),
@@ -251,11 +251,17 @@ namespace Tests
                 Assert.Equal("0/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
 
                 Send("look UniversalSpot(Clone)", "wait 2", "key Mouse0");
+                Assert.True(Run(() => Logged("Score: 1"), 100), "the notification shows the variable");
+                // The link is hidden, the spot shows the icon of a find.
+                Assert.Equal(IconVisiblity.Hidden, Spot(1).GetComponent<lanroLia_PanelButton>().Visiblity);
+                Assert.Same(lanroLia_SceneManager.Instance.getIcon("gemFound").mainTexture, Spot(5).GetComponent<Renderer>().material.mainTexture);
+
+                // The second click loads 1_2.
+                Send("wait 5", "key Mouse0");
                 Assert.True(Run(() => lanroLia_SceneManager.Instance.getCurrentLocationId() == "1_2"), "the click loads 1_2");
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, lanroLia_ItemBar.Instance.getStatusOfItem(7));
                 Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
-                Assert.True(Logged("Score: 1"), "the notification shows the variable");
                 Assert.True(listener.Wait(), "the POST arrives");
                 Assert.Equal("points=10", listener.Body);
                 Assert.Equal("1", broker.Subscribe("tour/result"));
@@ -268,7 +274,7 @@ namespace Tests
                 // The next start reads cld.dat: the saved variable and the found item come back.
                 ForgetSaveData();
                 Start();
-                Assert.Equal("1", lanroLia_SaveData.clVariables["points"]);
+                Assert.Equal("2", lanroLia_SaveData.clVariables["points"]);
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
                 Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
                 Assert.Empty(Exceptions());
@@ -287,6 +293,12 @@ namespace Tests
             script.OnBtnEventReceived(sender, lanroLia_CustomEvent.EventType.onLoad);
             return (Dictionary<string, string>)typeof(lanroLia_GlobalCustomEventScript)
                 .GetField("allVariables", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+        }
+
+        private static Dictionary<string, string> Variables()
+        {
+            return (Dictionary<string, string>)typeof(lanroLia_GlobalCustomEventScript)
+                .GetField("allVariables", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lanroLia_GlobalCustomEventScript.Instance);
         }
 
         private static lanroLia_CustomEvent On(string function, string condition = "")
@@ -334,7 +346,7 @@ namespace Tests
             string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
             string gamification = "<gamification><itemBar active='true'>"
                 + "<level id='L1' time='300'>" + Event("onLevelEnd", "setValue(ended,L1)")
-                + "<item slot='1' " + item + " /><item slot='3' " + item + " /><item slot='9' customIcon='gem' /></level>"
+                + "<item slot='1' " + item + ">" + Event("onClick", "setValue(clicked,1)") + "</item><item slot='3' " + item + " /><item slot='9' customIcon='gem' /></level>"
                 + "<level id='L2' time='1'>" + Event("onLevelEnd", "setValue(ended,L2)") + "<item slot='1' " + item + " /></level>"
                 + "</itemBar></gamification>";
             MakeTour(gamification, icons, Location("1_1", "hall", Universal(5, Event("onLoad", "enableItemBar(true,L1)"))));
@@ -347,7 +359,13 @@ namespace Tests
             Assert.Equal(new Vector3(5f, 0f, 0f), bar.originRight.GetChild(0).localPosition);
             Assert.Equal("0/2", bar.itemsCollectedText.text);
 
+            // A click on a slot runs its events; a find slides the side panels out.
+            Send("click ItemBar/OriginLeft/Item(Clone)");
+            Run(() => false, 2);
+            Assert.Equal("1", Variables()["clicked"]);
+            Assert.False(bar.sidePanelsFadedIn);
             bar.collectItem(1);
+            Assert.True(bar.sidePanelsFadedIn && bar.leftPanel.gameObject.activeSelf);
             bar.removeItem(1);
             Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, bar.getStatusOfItem(1));
             bar.collectItem(1);
