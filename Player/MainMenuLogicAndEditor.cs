@@ -139,13 +139,17 @@ namespace Player
             b.Add<MeshRenderer>(north).sharedMaterial = Mat("Unlit/Transparent");
             b.Add<lanroLia_NorthCorrectionEdit>(north);
             editor.northCorrection = north;
-            var branding = b.Make("Branding", ctx.hud);
-            b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
-            var brandingText = b.Make("Text", branding);
-            b.Add<TextMesh>(brandingText);
-            var brandingTextRenderer = b.Add<MeshRenderer>(brandingText);
-            brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
-            editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
+            // The branding that the editor fades in, unless the licence part has given it its own.
+            if (editor.branding == null)
+            {
+                var branding = b.Make("Branding", ctx.hud);
+                b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
+                var brandingText = b.Make("Text", branding);
+                b.Add<TextMesh>(brandingText);
+                var brandingTextRenderer = b.Add<MeshRenderer>(brandingText);
+                brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
+                editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
+            }
             editor.AllowedToCheckForEditorCombo = true;
 
             // The input panel that asks for the editor password: the field keeps what is typed, Submit checks it.

@@ -43,8 +43,6 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= onLog;
-            if (Environment.GetEnvironmentVariable("LOGIC_TEST_LOG") != null)
-                lock (log) File.WriteAllLines(Environment.GetEnvironmentVariable("LOGIC_TEST_LOG"), log.Concat(EngineHost.exceptions.Select(e => "EXC " + e)));
             EngineHost.Reset();
             ForgetSaveData();
             lanroLia_XML.debugOutput = false;
@@ -480,7 +478,6 @@ namespace Tests
             Assert.Equal("onHoverOnly", MediaSpot(1).Attribute("visibility").Value);
             Assert.Contains("Welcome to the hall", Media.ToString());
             Assert.Equal("true", XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("Parameters").Element("ShowFPS").Value);
-            File.WriteAllText("/tmp/lg/media-after.xml", Media.ToString());
 
             Send("key LeftControl E");
             Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
