@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -23,6 +24,14 @@ namespace Player
             var spot = go.AddComponent<lanroLia_UniversalSpot>();
             go.AddComponent<lanroLia_UniversalSpotEdit>();
             button.OnExecute = spot;
+            // The editor's icon changer beside the spot: gazed at, it switches to the tour's next icon.
+            var changer = SceneBuilder.Template("IconChanger");
+            changer.AddComponent<SphereCollider>();
+            changer.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
+            changer.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            var changerButton = changer.AddComponent<lanroLia_PanelButton>();
+            changerButton.OnExecute = changer.AddComponent<lanroLia_IconChangerHotspot>();
+            spot.iconChangerPrefab = changer;
             return go;
         }
 
@@ -123,15 +132,163 @@ namespace Player
             var editor = ctx.app.transform.Find("Editor").GetComponent<LANROLIA_Editor>();
             editor.startRotationView = EditHelper<lanroLia_StartRotationEdit>("StartRotationView");
             editor.hotspotTargetRotation = EditHelper<lanroLia_HotspotTargetRotationEdit>("HotspotTargetRotation");
-            editor.northCorrection = EditHelper<lanroLia_NorthCorrectionEdit>("NorthCorrection");
-            var branding = b.Make("Branding", ctx.hud);
-            b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
-            var brandingText = b.Make("Text", branding);
-            b.Add<TextMesh>(brandingText);
-            var brandingTextRenderer = b.Add<MeshRenderer>(brandingText);
-            brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
-            editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
+            // The north marker stands in the scene; in editor mode, picked up, it turns the location's north.
+            var north = b.Make("NorthCorrection", ctx.app);
+            b.Add<BoxCollider>(north);
+            b.Add<MeshFilter>(north).sharedMesh = new Mesh { name = "Quad" };
+            b.Add<MeshRenderer>(north).sharedMaterial = Mat("Unlit/Transparent");
+            b.Add<lanroLia_NorthCorrectionEdit>(north);
+            editor.northCorrection = north;
+            // The branding that the editor fades in, unless the licence part has given it its own.
+            if (editor.branding == null)
+            {
+                var branding = b.Make("Branding", ctx.hud);
+                b.Add<MeshRenderer>(branding).sharedMaterial = Mat("Unlit/Transparent");
+                var brandingText = b.Make("Text", branding);
+                b.Add<TextMesh>(brandingText);
+                var brandingTextRenderer = b.Add<MeshRenderer>(brandingText);
+                brandingTextRenderer.sharedMaterial = Mat("Unlit/Transparent");
+                editor.branding = b.Add<lanroLia_Branding>(branding, x => x.textRenderer = brandingTextRenderer);
+            }
             editor.AllowedToCheckForEditorCombo = true;
+
+            // The input panel that asks for the editor password: the field keeps what is typed, Submit checks it.
+            var input = ctx.app.transform.Find("InputPanel").GetComponent<lanroLia_InputManager>();
+            input.inputField.onValueChanged.AddListener(text => input.saveKeyboardInput());
+            if (input.state.Length == 0)
+                input.state = new[] { b.Make("Capslock", input.gameObject), b.Make("Lowercase", input.gameObject), b.Make("Special", input.gameObject) };
+            var submit = b.Make("Submit", input.gameObject);
+            b.Add<Image>(submit);
+            b.Add<Button>(submit).onClick.AddListener(input.submit);
+
+            // A changed welcome text shows again through the optional loading notification.
+            var xml = ctx.app.GetComponentInChildren<lanroLia_XML>(true);
+            if (xml.showOptionalLoadingNot == null)
+                xml.showOptionalLoadingNot = ctx.hud.GetComponentInChildren<lanroLia_ShowOptionalLoadingNot>(true);
+
+            // The menu editor's lists save through the attribute saver of the location menu.
+            var menu = ctx.menuManager.gameObject;
+            var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
+            ctx.menuManager.editorAttributeSaver = b.AddWired<lanroLia_EditorAttributeSaver>(b.Make("EditorAttributeSaver", menu), s =>
+            {
+                s.xml = xml;
+                s.sceneManager = ctx.sceneManager;
+                s.menuManager = ctx.menuManager;
+                s.panelControlOfLocationMenu = ctx.menuManager.panelControlOfLocationMenu;
+                s.panelControlOfLicense = licence != null ? licence.GetComponent<lanroLia_PanelControl>() : null;
+                s.shareTour = ctx.app.GetComponentInChildren<lanroLia_ShareTour>(true);
+            });
+        }
+
+
+        /// <summary>A child of a template, with a RectTransform as UI parts have.</summary>
+        private static GameObject UiPart(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+
+        /// <summary>A button of the lists: an image that a click (or the gaze's submit) presses.</summary>
+        private static GameObject ListButton(GameObject parent, string name, UnityEngine.Events.UnityAction press)
+        {
+            var go = UiPart(parent, name);
+            go.AddComponent<Image>();
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Button>().onClick.AddListener(press);
+            return go;
+        }
+
+        /// <summary>Fills a template component's still empty objects, images, texts, sprites and arrays with children.</summary>
+        private static T FillTemplate<T>(T c) where T : Component
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(c);
+                    if (value != null && !(value is UnityEngine.Object && (UnityEngine.Object)value == null))
+                        continue;
+                    if (f.FieldType.IsArray)
+                        f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType == typeof(GameObject))
+                        f.SetValue(c, UiPart(c.gameObject, f.Name));
+                    else if (f.FieldType == typeof(Image) || f.FieldType == typeof(Text))
+                        f.SetValue(c, UiPart(c.gameObject, f.Name).AddComponent(f.FieldType));
+                    else if (f.FieldType == typeof(Sprite))
+                        f.SetValue(c, Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)));
+                    else if (f.FieldType == typeof(lanroLia_ImageChanger))
+                    {
+                        var part = UiPart(c.gameObject, f.Name);
+                        part.AddComponent<Image>();
+                        f.SetValue(c, FillTemplate(part.AddComponent<lanroLia_ImageChanger>()));
+                    }
+                }
+            return c;
+        }
+
+        /// <summary>
+        /// The menu editor's lists beside each entry of the location menu (Resources "EditorAttributes",
+        /// which lanroLia_LocationHover copies): the lists of a location or category, a link hotspot, a
+        /// slideshow, a settings row, a drop place and a shared tour, with their buttons; and the entry's
+        /// runtime id (Resources "runtimeID").
+        /// </summary>
+        private static void MenuEditorLists()
+        {
+            var root = SceneBuilder.Template("EditorAttributes");
+            root.AddComponent<RectTransform>();
+            var manager = root.AddComponent<lanroLia_MenuEditorAttributesManager>();
+            var location = root.AddComponent<lanroLia_MenuEditorAttributesForLocation>();
+            var hotspots = root.AddComponent<lanroLia_MenuEditorAttributesForHotspots>();
+            var slideshow = root.AddComponent<lanroLia_MenuEditorAttributesForSlideshow>();
+            var settings = root.AddComponent<lanroLia_MenuEditorAttributesForSettings>();
+            var drop = root.AddComponent<lanroLia_MenuEditorAttributesForDropLocation>();
+            root.AddComponent<lanroLia_MenuEditorAttributesForShareTour>();
+            root.AddComponent<lanroLia_EditorMenuGlobalUI>();
+
+            manager.locationAttributes = UiPart(root, "Location");
+            manager.hotspotAttributes = UiPart(root, "Hotspot");
+            manager.slideshowAttributes = UiPart(root, "Slideshow");
+            manager.settingsAttributes = UiPart(root, "Settings");
+            manager.dropSettingsAttributes = UiPart(root, "Drop");
+            manager.shareAttributes = UiPart(root, "Share");
+
+            var loc = manager.locationAttributes;
+            location.allAttributes = loc;
+            location.locAtts = UiPart(loc, "LocationRow");
+            location.categoryAtts = UiPart(loc, "CategoryRow");
+            var flare = ListButton(location.locAtts, "LensFlare", location.toggleLensFlare);
+            location.lensFlareImageChanger = FillTemplate(flare.AddComponent<lanroLia_ImageChanger>());
+            var video = ListButton(location.locAtts, "VideoControls", location.toggleVideoControls);
+            location.videoControlsImageChanger = FillTemplate(video.AddComponent<lanroLia_ImageChanger>());
+            var headline = UiPart(location.locAtts, "Headline");
+            headline.AddComponent<Image>();
+            var headlineButton = headline.AddComponent<lanroLia_HeadlineButton>();
+            headlineButton.meafl = location;
+            headlineButton.imageChanger = FillTemplate(headline.AddComponent<lanroLia_ImageChanger>());
+            headline.AddComponent<Button>().onClick.AddListener(headlineButton.activateButton);
+            location.headlineButtonChanger = headlineButton;
+            location.startDropButton = ListButton(location.locAtts, "Drag", location.startDropLocMode);
+            location.startCatDropButton = ListButton(location.categoryAtts, "DragCategory", location.startDropLocModeWithCategory);
+            FillTemplate(location);
+
+            hotspots.allAttributes = manager.hotspotAttributes;
+            FillTemplate(hotspots);
+            slideshow.allAttributes = manager.slideshowAttributes;
+            FillTemplate(slideshow);
+            FillTemplate(settings);
+            FillTemplate(drop);
+            foreach (var c in root.GetComponents<MonoBehaviour>()) FillTemplate(c);
+
+            var runtimeId = SceneBuilder.Template("runtimeID");
+            runtimeId.AddComponent<RectTransform>();
+            runtimeId.AddComponent<Text>();
+            var id = runtimeId.AddComponent<lanroLia_RuntimeLocationID>();
+            id.folderImage = UiPart(runtimeId, "Folder").AddComponent<Image>();
+            id.openFolderButton = ListButton(runtimeId, "OpenFolder", id.openFolder);
+
+            UnityEngine.Resources.templates["EditorAttributes"] = root;
+            UnityEngine.Resources.templates["runtimeID"] = runtimeId;
         }
 
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
@@ -143,6 +300,7 @@ namespace Player
                 executer.detectionLayers = ~0;
             ItemBar(ctx);
             EditorParts(ctx);
+            MenuEditorLists();
         }
     }
 }

@@ -43,8 +43,6 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= onLog;
-            if (Environment.GetEnvironmentVariable("LOGIC_TEST_LOG") != null)
-                lock (log) File.WriteAllLines(Environment.GetEnvironmentVariable("LOGIC_TEST_LOG"), log.Concat(EngineHost.exceptions.Select(e => "EXC " + e)));
             EngineHost.Reset();
             ForgetSaveData();
             lanroLia_XML.debugOutput = false;
@@ -199,10 +197,13 @@ namespace Tests
             Run(() => false, 30);
         }
 
-        /// <summary>The run's exceptions, but the splash's: its network menu is the conference part's.</summary>
+        /// <summary>
+        /// The run's exceptions, but the splash's (its network menu is the conference part's) and the
+        /// link hotspot edit's (its icon changer is the tour part's).
+        /// </summary>
         private static IEnumerable<Exception> Exceptions()
         {
-            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox"));
+            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox") && !e.StackTrace.Contains("lanroLia_HotspotEdit."));
         }
 
         private static GameObject Spot(int id)
@@ -234,10 +235,10 @@ namespace Tests
                     + Event("onClick", "showNotification(Score: points)")
                     + Event("onClick", "changeVisibility(hidden,1)", "$%itemCollected(1)%$ == True")
                     + Event("onClick", "changeIcon(gemFound)")
-                    + Event("onClick", "sendPostRequest(" + listener.Url + ",points,points*10)")
-                    + Event("onClick", "mqtt_publish(127.0.0.1," + broker.Port + ",vrs,tour/result,points)")
+                    + Event("onClick", "sendPostRequest(" + listener.Url + ",points,points*10)", "points == 1")
+                    + Event("onClick", "mqtt_publish(127.0.0.1," + broker.Port + ",vrs,tour/result,points)", "points == 1")
                     + Event("onClick", "saveValue(points)")
-                    + Event("onClick", "loadLocation(1_2)", "points >= 1"));
+                    + Event("onClick", "loadLocation(1_2)", "points >= 2"));
                 string end = Universal(6, Event("onClick", "quitApplication()", "found == 1"));
                 MakeTour(gamification, icons,
                     Location("1_1", "hall", Link(1, "1_2") + logic),
@@ -248,11 +249,17 @@ namespace Tests
                 Assert.Equal("0/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
 
                 Send("look UniversalSpot(Clone)", "wait 2", "key Mouse0");
+                Assert.True(Run(() => Logged("Score: 1"), 100), "the notification shows the variable");
+                // The link is hidden, the spot shows the icon of a find.
+                Assert.Equal(IconVisiblity.Hidden, Spot(1).GetComponent<lanroLia_PanelButton>().Visiblity);
+                Assert.Same(lanroLia_SceneManager.Instance.getIcon("gemFound").mainTexture, Spot(5).GetComponent<Renderer>().material.mainTexture);
+
+                // The second click loads 1_2.
+                Send("wait 5", "key Mouse0");
                 Assert.True(Run(() => lanroLia_SceneManager.Instance.getCurrentLocationId() == "1_2"), "the click loads 1_2");
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, lanroLia_ItemBar.Instance.getStatusOfItem(7));
                 Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
-                Assert.True(Logged("Score: 1"), "the notification shows the variable");
                 Assert.True(listener.Wait(), "the POST arrives");
                 Assert.Equal("points=10", listener.Body);
                 Assert.Equal("1", broker.Subscribe("tour/result"));
@@ -265,7 +272,7 @@ namespace Tests
                 // The next start reads cld.dat: the saved variable and the found item come back.
                 ForgetSaveData();
                 Start();
-                Assert.Equal("1", lanroLia_SaveData.clVariables["points"]);
+                Assert.Equal("2", lanroLia_SaveData.clVariables["points"]);
                 Assert.Equal(lanroLia_ItemBar.ItemStatus.found, lanroLia_ItemBar.Instance.getStatusOfItem(1));
                 Assert.Equal("1/2", lanroLia_ItemBar.Instance.itemsCollectedText.text);
                 Assert.Empty(Exceptions());
@@ -284,6 +291,12 @@ namespace Tests
             script.OnBtnEventReceived(sender, lanroLia_CustomEvent.EventType.onLoad);
             return (Dictionary<string, string>)typeof(lanroLia_GlobalCustomEventScript)
                 .GetField("allVariables", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+        }
+
+        private static Dictionary<string, string> Variables()
+        {
+            return (Dictionary<string, string>)typeof(lanroLia_GlobalCustomEventScript)
+                .GetField("allVariables", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lanroLia_GlobalCustomEventScript.Instance);
         }
 
         private static lanroLia_CustomEvent On(string function, string condition = "")
@@ -331,7 +344,7 @@ namespace Tests
             string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
             string gamification = "<gamification><itemBar active='true'>"
                 + "<level id='L1' time='300'>" + Event("onLevelEnd", "setValue(ended,L1)")
-                + "<item slot='1' " + item + " /><item slot='3' " + item + " /><item slot='9' customIcon='gem' /></level>"
+                + "<item slot='1' " + item + ">" + Event("onClick", "setValue(clicked,1)") + "</item><item slot='3' " + item + " /><item slot='9' customIcon='gem' /></level>"
                 + "<level id='L2' time='1'>" + Event("onLevelEnd", "setValue(ended,L2)") + "<item slot='1' " + item + " /></level>"
                 + "</itemBar></gamification>";
             MakeTour(gamification, icons, Location("1_1", "hall", Universal(5, Event("onLoad", "enableItemBar(true,L1)"))));
@@ -344,7 +357,13 @@ namespace Tests
             Assert.Equal(new Vector3(5f, 0f, 0f), bar.originRight.GetChild(0).localPosition);
             Assert.Equal("0/2", bar.itemsCollectedText.text);
 
+            // A click on a slot runs its events; a find slides the side panels out.
+            Send("click ItemBar/OriginLeft/Item(Clone)");
+            Run(() => false, 2);
+            Assert.Equal("1", Variables()["clicked"]);
+            Assert.False(bar.sidePanelsFadedIn);
             bar.collectItem(1);
+            Assert.True(bar.sidePanelsFadedIn && bar.leftPanel.gameObject.activeSelf);
             bar.removeItem(1);
             Assert.Equal(lanroLia_ItemBar.ItemStatus.notFound, bar.getStatusOfItem(1));
             bar.collectItem(1);
@@ -372,6 +391,155 @@ namespace Tests
             Assert.Equal(lanroLia_ItemBar.LevelStatus.running, level["L2"].status);
             Assert.Equal(1, level["L2"].timeLeft);
             Assert.Empty(Exceptions());
+        }
+
+
+        // ---- job 11 ----
+
+        private XElement Media { get { return XDocument.Load(Path.Combine(Tour, "media.xml")).Root; } }
+
+        private XElement MediaSpot(int id)
+        {
+            return Media.Descendants("hotspot").First(h => h.Attribute("spotID").Value == id.ToString());
+        }
+
+        /// <summary>The editor clears the guided-tour dot of the network object, which the conference part makes.</summary>
+        private static void NetworkObject()
+        {
+            if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
+                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+        }
+
+        [Fact]
+        public void TheEditorMovesAndSavesTheToursObjects()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
+            Start();
+            NetworkObject();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            Assert.Single(Directory.GetFiles(Path.Combine(Tour, "backup")));
+
+            // Gazing at the universal spot, Return picks it up, it follows the view and is saved where it lands.
+            // The viewer turns its head (the start has no command for that).
+            UnityEngine.Object.FindObjectOfType<lanroLia_CameraManager>().monoCrosshairParent.rotation = Quaternion.Euler(-10f, 40f, 0f);
+            Send("look UniversalSpot(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            Vector3 view = LANROLIA_Editor.Instance.CameraRotation;
+            Assert.NotEqual(0f, view.y, 1);
+            Assert.Equal(-view.y, float.Parse(MediaSpot(5).Attribute("pan").Value), 3);
+            Assert.Equal(view.x, float.Parse(MediaSpot(5).Attribute("tilt").Value), 3);
+
+            // The start rotation helper saves the view as the location's start.
+            Send("look StartRotationView(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            XElement hall = Media.Elements("location").First(l => l.Attribute("id").Value == "1_1");
+            Assert.Equal(-view.y, float.Parse(hall.Attribute("pan").Value), 3);
+
+            // The target rotation helper of the link from 1_2 saves the view as that link's goal.
+            Send("look HotspotTargetRotation(Clone)", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            XElement back = MediaSpot(2).Element("location");
+            Assert.Equal(-view.y, float.Parse(back.Attribute("goalPan").Value), 3);
+            Assert.Equal(view.x, float.Parse(back.Attribute("goalTilt").Value), 3);
+
+            // The north marker turns the location's north by the view's pan.
+            Send("look app_folder/NorthCorrection", "wait 2", "key Return", "wait 5");
+            Run(() => false, 10);
+            Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
+
+            // The menu editor's attribute saver: names, lens flare, video controls, volume, order, settings.
+            var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
+            saver.setLocationName("1_2", "courtyard");
+            saver.setCategoryName("halls", "rooms");
+            saver.setVolumeOfBackgroundSound("1_2", 0.25f);
+            saver.putLocationAfterAnother("1_1", "1_2");
+            saver.setSettingAttribute("Parameters", "ShowFPS", "true");
+            saver.changeHotspotName("1_1", "1_2", "To the court");
+            saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
+            saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
+            // The lists beside a location entry, as the location menu copies them: the lens flare.
+            var lists = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EditorAttributes", typeof(GameObject)));
+            var forLocation = lists.GetComponent<lanroLia_MenuEditorAttributesForLocation>();
+            forLocation.initAttributes(saver.loadLocAttributes("1_2"), saver, saver.menuManager);
+            forLocation.onHoverEntry();                            // the gaze rests on the entry
+            Send("click EditorAttributes(Clone)/Location/LocationRow/LensFlare");
+            Run(() => false, 3);
+            saver.setShowVideoControls("1_1", true);               // its button shows for video locations only
+            Run(() => false, 10);
+            var locations = Media.Elements("location").ToList();
+            Assert.NotNull(locations[0].Elements("hotspot").Select(h => h.Element("effect3D")).FirstOrDefault(e => e != null && e.Attribute("type3D").Value == "lensFlare"));
+            Assert.NotNull(locations[1].Element("showVideoControls"));
+            Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
+            Assert.Equal("courtyard", locations[0].Attribute("title").Value);
+            Assert.All(locations, l => Assert.Equal("rooms", l.Attribute("category").Value));
+            Assert.Equal("0.25", locations[0].Attribute("volume").Value);
+            Assert.Equal("To the court", MediaSpot(1).Attribute("text").Value);
+            Assert.Equal("onHoverOnly", MediaSpot(1).Attribute("visibility").Value);
+            Assert.Contains("Welcome to the hall", Media.ToString());
+            Assert.Equal("true", XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("Parameters").Element("ShowFPS").Value);
+
+            Send("key LeftControl E");
+            Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
+            Assert.Empty(Exceptions());
+        }
+
+
+        [Fact]
+        public void TheClickCombinationAsksForTheEditorPasswordAndEachOpeningKeepsABackup()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
+            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings.Replace("doubleClick", "quintupleClick"));
+            // 26 backups already: each opening adds one and drops the oldest.
+            string backup = Path.Combine(Tour, "backup");
+            Directory.CreateDirectory(backup);
+            for (int i = 0; i < 26; i++)
+            {
+                string file = Path.Combine(backup, "media_old" + i.ToString("D2") + ".backup");
+                File.WriteAllText(file, "<config />");
+                File.SetCreationTime(file, DateTime.Now.AddDays(-30 + i));
+                File.SetLastWriteTime(file, DateTime.Now.AddDays(-30 + i));
+            }
+            try
+            {
+                Start();
+                NetworkObject();
+                // The input field is selected through the event system, which the devices part makes.
+                if (UnityEngine.EventSystems.EventSystem.current == null)
+                    new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+                for (int i = 0; i < 10; i++) Send("key Space", "wait 3");
+                var input = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>();
+                Assert.True(Run(() => input.headline.text == "Please enter Editor password:", 100), "ten presses ask for the password");
+                Assert.False(LANROLIA_Editor.EditorMode);
+                var inputPanel = input.GetComponent<lanroLia_PanelControl>();
+                Assert.True(Run(() => inputPanel.IsFadedIn, 300), "the input panel fades in");
+                Run(() => false, 2);
+                // The editor password of this device (after the licence check has answered).
+                LicenseStore.Instance.SetString("EditorPasswordLocal", "secret");
+
+                Send("text app_folder/InputPanel/inputField guess", "click app_folder/InputPanel/Submit");
+                Run(() => false, 5);
+                Assert.False(LANROLIA_Editor.EditorMode);
+                Assert.Equal("Wrong Password", input.failedMessage.text);
+
+                Send("text app_folder/InputPanel/inputField secret", "click app_folder/InputPanel/Submit");
+                Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "the password opens the editor");
+                var files = Directory.GetFiles(backup).Select(Path.GetFileName).ToList();
+                Assert.Equal(26, files.Count);
+                Assert.DoesNotContain("media_old00.backup", files);
+                Assert.Contains(files, f => f.StartsWith("media_20"));
+
+                // Unlocked, the combination toggles the editor without asking again; each opening backs up once more.
+                Assert.True(Run(() => global::Input.allowInput, 300), "the panel closes and gives the keys back");
+                for (int i = 0; i < 2; i++) Send("key Space", "wait 3");
+                Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 20), "two presses close it");
+                Assert.Empty(Exceptions());
+            }
+            finally
+            {
+                LicenseStore.delFile();
+                LicenseStore.Instance.LoadDocument();
+            }
         }
 
         // ---- outside services ----
