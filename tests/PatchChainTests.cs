@@ -1,56 +1,54 @@
-using System.Collections.Generic;
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    public class PatchChainTests
+    /// <summary>The lanroLia_Patch* chain as lanroLia_XML.Awake runs it on a tour's media.xml, from the oldest mediaVersion.</summary>
+    [Collection("engine")]
+    public class PatchChainTests : IDisposable
     {
         private const string OldMedia =
-@"<locations>
-  <tourSettings><mediaVersion>98</mediaVersion>
-    <loadingInfoNotesSettings><loadingInfoNote text='hello'/></loadingInfoNotesSettings>
+@"<config>
+  <tourSettings><mediaVersion>48</mediaVersion>
+    <loadingInfoNotesSettings enabled='true' scale='1' time='3' headDistance='2'><loadingInfoNote text='hello' locID='1_1'/></loadingInfoNotesSettings>
   </tourSettings>
   <TourGeneratorDefaultValues><POI><DefaultScale>0.5</DefaultScale></POI></TourGeneratorDefaultValues>
-  <location id='1' loadLocAfterVideo='True'>
-    <hotspot text='to two'><location id='2'/></hotspot>
+  <location id='1_1' title='One' backgroundMusic='' loadLocAfterVideo='True'>
+    <hotspot text='to two'><location id='1_2'/></hotspot>
     <hotspot text='a note'/>
     <hotspot text='music'><sound file='a.mp3'/></hotspot>
-    <hotspot text='show'><slideshow folder='s'/></hotspot>
+    <hotspot text='show'><slideshow url='s/'/></hotspot>
   </location>
-  <location id='2' loadLocAfterVideo='false'/>
-</locations>";
+  <location id='1_2' title='Two' backgroundMusic='' loadLocAfterVideo='false'/>
+</config>";
 
-        // The upgrade steps in the order that lanroLia_XML.createAllPatcherClasses lists them.
-        private static List<lanroLia_iXMLPatcher> Patchers()
+        public PatchChainTests()
         {
-            return new List<lanroLia_iXMLPatcher>
-            {
-                new lanroLia_Patch48To98(), new lanroLia_Patch98To125(), new lanroLia_Patch125To127(),
-                new lanroLia_Patch127To128(), new lanroLia_Patch129TO130(), new lanroLia_Patch130To131(),
-                new lanroLia_Patch131To132(), new lanroLia_Patch132To133(), new lanroLia_Patch133To134(),
-                new lanroLia_Patch134To135(), new lanroLia_Patch135To136(), new lanroLia_Patch136To137(),
-                new lanroLia_Patch137To138(), new lanroLia_Patch138To139(), new lanroLia_Patch139To140(),
-            };
+            TestEngine.Init();
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            lanroLia_XML.CUSTOMTOURFOLDER = TourMaker.Tour;
+            lanroLia_XML.SOFTRESTARTTRIGGER = false;
         }
 
-        // The rule of lanroLia_XML.patchTheXMLIfNeeded: the version is read once, every later step runs.
-        private static XDocument Upgrade(string xml)
+        public void Dispose()
         {
-            string file = Path.Combine(Path.GetTempPath(), "media-" + System.Guid.NewGuid().ToString("N") + ".xml");
-            File.WriteAllText(file, xml);
-            var doc = XDocument.Load(file);
-            int version = int.Parse(doc.Root.Element("tourSettings").Element("mediaVersion").Value);
-            foreach (var p in Patchers())
-                if (version < p.newVersionNumber)
-                {
-                    p.patch(doc);
-                    p.updateMediaVersionEntry(doc);
-                }
-            doc.Save(file);
-            return XDocument.Load(file);
+            EngineHost.Reset();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        /// <summary>Lets the tour loader (lanroLia_XML.Awake) read, upgrade and save the tour's media.xml, and reads what it wrote.</summary>
+        private static XDocument Upgrade(string media)
+        {
+            string tour = TourMaker.Make(TestEngine.Root, media: media);
+            new GameObject("xml_manager").AddComponent<lanroLia_XML>();
+            Assert.Empty(EngineHost.exceptions);
+            return XDocument.Load(Path.Combine(tour, "media.xml"));
         }
 
         [Fact]
@@ -70,15 +68,17 @@ namespace Tests
             Assert.Equal("a note", (string)hotspots[1].Element("poi").Attribute("headline"));
             Assert.Equal("0.8", (string)hotspots[2].Element("sound").Attribute("volume"));
             Assert.Equal("true", (string)hotspots[3].Element("slideshow").Attribute("closable"));
+            Assert.Equal(new[] { "1", "2", "3", "4" }, hotspots.Select(h => (string)h.Attribute("spotID")));
             Assert.Equal("true", (string)settings.Element("loadingInfoNotesSettings").Element("loadingInfoNote").Attribute("enabled"));
             Assert.Equal("0.175", doc.Root.Element("TourGeneratorDefaultValues").Element("POI").Element("DefaultScale").Value);
+            Assert.Single(doc.Root.Element("TourGeneratorDefaultValues").Elements("POITwoRows"));
             Assert.NotNull(settings.Element("crosshairSize"));
         }
 
         [Fact]
         public void ACurrentMediaXmlRunsOnlyTheLaterSteps()
         {
-            var doc = Upgrade(OldMedia.Replace("<mediaVersion>98</mediaVersion>", "<mediaVersion>139</mediaVersion>"));
+            var doc = Upgrade(OldMedia.Replace("<mediaVersion>48</mediaVersion>", "<mediaVersion>139</mediaVersion>").Replace("locID='1_1'", "locID='1_1' enabled='true'"));
             var first = doc.Root.Elements("location").First();
             Assert.Equal("140", doc.Root.Element("tourSettings").Element("mediaVersion").Value);
             Assert.Null(first.Attribute("northCorrection"));
