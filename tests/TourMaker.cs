@@ -7,7 +7,7 @@ namespace Tests
     /// <summary>
     /// Makes a player folder for a run: settings.xml and the tour folder data_demo with two cube
     /// locations (1_1, 1_2), a stereo cube (1_3 with 1_3S), an equirect image (1_4) and a video
-    /// (1_5), all in small generated files, and a media.xml of an old mediaVersion with a link, a
+    /// (1_5), all in small generated files, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
     /// POI, an advanced POI, a rotatable 3D object and a 3D effect.
     /// </summary>
     public static class TourMaker
@@ -60,6 +60,9 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
   <location id='1_3' title='Stairs' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' />
   <location id='1_4' title='Roof' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' />
   <location id='1_5' title='Film' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' />
+  <location id='1_6' title='Annex' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId=''>
+    <movement allow='true' gravity='false' /><usePanoramaFromLocation>1_1</usePanoramaFromLocation><defaultPosition x='0' y='0' z='0' />
+  </location>
 </config>";
 
         /// <summary>Writes the player folder below root (root/VR-Suite) and returns the tour folder.</summary>
@@ -77,6 +80,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Cube(Path.Combine(tour, "1_2"), Color.Green);
             Cube(Path.Combine(tour, "1_3"), Color.Blue);
             Cube(Path.Combine(tour, "1_3S"), Color.Navy);
+            Cube(Path.Combine(tour, "1_6"), Color.Orange);
             Image(Path.Combine(tour, "1_4", "roof.jpg"), Color.Gray, 32, 16);
             Directory.CreateDirectory(Path.Combine(tour, "1_5"));
             File.Copy(Path.Combine(DataFolder, "red.mp4"), Path.Combine(tour, "1_5", "film.mp4"));

@@ -48,8 +48,9 @@ namespace Tests
         private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null)
         {
             EngineHost.Reset();
-            logName = loadingMode + runtimeIDType;
+            logName = loadingMode + runtimeIDType + (more == null ? "" : "-import");
             lanroLia_SceneManager.currentId = null;
+            lanroLia_XML.RESCANDATAFODLER = lanroLia_XML.CHECKINPUTFOLDER = false;
             tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null);
             if (more != null) more(tour);
             host.Boot();
@@ -121,6 +122,13 @@ namespace Tests
             Assert.True(Loaded("1_5"));
             Assert.Equal(LocationType.panoramaVideo, Scene.getCurrentLocationType());
             Assert.True(Run(() => Scene.MovieComponent.isPlaying()), "the video plays");
+
+            // 1_6 shows 1_1's panorama; its viewer walks without gravity.
+            Scene.LoadNewLocation("1_6");
+            Assert.True(Loaded("1_6"), "1_6 is shown");
+            Assert.True(Face("app_folder/lanroLia_PanoramaWindows", "1_1").r > 0.9f, "with 1_1's panorama");
+            var walker = GameObject.Find("Player").GetComponent<lanroLia_UserMovement>();
+            Assert.False(walker.enableGravity, "without gravity");
             Send("wait 20");
             NoExceptions();
         }
@@ -129,9 +137,9 @@ namespace Tests
 
         /// <summary>media.xml is upgraded from version 48 and saved; the runtime ids follow the numbering mode.</summary>
         [Theory]
-        [InlineData("allOver", "1,2,3,4,5")]
-        [InlineData("byCategory", "1,2,1,2,3")]
-        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5")]
+        [InlineData("allOver", "1,2,3,4,5,6")]
+        [InlineData("byCategory", "1,2,1,2,3,4")]
+        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5,1_6")]
         public void Job5_TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
         {
             Start("OnDemand", runtimeIDType);
@@ -143,7 +151,7 @@ namespace Tests
             Assert.Equal("0.6", (string)media.Root.Element("location").Attribute("volume"));
             Assert.NotNull(media.Root.Element("TourGeneratorDefaultValues").Element("POITwoRows"));
             Assert.Contains("Running Patcher for Version: 139 to 140", Log);
-            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
+            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5", "1_6" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
             var settings = XDocument.Load(System.IO.Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml"));
             Assert.Equal(runtimeIDType, settings.Root.Element("Parameters").Element("runtimeIDType").Value);
             NoExceptions();
@@ -196,6 +204,8 @@ namespace Tests
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
 
+            Scene.automaticMode(0.5f, true);
+            Assert.True(Loaded("1_6"), "automatic mode advances");
             Scene.automaticMode(0.5f, true);
             Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
             NoExceptions();

@@ -327,9 +327,8 @@ public class lanroLia_OnDemandPanoramaLoader : MonoBehaviour, lanroLia_iPanorama
     public Material getMaterial(string id) {
         if (!materials.ContainsKey(id)) {
             ClearTextureMemory();
-            // Calling the iterator without StartCoroutine runs none of its body, so the lookup
-            // below throws KeyNotFoundException unless the id was prepared earlier.
-            LoadPanoramaFiles(id);
+            // Runs the loader's steps here and waits on each file, as loadAllIcons does.
+            for (var load = LoadPanoramaFiles(id); load.MoveNext(); ) while (load.Current is CustomYieldInstruction && ((CustomYieldInstruction)load.Current).keepWaiting) ;
         }
 
         return materials[id];
@@ -338,7 +337,7 @@ public class lanroLia_OnDemandPanoramaLoader : MonoBehaviour, lanroLia_iPanorama
     public string getLocationParameter(string id) {
         if (!movies.ContainsKey(id)) {
             ClearTextureMemory();
-            LoadPanoramaFiles(id);
+            for (var load = LoadPanoramaFiles(id); load.MoveNext(); ) while (load.Current is CustomYieldInstruction && ((CustomYieldInstruction)load.Current).keepWaiting) ;
         }
         return movies[id];
     }

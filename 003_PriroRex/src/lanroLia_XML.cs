@@ -848,7 +848,7 @@ public partial class lanroLia_XML : MonoBehaviour
 				{
 					//Recieve Allow movement settings
 					bool allow = bool.Parse(movement.Attribute("allow").Value);
-					bool grav = bool.Parse(movement.Attribute("allow").Value);
+					bool grav = movement.Attribute("gravity") != null ? bool.Parse(movement.Attribute("gravity").Value) : allow;
 
 					//Enable movement in settings menu-options
 					info.allowMovement = allow;
