@@ -128,6 +128,26 @@ namespace Player
             // The gaze sees every layer but "Ignore Raycast".
             ctx.player.GetComponent<lanroLia_HotspotExecuter>().detectionLayers = ~(1 << 2);
 
+            // The screensaver (a video from the tour's screensaver folder while the headset is off) and the inactivity reset.
+            var saver = ctx.b.Make("ScreenSaver", ctx.app);
+            var saverView = ctx.b.Make("ScreenSaverView", saver, false);
+            var saverScreen = ctx.b.Make("ScreenSaverScreen", saverView);
+            ctx.b.Add<MeshRenderer>(saverScreen).sharedMaterial = Mat("Unlit/Texture");
+            var saverUmp = ctx.b.Make("ScreenSaverUMP", saver, false);
+            ctx.b.Add<lanroLia_WindowsUMPMoviePlayer>(saverUmp);
+            ctx.b.Add<lanroLia_MovieManager>(ctx.b.Make("ScreenSaverMovie", saver), m =>
+            {
+                m.standalonePlayer = lanroLia_MovieManager.VideoPlugins.UMP;
+                m.UMPReference = saverUmp;
+            });
+            ctx.b.Add<lanroLia_ScreenSaver>(saver, s =>
+            {
+                s.objectToRender = saverScreen;
+                s.activationParent = saverView;
+                s.cameraManager = ctx.player.GetComponent<lanroLia_CameraManager>();
+            });
+            ctx.b.Add<lanroLia_InactivityReset>(ctx.player);
+
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);
             ctx.b.Add<TextMesh>(sizeTool);

@@ -7,7 +7,7 @@ namespace Tests
     /// <summary>
     /// Makes a player folder for a run: settings.xml and the tour folder data_demo with two cube
     /// locations (1_1, 1_2), a stereo cube (1_3 with 1_3S), an equirect image (1_4) and a video
-    /// (1_5), all in small generated files, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
+    /// (1_5), all in small generated files, a screensaver video, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
     /// POI, an advanced POI, a rotatable 3D object and a 3D effect.
     /// </summary>
     public static class TourMaker
@@ -84,6 +84,8 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Image(Path.Combine(tour, "1_4", "roof.jpg"), Color.Gray, 32, 16);
             Directory.CreateDirectory(Path.Combine(tour, "1_5"));
             File.Copy(Path.Combine(DataFolder, "red.mp4"), Path.Combine(tour, "1_5", "film.mp4"));
+            Directory.CreateDirectory(Path.Combine(tour, "screensaver"));
+            File.Copy(Path.Combine(DataFolder, "red.mp4"), Path.Combine(tour, "screensaver", "saver.mp4"));
             Image(Path.Combine(tour, "splash.png"), Color.White, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "logo.png"), Color.Yellow, 8, 8, ImageFormat.Png);
             return tour;

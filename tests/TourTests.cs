@@ -181,6 +181,13 @@ namespace Tests
             Assert.DoesNotContain("Lobby", string.Join("|", titles));
             Assert.False(Directory.Exists(System.IO.Path.Combine(tour, "Input", "WebShareCloudData")));
             Assert.All(media.Root.Elements("location"), l => Assert.NotEmpty(l.Elements("hotspot")));
+            var ids = media.Root.Elements("location").Select(l => (string)l.Attribute("id")).ToList();
+            Assert.Equal(new[] { "1_1", "1_2", "1_3" }, ids);
+            Assert.Equal(new[] { "Roof", "hall red", "yard" }, titles);
+            // The large FARO scan is resized to 4096 across and named by its place in the workspace.
+            using (var scan = System.Drawing.Image.FromFile(System.IO.Path.Combine(tour, "1_1", "2__Roof.jpg")))
+                Assert.Equal(4096, scan.Width);
+            Assert.True(File.Exists(System.IO.Path.Combine(tour, "1_2", "hall red.jpg")));
             NoExceptions();
         }
 
@@ -203,6 +210,15 @@ namespace Tests
             Assert.True(Loaded("1_1"), "X loads the start location");
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
+
+            // The screensaver shows its video while the headset is off, and hides again.
+            var saver = lanroLia_ScreenSaver.Instance;
+            Assert.NotNull(saver);
+            saver.activate();
+            Assert.True(saver.activationParent.activeSelf);
+            Assert.True(Run(() => saver.GetComponentInChildren<lanroLia_MovieManager>().isPlaying()), "the screensaver video plays");
+            saver.deactivate();
+            Assert.False(saver.activationParent.activeSelf);
 
             Scene.automaticMode(0.5f, true);
             Assert.True(Loaded("1_6"), "automatic mode advances");
