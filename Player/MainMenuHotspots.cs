@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -147,6 +148,25 @@ namespace Player
                 s.cameraManager = ctx.player.GetComponent<lanroLia_CameraManager>();
             });
             ctx.b.Add<lanroLia_InactivityReset>(ctx.player);
+
+            // The notification panel: an info, a warning and a request box, the request's buttons.
+            var note = ctx.hud.transform.Find("Notification").gameObject;
+            Text Box(string name) => Label(ctx.b, "Text", ctx.b.Make(name, note));
+            var requestBox = ctx.b.Make("RequestBox", note);
+            ctx.b.AddWired<lanroLia_PanelControlNotificationCustomizer>(note, c =>
+            {
+                c.notificationText = Box("InfoBox");
+                c.warningText = Box("WarningBox");
+                c.requestText = Label(ctx.b, "Text", requestBox);
+                c.requestButtons = new[] { "Left", "Center", "Right" }.Select(n =>
+                {
+                    var button = ctx.b.Make(n, requestBox, false);
+                    var nb = ctx.b.Add<LANROLIA_NotificationButton>(button, x => x.buttonText = Label(ctx.b, "Text", button));
+                    ctx.b.Add<Button>(button).onClick.AddListener(nb.submit);
+                    return nb;
+                }).ToArray();
+            });
+            ctx.b.AddWired<lanroLia_PanelControl>(note);
 
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);

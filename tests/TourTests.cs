@@ -211,6 +211,21 @@ namespace Tests
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
 
+            // A notification shows and closes by itself; a request waits for its button.
+            lanroLia_Notification.Info("Welcome");
+            var info = lanroLia_Notification.instance.transform.Find("InfoBox/Text").gameObject;
+            Assert.True(Run(() => info.activeInHierarchy && info.GetComponent<UnityEngine.UI.Text>().text == "Welcome"), "the info shows");
+            var panel = lanroLia_Notification.instance.GetComponent<lanroLia_PanelControl>();
+            Assert.True(Run(() => !panel.IsEnabled), "the info closes after its time");
+            bool answered = false;
+            var ok = new UnityEngine.Events.UnityEvent();
+            ok.AddListener(() => answered = true);
+            lanroLia_Notification.Request("Continue?", new[] { "Ok" }, new[] { ok });
+            var left = lanroLia_Notification.instance.transform.Find("RequestBox/Left").gameObject;
+            Assert.True(Run(() => left.activeInHierarchy), "the request shows");
+            Send("click " + ObjectPath(left));
+            Assert.True(answered);
+
             // The screensaver shows its video while the headset is off, and hides again.
             var saver = lanroLia_ScreenSaver.Instance;
             Assert.NotNull(saver);
