@@ -168,6 +168,16 @@ namespace Player
             });
             ctx.b.AddWired<lanroLia_PanelControl>(note);
 
+            // The user request's three buttons: a label and a click that answers.
+            var request = ctx.hud.transform.Find("UniversalUserRequest").GetComponent<lanroLia_UniversalUserRequest>();
+            var answers = new[] { request.buttonLeft, request.buttonCenter, request.buttonRight };
+            for (int i = 0; i < answers.Length; i++)
+            {
+                int answer = i;
+                Label(ctx.b, "Text", answers[i]);
+                ctx.b.Add<Button>(answers[i]).onClick.AddListener(() => request.ButtonPressed(answer));
+            }
+
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);
             ctx.b.Add<TextMesh>(sizeTool);

@@ -226,6 +226,19 @@ namespace Tests
             Send("click " + ObjectPath(left));
             Assert.True(answered);
 
+            // A user request answers with the button clicked; a tooltip shows and hides.
+            var answer = (lanroLia_UniversalUserRequest.RequestButton)(-1);
+            Assert.True(lanroLia_UniversalUserRequest.Instance.Request(b => answer = b, "Leave", "Leave the tour?", "Yes", "No"));
+            Assert.False(lanroLia_UniversalUserRequest.Instance.buttonRight.activeSelf);
+            Send("click " + ObjectPath(lanroLia_UniversalUserRequest.Instance.buttonCenter));
+            Assert.Equal(lanroLia_UniversalUserRequest.RequestButton.center, answer);
+            Assert.False(lanroLia_UniversalUserRequest.Instance.gameObject.activeSelf);
+            var toolTip = UnityEngine.Object.FindObjectOfType<lanroLia_ToolTip>();
+            toolTip.activateToolTipp("Hall", "The entrance");
+            Assert.True(Run(() => toolTip.Base.activeSelf && toolTip.Base.transform.localScale.y > 1f), "the tooltip shows");
+            toolTip.deactivateToolTipp();
+            Assert.True(Run(() => !toolTip.Base.activeSelf), "the tooltip hides");
+
             // The screensaver shows its video while the headset is off, and hides again.
             var saver = lanroLia_ScreenSaver.Instance;
             Assert.NotNull(saver);
