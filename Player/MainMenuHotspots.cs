@@ -168,6 +168,17 @@ namespace Player
             });
             ctx.b.AddWired<lanroLia_PanelControl>(note);
 
+            // The tour's logo in the menu (a licensed feature: the stand-in picture otherwise) and the logo on the ground.
+            var logo = ctx.b.Make("LocationLogo", ctx.menuManager.gameObject);
+            ctx.b.Add<Image>(logo);
+            var logoLoader = ctx.b.Add<lanroLia_LocationScriptLogoLoader>(logo);
+            typeof(lanroLia_LocationScriptLogoLoader).GetField("invalidTexture", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(logoLoader, new Texture2D(2, 2) { name = "NoLogo" });
+            var groundLogo = ctx.b.Make("GroundLogo", ctx.app);
+            ctx.b.Add<MeshFilter>(groundLogo).sharedMesh = new Mesh { name = "Plane" };
+            ctx.b.Add<MeshRenderer>(groundLogo).sharedMaterial = Mat("Unlit/Transparent");
+            ctx.b.Add<LANROLIA_LoadGroundLogo>(groundLogo);
+
             // The user request's three buttons: a label and a click that answers.
             var request = ctx.hud.transform.Find("UniversalUserRequest").GetComponent<lanroLia_UniversalUserRequest>();
             var answers = new[] { request.buttonLeft, request.buttonCenter, request.buttonRight };

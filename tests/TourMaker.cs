@@ -88,6 +88,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             File.Copy(Path.Combine(DataFolder, "red.mp4"), Path.Combine(tour, "screensaver", "saver.mp4"));
             Image(Path.Combine(tour, "splash.png"), Color.White, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "logo.png"), Color.Yellow, 8, 8, ImageFormat.Png);
+            Image(Path.Combine(tour, "groundLogo.png"), Color.Yellow, 16, 8, ImageFormat.Png);
             return tour;
         }
 

@@ -101,6 +101,14 @@ namespace Tests
             Assert.Equal(120f, viewer.rotation.eulerAngles.y, 1);
             Assert.Equal(90f, Scene.transform.rotation.eulerAngles.y, 1);
             Assert.Equal(LocationType.panoramaMono, Scene.getCurrentLocationType());
+            // The ground logo from the tour folder lies below the viewer, in its picture's proportions; the
+            // menu's logo stays the stand-in picture without a licence for it.
+            var ground = GameObject.Find("app_folder/GroundLogo");
+            Assert.Equal(16, ground.GetComponent<Renderer>().material.mainTexture.width);
+            Assert.Equal(new Vector3(0, -10, 0), ground.transform.position);
+            Assert.Equal(0.5f, ground.transform.localScale.z, 3);
+            Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_LocationScriptLogoLoader>().GetComponent<UnityEngine.UI.Image>().sprite != null));
+            Assert.Equal("NoLogo", UnityEngine.Object.FindObjectOfType<lanroLia_LocationScriptLogoLoader>().GetComponent<UnityEngine.UI.Image>().sprite.texture.name);
 
             Scene.LoadNewLocation("1_3");
             Assert.True(Loaded("1_3"));
