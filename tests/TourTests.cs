@@ -216,6 +216,13 @@ namespace Tests
 
             Send("look none", "key X");
             Assert.True(Loaded("1_1"), "X loads the start location");
+            // Next, last and the date steps (the selector's NextPano, LastPano, DateUpPano buttons have no keys here).
+            Scene.Next();
+            Assert.True(Loaded("1_2"), "next");
+            Scene.Last();
+            Assert.True(Loaded("1_1"), "last");
+            Scene.DateUp();
+            Assert.True(Loaded("1_3"), "a date up");
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
 
