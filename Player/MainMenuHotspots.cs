@@ -15,7 +15,7 @@ namespace Player
             icon.transform.SetParent(go.transform, false);
             icon.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
             icon.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
-            icon.AddComponent<lanroLia_CustomTextureLoader>().textureNames = new string[0];
+            icon.AddComponent<lanroLia_CustomTextureLoader>().textureNames = new[] { name + ".png" };
             return go;
         }
 

@@ -7,7 +7,7 @@ namespace Tests
     /// <summary>
     /// Makes a player folder for a run: settings.xml and the tour folder data_demo with two cube
     /// locations (1_1, 1_2), a stereo cube (1_3 with 1_3S), an equirect image (1_4) and a video
-    /// (1_5), all in small generated files, a screensaver video, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
+    /// (1_5), all in small generated files, a screensaver video, a custom hotspot icon, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
     /// POI, an advanced POI, a rotatable 3D object and a 3D effect.
     /// </summary>
     public static class TourMaker
@@ -45,6 +45,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
 @"<config>
   <tourSettings><startPanoramaId>1_1</startPanoramaId><mediaVersion>48</mediaVersion>
     <automaticPanoChange enabled='false' panoTime='1.4' />
+    <customUI><customColors active='false' /><customTextures active='true' /></customUI>
   </tourSettings>
   <TourGeneratorDefaultValues><POI><DefaultScale>0.5</DefaultScale><DefaultDistance>6</DefaultDistance></POI></TourGeneratorDefaultValues>
   <location id='1_1' title='Hall' category='Ground' pan='30' tilt='0' northCorrection='90' backgroundMusic='' dateUpId='1_3' dateDownId='1_2' loadLocAfterVideo='false'>
@@ -89,6 +90,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Image(Path.Combine(tour, "splash.png"), Color.White, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "logo.png"), Color.Yellow, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "groundLogo.png"), Color.Yellow, 16, 8, ImageFormat.Png);
+            Image(Path.Combine(tour, "textures", "HotSpot.png"), Color.Cyan, 12, 12, ImageFormat.Png);
             return tour;
         }
 

@@ -211,6 +211,8 @@ namespace Tests
             Assert.Contains("POIADV board", spawned);
             Assert.True(factory.snow3DPrefab.activeSelf);
             var link = factory.getAllHotspots().First(h => h.GetComponent<lanroLia_Hotspot>() != null);
+            // The tour's custom textures are on: the link's icon is the tour's textures/HotSpot.png.
+            Assert.Equal(12, link.GetComponentInChildren<lanroLia_CustomTextureLoader>().GetComponent<Renderer>().material.GetTexture("_MainTex").width);
             Send("look " + ObjectPath(link), "wait 5", "key Mouse0");
             Assert.True(Loaded("1_2"), "the gaze on the link loads its target");
 
