@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +15,7 @@ namespace Player
             icon.transform.SetParent(go.transform, false);
             icon.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
             icon.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
-            icon.AddComponent<lanroLia_CustomTextureLoader>().textureNames = new string[0];
+            icon.AddComponent<lanroLia_CustomTextureLoader>().textureNames = new[] { name + ".png" };
             return go;
         }
 
@@ -127,6 +128,66 @@ namespace Player
 
             // The gaze sees every layer but "Ignore Raycast".
             ctx.player.GetComponent<lanroLia_HotspotExecuter>().detectionLayers = ~(1 << 2);
+
+            // The screensaver (a video from the tour's screensaver folder while the headset is off) and the inactivity reset.
+            var saver = ctx.b.Make("ScreenSaver", ctx.app);
+            var saverView = ctx.b.Make("ScreenSaverView", saver, false);
+            var saverScreen = ctx.b.Make("ScreenSaverScreen", saverView);
+            ctx.b.Add<MeshRenderer>(saverScreen).sharedMaterial = Mat("Unlit/Texture");
+            var saverUmp = ctx.b.Make("ScreenSaverUMP", saver, false);
+            ctx.b.Add<lanroLia_WindowsUMPMoviePlayer>(saverUmp);
+            ctx.b.Add<lanroLia_MovieManager>(ctx.b.Make("ScreenSaverMovie", saver), m =>
+            {
+                m.standalonePlayer = lanroLia_MovieManager.VideoPlugins.UMP;
+                m.UMPReference = saverUmp;
+            });
+            ctx.b.Add<lanroLia_ScreenSaver>(saver, s =>
+            {
+                s.objectToRender = saverScreen;
+                s.activationParent = saverView;
+                s.cameraManager = ctx.player.GetComponent<lanroLia_CameraManager>();
+            });
+            ctx.b.Add<lanroLia_InactivityReset>(ctx.player);
+
+            // The notification panel: an info, a warning and a request box, the request's buttons.
+            var note = ctx.hud.transform.Find("Notification").gameObject;
+            Text Box(string name) => Label(ctx.b, "Text", ctx.b.Make(name, note));
+            var requestBox = ctx.b.Make("RequestBox", note);
+            ctx.b.AddWired<lanroLia_PanelControlNotificationCustomizer>(note, c =>
+            {
+                c.notificationText = Box("InfoBox");
+                c.warningText = Box("WarningBox");
+                c.requestText = Label(ctx.b, "Text", requestBox);
+                c.requestButtons = new[] { "Left", "Center", "Right" }.Select(n =>
+                {
+                    var button = ctx.b.Make(n, requestBox, false);
+                    var nb = ctx.b.Add<LANROLIA_NotificationButton>(button, x => x.buttonText = Label(ctx.b, "Text", button));
+                    ctx.b.Add<Button>(button).onClick.AddListener(nb.submit);
+                    return nb;
+                }).ToArray();
+            });
+            ctx.b.AddWired<lanroLia_PanelControl>(note);
+
+            // The tour's logo in the menu (a licensed feature: the stand-in picture otherwise) and the logo on the ground.
+            var logo = ctx.b.Make("LocationLogo", ctx.menuManager.gameObject);
+            ctx.b.Add<Image>(logo);
+            var logoLoader = ctx.b.Add<lanroLia_LocationScriptLogoLoader>(logo);
+            typeof(lanroLia_LocationScriptLogoLoader).GetField("invalidTexture", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(logoLoader, new Texture2D(2, 2) { name = "NoLogo" });
+            var groundLogo = ctx.b.Make("GroundLogo", ctx.app);
+            ctx.b.Add<MeshFilter>(groundLogo).sharedMesh = new Mesh { name = "Plane" };
+            ctx.b.Add<MeshRenderer>(groundLogo).sharedMaterial = Mat("Unlit/Transparent");
+            ctx.b.Add<LANROLIA_LoadGroundLogo>(groundLogo);
+
+            // The user request's three buttons: a label and a click that answers.
+            var request = ctx.hud.transform.Find("UniversalUserRequest").GetComponent<lanroLia_UniversalUserRequest>();
+            var answers = new[] { request.buttonLeft, request.buttonCenter, request.buttonRight };
+            for (int i = 0; i < answers.Length; i++)
+            {
+                int answer = i;
+                Label(ctx.b, "Text", answers[i]);
+                ctx.b.Add<Button>(answers[i]).onClick.AddListener(() => request.ButtonPressed(answer));
+            }
 
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);

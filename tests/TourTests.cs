@@ -48,8 +48,9 @@ namespace Tests
         private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null)
         {
             EngineHost.Reset();
-            logName = loadingMode + runtimeIDType;
+            logName = loadingMode + runtimeIDType + (more == null ? "" : "-import");
             lanroLia_SceneManager.currentId = null;
+            lanroLia_XML.RESCANDATAFODLER = lanroLia_XML.CHECKINPUTFOLDER = false;
             tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null);
             if (more != null) more(tour);
             host.Boot();
@@ -100,6 +101,14 @@ namespace Tests
             Assert.Equal(120f, viewer.rotation.eulerAngles.y, 1);
             Assert.Equal(90f, Scene.transform.rotation.eulerAngles.y, 1);
             Assert.Equal(LocationType.panoramaMono, Scene.getCurrentLocationType());
+            // The ground logo from the tour folder lies below the viewer, in its picture's proportions; the
+            // menu's logo stays the stand-in picture without a licence for it.
+            var ground = GameObject.Find("app_folder/GroundLogo");
+            Assert.Equal(16, ground.GetComponent<Renderer>().material.mainTexture.width);
+            Assert.Equal(new Vector3(0, -10, 0), ground.transform.position);
+            Assert.Equal(0.5f, ground.transform.localScale.z, 3);
+            Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_LocationScriptLogoLoader>().GetComponent<UnityEngine.UI.Image>().sprite != null));
+            Assert.Equal("NoLogo", UnityEngine.Object.FindObjectOfType<lanroLia_LocationScriptLogoLoader>().GetComponent<UnityEngine.UI.Image>().sprite.texture.name);
 
             Scene.LoadNewLocation("1_3");
             Assert.True(Loaded("1_3"));
@@ -121,6 +130,13 @@ namespace Tests
             Assert.True(Loaded("1_5"));
             Assert.Equal(LocationType.panoramaVideo, Scene.getCurrentLocationType());
             Assert.True(Run(() => Scene.MovieComponent.isPlaying()), "the video plays");
+
+            // 1_6 shows 1_1's panorama; its viewer walks without gravity.
+            Scene.LoadNewLocation("1_6");
+            Assert.True(Loaded("1_6"), "1_6 is shown");
+            Assert.True(Face("app_folder/lanroLia_PanoramaWindows", "1_1").r > 0.9f, "with 1_1's panorama");
+            var walker = GameObject.Find("Player").GetComponent<lanroLia_UserMovement>();
+            Assert.False(walker.enableGravity, "without gravity");
             Send("wait 20");
             NoExceptions();
         }
@@ -129,9 +145,9 @@ namespace Tests
 
         /// <summary>media.xml is upgraded from version 48 and saved; the runtime ids follow the numbering mode.</summary>
         [Theory]
-        [InlineData("allOver", "1,2,3,4,5")]
-        [InlineData("byCategory", "1,2,1,2,3")]
-        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5")]
+        [InlineData("allOver", "1,2,3,4,5,6")]
+        [InlineData("byCategory", "1,2,1,2,3,4")]
+        [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5,1_6")]
         public void Job5_TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
         {
             Start("OnDemand", runtimeIDType);
@@ -143,7 +159,7 @@ namespace Tests
             Assert.Equal("0.6", (string)media.Root.Element("location").Attribute("volume"));
             Assert.NotNull(media.Root.Element("TourGeneratorDefaultValues").Element("POITwoRows"));
             Assert.Contains("Running Patcher for Version: 139 to 140", Log);
-            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
+            Assert.Equal(numbers, string.Join(",", new[] { "1_1", "1_2", "1_3", "1_4", "1_5", "1_6" }.Select(lanroLia_XML.Instance.getRuntimeIDOfLocation)));
             var settings = XDocument.Load(System.IO.Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml"));
             Assert.Equal(runtimeIDType, settings.Root.Element("Parameters").Element("runtimeIDType").Value);
             NoExceptions();
@@ -173,6 +189,13 @@ namespace Tests
             Assert.DoesNotContain("Lobby", string.Join("|", titles));
             Assert.False(Directory.Exists(System.IO.Path.Combine(tour, "Input", "WebShareCloudData")));
             Assert.All(media.Root.Elements("location"), l => Assert.NotEmpty(l.Elements("hotspot")));
+            var ids = media.Root.Elements("location").Select(l => (string)l.Attribute("id")).ToList();
+            Assert.Equal(new[] { "1_1", "1_2", "1_3" }, ids);
+            Assert.Equal(new[] { "Roof", "hall red", "yard" }, titles);
+            // The large FARO scan is resized to 4096 across and named by its place in the workspace.
+            using (var scan = System.Drawing.Image.FromFile(System.IO.Path.Combine(tour, "1_1", "2__Roof.jpg")))
+                Assert.Equal(4096, scan.Width);
+            Assert.True(File.Exists(System.IO.Path.Combine(tour, "1_2", "hall red.jpg")));
             NoExceptions();
         }
 
@@ -188,14 +211,62 @@ namespace Tests
             Assert.Contains("POIADV board", spawned);
             Assert.True(factory.snow3DPrefab.activeSelf);
             var link = factory.getAllHotspots().First(h => h.GetComponent<lanroLia_Hotspot>() != null);
+            // The tour's custom textures are on: the link's icon is the tour's textures/HotSpot.png.
+            Assert.Equal(12, link.GetComponentInChildren<lanroLia_CustomTextureLoader>().GetComponent<Renderer>().material.GetTexture("_MainTex").width);
             Send("look " + ObjectPath(link), "wait 5", "key Mouse0");
             Assert.True(Loaded("1_2"), "the gaze on the link loads its target");
 
             Send("look none", "key X");
             Assert.True(Loaded("1_1"), "X loads the start location");
+            // Next, last and the date steps (the selector's NextPano, LastPano, DateUpPano buttons have no keys here).
+            Scene.Next();
+            Assert.True(Loaded("1_2"), "next");
+            Scene.Last();
+            Assert.True(Loaded("1_1"), "last");
+            Scene.DateUp();
+            Assert.True(Loaded("1_3"), "a date up");
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
 
+            // A notification shows and closes by itself; a request waits for its button.
+            lanroLia_Notification.Info("Welcome");
+            var info = lanroLia_Notification.instance.transform.Find("InfoBox/Text").gameObject;
+            Assert.True(Run(() => info.activeInHierarchy && info.GetComponent<UnityEngine.UI.Text>().text == "Welcome"), "the info shows");
+            var panel = lanroLia_Notification.instance.GetComponent<lanroLia_PanelControl>();
+            Assert.True(Run(() => !panel.IsEnabled), "the info closes after its time");
+            bool answered = false;
+            var ok = new UnityEngine.Events.UnityEvent();
+            ok.AddListener(() => answered = true);
+            lanroLia_Notification.Request("Continue?", new[] { "Ok" }, new[] { ok });
+            var left = lanroLia_Notification.instance.transform.Find("RequestBox/Left").gameObject;
+            Assert.True(Run(() => left.activeInHierarchy), "the request shows");
+            Send("click " + ObjectPath(left));
+            Assert.True(answered);
+
+            // A user request answers with the button clicked; a tooltip shows and hides.
+            var answer = (lanroLia_UniversalUserRequest.RequestButton)(-1);
+            Assert.True(lanroLia_UniversalUserRequest.Instance.Request(b => answer = b, "Leave", "Leave the tour?", "Yes", "No"));
+            Assert.False(lanroLia_UniversalUserRequest.Instance.buttonRight.activeSelf);
+            Send("click " + ObjectPath(lanroLia_UniversalUserRequest.Instance.buttonCenter));
+            Assert.Equal(lanroLia_UniversalUserRequest.RequestButton.center, answer);
+            Assert.False(lanroLia_UniversalUserRequest.Instance.gameObject.activeSelf);
+            var toolTip = UnityEngine.Object.FindObjectOfType<lanroLia_ToolTip>();
+            toolTip.activateToolTipp("Hall", "The entrance");
+            Assert.True(Run(() => toolTip.Base.activeSelf && toolTip.Base.transform.localScale.y > 1f), "the tooltip shows");
+            toolTip.deactivateToolTipp();
+            Assert.True(Run(() => !toolTip.Base.activeSelf), "the tooltip hides");
+
+            // The screensaver shows its video while the headset is off, and hides again.
+            var saver = lanroLia_ScreenSaver.Instance;
+            Assert.NotNull(saver);
+            saver.activate();
+            Assert.True(saver.activationParent.activeSelf);
+            Assert.True(Run(() => saver.GetComponentInChildren<lanroLia_MovieManager>().isPlaying()), "the screensaver video plays");
+            saver.deactivate();
+            Assert.False(saver.activationParent.activeSelf);
+
+            Scene.automaticMode(0.5f, true);
+            Assert.True(Loaded("1_6"), "automatic mode advances");
             Scene.automaticMode(0.5f, true);
             Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
             NoExceptions();
