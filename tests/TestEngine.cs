@@ -31,6 +31,9 @@ namespace Tests
             lanroLia_XML.useHTTPProxy = false;
             lanroLia_XML.debugOutput = false;
             Input.allowInput = true;
+            lanroLia_MenuManager.currentTypOfEditorList = lanroLia_MenuManager.TypeOfList.editorLocationlist;
+            typeof(lanroLia_MenuManager).GetField("currentTypeOfList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, lanroLia_MenuManager.TypeOfList.editorLocationlist);
         }
 
         /// <summary>Runs frames through the start's loop until the condition holds or the frames run out.</summary>
