@@ -1,0 +1,255 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Player;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Slideshows (job 8), sound and video (job 9) in the tour player, on a tour made here.</summary>
+    [Collection("engine")]
+    public class MediaTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
+        private const string Slides = "app_folder/SlideshowPanel/InfoPanel/SlideshowManager/";
+
+        public MediaTests()
+        {
+            TestEngine.Init();
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            Physics.lookTarget = null;
+            lanroLia_XML.debugOutput = false;
+        }
+
+        public void Dispose()
+        {
+            Physics.lookTarget = null;
+            EngineHost.Reset();
+            lanroLia_XML.debugOutput = false;
+        }
+
+        [Fact]
+        public void ASlideshowHotspotShowsPicturesAVideoAndAPageInOrder()
+        {
+            var tour = new MediaTour(data);
+            tour.Picture("1_1/slides/a.png", 64, 32);
+            tour.Picture("1_1/slides/b_stereoh.png", 128, 32);
+            tour.Copy("red.mp4", "1_1/slides/c.mp4");
+            tour.Slideshow = "<browser url=\"http://127.0.0.1:1/page.html\" position=\"3\" />";
+            tour.Write();
+            Boot();
+
+            var button = Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_btnSlideshow>());
+            Assert.NotNull(button);
+            Send("look " + PathOf(button.gameObject), "wait 2", "key Mouse0");
+            var manager = UnityEngine.Object.FindObjectOfType<lanroLia_PanelControlSlideshowCustomizer>().SlideManager;
+            Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture != null && manager.localTexture.width == 64), "the first slide shows");
+            var panel = manager.GetComponent<Renderer>().material;
+            var stereo = manager.stereoPanel.GetComponent<Renderer>().material;
+            Assert.Equal(new Vector2(1, 1), panel.mainTextureScale);
+
+            // Autoplay moves on after the picture time; the side-by-side picture shows one half to each eye.
+            Assert.True(Run(() => manager.currenfile.EndsWith("b_stereoh.png") && manager.localTexture.width == 128), "autoplay shows the next slide");
+            Assert.Equal(new Vector2(0.5f, 1), panel.mainTextureScale);
+            Assert.Equal(new Vector2(0.5f, 0), stereo.mainTextureOffset);
+
+            // Pause, then next by hand: the video plays through libVLC and the time slider follows it.
+            Send("click " + Slides + "buttonPlayPauseParent/playPauseButton", "click " + Slides + "buttonRight");
+            Assert.EndsWith("c.mp4", manager.currenfile);
+            var slider = manager.videoControls.GetComponent<lanroLia_UITimeSlider>();
+            Assert.True(Run(() => manager.movie.isPlaying() && slider.slider.value > 0.1f), "the video plays and the slider follows it");
+            Assert.True(manager.videoControls.activeInHierarchy);
+            Assert.Equal(2f, slider.Duration, 1);
+
+            // The page comes fourth, then the show starts over.
+            Send("click " + Slides + "buttonRight");
+            Assert.Equal("http://127.0.0.1:1/page.html", manager.currenfile);
+            Assert.True(manager.browser.activeSelf && !manager.videoControls.activeSelf);
+            Send("click " + Slides + "buttonRight");
+            Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture.width == 64));
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void ASoundLoadsTheNextLocationAtItsEndAndAVideoLocationReturnsAtItsEnd()
+        {
+            var tour = new MediaTour(data);
+            // Longer than the splash box's four seconds, whose menu pauses the location's video as it opens.
+            tour.Silence("1_1/tone.wav", 6);
+            tour.BackgroundMusic = "tone.wav";
+            tour.MusicEnd = "1_2";
+            tour.Copy("red.mp4", "1_2/red.mp4");
+            tour.SecondLocation = "onPanoEnd=\"loadLocAfterVideo\" goToLoc=\"1_1\" goalPan=\"0\" goalTilt=\"0\"";
+            tour.Write();
+            Boot();
+            var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>();
+            Assert.True(Run(() => scene.getCurrentLocationId() == "1_1"));
+
+            // The location's sound plays; at its end the next location, a video, loads and plays through libVLC.
+            var sound = Run(() => UnityEngine.Object.FindObjectsOfType<lanroLia_Sound>().FirstOrDefault(s => s.GetComponent<AudioSource>().isPlaying));
+            Assert.NotNull(sound);
+            Assert.Equal("tone", sound.GetComponent<AudioSource>().clip.name);
+            Assert.True(Run(() => scene.getCurrentLocationId() == "1_2"), "the sound's end loads the next location");
+            Assert.Equal(LocationType.panoramaVideo, scene.getCurrentLocationType());
+
+            // The video plays (its times reported as it goes); at its end the goal location loads again.
+            var movie = scene.MovieComponent;
+            float played = 0f, duration = 0f;
+            Assert.True(Run(() =>
+            {
+                if (movie.isPlaying()) { played = Math.Max(played, movie.GetTime()); duration = movie.GetDuration(); }
+                return scene.getCurrentLocationId() == "1_1";
+            }), "the video's end loads the goal location");
+            Assert.InRange(played, 0.5f, 2f);
+            Assert.Equal(2f, duration, 1);
+            Assert.Empty(Exceptions());
+        }
+
+        /// <summary>The run's exceptions, less the splash box's (the network menu it looks up is the conference part).</summary>
+        private static Exception[] Exceptions()
+        {
+            return EngineHost.exceptions.Where(e => !(e.StackTrace ?? "").Contains("lanroLia_Splashbox")).ToArray();
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return path;
+        }
+
+        private void Boot()
+        {
+            host.Boot();
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu" && UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>() != null), "the tour starts");
+        }
+
+        private void Send(params string[] commands)
+        {
+            foreach (string command in commands) host.Enqueue(command);
+            Assert.True(Run(() => host.Idle));
+        }
+
+        /// <summary>Runs frames until the condition holds (at most a few seconds of real time).</summary>
+        private bool Run(Func<bool> condition, double seconds = 15)
+        {
+            return Run(() => condition() ? (object)true : null, seconds) != null;
+        }
+
+        private T Run<T>(Func<T> value, double seconds = 15) where T : class
+        {
+            var clock = Stopwatch.StartNew();
+            while (true)
+            {
+                T v = value();
+                if ((v is UnityEngine.Object o ? o != null : v != null) || clock.Elapsed.TotalSeconds >= seconds) return v;
+                host.Frame();
+                Thread.Sleep(1);
+            }
+        }
+    }
+
+    /// <summary>A player folder with settings and a two-location tour "demo" whose first location has a slideshow hotspot.</summary>
+    internal class MediaTour
+    {
+        private readonly string root, tour;
+        public string Slideshow = "", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
+
+        public MediaTour(string root)
+        {
+            this.root = root;
+            tour = System.IO.Path.Combine(root, "data_demo");
+            Directory.CreateDirectory(tour);
+            File.WriteAllText(System.IO.Path.Combine(root, "connectionCheck.ignore"), "");
+            Picture("1_1/hall_green.jpg", 128, 64);
+            Picture("1_2/hall_red.jpg", 128, 64);
+        }
+
+        public static string Data(string name)
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(System.IO.Path.Combine(dir.FullName, "data", name))) dir = dir.Parent;
+            return System.IO.Path.Combine(dir.FullName, "data", name);
+        }
+
+        private string At(string path)
+        {
+            string full = System.IO.Path.Combine(tour, path);
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(full));
+            return full;
+        }
+
+        public void Picture(string path, int width, int height)
+        {
+            using (var bitmap = new Bitmap(width, height))
+                bitmap.Save(At(path), path.EndsWith(".png") ? ImageFormat.Png : ImageFormat.Jpeg);
+        }
+
+        public void Copy(string dataFile, string path)
+        {
+            File.Copy(Data(dataFile), At(path), true);
+        }
+
+        /// <summary>A mono 16-bit WAV of silence.</summary>
+        public void Silence(string path, int seconds)
+        {
+            const int rate = 8000;
+            using (var w = new BinaryWriter(File.Create(At(path))))
+            {
+                int bytes = rate * 2 * seconds;
+                w.Write(System.Text.Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + bytes); w.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+                w.Write(System.Text.Encoding.ASCII.GetBytes("data")); w.Write(bytes); w.Write(new byte[bytes]);
+            }
+        }
+
+        public void Write()
+        {
+            File.WriteAllText(System.IO.Path.Combine(root, "settings.xml"), Settings);
+            File.WriteAllText(System.IO.Path.Combine(tour, "media.xml"),
+$@"<config>
+  <tourSettings><startPanoramaId>1_1</startPanoramaId><mediaVersion>140</mediaVersion><vrsVersion>1.6.0-1780</vrsVersion></tourSettings>
+  <icons />
+  <location id=""1_1"" title=""hall_green"" category="""" pan=""0"" tilt=""0"" backgroundMusic=""{BackgroundMusic}"" panoOnBackgroundEnd=""{MusicEnd}"" volume=""0.6"">
+    <hotspot text=""Gallery"" scaleH=""1.2"" distanceH=""10"" pan=""0"" tilt=""0"" color="""" icon="""" visibility=""visible"" iconType=""auto"" hideText=""false"" spotID=""3"">
+      <slideshow url=""slides"" distance=""5"" scale=""1"" playPauseEnabled=""true"" pictureTime=""1"">{Slideshow}</slideshow>
+    </hotspot>
+  </location>
+  <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
+</config>");
+        }
+
+        private const string Settings = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Settings>
+  <Parameters>
+    <LanMode>true</LanMode><OculusMode>0</OculusMode><CardboardMode>0</CardboardMode><LoadingMode>OnDemand</LoadingMode>
+    <DebugOutput>true</DebugOutput><PresentationNotes>false</PresentationNotes><QualitySetting>3</QualitySetting>
+    <CrosshairColliderSize>0.5</CrosshairColliderSize><CrosshairFadeDistance>2</CrosshairFadeDistance><CrosshairFadeSpeed>2</CrosshairFadeSpeed>
+    <VRTapSensitivity>1</VRTapSensitivity><UseASW>false</UseASW><ShowFPS>false</ShowFPS><useHttpServices>false</useHttpServices>
+    <DoubleClickOpensMenu>false</DoubleClickOpensMenu><GestureOffset>0</GestureOffset><mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
+    <mouseLookSpeed>3</mouseLookSpeed><ServerKey>demo</ServerKey><SingleMirrorMode>false</SingleMirrorMode><LockedButtonPanoMenu>0</LockedButtonPanoMenu>
+    <AutomaticStart>disabled</AutomaticStart><SpectatorMode>false</SpectatorMode><Webcams>false</Webcams><PersistentTourChange>false</PersistentTourChange>
+    <ShowBackToMenuButton>true</ShowBackToMenuButton><ShowTourButton>true</ShowTourButton><TourDeleteButton>true</TourDeleteButton>
+    <AllowEscButton>true</AllowEscButton><ActivateEditorMode>doubleClick</ActivateEditorMode><runtimeIDType>allOver</runtimeIDType>
+    <automaticStartTour>demo</automaticStartTour>
+  </Parameters>
+  <DefaultValues>
+    <DefaultTourFolder>data_demo</DefaultTourFolder><DefaultConferenceName>conference</DefaultConferenceName>
+    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp><DefaultUsername>viewer</DefaultUsername><DefaultPassword></DefaultPassword>
+    <DefaultLaserpointer>false</DefaultLaserpointer><DefaultMultiUserSync>false</DefaultMultiUserSync>
+  </DefaultValues>
+  <MasterServer><useCustomMasterServer>false</useCustomMasterServer><ip>127.0.0.1</ip><port>23466</port><facilitatorPort>50005</facilitatorPort></MasterServer>
+</Settings>";
+    }
+}
