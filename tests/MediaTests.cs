@@ -50,10 +50,7 @@ namespace Tests
             tour.Write();
             Boot();
 
-            var button = Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_btnSlideshow>());
-            Assert.NotNull(button);
-            Send("look " + PathOf(button.gameObject), "wait 2", "key Mouse0");
-            var manager = UnityEngine.Object.FindObjectOfType<lanroLia_PanelControlSlideshowCustomizer>().SlideManager;
+            var manager = OpenSlideshow();
             Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture != null && manager.localTexture.width == 64), "the first slide shows");
             var panel = manager.GetComponent<Renderer>().material;
             var stereo = manager.stereoPanel.GetComponent<Renderer>().material;
@@ -116,6 +113,90 @@ namespace Tests
             Assert.Empty(Exceptions());
         }
 
+        /// <summary>The layout follows the file name's tag: stereoh side by side, stereov top and bottom, a bare stereo by the shape.</summary>
+        [Fact]
+        public void StereoTagsPickTheSlideLayout()
+        {
+            var tour = new MediaTour(data);
+            tour.Picture("1_1/slides/a_stereov.png", 64, 64);
+            tour.Picture("1_1/slides/b_stereo.png", 128, 32);
+            tour.Picture("1_1/slides/c_STEREO.png", 32, 128);
+            tour.Copy("red.mp4", "1_1/slides/d_stereoh.mp4");
+            tour.Picture("1_1/slides/e.png", 64, 32);
+            tour.SlideshowAttributes = "playPauseEnabled=\"false\"";
+            tour.Write();
+            Boot();
+            var manager = OpenSlideshow();
+            var panel = manager.GetComponent<Renderer>().material;
+            var stereo = manager.stereoPanel.GetComponent<Renderer>().material;
+            Vector2 sideBySide = new Vector2(0.5f, 1), topAndBottom = new Vector2(1, 0.5f), whole = new Vector2(1, 1);
+
+            var expected = new[]
+            {
+                Tuple.Create("a_stereov.png", topAndBottom, new Vector2(0, 0.5f), Vector2.zero),
+                Tuple.Create("b_stereo.png", sideBySide, Vector2.zero, new Vector2(0.5f, 0)),
+                Tuple.Create("c_STEREO.png", topAndBottom, new Vector2(0, 0.5f), Vector2.zero),
+                Tuple.Create("d_stereoh.mp4", sideBySide, Vector2.zero, new Vector2(0.5f, 0)),
+                Tuple.Create("e.png", whole, Vector2.zero, Vector2.zero),
+            };
+            foreach (var slide in expected)
+            {
+                Assert.True(Run(() => manager.currenfile.EndsWith(slide.Item1) && panel.mainTextureScale == slide.Item2), slide.Item1);
+                Assert.Equal(slide.Item3, panel.mainTextureOffset);
+                Assert.Equal(slide.Item4, stereo.mainTextureOffset);
+                Assert.Equal(slide.Item2, stereo.mainTextureScale);
+                Send("click " + Slides + "buttonRight");
+            }
+            Assert.Empty(Exceptions());
+        }
+
+        /// <summary>
+        /// A clip's end moves on only where asked: a looping location sound starts over and keeps the
+        /// location; a video slide's end (its last half second) shows the next slide while autoplay runs.
+        /// </summary>
+        [Fact]
+        public void TheEndOfAClipMovesOnOnlyWhereAsked()
+        {
+            var tour = new MediaTour(data);
+            tour.Silence("1_1/loop.wav", 1);
+            tour.BackgroundMusic = "loop.wav";
+            tour.Copy("red.mp4", "1_1/slides/a.mp4");
+            tour.Picture("1_1/slides/b.png", 64, 32);
+            tour.Picture("1_1/slides/c.png", 64, 32);
+            tour.SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"30\"";
+            tour.Write();
+            Boot();
+            var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>();
+            var sound = Run(() => UnityEngine.Object.FindObjectsOfType<lanroLia_Sound>().FirstOrDefault(s => s.GetComponent<AudioSource>().isPlaying));
+            Assert.NotNull(sound);
+
+            var manager = OpenSlideshow();
+            Assert.EndsWith("a.mp4", manager.currenfile);
+            float played = 0f;
+            Assert.True(Run(() =>
+            {
+                if (manager.movie.isPlaying()) played = Math.Max(played, manager.movie.GetTime());
+                return manager.currenfile.EndsWith("b.png");
+            }), "the video's end shows the next slide");
+            Assert.InRange(played, 1.4f, 2f);
+
+            // The one-second sound has come round more than once and still plays, at the same location.
+            Assert.True(sound.GetComponent<AudioSource>().isPlaying);
+            Assert.Equal("1_1", scene.getCurrentLocationId());
+            Assert.Empty(Exceptions());
+        }
+
+        /// <summary>Opens the location's slideshow the way the viewer does: look at its hotspot and click.</summary>
+        private lanroLia_SlideshowManager OpenSlideshow()
+        {
+            var button = Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_btnSlideshow>());
+            Assert.NotNull(button);
+            Send("look " + PathOf(button.gameObject), "wait 2", "key Mouse0");
+            var manager = UnityEngine.Object.FindObjectOfType<lanroLia_PanelControlSlideshowCustomizer>().SlideManager;
+            Assert.True(Run(() => manager.currenfile != ""), "the slideshow opens");
+            return manager;
+        }
+
         /// <summary>The run's exceptions, less the splash box's (the network menu it looks up is the conference part).</summary>
         private static Exception[] Exceptions()
         {
@@ -164,7 +245,7 @@ namespace Tests
     internal class MediaTour
     {
         private readonly string root, tour;
-        public string Slideshow = "", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
+        public string Slideshow = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
 
         public MediaTour(string root)
         {
@@ -223,7 +304,7 @@ $@"<config>
   <icons />
   <location id=""1_1"" title=""hall_green"" category="""" pan=""0"" tilt=""0"" backgroundMusic=""{BackgroundMusic}"" panoOnBackgroundEnd=""{MusicEnd}"" volume=""0.6"">
     <hotspot text=""Gallery"" scaleH=""1.2"" distanceH=""10"" pan=""0"" tilt=""0"" color="""" icon="""" visibility=""visible"" iconType=""auto"" hideText=""false"" spotID=""3"">
-      <slideshow url=""slides"" distance=""5"" scale=""1"" playPauseEnabled=""true"" pictureTime=""1"">{Slideshow}</slideshow>
+      <slideshow url=""slides"" distance=""5"" scale=""1"" {SlideshowAttributes}>{Slideshow}</slideshow>
     </hotspot>
   </location>
   <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
