@@ -102,6 +102,9 @@ namespace Player
             customizer.player = slideMovie;
 
             var slideSpot = MediaQuad("SlideSpot");
+            var spotText = new GameObject("Text");
+            spotText.transform.SetParent(slideSpot.transform, false);
+            spotText.AddComponent<TMPro.TextMeshProUGUI>().enabled = false;
             slideSpot.AddComponent<lanroLia_SlideshowSpot>();
             slideManager.SlideSpotPrefab = Replace(slideManager.SlideSpotPrefab, slideSpot);
 

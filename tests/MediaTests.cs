@@ -46,7 +46,11 @@ namespace Tests
             tour.Picture("1_1/slides/a.png", 64, 32);
             tour.Picture("1_1/slides/b_stereoh.png", 128, 32);
             tour.Copy("red.mp4", "1_1/slides/c.mp4");
-            tour.Slideshow = "<browser url=\"http://127.0.0.1:1/page.html\" position=\"3\" />";
+            tour.Silence("1_1/slides/sounds/ping.wav", 1);
+            tour.Slideshow = "<browser url=\"http://127.0.0.1:1/page.html\" position=\"3\" /><slidespots>" +
+                "<slidespot_sound posx=\"0.2\" posy=\"0.5\" scale=\"1\" corresponding_file=\"a.png\" icon=\"\" sound_file=\"sounds/ping.wav\" autostart=\"true\" />" +
+                "<slidespot_text posx=\"0.8\" posy=\"0.5\" scale=\"1\" corresponding_file=\"a.png\" icon=\"\" text=\"Harbour\" fontsize=\"20\" />" +
+                "</slidespots>";
             tour.Write();
             Boot();
 
@@ -55,26 +59,32 @@ namespace Tests
             var panel = manager.GetComponent<Renderer>().material;
             var stereo = manager.stereoPanel.GetComponent<Renderer>().material;
             Assert.Equal(new Vector2(1, 1), panel.mainTextureScale);
+            // The first slide's spots: a sound and a text.
+            var spots = manager.slideSpotParent.GetComponentsInChildren<lanroLia_SlideshowSpot>();
+            Assert.Equal(2, spots.Length);
+            Assert.Equal("Harbour", spots.Select(x => x.GetComponentInChildren<TMPro.TextMeshProUGUI>()).Single(t => t.enabled).text);
+            Assert.True(Run(() => lanroLia_SlideshowSpot.source != null && lanroLia_SlideshowSpot.source.isPlaying && lanroLia_SlideshowSpot.source.clip.name == "ping"), "the sound spot plays");
 
             // Autoplay moves on after the picture time; the side-by-side picture shows one half to each eye.
             Assert.True(Run(() => manager.currenfile.EndsWith("b_stereoh.png") && manager.localTexture.width == 128), "autoplay shows the next slide");
             Assert.Equal(new Vector2(0.5f, 1), panel.mainTextureScale);
             Assert.Equal(new Vector2(0.5f, 0), stereo.mainTextureOffset);
+            Assert.True(Run(() => manager.slideSpotParent.GetComponentsInChildren<lanroLia_SlideshowSpot>().Length == 0), "the spots go with their slide");
 
             // Pause, then next by hand: the video plays through libVLC and the time slider follows it.
             Send("click " + Slides + "buttonPlayPauseParent/playPauseButton", "click " + Slides + "buttonRight");
             Assert.EndsWith("c.mp4", manager.currenfile);
             var slider = manager.videoControls.GetComponent<lanroLia_UITimeSlider>();
             Assert.True(Run(() => manager.movie.isPlaying() && slider.slider.value > 0.1f), "the video plays and the slider follows it");
-            Assert.True(manager.videoControls.activeInHierarchy);
+            Assert.True(manager.videoControls.activeInHierarchy, "the video controls show");
             Assert.Equal(2f, slider.Duration, 1);
 
             // The page comes fourth, then the show starts over.
             Send("click " + Slides + "buttonRight");
             Assert.Equal("http://127.0.0.1:1/page.html", manager.currenfile);
-            Assert.True(manager.browser.activeSelf && !manager.videoControls.activeSelf);
+            Assert.True(manager.browser.activeSelf && !manager.videoControls.activeSelf, "the page shows");
             Send("click " + Slides + "buttonRight");
-            Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture.width == 64));
+            Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture.width == 64), "the show starts over");
             Assert.Empty(Exceptions());
         }
 
