@@ -123,6 +123,54 @@ namespace Tests
             Assert.Empty(Exceptions());
         }
 
+        /// <summary>Before the splash ends the downloading tool fills a web slideshow's folder from the listing its URL serves.</summary>
+        [Fact]
+        public void AWebSlideshowIsFetchedFromItsListing()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var http = new System.Net.HttpListener();
+            http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            http.Start();
+            var picture = new MediaTour(Path.Combine(TestEngine.Root, "web")).PictureBytes(48, 16);
+            var serving = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var c = http.GetContext();
+                        string path = c.Request.Url.AbsolutePath;
+                        byte[] body = path == "/gallery/" ? System.Text.Encoding.ASCII.GetBytes("one.png|two.png|") : path.EndsWith(".png") ? picture : new byte[0];
+                        c.Response.StatusCode = body.Length > 0 ? 200 : 404;
+                        c.Response.OutputStream.Write(body, 0, body.Length);
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true };
+            serving.Start();
+            try
+            {
+                var tour = new MediaTour(data, online: true);
+                Directory.CreateDirectory(Path.Combine(data, "data_demo/1_1/slides"));
+                tour.SlideshowAttributes += " weburl=\"http://127.0.0.1:" + port + "/gallery/\"";
+                tour.Write();
+                Boot();
+                string slides = Path.Combine(data, "data_demo/1_1/slides");
+                Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_SlideshowDownloadingTool>().IsDone && Directory.GetFiles(slides).Length == 2), "the slides arrive");
+                var manager = OpenSlideshow();
+                Assert.True(Run(() => manager.currenfile.EndsWith("one.png") && manager.localTexture.width == 48), "the first fetched slide shows");
+                Assert.Empty(Exceptions());
+            }
+            finally
+            {
+                http.Close();
+            }
+        }
+
         /// <summary>The layout follows the file name's tag: stereoh side by side, stereov top and bottom, a bare stereo by the shape.</summary>
         [Fact]
         public void StereoTagsPickTheSlideLayout()
@@ -257,12 +305,13 @@ namespace Tests
         private readonly string root, tour;
         public string Slideshow = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
 
-        public MediaTour(string root)
+        /// <summary>Offline unless asked: online, the start checks the connection against the tour server stand-in.</summary>
+        public MediaTour(string root, bool online = false)
         {
             this.root = root;
             tour = System.IO.Path.Combine(root, "data_demo");
             Directory.CreateDirectory(tour);
-            File.WriteAllText(System.IO.Path.Combine(root, "connectionCheck.ignore"), "");
+            if (!online) File.WriteAllText(System.IO.Path.Combine(root, "connectionCheck.ignore"), "");
             Picture("1_1/hall_green.jpg", 128, 64);
             Picture("1_2/hall_red.jpg", 128, 64);
         }
@@ -285,6 +334,16 @@ namespace Tests
         {
             using (var bitmap = new Bitmap(width, height))
                 bitmap.Save(At(path), path.EndsWith(".png") ? ImageFormat.Png : ImageFormat.Jpeg);
+        }
+
+        public byte[] PictureBytes(int width, int height)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            using (var stream = new MemoryStream())
+            {
+                bitmap.Save(stream, ImageFormat.Png);
+                return stream.ToArray();
+            }
         }
 
         public void Copy(string dataFile, string path)
@@ -314,7 +373,7 @@ $@"<config>
   <icons />
   <location id=""1_1"" title=""hall_green"" category="""" pan=""0"" tilt=""0"" backgroundMusic=""{BackgroundMusic}"" panoOnBackgroundEnd=""{MusicEnd}"" volume=""0.6"">
     <hotspot text=""Gallery"" scaleH=""1.2"" distanceH=""10"" pan=""0"" tilt=""0"" color="""" icon="""" visibility=""visible"" iconType=""auto"" hideText=""false"" spotID=""3"">
-      <slideshow url=""slides"" distance=""5"" scale=""1"" {SlideshowAttributes}>{Slideshow}</slideshow>
+      <slideshow url=""slides/"" distance=""5"" scale=""1"" {SlideshowAttributes}>{Slideshow}</slideshow>
     </hotspot>
   </location>
   <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
