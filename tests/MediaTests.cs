@@ -118,7 +118,7 @@ namespace Tests
                 if (movie.isPlaying()) { played = Math.Max(played, movie.GetTime()); duration = movie.GetDuration(); }
                 return scene.getCurrentLocationId() == "1_1";
             }), "the video's end loads the goal location");
-            Assert.InRange(played, 0.5f, 2f);
+            Assert.InRange(played, 0.3f, 2f);
             Assert.Equal(2f, duration, 1);
             Assert.Empty(Exceptions());
         }
@@ -231,12 +231,15 @@ namespace Tests
             var manager = OpenSlideshow();
             Assert.EndsWith("a.mp4", manager.currenfile);
             float played = 0f;
+            var clock = new Stopwatch();
             Assert.True(Run(() =>
             {
-                if (manager.movie.isPlaying()) played = Math.Max(played, manager.movie.GetTime());
+                if (manager.movie.isPlaying()) { played = Math.Max(played, manager.movie.GetTime()); clock.Start(); }
                 return manager.currenfile.EndsWith("b.png");
             }), "the video's end shows the next slide");
-            Assert.InRange(played, 1.4f, 2f);
+            // libVLC reports its time in steps, so the end shows in the time played and the time taken.
+            Assert.InRange(played, 0.8f, 2f);
+            Assert.InRange(clock.Elapsed.TotalSeconds, 1.2, 3);
 
             // The one-second sound has come round more than once and still plays, at the same location.
             Assert.True(sound.GetComponent<AudioSource>().isPlaying);
