@@ -96,7 +96,9 @@ namespace Tests
             tour.Silence("1_1/tone.wav", 6);
             tour.BackgroundMusic = "tone.wav";
             tour.MusicEnd = "1_2";
-            tour.Copy("red.mp4", "1_2/red.mp4");
+            // The video location is a live stream: an .m3u file whose second line is the stream's URL.
+            tour.Copy("red.mp4", "streams/red.mp4");
+            tour.Text("1_2/live.m3u", "#EXTM3U\n" + new Uri(Path.Combine(data, "data_demo/streams/red.mp4")).AbsoluteUri + "\n");
             tour.SecondLocation = "onPanoEnd=\"loadLocAfterVideo\" goToLoc=\"1_1\" goalPan=\"0\" goalTilt=\"0\"";
             tour.Write();
             Boot();
@@ -347,6 +349,11 @@ namespace Tests
                 bitmap.Save(stream, ImageFormat.Png);
                 return stream.ToArray();
             }
+        }
+
+        public void Text(string path, string text)
+        {
+            File.WriteAllText(At(path), text);
         }
 
         public void Copy(string dataFile, string path)
