@@ -90,6 +90,21 @@ namespace Player
             om.defaultTexture = Texture2D.blackTexture;
             factory.overlaymediaPrefab = Replace(factory.overlaymediaPrefab, overlay);
 
+            // The other video backends that standalonePlayer may pick (renderers here: their stand-ins play
+            // on the frame clock). UMP, the one the scene uses, is the core's.
+            var avproVideo = SceneBuilder.Template("AVProVideo");
+            avproVideo.AddComponent<RenderHeads.Media.AVProVideo.MediaPlayer>();
+            avproVideo.AddComponent<lanroLia_AVProVideoMovie>();
+            var avproWindows = SceneBuilder.Template("AVProWindowsMedia");
+            avproWindows.AddComponent<AVProWindowsMediaMovie>();
+            avproWindows.AddComponent<lanroLia_AVProWindowsMediaMovie>();
+            var cardboard = SceneBuilder.Template("CardboardVideo");
+            cardboard.AddComponent<MediaPlayerCtrl>();
+            cardboard.AddComponent<lanroLia_CardboardVideoPlayer>();
+            ctx.movieManager.AVProVideoPrefab = Replace(ctx.movieManager.AVProVideoPrefab, avproVideo);
+            ctx.movieManager.AVProPrefab = Replace(ctx.movieManager.AVProPrefab, avproWindows);
+            ctx.movieManager.CardboardPrefab = Replace(ctx.movieManager.CardboardPrefab, cardboard);
+
             // The slideshow panel's parts that the core leaves plain.
             Transform info = ctx.app.transform.Find("SlideshowPanel/InfoPanel");
             var slideManager = info.Find("SlideshowManager").GetComponent<lanroLia_SlideshowManager>();

@@ -249,6 +249,47 @@ namespace Tests
             Assert.Empty(Exceptions());
         }
 
+        /// <summary>The movie manager drives the backend that standalonePlayer names, with the scene's backend prefabs.</summary>
+        [Fact]
+        public void TheMovieManagerDrivesTheBackendItIsSetTo()
+        {
+            var tour = new MediaTour(data);
+            tour.Copy("red.mp4", "1_1/slides/a.mp4");
+            tour.Write();
+            Boot();
+            var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>().MovieComponent;
+            Assert.Equal(lanroLia_MovieManager.VideoPlugins.UMP, scene.standalonePlayer);
+            string clip = Path.Combine(data, "data_demo/1_1/slides/a.mp4");
+            var backends = new[]
+            {
+                Tuple.Create(lanroLia_MovieManager.VideoPlugins.AVProVideo, typeof(lanroLia_AVProVideoMovie)),
+                Tuple.Create(lanroLia_MovieManager.VideoPlugins.AVProWindowsMedia, typeof(lanroLia_AVProWindowsMediaMovie)),
+                Tuple.Create(lanroLia_MovieManager.VideoPlugins.EasyMovieTexture, typeof(lanroLia_CardboardVideoPlayer)),
+            };
+            foreach (var backend in backends)
+            {
+                var go = new GameObject("Movie " + backend.Item1);
+                go.SetActive(false);
+                var movie = go.AddComponent<lanroLia_MovieManager>();
+                movie.standalonePlayer = backend.Item1;
+                movie.AVProVideoPrefab = scene.AVProVideoPrefab;
+                movie.AVProPrefab = scene.AVProPrefab;
+                movie.CardboardPrefab = scene.CardboardPrefab;
+                go.SetActive(true);
+                Assert.NotNull(go.GetComponentInChildren(backend.Item2));
+                host.Frame();
+                movie.Play(clip);
+                Assert.True(Run(() => movie.isPlaying() && movie.GetTime() > 0.2f), backend.Item1 + " plays");
+                movie.Pause();
+                Assert.False(movie.isPlaying());
+                movie.SetTime(1f);
+                Assert.Equal(1f, movie.GetTime(), 1);
+                movie.Stop();
+                UnityEngine.Object.Destroy(go);
+            }
+            Assert.Empty(Exceptions());
+        }
+
         /// <summary>Opens the location's slideshow the way the viewer does: look at its hotspot and click.</summary>
         private lanroLia_SlideshowManager OpenSlideshow()
         {
