@@ -76,8 +76,9 @@ namespace Player
             MediaLabel(soundEdit);
             factory.SoundHotSpotPrefab = Replace(factory.SoundHotSpotPrefab, sound);
 
-            // The overlay media: a plane with its own movie manager over a UMP player of its own.
-            var overlay = MediaQuad("Overlaymedia");
+            // The overlay media: its own movie manager over a UMP player of its own (the overlay adds its
+            // mesh and renderer itself when it is laid out).
+            var overlay = SceneBuilder.Template("Overlaymedia");
             var overlayUmp = new GameObject("OverlayUMP");
             overlayUmp.transform.SetParent(overlay.transform, false);
             overlayUmp.SetActive(false);
@@ -86,6 +87,7 @@ namespace Player
             overlayMovie.standalonePlayer = ctx.movieManager.standalonePlayer;
             overlayMovie.UMPReference = overlayUmp;
             var om = overlay.AddComponent<lanroLia_Overlaymedia>();
+            om.movieManger = overlayMovie;
             om.material = Mat("Unlit/Texture");
             om.defaultTexture = Texture2D.blackTexture;
             factory.overlaymediaPrefab = Replace(factory.overlaymediaPrefab, overlay);

@@ -78,6 +78,12 @@ namespace Tests
             Assert.True(Run(() => manager.movie.isPlaying() && slider.slider.value > 0.1f), "the video plays and the slider follows it");
             Assert.True(manager.videoControls.activeInHierarchy, "the video controls show");
             Assert.Equal(2f, slider.Duration, 1);
+            Send("click " + Slides + "videoControls/PlayPause");
+            Assert.False(manager.movie.isPlaying());
+            Send("click " + Slides + "videoControls/Reset");
+            Assert.True(Run(() => manager.movie.GetTime() < 0.1f), "the video goes back to its start");
+            Send("click " + Slides + "videoControls/PlayPause");
+            Assert.True(Run(() => manager.movie.isPlaying()), "the video plays on");
 
             // The page comes fourth, then the show starts over.
             Send("click " + Slides + "buttonRight");
