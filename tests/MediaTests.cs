@@ -101,6 +101,8 @@ namespace Tests
             // Longer than the splash box's four seconds, whose menu pauses the location's video as it opens.
             tour.Silence("1_1/tone.wav", 6);
             tour.BackgroundMusic = "tone.wav";
+            tour.Copy("red.mp4", "1_1/overlay.mp4");
+            tour.Overlay = "<overlaymedia spotID=\"9\" path=\"overlay.mp4\" p1=\"-1,1,5\" p2=\"1,1,5\" p3=\"1,-1,5\" p4=\"-1,-1,5\" />";
             tour.MusicEnd = "1_2";
             // The video location is a live stream: an .m3u file whose second line is the stream's URL.
             tour.Copy("red.mp4", "streams/red.mp4");
@@ -115,8 +117,19 @@ namespace Tests
             var sound = Run(() => UnityEngine.Object.FindObjectsOfType<lanroLia_Sound>().FirstOrDefault(s => s.GetComponent<AudioSource>().isPlaying));
             Assert.NotNull(sound);
             Assert.Equal("tone", sound.GetComponent<AudioSource>().clip.name);
-            Assert.True(Run(() => scene.getCurrentLocationId() == "1_2"), "the sound's end loads the next location");
+            var overlay = UnityEngine.Object.FindObjectOfType<lanroLia_Overlaymedia>();
+            Assert.NotNull(overlay);
+            bool overlayPlayed = false;
+            Assert.True(Run(() =>
+            {
+                overlayPlayed |= overlay != null && overlay.movieManger.isPlaying() && overlay.movieManger.GetTime() > 0.2f && overlay.GetComponent<MeshRenderer>().enabled;
+                return scene.getCurrentLocationId() == "1_2";
+            }), "the sound's end loads the next location");
             Assert.Equal(LocationType.panoramaVideo, scene.getCurrentLocationType());
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<LANROLIA_Webcam>());
+
+            // The first location's overlay video played on its own plane through its own movie manager.
+            Assert.True(overlayPlayed, "the overlay video plays");
 
             // The video plays (its times reported as it goes); at its end the goal location loads again.
             var movie = scene.MovieComponent;
@@ -355,7 +368,7 @@ namespace Tests
     internal class MediaTour
     {
         private readonly string root, tour;
-        public string Slideshow = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
+        public string Slideshow = "", Overlay = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
 
         /// <summary>Offline unless asked: online, the start checks the connection against the tour server stand-in.</summary>
         public MediaTour(string root, bool online = false)
@@ -432,6 +445,7 @@ $@"<config>
     <hotspot text=""Gallery"" scaleH=""1.2"" distanceH=""10"" pan=""0"" tilt=""0"" color="""" icon="""" visibility=""visible"" iconType=""auto"" hideText=""false"" spotID=""3"">
       <slideshow url=""slides/"" distance=""5"" scale=""1"" {SlideshowAttributes}>{Slideshow}</slideshow>
     </hotspot>
+    {Overlay}
   </location>
   <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
 </config>");
