@@ -152,6 +152,7 @@ public class lanroLia_ServerListAdvanced : MonoBehaviour
     public void renewHostdata()
     {
         toCheckHostList = nm.getHostData();
+        toCheckFinalHostData = new List<HostData>(toCheckHostList);
         if (hostList != toCheckHostList)
         {
             listChanged = true;

@@ -90,7 +90,7 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 					strServerReady:strServerNotReady);
 				objUDPClient.Send (bytBufferSend
 					,bytBufferSend.Length
-					,new IPEndPoint(IPAddress.Broadcast,lanroLia_XML.updBroadcastPort));
+					,new IPEndPoint(IPAddress.Parse(Environment.GetEnvironmentVariable("CONFERENCE_BROADCAST_IP") ?? IPAddress.Broadcast.ToString()),lanroLia_XML.updBroadcastPort));
 				fTimeLastMessageSent = Time.time;
 				if (currentState == enuState.Searching) {
 					bool bFound = false;

@@ -197,14 +197,14 @@ public partial class lanroLia_XML : MonoBehaviour {
             // One specific stored master server IP is redirected to masterserver.example with
             // ports 23466 and 50005, overriding what the file says.
             if (serverIp == "203.0.113.10") {
-                serverIp = "masterserver.example";
+                serverIp = Environment.GetEnvironmentVariable("MASTER_SERVER_HOST") ?? "masterserver.example";
                 port = 23466;
                 facPort = 50005;
                 Debug.Log("MASTER SERVER SETTINGS: Found IP of OLD VRS Server, using masterserver.example instead.");
             }
         }   else {
             useCustom = true;
-            serverIp = "masterserver.example";
+            serverIp = Environment.GetEnvironmentVariable("MASTER_SERVER_HOST") ?? "masterserver.example";
             port = 23466;
             facPort = 50005;
         }

@@ -352,6 +352,7 @@ namespace UnityEngine
 
         internal static void Record(SentRPC rpc)
         {
+            Debug.Log("RPC sent: " + rpc.method + " on " + rpc.gameObject + " to " + (rpc.target.HasValue ? "player " + rpc.target.Value : rpc.mode.ToString()));
             sentRPCs.Add(rpc);
             if (rpc.mode == RPCMode.AllBuffered || rpc.mode == RPCMode.OthersBuffered) buffered.Add(new KeyValuePair<NetworkPlayer, SentRPC>(player, rpc));
         }
@@ -382,6 +383,7 @@ namespace UnityEngine
                         }
                         try
                         {
+                            Debug.Log("RPC handled: " + name + " by " + t.Name + " from player " + sender);
                             m.Invoke(mb, callArgs);
                         }
                         catch (TargetInvocationException e)
