@@ -103,10 +103,6 @@ namespace Player
                 l.buttonParent = b.Make("Buttons", advanced).transform;
             });
 
-            // The splash runs the slideshow download before an online conference starts (the same
-            // line as the media helper's: one of the two goes at the merge).
-            b.Add<lanroLia_SlideshowDownloadingTool>(b.Make("SlideshowDownloadingTool", ctx.app));
-
             // What the network object's parts look for in the scene: the web-mirror exit for
             // spectators and the screensaver that a spectator shows while nobody leads.
             b.AddWired<lanroLia_DisableWebMirror>(b.Make("DisableWebMirror", ctx.hud), d =>
