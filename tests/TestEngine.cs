@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using Player;
 using UnityEngine;
@@ -8,6 +11,47 @@ namespace Tests
     /// <summary>One folder for the whole run, laid out by the start's own SetPaths, before any class reads a path.</summary>
     public static class TestEngine
     {
+        /// <summary>
+        /// The settings that lanroLia_XML keeps in static fields, as they were before any test: each
+        /// test class starts from them again (a new start of the program would).
+        /// </summary>
+        private static class Settings
+        {
+            private static readonly List<KeyValuePair<FieldInfo, object>> saved = new List<KeyValuePair<FieldInfo, object>>();
+
+            static Settings()
+            {
+                foreach (FieldInfo f in typeof(lanroLia_XML).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (f.IsInitOnly || f.IsLiteral) continue;
+                    object v = f.GetValue(null);
+                    if (v is IDictionary) v = new Hashtable((IDictionary)v);
+                    else if (v is IList && !(v is Array)) v = new ArrayList((IList)v);
+                    saved.Add(new KeyValuePair<FieldInfo, object>(f, v));
+                }
+            }
+
+            public static void Restore()
+            {
+                foreach (var pair in saved)
+                {
+                    object now = pair.Key.GetValue(null);
+                    if (pair.Value is Hashtable && now is IDictionary)
+                    {
+                        ((IDictionary)now).Clear();
+                        foreach (DictionaryEntry e in (Hashtable)pair.Value) ((IDictionary)now).Add(e.Key, e.Value);
+                    }
+                    else if (pair.Value is ArrayList && now is IList)
+                    {
+                        ((IList)now).Clear();
+                        foreach (object o in (ArrayList)pair.Value) ((IList)now).Add(o);
+                    }
+                    else
+                        pair.Key.SetValue(null, pair.Value);
+                }
+            }
+        }
+
         public static readonly string Root;
 
         static TestEngine()
@@ -22,6 +66,7 @@ namespace Tests
         /// </summary>
         public static void Init()
         {
+            Settings.Restore();
             lanroLia_XML.CUSTOMFLAG = false;
             lanroLia_XML.CUSTOMTOURFOLDER = string.Empty;
             lanroLia_XML.SOFTRESTARTTRIGGER = false;
