@@ -166,7 +166,8 @@ namespace Player
                     return nb;
                 }).ToArray();
             });
-            ctx.b.AddWired<lanroLia_PanelControl>(note);
+            // A notice (as "Editor Mode: On") leaves the tour's hotspots to the gaze: it does not fade the panorama out.
+            ctx.b.AddWired<lanroLia_PanelControl>(note, p => p.fadeOutHotspotsWhenActive = false);
 
             // The tour's logo in the menu (a licensed feature: the stand-in picture otherwise) and the logo on the ground.
             var logo = ctx.b.Make("LocationLogo", ctx.menuManager.gameObject);

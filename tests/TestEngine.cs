@@ -34,6 +34,9 @@ namespace Tests
             lanroLia_MenuManager.currentTypOfEditorList = lanroLia_MenuManager.TypeOfList.editorLocationlist;
             typeof(lanroLia_MenuManager).GetField("currentTypeOfList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
                 .SetValue(null, lanroLia_MenuManager.TypeOfList.editorLocationlist);
+            lanroLia_SceneManager.currentId = null;
+            foreach (var name in new[] { "editorMode", "unlockedByPassword" })
+                typeof(LANROLIA_Editor).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }
 
         /// <summary>Runs frames through the start's loop until the condition holds or the frames run out.</summary>
