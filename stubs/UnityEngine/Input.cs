@@ -161,6 +161,8 @@ namespace UnityEngine
             {
                 case "Horizontal": return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
                 case "Vertical": return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
+                // The project's own axis (its input manager isn't here): turning the viewer, E right and Q left.
+                case "Rotate": return (GetKey(KeyCode.E) ? 1f : 0f) - (GetKey(KeyCode.Q) ? 1f : 0f);
                 default: return 0f;
             }
         }

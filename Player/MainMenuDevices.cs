@@ -1,0 +1,82 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>A camera object under parent, inactive until its rig is chosen.</summary>
+        private static GameObject Eye(SceneBuilder b, string name, GameObject parent)
+        {
+            var eye = b.Make(name, parent);
+            b.Add<Camera>(eye);
+            return eye;
+        }
+
+        /// <summary>
+        /// Job 16: the rigs that lanroLia_CameraManager chooses between (the Oculus rig's anchors,
+        /// Cardboard through lanroLia_VRCameraGoogle, SteamVR), the custom device view that copies
+        /// the chosen camera, the head gestures, the gaze input module. The mono rig, the OVR rig
+        /// and OVRManager are the core's.
+        /// </summary>
+        static partial void MainMenuDevices(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var cameraManager = ctx.player.GetComponent<lanroLia_CameraManager>();
+
+            // The Oculus rig's eye anchors, by the paths that enableOculusMode looks up.
+            var tracking = b.Make("TrackingSpace", cameraManager.ovrCameraParent);
+            Eye(b, "LeftEyeAnchor", tracking);
+            Eye(b, "RightEyeAnchor", tracking);
+            Eye(b, "CenterEyeAnchor", tracking);
+
+            // Cardboard: the Google VR rig, taken over through lanroLia_iVRCamera.
+            var cardboard = b.Make("GvrCameraRig", ctx.player);
+            var gvrHead = b.Make("GvrHead", cardboard);
+            b.Add<GvrHeadset>(b.Make("GvrHeadset", cardboard));
+            var gvrLeft = Eye(b, "GvrLeftEye", gvrHead);
+            var gvrRight = Eye(b, "GvrRightEye", gvrHead);
+            var gvrCenter = b.Make("GvrCenter", gvrHead);
+            b.Add<lanroLia_VRCameraGoogle>(cardboard, g =>
+            {
+                g.leftCamera = gvrLeft;
+                g.rightCamera = gvrRight;
+                g.ccenter = gvrCenter;
+            });
+            cameraManager.cardboardCameraParent = cardboard;
+
+            // SteamVR: one eye transform drives both eyes; the two eye cameras keep the layer masks.
+            var vive = b.Make("[CameraRig]", ctx.player);
+            var viveRender = b.Add<SteamVR_Render>(b.Make("SteamVR", vive));
+            var viveHead = b.Make("Camera (head)", vive);
+            var viveEye = Eye(b, "Camera (eye)", viveHead);
+            cameraManager.viveCameraParent = vive;
+            cameraManager.viveRender = viveRender;
+            cameraManager.viveCenterTransform = viveEye.transform;
+            cameraManager.leftViveCamera = Eye(b, "Camera (left)", viveEye).GetComponent<Camera>();
+            cameraManager.rightViveCamera = Eye(b, "Camera (right)", viveEye).GetComponent<Camera>();
+            cameraManager.blackSkybox = Texture2D.blackTexture;
+
+            // The desktop mirror: a camera that copies the chosen center camera once its mode is set.
+            var deviceView = b.Make("CustomDeviceView", ctx.app);
+            b.Add<Camera>(deviceView);
+            var copy = b.Add<lanroLia_CameraCopy>(deviceView, c =>
+            {
+                c.cameraManager = cameraManager;
+                c.mode = lanroLia_CameraCopy.CameraCopyMode.OnceAtStart;
+            });
+            cameraManager.customDeviceView = b.Add<lanroLia_CustomDeviceView>(deviceView, v => v.cameraCopy = copy);
+
+            // Head gestures: each ComplexGesture lists its steps; they run with an Oculus headset only.
+            var gestures = b.Make("Gestures", ctx.app);
+            b.Add<lanroLia_Gestures>(gestures);
+            b.Add<lanroLia_GestureDoubleNodRight>(gestures);
+            b.Add<lanroLia_GestureDoubleNodLeft>(gestures);
+
+            // The gaze input module of the event system: a long enough gaze submits in VR modes.
+            var eventSystem = b.Make("EventSystem", ctx.app);
+            b.Add<EventSystem>(eventSystem);
+            b.Add<VRInputModule>(eventSystem, m => m.corssahair = ctx.crosshair);
+        }
+    }
+}

@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.XR;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Job 16: the camera rigs, the viewer's movement, the global Input class, gestures, the device scripts.</summary>
+    [Collection("engine")]
+    public class DeviceTests : IDisposable
+    {
+        private readonly Host host = new Host();
+        // The settings that a tour's settings.xml sets on lanroLia_XML's statics, as they were before.
+        private readonly Dictionary<FieldInfo, object> settings = typeof(lanroLia_XML).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(f => !f.IsInitOnly && !f.IsLiteral).ToDictionary(f => f, f => f.GetValue(null));
+
+        public DeviceTests()
+        {
+            TestEngine.Init();
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            lanroLia_SceneManager.RefreshDataPath();
+            lanroLia_XML.forceSteamVR = false;
+            XRSettings.requestedDevices.Clear();
+            global::Input.allowInput = true;
+        }
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            foreach (var f in settings) f.Key.SetValue(null, f.Value);
+            global::Input.allowInput = true;
+        }
+
+        /// <summary>A player folder below root: settings.xml with the headset setting, a demo tour of two loose images.</summary>
+        private static void MakeTour(string root, int oculusMode)
+        {
+            string data = Path.Combine(root, "VR-Suite");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            string input = Path.Combine(data, "data_demo", "Input");
+            Directory.CreateDirectory(input);
+            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            // The settings that lanroLia_XML parses without a default, and the tour to start.
+            var p = new Dictionary<string, string>
+            {
+                { "LanMode", "true" }, { "OculusMode", oculusMode.ToString() }, { "CardboardMode", "0" },
+                { "LoadingMode", "OnDemand" }, { "DebugOutput", "true" }, { "PresentationNotes", "false" },
+                { "QualitySetting", "3" }, { "CrosshairColliderSize", "0.5" }, { "CrosshairFadeDistance", "2" },
+                { "CrosshairFadeSpeed", "2" }, { "VRTapSensitivity", "1" }, { "UseASW", "false" }, { "ShowFPS", "false" },
+                { "useHttpServices", "false" }, { "DoubleClickOpensMenu", "false" }, { "GestureOffset", "0" },
+                { "mouseLookSmoothingSpeed", "8" }, { "mouseLookSpeed", "3" }, { "ServerKey", "demo" },
+                { "SingleMirrorMode", "false" }, { "LockedButtonPanoMenu", "0" }, { "AutomaticStart", "disabled" },
+                { "SpectatorMode", "false" }, { "Webcams", "false" }, { "PersistentTourChange", "false" },
+                { "ShowBackToMenuButton", "true" }, { "ShowTourButton", "true" }, { "TourDeleteButton", "true" },
+                { "AllowEscButton", "true" }, { "ActivateEditorMode", "doubleClick" }, { "runtimeIDType", "allOver" },
+                { "automaticStartTour", "demo" },
+            };
+            File.WriteAllText(Path.Combine(data, "settings.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Settings><Parameters>"
+                + string.Concat(p.Select(e => "<" + e.Key + ">" + e.Value + "</" + e.Key + ">"))
+                + "</Parameters><DefaultValues><DefaultTourFolder>data_demo</DefaultTourFolder><DefaultConferenceName>conference"
+                + "</DefaultConferenceName><DefaultConferenceIp>127.0.0.1</DefaultConferenceIp><DefaultUsername>viewer</DefaultUsername>"
+                + "<DefaultPassword></DefaultPassword><DefaultLaserpointer>false</DefaultLaserpointer><DefaultMultiUserSync>false"
+                + "</DefaultMultiUserSync></DefaultValues><MasterServer><useCustomMasterServer>false</useCustomMasterServer><ip>127.0.0.1"
+                + "</ip><port>23466</port><facilitatorPort>50005</facilitatorPort></MasterServer></Settings>");
+            foreach (var c in new[] { System.Drawing.Color.Red, System.Drawing.Color.Green })
+                using (var bmp = new Bitmap(128, 64))
+                {
+                    using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(c);
+                    bmp.Save(Path.Combine(input, "hall_" + c.Name.ToLowerInvariant() + ".jpg"), ImageFormat.Jpeg);
+                }
+        }
+
+        /// <summary>Starts the program on the made tour and runs it until the camera manager has set up its rig.</summary>
+        private lanroLia_CameraManager StartTour(int oculusMode)
+        {
+            MakeTour(TestEngine.Root, oculusMode);
+            host.Boot();
+            lanroLia_CameraManager cm = null;
+            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu"
+                && (cm = UnityEngine.Object.FindObjectOfType<lanroLia_CameraManager>()) != null && cm.CamerasEnabled, 900), "the tour starts");
+            TestEngine.RunUntil(host, () => false, 10);
+            return cm;
+        }
+
+        private void Hold(KeyCode key, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                UnityEngine.Input.PressKeys(key);
+                host.Frame();
+            }
+        }
+
+        [Fact]
+        public void WithNoHeadsetTheTourShowsTheMonoViewThatTheDevicesFollow()
+        {
+            var cm = StartTour(0);
+            var mono = GameObject.Find("Player/CameraMono");
+            Assert.Equal(lanroLia_CameraManager.screenModes.RegularMode, cm.mode);
+            Assert.False(lanroLia_CameraManager.IsVRModeActiv);
+            Assert.Same(mono.transform, cm.CenterCamera);
+            Assert.Same(mono.transform, cm.ChildrenCCam.parent);
+            Assert.True(mono.activeSelf);
+            Assert.False(cm.cardboardCameraParent.activeSelf || cm.viveCameraParent.activeSelf || cm.ovrCameraParent.activeSelf);
+
+            // OnCameraModeSet reached the camera copy: it took the mono camera as its source and copied it once.
+            var copy = cm.customDeviceView.cameraCopy;
+            Assert.Same(mono.GetComponent<Camera>(), copy.source);
+            Assert.Same(copy.GetComponent<Camera>(), copy.target);
+            Assert.False(cm.customDeviceView.gameObject.activeSelf);
+
+            // Without an Oculus headset the gestures remove themselves; outside VR the gaze module is off.
+            Assert.Null(UnityEngine.Object.FindObjectOfType<lanroLia_Gestures>());
+            Assert.Null(UnityEngine.Object.FindObjectOfType<lanroLia_ComplexGesture>());
+            Assert.False(GameObject.Find("app_folder/EventSystem").GetComponent<VRInputModule>().enabled);
+
+            // Keys turn the viewer (E) and move it (W) where the location allows walking (a realtime
+            // location; a panorama keeps it in place); PageDown recenters (nothing to do in mono).
+            var player = cm.transform;
+            Vector3 start = player.position;
+            Hold(KeyCode.W, 10);
+            Assert.Equal(start, player.position);
+            cm.enableMovement(true);
+            Vector3 forward = mono.transform.forward;
+            Hold(KeyCode.W, 30);
+            Assert.InRange(Vector3.Distance(start + forward * 0.5f, player.position), 0f, 0.01f);
+            float yaw = player.eulerAngles.y;
+            Hold(KeyCode.E, 30);
+            Assert.InRange(Mathf.DeltaAngle(yaw, player.eulerAngles.y), 0.9f, 1.1f);
+            Hold(KeyCode.PageDown, 1);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Theory]
+        [InlineData(1, lanroLia_CameraManager.screenModes.RegularMode, "CameraMono", null)]
+        [InlineData(2, lanroLia_CameraManager.screenModes.oculusMode, "CenterEyeAnchor", "Oculus")]
+        [InlineData(3, lanroLia_CameraManager.screenModes.cardboardMode, "GvrCenter", "cardboard")]
+        public void TheSettingsPickTheRig(int oculusMode, lanroLia_CameraManager.screenModes mode, string centerEye, string device)
+        {
+            var cm = StartTour(oculusMode);
+            Assert.True(mode == cm.mode, "DBG " + lanroLia_XML.oculusMode + " " + lanroLia_SceneManager.DataFilePath + " " + File.Exists(lanroLia_SceneManager.DataFilePath + "/settings.xml") + " " + lanroLia_XML.spectatorMode + " " + lanroLia_XML.forceSteamVR);
+            Assert.Equal(centerEye, cm.CenterCamera.name);
+            Assert.Same(cm.CenterCamera, cm.ChildrenCCam.parent);
+            Assert.Equal(oculusMode != 1, lanroLia_CameraManager.IsVRModeActiv);
+            Assert.Equal(oculusMode != 1, GameObject.Find("app_folder/EventSystem").GetComponent<VRInputModule>().enabled);
+            // The device is asked for and fails to load: XR stays off.
+            Assert.Equal(device == null ? new string[0] : new[] { device }, XRSettings.requestedDevices.ToArray());
+            Assert.False(XRSettings.enabled);
+            if (mode == lanroLia_CameraManager.screenModes.cardboardMode)
+            {
+                // Through lanroLia_iVRCamera: the Google VR rig's eyes, head rotation left to its SDK.
+                var rig = cm.cardboardCameraParent.GetComponent<lanroLia_iVRCamera>();
+                Assert.Same(rig.CLeft(), cm.LeftCamera);
+                Assert.Same(rig.CRight(), cm.RightCamera);
+                Assert.False(cm.GetComponent<lanroLia_UserMovement>().enableRotation);
+            }
+            // The high-quality mirror (mode 2 of the settings) shows only with the Oculus rig.
+            Assert.Equal(mode == lanroLia_CameraManager.screenModes.oculusMode, cm.customDeviceView.gameObject.activeSelf);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>-SteamVRSupport, as the player's command line gives it: OpenVR answers that no headset is there.</summary>
+        [Fact]
+        public void SteamVRSupportFromTheCommandLineMeetsNoHeadset()
+        {
+            string root = Path.Combine(TestEngine.Root, "steamvr");
+            MakeTour(root, 0);
+            var start = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player.exe") + "\" -SteamVRSupport --root \"" + root + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            var output = new System.Text.StringBuilder();
+            Func<string> text = () => { lock (output) return output.ToString(); };
+            using (var run = Process.Start(start))
+            {
+                run.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+                run.BeginOutputReadLine();
+                run.StandardInput.Write("wait 150\nkey PageDown\nwait 10\nquit\n");
+                run.StandardInput.Close();
+                // The run's media players keep threads that outlive the quit; the log is what counts.
+                for (int i = 0; i < 300 && !run.HasExited && !text().Contains("Init camera copy"); i++) Thread.Sleep(100);
+                run.WaitForExit(3000);
+                if (!run.HasExited) run.Kill();
+                run.WaitForExit();
+            }
+            string log = text();
+            Assert.Contains("OpenVR: Init failed: Init_HmdNotFound (no headset present).", log);
+            Assert.Contains("OCULUS MODE: SteamVR is VR mode: True", log);
+            Assert.Contains("Init camera copy", log);
+            Assert.DoesNotContain("\nException:", log);
+        }
+
+        /// <summary>The global Input class: double presses per call site, axes as one-shot presses, the input switch.</summary>
+        [Fact]
+        public void TheInputClassFindsDoublePressesAndAxisPresses()
+        {
+            Func<bool> doubleM = () => global::Input.GetKeyDoubleDown(KeyCode.M);
+            Func<bool> mouseDouble = () => global::Input.GetMouseDoubleDown(0);
+            Func<bool> press = () => UnityEngine.Input.GetKeyDown(KeyCode.M);
+            Func<KeyCode, Func<bool>, bool> pressed = (key, check) =>
+            {
+                UnityEngine.Input.PressKeys(key);
+                bool r = check();
+                EngineHost.RunFrame();
+                return r;
+            };
+            Assert.False(pressed(KeyCode.M, doubleM)); // the first press
+            Thread.Sleep(100);
+            Assert.True(pressed(KeyCode.M, doubleM)); // within a second
+            Thread.Sleep(100);
+            Assert.True(pressed(KeyCode.M, doubleM)); // a third press pairs with the second
+            Assert.False(pressed(KeyCode.M, () => global::Input.GetKeyDoubleDown(KeyCode.M))); // another call site keeps its own time
+            Thread.Sleep(1050);
+            Assert.False(pressed(KeyCode.M, doubleM)); // over a second
+            Assert.False(pressed(KeyCode.Mouse0, mouseDouble));
+            Thread.Sleep(350);
+            Assert.False(pressed(KeyCode.Mouse0, mouseDouble)); // the mouse has 0.3 s
+            Thread.Sleep(100);
+            Assert.True(pressed(KeyCode.Mouse0, mouseDouble));
+
+            // An axis is down once while held at full, again only after it fell back; up once when it falls.
+            Func<bool> down = () => global::Input.GetAxisDown("Vertical");
+            Func<bool> up = () => global::Input.GetAxisUp("Vertical");
+            var downs = new List<bool>();
+            var ups = new List<bool>();
+            foreach (bool held in new[] { false, true, true, false, true })
+            {
+                if (held) UnityEngine.Input.PressKeys(KeyCode.W);
+                downs.Add(down());
+                ups.Add(up());
+                EngineHost.RunFrame();
+            }
+            Assert.Equal(new[] { false, true, false, false, true }, downs);
+            Assert.Equal(new[] { false, false, false, true, false }, ups);
+
+            // With input switched off only Return passes the key-down helpers.
+            global::Input.allowInput = false;
+            UnityEngine.Input.PressKeys(KeyCode.M, KeyCode.Return, KeyCode.W);
+            Assert.False(global::Input.GetKeyDown(KeyCode.M) || global::Input.GetKey(KeyCode.W) || global::Input.GetAxis("Vertical") != 0f);
+            Assert.True(global::Input.GetKeyDown(KeyCode.Return));
+            global::Input.allowInput = true;
+            EngineHost.RunFrame();
+        }
+
+        /// <summary>The device test scripts and the Android helpers, followed to the stand-ins they end at.</summary>
+        [Fact]
+        public void TheDeviceScriptsAndAndroidHelpersMeetNoDevice()
+        {
+            new GameObject("OVRManager").AddComponent<OVRManager>();
+            var go = new GameObject("Devices");
+            go.SetActive(false);
+            var material = new Material(Shader.Find("Unlit/Texture")) { mainTexture = Texture2D.whiteTexture };
+            var trackedCamera = go.AddComponent<SteamVR_TestTrackedCamera>();
+            trackedCamera.material = material;
+            trackedCamera.target = go.transform;
+            go.AddComponent<SteamVR_TrackedObject>().index = SteamVR_TrackedObject.EIndex.Device1;
+            var thrower = go.AddComponent<SteamVR_TestThrow>();
+            thrower.prefab = new GameObject("Ball");
+            go.AddComponent<ViveInputTester>();
+            go.AddComponent<OVRResetOrientation>();
+            go.SetActive(true); // OnEnable: the headset has no camera, so the tracked camera switches itself off again
+            Assert.False(trackedCamera.enabled);
+            Assert.Null(material.mainTexture);
+            var spinner = new GameObject("Spinner").AddComponent<SampleSceneSpinScript>();
+            var cursor = new GameObject("WaitCursor").AddComponent<OVRWaitCursor>();
+            var path = new[] { new GameObject("P0").transform, new GameObject("P1").transform };
+            path[1].position = new Vector3(10f, 0f, 0f);
+            var onPath = new GameObject("OnPath").AddComponent<PutOnPathExample>();
+            onPath.path = path;
+            onPath.percentage = 0.5f;
+            var pathCam = new GameObject("PathCam").AddComponent<PathCam>();
+            pathCam.path_cam = path;
+            pathCam.cam = new GameObject("Cam");
+            pathCam.target = path[1].gameObject;
+            pathCam.info_fps_current = new GameObject("Fps").AddComponent<TextMesh>();
+            var logs = new List<string>();
+            Application.LogCallback log = (text, trace, type) => logs.Add(text);
+            Application.logMessageReceived += log;
+            try
+            {
+                UnityEngine.Input.PressKeys(KeyCode.T);
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineHost.RunFrame();
+                    typeof(SteamVR_TestThrow).GetMethod("FixedUpdate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(thrower, null);
+                }
+
+                // No controller touches the trigger, nothing is thrown; the wait cursor turns 60 degrees a second.
+                Assert.Null(GameObject.Find("Ball(Clone)"));
+                Assert.InRange(cursor.transform.eulerAngles.z, 299f, 301f);
+                Assert.InRange(spinner.transform.localPosition.magnitude, 1.49f, 1.51f);
+                Assert.Equal(5f, onPath.transform.position.x, 3);
+                Assert.InRange(pathCam.cam.transform.position.x, 0.01f, 1f);
+                Assert.DoesNotContain(logs, l => l.StartsWith("VR Trigger"));
+
+                // The Android bridge has no device: the helpers end on their error paths.
+                lanroLia_XML.debugOutput = true;
+                new AndroidNativeDownload();
+                new AndroidNativeNotification { Title = "T", Description = "D" }.Show();
+                var icon = new GameObject("AddIcon");
+                icon.AddComponent<BoxCollider>();
+                var button = icon.AddComponent<Button>();
+                icon.AddComponent<Text>().text = "Add";
+                icon.AddComponent<lanroLia_NativeAddLauncherIcon>().AddLauncerIcon();
+                Assert.True(button.interactable);
+                Assert.Contains("AndroidNativeDownload :: ERROR IN CONSTRUCTOR ", logs);
+                Assert.Contains("AndroidNativeNotification :: ERROR IN METHOD SHOW", logs);
+                Assert.Equal(2, logs.Count(l => l.StartsWith("AndroidNativeNotification :: ERROR")));
+                Assert.Contains("JNI: Init'd AndroidJavaClass with null ptr!", Assert.ThrowsAny<Exception>(() => new AndroidRestartApp()).Message);
+                Assert.Contains("JNI", Assert.ThrowsAny<Exception>(() => go.AddComponent<AndroidJarTest>().callShareApp()).Message);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(EngineHost.exceptions);
+        }
+    }
+}
