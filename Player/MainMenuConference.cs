@@ -110,8 +110,6 @@ namespace Player
                 d.cameraMono = ctx.mono.transform;
                 d.childButton = b.Make("DisableButton", d.gameObject, false);
             });
-            var screensaver = b.Make("ScreenSaver", ctx.app);
-            b.AddWired<lanroLia_ScreenSaver>(screensaver, s => s.cameraManager = ctx.player.GetComponent<lanroLia_CameraManager>());
         }
     }
 }
