@@ -24,6 +24,7 @@ namespace Player
         static partial void MainMenuDevices(MainMenuContext ctx);
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx);
         static partial void MainMenuMedia(MainMenuContext ctx);
+        static partial void MainMenuShare(MainMenuContext ctx);
 
         private static Material Mat(string shader)
         {
@@ -242,6 +243,7 @@ namespace Player
             MainMenuConference(ctx);
             MainMenuExport(ctx);
             MainMenuDevices(ctx);
+            MainMenuShare(ctx);
             MainMenuLogicAndEditor(ctx);
             MainMenuMedia(ctx);
         }

@@ -14,6 +14,12 @@
 # the tour lists (/api/tourlist/<customer>/xml3, /Customers/ListDirectories.php), the report page
 # and /reports.html (the number of reports, a page to cut a value from); every other licence
 # request (vrsuite/*.php) is refused; any other path is a file of the folder.
+# The upload session API (lanroLia_TourUploadSession, under /api/): createsession (login, tourName:
+# LOGIN_FAILED unless Customers/<login> exists, else a session id), session/metadata (option, value
+# into the tour's metadata.json), session/upload/<id>/<file>/update (the body becomes
+# Customers/<login>/<tour>/<file>), session/upload/<id>/account/<file>/update (Customers/<login>/<file>),
+# finishsession (the tour's tour.version goes up by one; answers "<version>-<tour>") and
+# session/deletetour (removes the tour's folder).
 # It also stands in for the billing host of the location purchase (lanroLia_DataBase's
 # PURCHASE_HOST_HTTP): billing/<user>.json is a buyer's account ({"price", "discount", "stepOne",
 # "stepTwo", "panosNow"}); /LANROLIA/checkPrices.php answers its prices and the number of locations
@@ -77,6 +83,10 @@ class Handler(BaseHTTPRequestHandler):
             return self.reply(200, self.billing(path, form))
         if path.startswith("/vrsuite/") and path.endswith(".php"):
             return self.reply(200, REFUSED, "text/xml")
+        if path.startswith("/api/") and self.command == "POST":
+            answer = self.session(path[len("/api"):], form)
+            if answer is not None:
+                return self.reply(200 if answer[0] else 404, answer[1])
         m = re.match(r"^/api/tourlist/([^/]+)/xml3$", path)
         if m:
             return self.reply(200, self.tourlist(m.group(1)), "text/xml")
@@ -97,6 +107,53 @@ class Handler(BaseHTTPRequestHandler):
             return self.send_slowly(local)
         with open(local, "rb") as f:
             return self.reply(200, f.read(), "application/octet-stream")
+
+    sessions = {}
+
+    def session(self, path, form):
+        """The upload session API; None for a path it doesn't know."""
+        if path == "/createsession":
+            login, tour = form.get("login", ""), form.get("tourName", "")
+            folder = self.local("/Customers/" + login)
+            if not login or not folder or not os.path.isdir(folder) or not tour or self.local("/Customers/" + login + "/" + tour) is None:
+                return True, b"LOGIN_FAILED"
+            sid = "%s%d" % (re.sub(r"\W", "", login), len(Handler.sessions) + 1)
+            Handler.sessions[sid] = (login, tour)
+            return True, sid.encode()
+        if path.rstrip("/") in ("/session/metadata", "/finishsession", "/session/deletetour"):
+            known = Handler.sessions.get(form.get("sessionId") or form.get("sessionID") or "")
+            if known is None:
+                return True, b"NOTHING_DONE"
+            tour = os.path.join(self.root, "Customers", known[0], known[1])
+            if path.rstrip("/") == "/session/deletetour":
+                shutil.rmtree(tour, ignore_errors=True)
+                sys.stdout.write("tour deleted: Customers/%s/%s\n" % known)
+                return True, b"DELETED"
+            os.makedirs(tour, exist_ok=True)
+            if path.rstrip("/") == "/session/metadata":
+                meta = read_json(os.path.join(tour, "metadata.json"))
+                meta[form.get("option", "")] = form.get("value", "")
+                with open(os.path.join(tour, "metadata.json"), "w", encoding="utf-8") as f:
+                    json.dump(meta, f)
+                return True, b"OK"
+            version = tour_version(tour) + 1 if os.path.isfile(os.path.join(tour, "tour.version")) else 1
+            with open(os.path.join(tour, "tour.version"), "w") as f:
+                f.write(str(version))
+            sys.stdout.write("session finished: Customers/%s/%s version %d\n" % (known[0], known[1], version))
+            return True, ("%d-%s" % (version, known[1])).encode()
+        m = re.match(r"^/session/upload/([^/]+)/(account/)?([^/]+)/update$", path)
+        if m:
+            known = Handler.sessions.get(m.group(1))
+            name = os.path.basename(m.group(3))
+            if known is None or name in ("", ".", ".."):
+                return False, b"NOTHING_DONE"
+            folder = os.path.join(self.root, "Customers", known[0]) if m.group(2) else os.path.join(self.root, "Customers", known[0], known[1])
+            os.makedirs(folder, exist_ok=True)
+            with open(os.path.join(folder, name), "wb") as f:
+                f.write(self.body)
+            sys.stdout.write("upload stored: %s (%d bytes)\n" % (os.path.relpath(os.path.join(folder, name), self.root), len(self.body)))
+            return True, b"UPLOADED"
+        return None
 
     def send_slowly(self, local):
         size = os.path.getsize(local)
@@ -197,6 +254,8 @@ class Handler(BaseHTTPRequestHandler):
         sys.stdout.flush()
         return b"Report received"
 
+    body = b""
+
     def do_GET(self):
         self.route({})
 
@@ -205,7 +264,18 @@ class Handler(BaseHTTPRequestHandler):
 
     def do_POST(self):
         length = int(self.headers.get("Content-Length") or 0)
-        body = self.rfile.read(length)
+        if "chunked" in (self.headers.get("Transfer-Encoding") or ""):
+            body = b""
+            while True:
+                size = int(self.rfile.readline().split(b";")[0].strip() or b"0", 16)
+                if size == 0:
+                    self.rfile.readline()
+                    break
+                body += self.rfile.read(size)
+                self.rfile.readline()
+        else:
+            body = self.rfile.read(length)
+        self.body = body
         form = {}
         if "x-www-form-urlencoded" in (self.headers.get("Content-Type") or ""):
             form = {k: v[0] for k, v in parse_qs(body.decode("utf-8", "replace"), keep_blank_values=True).items()}
