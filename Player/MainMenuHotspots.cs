@@ -100,6 +100,67 @@ namespace Player
             return effect;
         }
 
+        /// <summary>
+        /// The location menu's two sets of nine entries (a Text with its lanroLia_LocationHover, which copies
+        /// the Resources templates "EditorAttributes" and "runtimeID"), the marker five levels under the
+        /// panel with its play and next-category buttons, and the hover loader the play button runs.
+        /// </summary>
+        private static void LocationMenuEntries(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var menu = ctx.menuManager;
+            Text[] Entries(RectTransform parent) => Enumerable.Range(0, 9).Select(i =>
+            {
+                var entry = b.Make("Entry" + i, parent.gameObject);
+                entry.transform.localPosition = new Vector3(0, 120 - 30 * i, 0);
+                var text = b.Add<Text>(entry);
+                b.Add<lanroLia_LocationHover>(entry, h => h.menuMan = menu);
+                b.Add<BoxCollider>(entry);
+                return text;
+            }).ToArray();
+            menu.originalTexts1 = Entries(menu.originalTexts1Parent);
+            menu.originalTexts2 = Entries(menu.originalTexts2Parent);
+
+            // A page slides in over a third of a second, as the menu's curve eases it.
+            menu.scrollAnimation = AnimationCurve.EaseInOut(0, 0, 1, 1);
+            menu.scrollDurationInSeconds = 0.3f;
+            if (menu.currentLocationMarkerImage == null) menu.currentLocationMarkerImage = menu.currentLocationMarker.GetComponent<Image>();
+            var rows = menu.gameObject;
+            foreach (var level in new[] { "Canvas", "Frame", "List", "Rows" }) rows = b.Make(level, rows);
+            var marker = menu.markerControl;
+            marker.transform.SetParent(rows.transform, false);
+            marker.panelControlOfLocationMenu = menu.panelControlOfLocationMenu;
+            var load = b.Add<lanroLia_HoverLoadLocation>(rows);
+            marker.btnPlay = b.Make("Play", marker.gameObject, false);
+            b.Add<Button>(marker.btnPlay).onClick.AddListener(load.Execute);
+            marker.btnNextCategory = b.Make("NextCategory", marker.gameObject, false);
+            var next = b.Add<LANROLIA_ButtonNextCategory>(marker.btnNextCategory, n => n.menuManager = menu);
+            b.Add<Button>(marker.btnNextCategory).onClick.AddListener(next.Execute);
+            if (marker.normalCustomColor == null) marker.normalCustomColor = b.Add<lanroLia_CustomColorChanger>(b.Make("NormalColor", marker.gameObject), c => { c.textureName = "menuText"; c.useDefaultColor = true; c.defaultColor = Color.black; });
+            if (marker.highlightedCustomColor == null) marker.highlightedCustomColor = b.Add<lanroLia_CustomColorChanger>(b.Make("HighlightColor", marker.gameObject), c => { c.textureName = "menuTextHighlighted"; c.useDefaultColor = true; c.defaultColor = Color.white; });
+            // The multi-user menu button the location menu fades out, and the menu button's collider.
+            var mu = b.Make("MUMenu", ctx.app);
+            var muButton = b.Make("MUMenuButton", mu, false);
+            b.Add<MeshRenderer>(muButton).sharedMaterial = Mat("Unlit/Transparent");
+            b.Add<BoxCollider>(muButton);
+            b.Add<LANROLIA_MUMenu>(mu, m => m.MUMenu = muButton);
+            var menuButton = menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
+            if (menuButton != null && menuButton.GetComponent<Collider>() == null) b.Add<BoxCollider>(menuButton);
+            // The category back button and the scroll buttons page the menu.
+            void PageButton(GameObject button, UnityEngine.Events.UnityAction page)
+            {
+                if (button != null && button.GetComponent<Button>() == null) b.Add<Button>(button).onClick.AddListener(page);
+            }
+            PageButton(menu.categoryBackButton, menu.lastHorizontalPage);
+            PageButton(menu.scrollButtonDown, menu.nextVerticalPage);
+            PageButton(menu.scrollButtonUp, menu.lastVerticalPage);
+            // The menu's helper-mode button, which the crosshair switches with the menu.
+            var helper = b.Make("HelperMode", menu.gameObject);
+            b.Add<Image>(helper);
+            var helperMode = b.Add<lanroLia_btnActivateHelperMode>(helper);
+            b.Add<Button>(helper).onClick.AddListener(helperMode.toggleHelperMode);
+        }
+
         static partial void MainMenuHotspots(MainMenuContext ctx)
         {
             var label = LabelTemplate();
@@ -189,6 +250,8 @@ namespace Player
                 Label(ctx.b, "Text", answers[i]);
                 ctx.b.Add<Button>(answers[i]).onClick.AddListener(() => request.ButtonPressed(answer));
             }
+
+            LocationMenuEntries(ctx);
 
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);

@@ -271,5 +271,31 @@ namespace Tests
             Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
             NoExceptions();
         }
+
+        [Fact]
+        public void MenuShowsCategoriesAndLoadsTheChosenLocation()
+        {
+            Start();
+            Assert.True(Loaded("1_1"));
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+            UnityEngine.UI.Text Entry(string title) => menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title);
+            Assert.Equal(new[] { "Hall", "Yard" }, Shown());
+
+            // The menu opens in the current location's category; its back button pages to the categories.
+            Send("click " + ObjectPath(menu.categoryBackButton));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().SequenceEqual(new[] { "Ground", "Upper" })), string.Join(",", Shown()));
+
+            // Hover a category and page into it with the marker's button; hover a location and play it.
+            Entry("Upper").GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Send("click " + ObjectPath(menu.markerControl.btnNextCategory));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("Stairs")), string.Join(",", Shown()));
+            Entry("Stairs").GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Send("click " + ObjectPath(menu.markerControl.btnPlay));
+            Assert.True(Loaded("1_3"));
+            NoExceptions();
+        }
     }
 }

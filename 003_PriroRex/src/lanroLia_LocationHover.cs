@@ -128,7 +128,7 @@ public class lanroLia_LocationHover : lanroLia_iSelectable{
 			} else {
 				marker.setMarker (transform.localPosition, GetComponent <Text>().text, isCategory, id, true, noControls,textMesh,currentHoverableAttribute, runtimeLocationID, transform.position);
 			}
-			if (vrTap.Tapped == true) {
+			if (vrTap != null && vrTap.Tapped == true) {
 				// The tap is consumed before executing, so one tap loads the location only once.
 				vrTap.taken ();
 				run.Execute ();
