@@ -136,8 +136,9 @@ namespace Player
             marker.btnNextCategory = b.Make("NextCategory", marker.gameObject, false);
             var next = b.Add<LANROLIA_ButtonNextCategory>(marker.btnNextCategory, n => n.menuManager = menu);
             b.Add<Button>(marker.btnNextCategory).onClick.AddListener(next.Execute);
-            if (marker.normalCustomColor == null) marker.normalCustomColor = b.Add<lanroLia_CustomColorChanger>(b.Make("NormalColor", marker.gameObject), c => { c.textureName = "menuText"; c.useDefaultColor = true; c.defaultColor = Color.black; });
-            if (marker.highlightedCustomColor == null) marker.highlightedCustomColor = b.Add<lanroLia_CustomColorChanger>(b.Make("HighlightColor", marker.gameObject), c => { c.textureName = "menuTextHighlighted"; c.useDefaultColor = true; c.defaultColor = Color.white; });
+            // The entries' normal and highlighted colours: the tour's custom colours when media.xml turns them on.
+            if (marker.normalCustomColor == null) marker.normalCustomColor = b.AddWired<lanroLia_CustomColorChanger>(b.Make("NormalColor", marker.gameObject), c => { c.textureName = "menuText"; c.useDefaultColor = true; c.defaultColor = Color.black; });
+            if (marker.highlightedCustomColor == null) marker.highlightedCustomColor = b.AddWired<lanroLia_CustomColorChanger>(b.Make("HighlightColor", marker.gameObject), c => { c.textureName = "menuTextHighlighted"; c.useDefaultColor = true; c.defaultColor = Color.white; });
             // The multi-user menu button the location menu fades out, and the menu button's collider.
             var mu = b.Make("MUMenu", ctx.app);
             var muButton = b.Make("MUMenuButton", mu, false);

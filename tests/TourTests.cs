@@ -297,5 +297,22 @@ namespace Tests
             Assert.True(Loaded("1_3"));
             NoExceptions();
         }
+
+        [Fact]
+        public void MenuTakesTheTourCustomColours()
+        {
+            Start(media: TourMaker.OldMedia.Replace("<customColors active='false' />",
+                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='0' b='0' a='255' /></customColors>"));
+            Assert.True(Loaded("1_1"));
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            var yard = menu.getCurrentTextEntries().First(t => t.text == "Yard");
+            yard.GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Assert.Equal(Color.red, yard.color);
+            // The colour the tour lacks is written back to media.xml with the changer's default.
+            Assert.True(Run(() => File.ReadAllText(Path.Combine(tour, "media.xml")).Contains("name=\"menuText\"")));
+            NoExceptions();
+        }
     }
 }
