@@ -271,5 +271,48 @@ namespace Tests
             Assert.True(Loaded("1_1"), "automatic mode wraps to the first location");
             NoExceptions();
         }
+
+        [Fact]
+        public void MenuShowsCategoriesAndLoadsTheChosenLocation()
+        {
+            Start();
+            Assert.True(Loaded("1_1"));
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+            UnityEngine.UI.Text Entry(string title) => menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title);
+            Assert.Equal(new[] { "Hall", "Yard" }, Shown());
+
+            // The menu opens in the current location's category; its back button pages to the categories.
+            Send("click " + ObjectPath(menu.categoryBackButton));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().SequenceEqual(new[] { "Ground", "Upper" })), string.Join(",", Shown()));
+
+            // Hover a category and page into it with the marker's button; hover a location and play it.
+            Entry("Upper").GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Send("click " + ObjectPath(menu.markerControl.btnNextCategory));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("Stairs")), string.Join(",", Shown()));
+            Entry("Stairs").GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Send("click " + ObjectPath(menu.markerControl.btnPlay));
+            Assert.True(Loaded("1_3"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void MenuTakesTheTourCustomColours()
+        {
+            Start(media: TourMaker.OldMedia.Replace("<customColors active='false' />",
+                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='0' b='0' a='255' /></customColors>"));
+            Assert.True(Loaded("1_1"));
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            var yard = menu.getCurrentTextEntries().First(t => t.text == "Yard");
+            yard.GetComponent<lanroLia_LocationHover>().OnHoverStay();
+            Assert.Equal(Color.red, yard.color);
+            // The colour the tour lacks is written back to media.xml with the changer's default.
+            Assert.True(Run(() => File.ReadAllText(Path.Combine(tour, "media.xml")).Contains("name=\"menuText\"")));
+            NoExceptions();
+        }
     }
 }
