@@ -322,14 +322,7 @@ namespace Tests
         /// <summary>Runs frames until the condition holds (at most a few seconds of real time).</summary>
         private bool Run(Func<bool> condition, double seconds = 20)
         {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
-            {
-                if (condition()) return true;
-                host.Frame();
-                Thread.Sleep(1);
-            }
-            return condition();
+            return TestEngine.Run(host, condition, seconds);
         }
     }
 }

@@ -249,21 +249,13 @@ namespace Tests
 
         private void Send(params string[] commands)
         {
-            foreach (string command in commands) host.Enqueue(command);
-            Assert.True(Run(() => host.Idle));
+            TestEngine.Send(host, commands);
         }
 
         /// <summary>Runs frames until the condition holds (at most a few seconds of real time).</summary>
         private bool Run(Func<bool> condition, double seconds = 15)
         {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
-            {
-                if (condition()) return true;
-                host.Frame();
-                Thread.Sleep(1);
-            }
-            return condition();
+            return TestEngine.Run(host, condition, seconds);
         }
 
         private static void Click(GameObject go)

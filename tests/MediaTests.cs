@@ -341,8 +341,7 @@ namespace Tests
 
         private void Send(params string[] commands)
         {
-            foreach (string command in commands) host.Enqueue(command);
-            Assert.True(Run(() => host.Idle));
+            TestEngine.Send(host, commands);
         }
 
         /// <summary>Runs frames until the condition holds (at most a few seconds of real time).</summary>

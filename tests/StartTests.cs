@@ -167,20 +167,12 @@ namespace Tests
 
         private void Send(params string[] commands)
         {
-            foreach (string command in commands) host.Enqueue(command);
-            Assert.True(Run(() => host.Idle));
+            TestEngine.Send(host, commands);
         }
 
         private bool Run(Func<bool> condition, double seconds = 20)
         {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
-            {
-                if (condition()) return true;
-                host.Frame();
-                Thread.Sleep(1);
-            }
-            return condition();
+            return TestEngine.Run(host, condition, seconds);
         }
 
         private static int ClosedPort()

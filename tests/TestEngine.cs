@@ -84,6 +84,26 @@ namespace Tests
                 typeof(LANROLIA_Editor).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }
 
+        /// <summary>Runs frames through the start's loop until the condition holds (at most the seconds given, in real time).</summary>
+        public static bool Run(Host host, Func<bool> condition, double seconds)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                if (condition()) return true;
+                host.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return condition();
+        }
+
+        /// <summary>Queues the input commands and runs the loop until they are all carried out.</summary>
+        public static void Send(Host host, params string[] commands)
+        {
+            foreach (string command in commands) host.Enqueue(command);
+            Xunit.Assert.True(Run(host, () => host.Idle, 20));
+        }
+
         /// <summary>Runs frames through the start's loop until the condition holds or the frames run out.</summary>
         public static bool RunUntil(Host host, Func<bool> condition, int maxFrames = 600)
         {
