@@ -44,6 +44,7 @@ namespace Player
                 c.ChildrenRCam = b.Make("HudRight", player).transform;
                 c.ChildrenCCam = b.Make("Hud", player).transform;
             });
+            SteamVRRig(b, player, player.GetComponent<lanroLia_CameraManager>());
             b.Add<EventSystem>(b.Make("EventSystem"));
 
             var fade = b.Make("Fade");

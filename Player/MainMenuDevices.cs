@@ -5,6 +5,21 @@ namespace Player
 {
     public static partial class Scenes
     {
+        /// <summary>The SteamVR rig: one eye transform drives both eyes; the two eye cameras keep the layer masks.</summary>
+        internal static void SteamVRRig(SceneBuilder b, GameObject player, lanroLia_CameraManager cameraManager)
+        {
+            var vive = b.Make("[CameraRig]", player);
+            var viveRender = b.Add<SteamVR_Render>(b.Make("SteamVR", vive));
+            var viveHead = b.Make("Camera (head)", vive);
+            var viveEye = Eye(b, "Camera (eye)", viveHead);
+            cameraManager.viveCameraParent = vive;
+            cameraManager.viveRender = viveRender;
+            cameraManager.viveCenterTransform = viveEye.transform;
+            cameraManager.leftViveCamera = Eye(b, "Camera (left)", viveEye).GetComponent<Camera>();
+            cameraManager.rightViveCamera = Eye(b, "Camera (right)", viveEye).GetComponent<Camera>();
+            cameraManager.blackSkybox = Texture2D.blackTexture;
+        }
+
         /// <summary>A camera object under parent, inactive until its rig is chosen.</summary>
         private static GameObject Eye(SceneBuilder b, string name, GameObject parent)
         {
@@ -45,17 +60,7 @@ namespace Player
             });
             cameraManager.cardboardCameraParent = cardboard;
 
-            // SteamVR: one eye transform drives both eyes; the two eye cameras keep the layer masks.
-            var vive = b.Make("[CameraRig]", ctx.player);
-            var viveRender = b.Add<SteamVR_Render>(b.Make("SteamVR", vive));
-            var viveHead = b.Make("Camera (head)", vive);
-            var viveEye = Eye(b, "Camera (eye)", viveHead);
-            cameraManager.viveCameraParent = vive;
-            cameraManager.viveRender = viveRender;
-            cameraManager.viveCenterTransform = viveEye.transform;
-            cameraManager.leftViveCamera = Eye(b, "Camera (left)", viveEye).GetComponent<Camera>();
-            cameraManager.rightViveCamera = Eye(b, "Camera (right)", viveEye).GetComponent<Camera>();
-            cameraManager.blackSkybox = Texture2D.blackTexture;
+            SteamVRRig(b, ctx.player, cameraManager);
 
             // The desktop mirror: a camera that copies the chosen center camera once its mode is set.
             var deviceView = b.Make("CustomDeviceView", ctx.app);
