@@ -201,15 +201,18 @@ namespace Player
             b.AddWired<lanroLia_PanelControlVideoControlCustomizer>(videoControls, c => c.videoScrollBar = scrollbar);
             b.AddWired<lanroLia_PanelControlFadeInOnDegree>(videoControls, f => f.pc = videoPanel);
             // Gestures, keys and the presentation notes.
-            var menuGesture = b.Make("MenuGesture", hud);
-            b.Add<BoxCollider>(menuGesture);
-            b.Add<MeshRenderer>(menuGesture).sharedMaterial = Mat("Unlit/Transparent");
-            b.AddWired<lanroLia_MenuGesture>(menuGesture, g =>
+            // The gesture and the tap read the viewer's movement beside them; the icon is what shows.
+            var menuIcon = b.Make("MenuIcon", hud);
+            b.Add<BoxCollider>(menuIcon);
+            b.Add<MeshRenderer>(menuIcon).sharedMaterial = Mat("Unlit/Transparent");
+            b.AddWired<lanroLia_MenuGesture>(player, g =>
             {
                 g.locationMenuControl = locationPanel;
                 g.crosshair = crosshair.transform;
+                g.icon = menuIcon.transform;
+                g.parentIcon = hud.transform;
             });
-            b.Add<lanroLia_VRTap>(menuGesture);
+            b.Add<lanroLia_VRTap>(player);
             b.AddWired<lanroLia_LocationSelector>(b.Make("LocationSelector", app), l => l.panelControlOfLocationMenu = locationPanel);
             b.AddWired<lanroLia_MenuScrolling>(b.Make("PresentationNotes", hud));
             var loadInfo = b.Make("LoadingInfo", hud);
