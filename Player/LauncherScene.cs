@@ -47,19 +47,7 @@ namespace Player
             SteamVRRig(b, player, player.GetComponent<lanroLia_CameraManager>());
             b.Add<EventSystem>(b.Make("EventSystem"));
 
-            var fade = b.Make("Fade");
-            var sphere = b.Make("FadeSphere", fade);
-            b.Add<MeshRenderer>(sphere).material = new Material(Shader.Find("Unlit/Transparent"));
-            var fadeText = b.Add<TextMesh>(b.Make("FadeText", fade));
-            var fadeMessage = Label(b, "Message", fade);
-            b.Add<DK_GearVRFade>(fade, f =>
-            {
-                f.fadeObject = sphere;
-                f.textMesh = fadeText;
-                f.message = fadeMessage;
-                f.images = new Image[0];
-                f.texts = new[] { fadeMessage };
-            });
+            Fader(b, null);
 
             var ui = b.Make("Launcher");
             b.Add<lanroLia_LauncherXML>(ui);

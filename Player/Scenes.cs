@@ -86,20 +86,23 @@ namespace Player
             Fader(b, canvas);
         }
 
-        /// <summary>The fade overlay that DK_GearVRFade.FadeOut and FadeIn drive between scenes.</summary>
+        /// <summary>
+        /// The fade overlay that DK_GearVRFade.FadeOut and FadeIn drive between scenes; its message
+        /// sits on the canvas given, else on the overlay, and shows only while faded out.
+        /// </summary>
         internal static void Fader(SceneBuilder b, GameObject canvas)
         {
             var fade = b.Make("GearVRFade");
             var pane = b.Make("FadePane", fade);
             b.Add<MeshRenderer>(pane).sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
             var text = b.Add<TextMesh>(b.Make("FadeText", fade));
-            var message = Label(b, "FadeMessage", canvas);
+            var message = Label(b, "FadeMessage", canvas ?? fade);
             b.Add<DK_GearVRFade>(fade, f =>
             {
                 f.fadeObject = pane;
                 f.textMesh = text;
                 f.images = new Image[0];
-                f.texts = new Text[0];
+                f.texts = new[] { message };
                 f.message = message;
             });
         }
