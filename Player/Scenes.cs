@@ -31,7 +31,8 @@ namespace Player
                     MainMenu(b);
                     break;
                 default:
-                    return false;
+                    if (!BundleScene(b, name)) return false;
+                    break;
             }
             b.Finish();
             return true;

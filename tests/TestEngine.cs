@@ -80,6 +80,7 @@ namespace Tests
             typeof(lanroLia_MenuManager).GetField("currentTypeOfList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
                 .SetValue(null, lanroLia_MenuManager.TypeOfList.editorLocationlist);
             lanroLia_SceneManager.currentId = null;
+            AssetBundle.UnloadAllAssetBundles(true);
             foreach (var name in new[] { "editorMode", "unlockedByPassword" })
                 typeof(LANROLIA_Editor).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }

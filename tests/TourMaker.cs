@@ -7,8 +7,9 @@ namespace Tests
     /// <summary>
     /// Makes a player folder for a run: settings.xml and the tour folder data_demo with two cube
     /// locations (1_1, 1_2), a stereo cube (1_3 with 1_3S), an equirect image (1_4) and a video
-    /// (1_5), all in small generated files, a screensaver video, a custom hotspot icon, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity,, and a media.xml of an old mediaVersion with a link, a
-    /// POI, an advanced POI, a rotatable 3D object and a 3D effect.
+    /// (1_5), all in small generated files, a screensaver video, a custom hotspot icon, and 1_6 that shows 1_1's panorama and lets the viewer walk without gravity, and a media.xml of an old mediaVersion with a link, a
+    /// POI, an advanced POI, a rotatable 3D object and a 3D effect; on request, a realtime-3D location's
+    /// asset bundles (see Bundles).
     /// </summary>
     public static class TourMaker
     {
@@ -67,7 +68,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
 </config>";
 
         /// <summary>Writes the player folder below root (root/VR-Suite) and returns the tour folder.</summary>
-        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia, bool withLocations = true)
+        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia, bool withLocations = true, string realtime3D = null)
         {
             string data = Path.Combine(root, "VR-Suite");
             if (Directory.Exists(data)) Directory.Delete(data, true);
@@ -91,7 +92,28 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Image(Path.Combine(tour, "logo.png"), Color.Yellow, 8, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "groundLogo.png"), Color.Yellow, 16, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "textures", "HotSpot.png"), Color.Cyan, 12, 12, ImageFormat.Png);
+            if (realtime3D != null) Bundles(Path.Combine(tour, realtime3D), "Harbor");
             return tour;
+        }
+
+        /// <summary>
+        /// A realtime-3D location's folder: HarborAssetBundle/PLATFORM/ with the manifest bundle (named
+        /// after the platform), the scene's bundle and its props bundle, each with its .manifest, in the
+        /// engine stand-in's plain bundle format.
+        /// </summary>
+        public static void Bundles(string folder, string scene)
+        {
+            string platform = AssetBundles.Utility.GetPlatformName();
+            string dir = Path.Combine(folder, scene + "AssetBundle", platform);
+            Directory.CreateDirectory(dir);
+            void Bundle(string name, string entry)
+            {
+                File.WriteAllText(Path.Combine(dir, name), "AssetBundle\n" + entry + "\n");
+                File.WriteAllText(Path.Combine(dir, name + ".manifest"), "ManifestFileVersion: 0\n");
+            }
+            Bundle(platform, "asset AssetBundleManifest");
+            Bundle(scene, "scene " + scene);
+            Bundle(scene + "props", "asset Crane");
         }
 
         public static string DataFolder

@@ -45,13 +45,13 @@ namespace Tests
             Assert.Empty(EngineHost.exceptions.Where(e => !(e is NullReferenceException && e.StackTrace.Contains("lanroLia_Splashbox"))));
 
         /// <summary>Makes the tour and starts the program on it (scene 0, then the tour player).</summary>
-        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null)
+        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null, string realtime3D = null)
         {
             EngineHost.Reset();
             logName = loadingMode + runtimeIDType + (more == null ? "" : "-import");
             lanroLia_SceneManager.currentId = null;
             lanroLia_XML.RESCANDATAFODLER = lanroLia_XML.CHECKINPUTFOLDER = false;
-            tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null);
+            tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null, realtime3D);
             if (more != null) more(tour);
             host.Boot();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu"), "the tour player starts");
@@ -130,6 +130,41 @@ namespace Tests
             var walker = GameObject.Find("Player").GetComponent<lanroLia_UserMovement>();
             Assert.False(walker.enableGravity, "without gravity");
             Send("wait 20");
+            NoExceptions();
+        }
+
+        /// <summary>
+        /// A realtime-3D location (a folder of asset bundles) loads its bundle's scene beside the tour player and puts the
+        /// viewer at its chapter's start; the next location removes it. Preload, which takes any folder without a cube or
+        /// a video for realtime 3D, refuses the single image 1_4 with a logged error instead of an exception.
+        /// </summary>
+        [Theory]
+        [InlineData("Preload")]
+        [InlineData("OnDemand")]
+        public void Job6_ARealtime3DLocationLoadsTheSceneOfItsBundle(string loadingMode)
+        {
+            Start(loadingMode, media: TourMaker.OldMedia.Replace("</config>",
+                "<location id='1_7' title='Harbor' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' /></config>"), realtime3D: "1_7");
+            Assert.True(Loaded("1_1"));
+            Scene.LoadNewLocation("1_7");
+            Assert.True(Loaded("1_7"));
+            Assert.Equal(LocationType.realtime, Scene.getCurrentLocationType());
+            Assert.True(Run(() => Log.Contains("Asset loaded")), "the bundle's scene is loaded");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.NotNull(GameObject.Find("Harbor").GetComponent<lanroLia_Realtime3DParent>());
+            var path = UnityEngine.Object.FindObjectOfType<lanroLia_TourManager>().movePaths[0].GetComponent<CameraPath>();
+            var viewer = GameObject.Find("Player");
+            Assert.Equal(path.GetPoint(path.numberOfPoints - 1).localPosition, viewer.transform.position);
+            Assert.False(viewer.GetComponent<lanroLia_UserMovement>().enableGravity);
+
+            Scene.LoadNewLocation("1_1");
+            Assert.True(Loaded("1_1"));
+            Assert.True(Run(() => GameObject.Find("Harbor") == null), "the next location removes the scene");
+            if (loadingMode == "Preload")
+            {
+                Scene.LoadNewLocation("1_4");
+                Assert.True(Run(() => Log.Contains("AssetBundle not named correctly or not found") && Log.Contains("Asset not loaded waiting")));
+            }
             NoExceptions();
         }
 

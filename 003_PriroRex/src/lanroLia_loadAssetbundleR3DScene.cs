@@ -55,7 +55,7 @@ public class lanroLia_loadAssetbundleR3DScene : MonoBehaviour
         }
         string platform = assetFolderName + "/" + Utility.GetPlatformName() + "/";
 
-        string[] files = Directory.GetFiles(folderPath + platform);
+        string[] files = Directory.Exists(folderPath + platform) ? Directory.GetFiles(folderPath + platform) : new string[0];
 
         string sceneName = string.Empty;
         foreach (string str in files)

@@ -1,6 +1,6 @@
 // Stand-in for the engine's AssetBundles manager sample (AssetBundles.AssetBundleManager,
 // AssetBundleLoadOperation, Utility): bundles are read from <source>/<platform>/ through the
-// engine's AssetBundle (which opens only the bundles that the start registered); a level is loaded
+// engine's AssetBundle (which reads the plain bundle files of the stand-in); a level is loaded
 // through the scene manager once its bundle is open. Operations are coroutines' yield values.
 using System.Collections;
 using System.Collections.Generic;

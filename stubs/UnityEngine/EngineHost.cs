@@ -35,6 +35,7 @@ namespace UnityEngine
         private static bool endOfFramePhase;
         private static string pendingScene;
         private static AsyncOperation pendingSceneOperation;
+        private static bool pendingAdditive;
 
         /// <summary>Seconds that one frame advances the frame clock.</summary>
         public static float frameStep = 1f / 60f;
@@ -329,10 +330,20 @@ namespace UnityEngine
             if (comp != null && comp.gameObject != null) comp.gameObject.components.Remove(comp);
         }
 
-        internal static void RequestScene(string name, AsyncOperation op)
+        internal static void RequestScene(string name, AsyncOperation op, bool additive = false)
         {
             pendingScene = name;
             pendingSceneOperation = op;
+            pendingAdditive = additive;
+        }
+
+        /// <summary>Loads the named scene beside the loaded ones: nothing is destroyed, the active scene stays.</summary>
+        public static void LoadSceneAdditive(string name)
+        {
+            if (sceneBuilder != null && sceneBuilder(name))
+                SceneManagement.SceneManager.RaiseLoadedAdditive(name);
+            else
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
         }
 
         /// <summary>Loads the named scene now: what isn't kept is destroyed, then the builder runs.</summary>
@@ -359,7 +370,7 @@ namespace UnityEngine
                 var op = pendingSceneOperation;
                 pendingScene = null;
                 pendingSceneOperation = null;
-                LoadSceneNow(scene);
+                if (pendingAdditive) LoadSceneAdditive(scene); else LoadSceneNow(scene);
                 if (op != null) op.Complete();
             }
             foreach (var mb in Live().Where(b => !b.started).ToArray())

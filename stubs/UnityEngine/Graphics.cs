@@ -1,6 +1,6 @@
 // Stand-in for the engine (UnityEngine): rendering objects without a renderer. Mesh, Material and
 // Shader hold their data; Texture2D keeps real pixels (LoadImage, EncodeToPNG and EncodeToJPG through
-// System.Drawing); GL and Graphics draw nothing; AssetBundle holds what the start registers.
+// System.Drawing); GL and Graphics draw nothing; AssetBundle reads a plain bundle file (see the class).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -492,25 +492,47 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Bundles are the engine's own file format, which no engine reads here: a bundle loads only where
-    /// the start registered its assets for that file; any other file fails as a corrupt bundle does.
+    /// Bundles are the engine's own file format, which no engine writes here; the stand-in reads a plain
+    /// one instead: a text file whose first line is "AssetBundle", then one entry a line, "scene NAME"
+    /// (a scene that loads by NAME while the bundle is open) or "asset NAME [TEXT]" (a TextAsset). Any
+    /// other file fails as a corrupt bundle does. Open bundles are listed until they are unloaded.
     /// </summary>
     public class AssetBundle : Object
     {
-        public static readonly Dictionary<string, Object[]> registered = new Dictionary<string, Object[]>();
+        private static readonly List<AssetBundle> open = new List<AssetBundle>();
         private Object[] assets = new Object[0];
         private string[] scenePaths = new string[0];
 
         public bool isStreamedSceneAssetBundle { get { return scenePaths.Length > 0; } }
 
+        private static AssetBundle Read(string name, string[] lines)
+        {
+            if (lines.Length == 0 || lines[0].Trim() != "AssetBundle") return null;
+            var assets = new List<Object>();
+            var scenes = new List<string>();
+            foreach (string line in lines.Skip(1).Select(l => l.Trim()).Where(l => l.Length > 0))
+            {
+                string[] parts = line.Split(new[] { ' ' }, 3);
+                if (parts.Length < 2) return null;
+                if (parts[0] == "scene") scenes.Add("Assets/" + parts[1] + ".unity");
+                else if (parts[0] == "asset") assets.Add(new TextAsset(parts.Length > 2 ? parts[2] : "") { name = parts[1] });
+                else return null;
+            }
+            var bundle = new AssetBundle { name = name, assets = assets.ToArray(), scenePaths = scenes.ToArray() };
+            open.Add(bundle);
+            return bundle;
+        }
+
         public static AssetBundle LoadFromFile(string path)
         {
-            Object[] assets;
-            string key = Path.GetFullPath(path);
-            if (File.Exists(path) && registered.TryGetValue(key, out assets))
-                return new AssetBundle { name = Path.GetFileName(path), assets = assets };
-            Debug.LogError("Unable to open archive file: " + path);
-            return null;
+            if (!File.Exists(path))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            AssetBundle bundle = Read(Path.GetFileName(path), File.ReadAllLines(path));
+            if (bundle == null) Debug.LogError("Unable to read header from archive file: " + path);
+            return bundle;
         }
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
@@ -520,11 +542,14 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
-            Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'.");
-            return null;
+            AssetBundle bundle = Read("Memory", System.Text.Encoding.UTF8.GetString(binary).Split('\n'));
+            if (bundle == null) Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'.");
+            return bundle;
         }
 
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest(LoadFromMemory(binary)); }
+
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return open.ToArray(); }
 
         public Object[] LoadAllAssets() { return (Object[])assets.Clone(); }
         public T[] LoadAllAssets<T>() where T : Object { return assets.OfType<T>().ToArray(); }
@@ -536,8 +561,18 @@ namespace UnityEngine
         public string[] GetAllAssetNames() { return assets.Select(a => a.name).ToArray(); }
         public string[] GetAllScenePaths() { return (string[])scenePaths.Clone(); }
         public bool Contains(string name) { return LoadAsset(name) != null; }
-        public void Unload(bool unloadAllLoadedObjects) { }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
+
+        /// <summary>Closes the bundle (it then equals null); the assets already loaded stay.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            open.Remove(this);
+            destroyed = true;
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (AssetBundle bundle in open.ToArray()) bundle.Unload(unloadAllObjects);
+        }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation

@@ -214,6 +214,12 @@ namespace UnityEngine.SceneManagement
             if (sceneLoaded != null) sceneLoaded(active, LoadSceneMode.Single);
         }
 
+        /// <summary>An additive load: the scene joins the loaded ones; the active scene stays.</summary>
+        internal static void RaiseLoadedAdditive(string name)
+        {
+            if (sceneLoaded != null) sceneLoaded(new Scene { name = name, buildIndex = EngineHost.sceneNames.IndexOf(name) }, LoadSceneMode.Additive);
+        }
+
         public static Scene GetActiveScene() { return active; }
         public static Scene GetSceneAt(int index) { return active; }
 
@@ -225,7 +231,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName, null); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, null, mode == LoadSceneMode.Additive); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(sceneBuildIndex); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -236,7 +242,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            EngineHost.RequestScene(sceneName, op, mode == LoadSceneMode.Additive);
+            return op;
+        }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(sceneBuildIndex); }
     }
 }
