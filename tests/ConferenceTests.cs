@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
@@ -13,7 +10,6 @@ using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Color = UnityEngine.Color;
 
 namespace Tests
 {
@@ -22,7 +18,6 @@ namespace Tests
     public class ConferenceTests : IDisposable
     {
         private readonly Host host = new Host();
-        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
         private readonly List<string> log = new List<string>();
         // The settings that the made tour changes and a start without a settings file keeps.
         private readonly bool useHttpServices = lanroLia_XML.useHttpServices, lanMode = lanroLia_XML.lanMode;
@@ -36,7 +31,6 @@ namespace Tests
             Network.Reset();
             PlayerPrefs.DeleteAll();
             lanroLia_SceneManager.RefreshDataPath();
-            if (Directory.Exists(data)) Directory.Delete(data, true);
             lanroLia_NetworkMenu.isSingle = false;
             lanroLia_NetworkMenu.isServer = false;
             lanroLia_NetworkManager.isLife = false;
@@ -229,68 +223,10 @@ namespace Tests
         }
 
         /// <summary>A player folder: settings (online: the start checks the connection with the tour server stand-in; the conference start given) and a tour of two loose images.</summary>
-        private void Tour(string automaticStart)
+        private static void Tour(string automaticStart)
         {
-            string tour = Path.Combine(data, "data_demo");
-            Directory.CreateDirectory(Path.Combine(tour, "Input"));
-            File.WriteAllText(Path.Combine(data, "settings.xml"), $@"<?xml version=""1.0"" encoding=""utf-8""?>
-<Settings>
-  <Parameters>
-    <LanMode>false</LanMode>
-    <OculusMode>0</OculusMode>
-    <CardboardMode>0</CardboardMode>
-    <LoadingMode>OnDemand</LoadingMode>
-    <DebugOutput>true</DebugOutput>
-    <PresentationNotes>false</PresentationNotes>
-    <QualitySetting>3</QualitySetting>
-    <CrosshairColliderSize>0.5</CrosshairColliderSize>
-    <CrosshairFadeDistance>2</CrosshairFadeDistance>
-    <CrosshairFadeSpeed>2</CrosshairFadeSpeed>
-    <VRTapSensitivity>1</VRTapSensitivity>
-    <UseASW>false</UseASW>
-    <ShowFPS>false</ShowFPS>
-    <useHttpServices>false</useHttpServices>
-    <DoubleClickOpensMenu>false</DoubleClickOpensMenu>
-    <GestureOffset>0</GestureOffset>
-    <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
-    <mouseLookSpeed>3</mouseLookSpeed>
-    <ServerKey>demo</ServerKey>
-    <SingleMirrorMode>false</SingleMirrorMode>
-    <LockedButtonPanoMenu>0</LockedButtonPanoMenu>
-    <AutomaticStart>{automaticStart}</AutomaticStart>
-    <SpectatorMode>false</SpectatorMode>
-    <Webcams>false</Webcams>
-    <PersistentTourChange>false</PersistentTourChange>
-    <ShowBackToMenuButton>true</ShowBackToMenuButton>
-    <ShowTourButton>true</ShowTourButton>
-    <TourDeleteButton>true</TourDeleteButton>
-    <AllowEscButton>true</AllowEscButton>
-    <ActivateEditorMode>doubleClick</ActivateEditorMode>
-    <runtimeIDType>allOver</runtimeIDType>
-    <automaticStartTour>demo</automaticStartTour>
-  </Parameters>
-  <DefaultValues>
-    <DefaultTourFolder>data_demo</DefaultTourFolder>
-    <DefaultConferenceName>Meeting</DefaultConferenceName>
-    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp>
-    <DefaultUsername>Host</DefaultUsername>
-    <DefaultPassword></DefaultPassword>
-    <DefaultLaserpointer>false</DefaultLaserpointer>
-    <DefaultMultiUserSync>false</DefaultMultiUserSync>
-  </DefaultValues>
-  <MasterServer>
-    <useCustomMasterServer>false</useCustomMasterServer>
-    <ip>127.0.0.1</ip>
-    <port>23466</port>
-    <facilitatorPort>50005</facilitatorPort>
-  </MasterServer>
-</Settings>");
-            foreach (var (name, color) in new[] { ("hall_red", System.Drawing.Color.Red), ("yard_green", System.Drawing.Color.Green) })
-                using (var bmp = new Bitmap(64, 32))
-                {
-                    using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(color);
-                    bmp.Save(Path.Combine(tour, "Input", name + ".jpg"), ImageFormat.Jpeg);
-                }
+            TourMaker.LooseImages(TourMaker.Make(TestEngine.Root, media: null, withLocations: false, online: true,
+                settings: TourMaker.Settings("OnDemand", "allOver", automaticStart, lanMode: false)));
         }
 
         /// <summary>The last RPC of that name sent to that peer (null: to every other peer).</summary>

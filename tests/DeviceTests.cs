@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -46,39 +44,7 @@ namespace Tests
         /// <summary>A player folder below root: settings.xml with the headset setting, a demo tour of two loose images.</summary>
         private static void MakeTour(string root, int oculusMode)
         {
-            string data = Path.Combine(root, "VR-Suite");
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-            string input = Path.Combine(data, "data_demo", "Input");
-            Directory.CreateDirectory(input);
-            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
-            // The settings that lanroLia_XML parses without a default, and the tour to start.
-            var p = new Dictionary<string, string>
-            {
-                { "LanMode", "true" }, { "OculusMode", oculusMode.ToString() }, { "CardboardMode", "0" },
-                { "LoadingMode", "OnDemand" }, { "DebugOutput", "true" }, { "PresentationNotes", "false" },
-                { "QualitySetting", "3" }, { "CrosshairColliderSize", "0.5" }, { "CrosshairFadeDistance", "2" },
-                { "CrosshairFadeSpeed", "2" }, { "VRTapSensitivity", "1" }, { "UseASW", "false" }, { "ShowFPS", "false" },
-                { "useHttpServices", "false" }, { "DoubleClickOpensMenu", "false" }, { "GestureOffset", "0" },
-                { "mouseLookSmoothingSpeed", "8" }, { "mouseLookSpeed", "3" }, { "ServerKey", "demo" },
-                { "SingleMirrorMode", "false" }, { "LockedButtonPanoMenu", "0" }, { "AutomaticStart", "disabled" },
-                { "SpectatorMode", "false" }, { "Webcams", "false" }, { "PersistentTourChange", "false" },
-                { "ShowBackToMenuButton", "true" }, { "ShowTourButton", "true" }, { "TourDeleteButton", "true" },
-                { "AllowEscButton", "true" }, { "ActivateEditorMode", "doubleClick" }, { "runtimeIDType", "allOver" },
-                { "automaticStartTour", "demo" },
-            };
-            File.WriteAllText(Path.Combine(data, "settings.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Settings><Parameters>"
-                + string.Concat(p.Select(e => "<" + e.Key + ">" + e.Value + "</" + e.Key + ">"))
-                + "</Parameters><DefaultValues><DefaultTourFolder>data_demo</DefaultTourFolder><DefaultConferenceName>conference"
-                + "</DefaultConferenceName><DefaultConferenceIp>127.0.0.1</DefaultConferenceIp><DefaultUsername>viewer</DefaultUsername>"
-                + "<DefaultPassword></DefaultPassword><DefaultLaserpointer>false</DefaultLaserpointer><DefaultMultiUserSync>false"
-                + "</DefaultMultiUserSync></DefaultValues><MasterServer><useCustomMasterServer>false</useCustomMasterServer><ip>127.0.0.1"
-                + "</ip><port>23466</port><facilitatorPort>50005</facilitatorPort></MasterServer></Settings>");
-            foreach (var c in new[] { System.Drawing.Color.Red, System.Drawing.Color.Green })
-                using (var bmp = new Bitmap(128, 64))
-                {
-                    using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(c);
-                    bmp.Save(Path.Combine(input, "hall_" + c.Name.ToLowerInvariant() + ".jpg"), ImageFormat.Jpeg);
-                }
+            TourMaker.LooseImages(TourMaker.Make(root, media: null, withLocations: false, settings: TourMaker.Settings("OnDemand", "allOver", oculusMode: oculusMode)));
         }
 
         /// <summary>Starts the program on the made tour and runs it until the camera manager has set up its rig.</summary>

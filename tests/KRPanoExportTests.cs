@@ -18,7 +18,7 @@ namespace Tests
     {
         private readonly Host host = new Host();
         private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
-        private readonly string tour = Path.Combine(TestEngine.Root, "VR-Suite", "data_demo");
+        private readonly string tour = Path.Combine(TestEngine.Root, "VR-Suite", TourMaker.Tour);
         private readonly string workingFolder = Environment.CurrentDirectory;
         private readonly List<string> errors = new List<string>();
 
@@ -121,7 +121,7 @@ namespace Tests
             Faces(Path.Combine(tour, "1_1"), i => i + ".jpg");
             Faces(Path.Combine(tour, "1_2"), i => "shot" + i + ".png");
             Directory.CreateDirectory(Path.Combine(tour, "1_3"));
-            File.Copy(Data("red.mp4"), Path.Combine(tour, "1_3/pano.mp4"));
+            File.Copy(Path.Combine(TourMaker.DataFolder, "red.mp4"), Path.Combine(tour, "1_3/pano.mp4"));
             WriteMedia(Location("1_1", "Cube", "", ""), Location("1_2", "Sphere", "", ""), Location("1_3", "Video", "", ""));
             var root = Export();
 
@@ -188,7 +188,7 @@ namespace Tests
         private XElement Export()
         {
             lanroLia_XML.debugOutput = true;
-            lanroLia_XML.tourFolder = "data_demo";
+            lanroLia_XML.tourFolder = TourMaker.Tour;
             var exporter = new GameObject("KRPanoExporter").AddComponent<lanroLia_KRPanoExporterXML>();
             exporter.exportMediaToKRPano();
             return XDocument.Load(Path.Combine(tour, "KRPano/tour.xml")).Root;
@@ -233,34 +233,13 @@ namespace Tests
             File.WriteAllText(Path.Combine(to, "ffmpeg.exe"), "");
         }
 
-        private static string Data(string name)
-        {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "data", name))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "data", name);
-        }
-
         /// <summary>
         /// settings.xml starting the tour data_demo: a cube (1_1, with a POI, a slideshow of a picture and a video, a slogan), a stereo
         /// cube (1_2, the right eye in 1_2S) and an equirect (1_3, with a one-line POI); two categories, linked in a ring; a logo.
         /// </summary>
         private void MakeTour()
         {
-            Directory.CreateDirectory(tour);
-            var parameters = new XElement("Parameters");
-            foreach (string pair in ("LanMode true|OculusMode 0|CardboardMode 0|LoadingMode OnDemand|DebugOutput true|PresentationNotes false|QualitySetting 3|" +
-                "CrosshairColliderSize 0.5|CrosshairFadeDistance 2|CrosshairFadeSpeed 2|VRTapSensitivity 1|UseASW false|ShowFPS false|useHttpServices false|" +
-                "DoubleClickOpensMenu false|GestureOffset 0|mouseLookSmoothingSpeed 8|mouseLookSpeed 3|ServerKey demo|SingleMirrorMode false|LockedButtonPanoMenu 0|" +
-                "AutomaticStart disabled|SpectatorMode false|Webcams false|PersistentTourChange false|ShowBackToMenuButton true|ShowTourButton true|" +
-                "TourDeleteButton true|AllowEscButton true|ActivateEditorMode doubleClick|runtimeIDType allOver|automaticStartTour demo").Split('|'))
-                parameters.Add(new XElement(pair.Split(' ')[0], pair.Split(' ')[1]));
-            new XElement("Settings", parameters,
-                new XElement("DefaultValues", new XElement("DefaultTourFolder", "data_demo"), new XElement("DefaultConferenceName", "conference"),
-                    new XElement("DefaultConferenceIp", "127.0.0.1"), new XElement("DefaultUsername", "viewer"), new XElement("DefaultPassword", ""),
-                    new XElement("DefaultLaserpointer", "false"), new XElement("DefaultMultiUserSync", "false")),
-                new XElement("MasterServer", new XElement("useCustomMasterServer", "false"), new XElement("ip", "127.0.0.1"),
-                    new XElement("port", "23466"), new XElement("facilitatorPort", "50005"))).Save(Path.Combine(data, "settings.xml"));
-            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            TourMaker.Make(TestEngine.Root, "OnDemand", media: null, withLocations: false);
 
             Faces(Path.Combine(tour, "1_1"), i => i + ".jpg");
             Faces(Path.Combine(tour, "1_2"), i => i + ".jpg");
@@ -269,7 +248,7 @@ namespace Tests
             using (var equirect = Fill(256, 128, System.Drawing.Color.SeaGreen)) equirect.Save(Path.Combine(tour, "1_3/yard.jpg"), ImageFormat.Jpeg);
             Directory.CreateDirectory(Path.Combine(tour, "1_1/gallery"));
             using (var picture = Fill(320, 240, System.Drawing.Color.Orange)) picture.Save(Path.Combine(tour, "1_1/gallery/a.jpg"), ImageFormat.Jpeg);
-            File.Copy(Data("red.mp4"), Path.Combine(tour, "1_1/gallery/clip.mp4"));
+            File.Copy(Path.Combine(TourMaker.DataFolder, "red.mp4"), Path.Combine(tour, "1_1/gallery/clip.mp4"));
             using (var logo = Fill(64, 64, System.Drawing.Color.Navy)) logo.Save(Path.Combine(tour, "logo.png"), ImageFormat.Png);
 
             WriteMedia(

@@ -18,7 +18,6 @@ namespace Tests
     public class MediaTests : IDisposable
     {
         private readonly Host host = new Host();
-        private readonly string data = Path.Combine(TestEngine.Root, "VR-Suite");
         private const string Slides = "app_folder/SlideshowPanel/InfoPanel/SlideshowManager/";
 
         public MediaTests()
@@ -27,7 +26,6 @@ namespace Tests
             EngineHost.Reset();
             PlayerPrefs.DeleteAll();
             lanroLia_SceneManager.RefreshDataPath();
-            if (Directory.Exists(data)) Directory.Delete(data, true);
             Physics.lookTarget = null;
             lanroLia_XML.debugOutput = false;
         }
@@ -42,7 +40,7 @@ namespace Tests
         [Fact]
         public void ASlideshowHotspotShowsPicturesAVideoAndAPageInOrder()
         {
-            var tour = new MediaTour(data);
+            var tour = new MediaTour();
             tour.Picture("1_1/slides/a.png", 64, 32);
             tour.Picture("1_1/slides/b_stereoh.png", 128, 32);
             tour.Copy("red.mp4", "1_1/slides/c.mp4");
@@ -97,7 +95,7 @@ namespace Tests
         [Fact]
         public void ASoundLoadsTheNextLocationAtItsEndAndAVideoLocationReturnsAtItsEnd()
         {
-            var tour = new MediaTour(data);
+            var tour = new MediaTour();
             // Longer than the splash box's four seconds, whose menu pauses the location's video as it opens.
             tour.Silence("1_1/tone.wav", 6);
             tour.BackgroundMusic = "tone.wav";
@@ -106,7 +104,7 @@ namespace Tests
             tour.MusicEnd = "1_2";
             // The video location is a live stream: an .m3u file whose second line is the stream's URL.
             tour.Copy("red.mp4", "streams/red.mp4");
-            tour.Text("1_2/live.m3u", "#EXTM3U\n" + new Uri(Path.Combine(data, "data_demo/streams/red.mp4")).AbsoluteUri + "\n");
+            tour.Text("1_2/live.m3u", "#EXTM3U\n" + new Uri(Path.Combine(tour.Folder, "streams/red.mp4")).AbsoluteUri + "\n");
             tour.SecondLocation = "onPanoEnd=\"loadLocAfterVideo\" goToLoc=\"1_1\" goalPan=\"0\" goalTilt=\"0\"";
             tour.Write();
             Boot();
@@ -155,7 +153,7 @@ namespace Tests
             var http = new System.Net.HttpListener();
             http.Prefixes.Add("http://127.0.0.1:" + port + "/");
             http.Start();
-            var picture = new MediaTour(Path.Combine(TestEngine.Root, "web")).PictureBytes(48, 16);
+            var picture = MediaTour.PictureBytes(48, 16);
             var serving = new Thread(() =>
             {
                 try
@@ -175,12 +173,12 @@ namespace Tests
             serving.Start();
             try
             {
-                var tour = new MediaTour(data, online: true);
-                Directory.CreateDirectory(Path.Combine(data, "data_demo/1_1/slides"));
+                var tour = new MediaTour(online: true);
+                string slides = Path.Combine(tour.Folder, "1_1/slides");
+                Directory.CreateDirectory(slides);
                 tour.SlideshowAttributes += " weburl=\"http://127.0.0.1:" + port + "/gallery/\"";
                 tour.Write();
                 Boot();
-                string slides = Path.Combine(data, "data_demo/1_1/slides");
                 Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_SlideshowDownloadingTool>().IsDone && Directory.GetFiles(slides).Length == 2), "the slides arrive");
                 var manager = OpenSlideshow();
                 Assert.True(Run(() => manager.currenfile.EndsWith("one.png") && manager.localTexture.width == 48), "the first fetched slide shows");
@@ -196,7 +194,7 @@ namespace Tests
         [Fact]
         public void StereoTagsPickTheSlideLayout()
         {
-            var tour = new MediaTour(data);
+            var tour = new MediaTour();
             tour.Picture("1_1/slides/a_stereov.png", 64, 64);
             tour.Picture("1_1/slides/b_stereo.png", 128, 32);
             tour.Picture("1_1/slides/c_STEREO.png", 32, 128);
@@ -236,7 +234,7 @@ namespace Tests
         [Fact]
         public void TheEndOfAClipMovesOnOnlyWhereAsked()
         {
-            var tour = new MediaTour(data);
+            var tour = new MediaTour();
             tour.Silence("1_1/loop.wav", 1);
             tour.BackgroundMusic = "loop.wav";
             tour.Copy("red.mp4", "1_1/slides/a.mp4");
@@ -272,13 +270,13 @@ namespace Tests
         [Fact]
         public void TheMovieManagerDrivesTheBackendItIsSetTo()
         {
-            var tour = new MediaTour(data);
+            var tour = new MediaTour();
             tour.Copy("red.mp4", "1_1/slides/a.mp4");
             tour.Write();
             Boot();
             var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>().MovieComponent;
             Assert.Equal(lanroLia_MovieManager.VideoPlugins.UMP, scene.standalonePlayer);
-            string clip = Path.Combine(data, "data_demo/1_1/slides/a.mp4");
+            string clip = Path.Combine(tour.Folder, "1_1/slides/a.mp4");
             var backends = new[]
             {
                 Tuple.Create(lanroLia_MovieManager.VideoPlugins.AVProVideo, typeof(lanroLia_AVProVideoMovie)),
@@ -363,33 +361,23 @@ namespace Tests
         }
     }
 
-    /// <summary>A player folder with settings and a two-location tour "demo" whose first location has a slideshow hotspot.</summary>
+    /// <summary>A player folder (TourMaker's settings, loading on demand) and a two-location tour "demo" whose first location has a slideshow hotspot.</summary>
     internal class MediaTour
     {
-        private readonly string root, tour;
+        public readonly string Folder;
         public string Slideshow = "", Overlay = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
 
         /// <summary>Offline unless asked: online, the start checks the connection against the tour server stand-in.</summary>
-        public MediaTour(string root, bool online = false)
+        public MediaTour(bool online = false)
         {
-            this.root = root;
-            tour = System.IO.Path.Combine(root, "data_demo");
-            Directory.CreateDirectory(tour);
-            if (!online) File.WriteAllText(System.IO.Path.Combine(root, "connectionCheck.ignore"), "");
+            Folder = TourMaker.Make(TestEngine.Root, "OnDemand", media: null, withLocations: false, online: online);
             Picture("1_1/hall_green.jpg", 128, 64);
             Picture("1_2/hall_red.jpg", 128, 64);
         }
 
-        public static string Data(string name)
-        {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(System.IO.Path.Combine(dir.FullName, "data", name))) dir = dir.Parent;
-            return System.IO.Path.Combine(dir.FullName, "data", name);
-        }
-
         private string At(string path)
         {
-            string full = System.IO.Path.Combine(tour, path);
+            string full = System.IO.Path.Combine(Folder, path);
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(full));
             return full;
         }
@@ -400,7 +388,7 @@ namespace Tests
                 bitmap.Save(At(path), path.EndsWith(".png") ? ImageFormat.Png : ImageFormat.Jpeg);
         }
 
-        public byte[] PictureBytes(int width, int height)
+        public static byte[] PictureBytes(int width, int height)
         {
             using (var bitmap = new Bitmap(width, height))
             using (var stream = new MemoryStream())
@@ -417,7 +405,7 @@ namespace Tests
 
         public void Copy(string dataFile, string path)
         {
-            File.Copy(Data(dataFile), At(path), true);
+            File.Copy(System.IO.Path.Combine(TourMaker.DataFolder, dataFile), At(path), true);
         }
 
         /// <summary>A mono 16-bit WAV of silence.</summary>
@@ -435,8 +423,7 @@ namespace Tests
 
         public void Write()
         {
-            File.WriteAllText(System.IO.Path.Combine(root, "settings.xml"), Settings);
-            File.WriteAllText(System.IO.Path.Combine(tour, "media.xml"),
+            File.WriteAllText(System.IO.Path.Combine(Folder, "media.xml"),
 $@"<config>
   <tourSettings><startPanoramaId>1_1</startPanoramaId><mediaVersion>140</mediaVersion><vrsVersion>1.6.0-1780</vrsVersion></tourSettings>
   <icons />
@@ -449,27 +436,5 @@ $@"<config>
   <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
 </config>");
         }
-
-        private const string Settings = @"<?xml version=""1.0"" encoding=""utf-8""?>
-<Settings>
-  <Parameters>
-    <LanMode>true</LanMode><OculusMode>0</OculusMode><CardboardMode>0</CardboardMode><LoadingMode>OnDemand</LoadingMode>
-    <DebugOutput>true</DebugOutput><PresentationNotes>false</PresentationNotes><QualitySetting>3</QualitySetting>
-    <CrosshairColliderSize>0.5</CrosshairColliderSize><CrosshairFadeDistance>2</CrosshairFadeDistance><CrosshairFadeSpeed>2</CrosshairFadeSpeed>
-    <VRTapSensitivity>1</VRTapSensitivity><UseASW>false</UseASW><ShowFPS>false</ShowFPS><useHttpServices>false</useHttpServices>
-    <DoubleClickOpensMenu>false</DoubleClickOpensMenu><GestureOffset>0</GestureOffset><mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
-    <mouseLookSpeed>3</mouseLookSpeed><ServerKey>demo</ServerKey><SingleMirrorMode>false</SingleMirrorMode><LockedButtonPanoMenu>0</LockedButtonPanoMenu>
-    <AutomaticStart>disabled</AutomaticStart><SpectatorMode>false</SpectatorMode><Webcams>false</Webcams><PersistentTourChange>false</PersistentTourChange>
-    <ShowBackToMenuButton>true</ShowBackToMenuButton><ShowTourButton>true</ShowTourButton><TourDeleteButton>true</TourDeleteButton>
-    <AllowEscButton>true</AllowEscButton><ActivateEditorMode>doubleClick</ActivateEditorMode><runtimeIDType>allOver</runtimeIDType>
-    <automaticStartTour>demo</automaticStartTour>
-  </Parameters>
-  <DefaultValues>
-    <DefaultTourFolder>data_demo</DefaultTourFolder><DefaultConferenceName>conference</DefaultConferenceName>
-    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp><DefaultUsername>viewer</DefaultUsername><DefaultPassword></DefaultPassword>
-    <DefaultLaserpointer>false</DefaultLaserpointer><DefaultMultiUserSync>false</DefaultMultiUserSync>
-  </DefaultValues>
-  <MasterServer><useCustomMasterServer>false</useCustomMasterServer><ip>127.0.0.1</ip><port>23466</port><facilitatorPort>50005</facilitatorPort></MasterServer>
-</Settings>";
     }
 }

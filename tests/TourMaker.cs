@@ -14,18 +14,18 @@ namespace Tests
     {
         public const string Tour = "data_demo";
 
-        public static string Settings(string loadingMode, string runtimeIDType) =>
+        public static string Settings(string loadingMode, string runtimeIDType, string automaticStart = "disabled", bool lanMode = true, int oculusMode = 0) =>
 $@"<?xml version=""1.0"" encoding=""utf-8""?>
 <Settings>
   <Parameters>
-    <LanMode>true</LanMode><OculusMode>0</OculusMode><CardboardMode>0</CardboardMode>
+    <LanMode>{(lanMode ? "true" : "false")}</LanMode><OculusMode>{oculusMode}</OculusMode><CardboardMode>0</CardboardMode>
     <LoadingMode>{loadingMode}</LoadingMode>
     <DebugOutput>true</DebugOutput><PresentationNotes>false</PresentationNotes><QualitySetting>3</QualitySetting>
     <CrosshairColliderSize>0.5</CrosshairColliderSize><CrosshairFadeDistance>2</CrosshairFadeDistance><CrosshairFadeSpeed>2</CrosshairFadeSpeed>
     <VRTapSensitivity>1</VRTapSensitivity><UseASW>false</UseASW><ShowFPS>false</ShowFPS><useHttpServices>false</useHttpServices>
     <DoubleClickOpensMenu>false</DoubleClickOpensMenu><GestureOffset>0</GestureOffset>
     <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed><mouseLookSpeed>3</mouseLookSpeed><ServerKey>demo</ServerKey>
-    <SingleMirrorMode>false</SingleMirrorMode><LockedButtonPanoMenu>0</LockedButtonPanoMenu><AutomaticStart>disabled</AutomaticStart>
+    <SingleMirrorMode>false</SingleMirrorMode><LockedButtonPanoMenu>0</LockedButtonPanoMenu><AutomaticStart>{automaticStart}</AutomaticStart>
     <SpectatorMode>false</SpectatorMode><Webcams>false</Webcams><PersistentTourChange>false</PersistentTourChange>
     <ShowBackToMenuButton>true</ShowBackToMenuButton><ShowTourButton>true</ShowTourButton><TourDeleteButton>true</TourDeleteButton>
     <AllowEscButton>true</AllowEscButton><ActivateEditorMode>doubleClick</ActivateEditorMode>
@@ -66,15 +66,20 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
   </location>
 </config>";
 
-        /// <summary>Writes the player folder below root (root/VR-Suite) and returns the tour folder.</summary>
-        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia, bool withLocations = true)
+        /// <summary>
+        /// Writes the player folder below root (root/VR-Suite) and returns the tour folder. settings: the
+        /// settings.xml text (default: Settings of the loading mode and id type); online: no
+        /// connectionCheck.ignore, so the start checks the connection with the tour server stand-in.
+        /// </summary>
+        public static string Make(string root, string loadingMode = "Preload", string runtimeIDType = "allOver", string media = OldMedia, bool withLocations = true,
+            string settings = null, bool online = false)
         {
             string data = Path.Combine(root, "VR-Suite");
             if (Directory.Exists(data)) Directory.Delete(data, true);
             string tour = Path.Combine(data, Tour);
             Directory.CreateDirectory(tour);
-            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings(loadingMode, runtimeIDType));
-            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
+            File.WriteAllText(Path.Combine(data, "settings.xml"), settings ?? Settings(loadingMode, runtimeIDType));
+            if (!online) File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
             if (media != null) File.WriteAllText(Path.Combine(tour, "media.xml"), media);
             if (!withLocations) return tour;
             Cube(Path.Combine(tour, "1_1"), Color.Red);
@@ -92,6 +97,13 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
             Image(Path.Combine(tour, "groundLogo.png"), Color.Yellow, 16, 8, ImageFormat.Png);
             Image(Path.Combine(tour, "textures", "HotSpot.png"), Color.Cyan, 12, 12, ImageFormat.Png);
             return tour;
+        }
+
+        /// <summary>Two loose images in the tour's Input folder, which the start makes locations 1_1 and 1_2.</summary>
+        public static void LooseImages(string tour)
+        {
+            Image(Path.Combine(tour, "Input", "hall_red.jpg"), Color.Red, 64, 32);
+            Image(Path.Combine(tour, "Input", "yard_green.jpg"), Color.Green, 64, 32);
         }
 
         public static string DataFolder
