@@ -247,9 +247,11 @@ class Handler(BaseHTTPRequestHandler):
         folder = self.local("/reports")
         os.makedirs(folder, exist_ok=True)
         name = "report_%d_%d.txt" % (int(time.time() * 1000), len(self.reports()) + 1)
-        with open(os.path.join(folder, name), "w", encoding="utf-8") as f:
+        part = folder + ".part"
+        with open(part, "w", encoding="utf-8") as f:
             for key in ("error_message", "version", "liecense_name", "stacktrace"):
                 f.write("%s: %s\n" % (key, form.get(key, "")))
+        os.replace(part, os.path.join(folder, name))
         sys.stdout.write("report stored: reports/%s\n" % name)
         sys.stdout.flush()
         return b"Report received"
