@@ -30,6 +30,8 @@ namespace Tests
             EngineHost.Reset();
             TestEngine.Init();
             TourServerStandIn.Clear();
+            typeof(lanroLia_ShareTour).GetField("currentTourList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Environment.SetEnvironmentVariable("DEVICE_SYNC_FOLDER", null);
         }
 
         /// <summary>
@@ -96,6 +98,117 @@ namespace Tests
             var delete = typeof(lanroLia_ShareTour).GetMethod("DeleteFile", BindingFlags.NonPublic | BindingFlags.Instance);
             share.StartCoroutineAsync((IEnumerator)delete.Invoke(share, new object[] { "127.0.0.1", "acme", "secret", "demo" }));
             Assert.True(TestEngine.RunUntil(host, () => !Directory.Exists(served), 3000), "the cloud tour is deleted");
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>
+        /// With the HTTP services off (the tour's settings.xml), the upload behind the gate goes over FTP to the
+        /// account's server (TOUR_SERVER_FTP: pyftpdlib, whose home is the customer's served folder): data.zip,
+        /// files.xml, media.xml, the iOS flag, the preview and the account's settings.xml, the upload lock removed
+        /// at the end. The cloud tour list, refreshed, then shows the tour, and the launcher downloads it again.
+        /// </summary>
+        [Fact]
+        public void TheTourIsSharedOverFtpListedAndDownloadedAgain()
+        {
+            string tour = TourMaker.Make(TestEngine.Root);
+            byte[] image = File.ReadAllBytes(Path.Combine(tour, "1_1", "1.jpg"));
+            TourServerStandIn.Customer("MiteTra");
+            host.Boot();
+            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
+                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            Assert.False(lanroLia_XML.useHttpServices);
+            string media = File.ReadAllText(Path.Combine(tour, "media.xml"));
+            EngineHost.exceptions.Clear();
+            var share = lanroLia_ShareTour.Instance;
+            var editor = UnityEngine.Object.FindObjectOfType<lanroLia_EditorAttributeSaver>();
+            share.StartCoroutine(lanroLia_ShareTour.RefreshTourInfosFromCloud("MiteTra"));
+            Assert.True(TestEngine.Run(host, () => lanroLia_ShareTour.GetLatestTourListFromCloud() != null, 10));
+            Assert.Empty(editor.getAllPossibleToursFromServer());
+
+            string served = Path.Combine(TourServerStandIn.Folder, "Customers", "MiteTra", "demo");
+            using (TourServerStandIn.Ftp("MiteTra", "secret"))
+            {
+                // The account's FTP host (from the licence server's svFtp) is replaced by the setting.
+                var upload = typeof(lanroLia_ShareTour).GetMethod("AsyncTourUpload", BindingFlags.NonPublic | BindingFlags.Instance);
+                share.StartCoroutineAsync((IEnumerator)upload.Invoke(share, new object[] { "ftp.tourcloud.example", "MiteTra", "secret", "demo", false }));
+                Assert.True(TestEngine.Run(host, () => File.Exists(Path.Combine(served, "demo.jpg")) && !File.Exists(Path.Combine(served, "UploadInProgress.lock")) &&
+                    !File.Exists(Path.Combine(tour, "files.xml")) && !File.Exists(Path.Combine(Path.GetDirectoryName(tour), "demo.jpg")), 30), "the upload finished");
+            }
+            Assert.Empty(EngineHost.exceptions);
+            Assert.Equal(media, File.ReadAllText(Path.Combine(served, "media.xml")));
+            Assert.Contains("path=\"/1_1/1.jpg\" size=\"" + image.Length + "\"", File.ReadAllText(Path.Combine(served, "files.xml")));
+            Assert.True(File.Exists(Path.Combine(served, "data.zip")) && File.Exists(Path.Combine(served, "iOS.supported")));
+            Assert.Equal(File.ReadAllText(Path.Combine(Path.GetDirectoryName(tour), "settings.xml")),
+                File.ReadAllText(Path.Combine(TourServerStandIn.Folder, "Customers", "MiteTra", "settings.xml")));
+            Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(tour), "data.zip")));
+
+            // The cloud tour list (the editor's share list) refreshed: the shared tour, iOS compatible.
+            share.StartCoroutine(lanroLia_ShareTour.RefreshTourInfosFromCloud("MiteTra"));
+            Assert.True(TestEngine.Run(host, () => editor.getAllPossibleToursFromServer().Count == 1, 10), "the list shows the tour");
+            var listed = (lanroLia_ShareTour.CloudTourInfo)editor.getAllPossibleToursFromServer()["demo"];
+            Assert.True(listed.IsIOSCompatible);
+
+            // Another installation: the launcher lists the shared tour and downloads it.
+            EngineHost.Reset();
+            TestEngine.Init();
+            Directory.Delete(Path.GetDirectoryName(tour), true);
+            lanroLia_SceneManager.RefreshDataPath();
+            lanroLia_TourDownloadMenu.isDownloading = false;
+            lanroLia_TourDownloadConfigurator.StartedATourOnce = false;
+            host.Boot();
+            Assert.True(TestEngine.Run(host, () => GameObject.Find("Launcher/Menu/TourObject_demo") != null, 15), "the launcher lists the tour");
+            TestEngine.Send(host, "click Launcher/Menu/TourObject_demo/DownloadArea");
+            Assert.True(TestEngine.Run(host, () => File.Exists(tour + "/tour.version") && !File.Exists(tour + "/DownloadInProgress.lock"), 15), "the tour is installed");
+            Assert.Equal(image, File.ReadAllBytes(Path.Combine(tour, "1_1", "1.jpg")));
+            Assert.Equal(media, File.ReadAllText(Path.Combine(tour, "media.xml")));
+            Assert.False(lanroLia_ShareTour.DidFileSizesChange(tour));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>
+        /// Behind the share's gate (the same for a USB share), lanroLia_ShareViaUSB copies the tour, the settings and the
+        /// preview for the customer and starts the device's transfer program (stubs/DeviceSync stands in for both):
+        /// its progress lines show on the busy label until it has copied everything; the copy is removed after.
+        /// </summary>
+        [Fact]
+        public void TheTourIsSentToADeviceByItsTransferProgram()
+        {
+            string tour = TourMaker.Make(TestEngine.Root);
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "stubs/DeviceSync/DeviceSync.exe"))) repo = Path.GetDirectoryName(repo);
+            foreach (string program in new[] { "tools/ios_sync/IOSSingleSync.exe", "tools/android_sync/PortableDevices.exe" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(TestEngine.Root, program)));
+                File.Copy(Path.Combine(repo, "stubs/DeviceSync/DeviceSync.exe"), Path.Combine(TestEngine.Root, program), true);
+            }
+            string device = Path.Combine(TestEngine.Root, "device");
+            Environment.SetEnvironmentVariable("DEVICE_SYNC_FOLDER", device);
+            host.Boot();
+            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
+                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            EngineHost.exceptions.Clear();
+            var usb = UnityEngine.Object.FindObjectOfType<lanroLia_ShareViaUSB>();
+            var label = UnityEngine.Object.FindObjectOfType<lanroLia_Working>().display;
+            var shown = new System.Collections.Generic.List<string>();
+            Func<bool> finished = () =>
+            {
+                if (label.gameObject.activeInHierarchy && (shown.Count == 0 || shown[shown.Count - 1] != label.text)) shown.Add(label.text);
+                int start = shown.IndexOf("Creating Tour folder");
+                return start >= 0 && shown.IndexOf("Transfer finished", start) > start && !Directory.Exists(Path.Combine(Path.GetDirectoryName(tour), "temp_copy_files"));
+            };
+            usb.startTransfer("demo", "acme", lanroLia_ShareTour.shareType.usbIOS);
+            Assert.True(TestEngine.Run(host, finished, 20), "the transfer finished: " + string.Join(" | ", shown));
+            string sent = Path.Combine(device, "de.miteTra.VRSuiteCardboard", "Documents", "MiteTra", "acme");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(tour, "1_1", "1.jpg")), File.ReadAllBytes(Path.Combine(sent, "data_demo", "1_1", "1.jpg")));
+            Assert.True(File.Exists(Path.Combine(sent, "settings.xml")) && File.Exists(Path.Combine(sent, "ImageCache", "_demo.jpg")));
+            int files = Directory.GetFiles(sent, "*", SearchOption.AllDirectories).Length;
+            Assert.Contains(shown, t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d+\.\d% Copying file \d+ of " + files + "$"));
+
+            // Android (GearVR): the other program, into that app's folder.
+            shown.Clear();
+            usb.startTransfer("demo", "acme", lanroLia_ShareTour.shareType.usbAndroidGearVR);
+            Assert.True(TestEngine.Run(host, finished, 20), "the transfer finished: " + string.Join(" | ", shown));
+            Assert.True(File.Exists(Path.Combine(device, "de.miteTra.VRSuiteGearVR", "acme", "data_demo", "media.xml")));
             Assert.Empty(EngineHost.exceptions);
         }
     }

@@ -79,6 +79,43 @@ namespace Tests
             Put("Customers/" + customer + "/settings.xml", Player.Scenes.DefaultSettings);
         }
 
+        /// <summary>
+        /// Debian's FTP server (python3-pyftpdlib) on a free port of 127.0.0.1, for one test: the customer's
+        /// account with write access, whose home is the customer's folder of the served folder (so what
+        /// arrives is served as a cloud tour). The program's FTP connections go to it (TOUR_SERVER_FTP)
+        /// until it is disposed.
+        /// </summary>
+        public static IDisposable Ftp(string customer, string password)
+        {
+            string home = Path.Combine(Folder, "Customers", customer);
+            Directory.CreateDirectory(home);
+            var ftp = Process.Start(new ProcessStartInfo(File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3",
+                "-m pyftpdlib -i 127.0.0.1 -p 0 -w -u \"" + customer + "\" -P \"" + password + "\" -d \"" + home + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true
+            });
+            string line, port = null;
+            while (port == null && (line = ftp.StandardError.ReadLine()) != null)
+                if (line.Contains(">>> starting FTP server on 127.0.0.1:"))
+                    port = line.Split(new[] { "127.0.0.1:" }, StringSplitOptions.None)[1].Split(',')[0];
+            if (port == null) throw new InvalidOperationException("pyftpdlib did not start (apt-get install python3-pyftpdlib)");
+            new Thread(() => { while (ftp.StandardError.ReadLine() != null) { } }) { IsBackground = true }.Start();
+            Environment.SetEnvironmentVariable("TOUR_SERVER_FTP", "127.0.0.1:" + port);
+            return new Stopper(() =>
+            {
+                Environment.SetEnvironmentVariable("TOUR_SERVER_FTP", null);
+                try { ftp.Kill(); ftp.WaitForExit(); } catch (Exception) { }
+            });
+        }
+
+        private sealed class Stopper : IDisposable
+        {
+            private Action stop;
+            public Stopper(Action stop) { this.stop = stop; }
+            public void Dispose() { stop?.Invoke(); stop = null; }
+        }
+
         /// <summary>A cloud tour: data.zip (a location image of the given size and a text), media.xml and, if given, metadata.json.</summary>
         public static void Tour(string customer, string name, string metadata = null, int bytes = 64)
         {

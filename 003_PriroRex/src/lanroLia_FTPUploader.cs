@@ -13,6 +13,8 @@ using UnityEngine;
 /// </summary>
 class lanroLia_FTPUploader {
     public static float Percentage = 0;
+    // The environment variable TOUR_SERVER_FTP ("host" or "host:port") points the FTP connections at another server than the account's.
+    static string Host(string server) { return Environment.GetEnvironmentVariable("TOUR_SERVER_FTP") ?? server; }
 
     public static bool FTPClientUpload(string filename, string server, string username, string password, string initialPath, bool onlyIfFilesizeIsDifferent) {
         Percentage = 0;
@@ -73,7 +75,7 @@ class lanroLia_FTPUploader {
             
             int byteExtracted = 0;
             ulong streamLenght = 1;
-            c.Host = server;
+            c.Host = Host(server);
             c.Credentials = new System.Net.NetworkCredential(
                 username,
                 password
@@ -132,7 +134,7 @@ class lanroLia_FTPUploader {
     public static long FTPClientGetFileSize(string filePathOnServer, string server, string username, string password) {
         try {
             using (FtpClient client = new FtpClient()) {
-                client.Host = server;
+                client.Host = Host(server);
                 client.Credentials = new System.Net.NetworkCredential(username, password);
                 return client.GetFileSize(filePathOnServer);
             }
@@ -145,7 +147,7 @@ class lanroLia_FTPUploader {
 
     public static void FTPClientCreateDirectory(string path, string server, string username, string password) {
         using (FtpClient client = new FtpClient()) {
-            client.Host = server;
+            client.Host = Host(server);
             client.Credentials = new System.Net.NetworkCredential(username, password);
             client.CreateDirectory(path, true);
         }
@@ -153,7 +155,7 @@ class lanroLia_FTPUploader {
 
     public static bool FTPClientFileExists(string filePathOnServer, string server, string username, string password) {
         using (FtpClient client = new FtpClient()) {
-            client.Host = server;
+            client.Host = Host(server);
             client.Credentials = new System.Net.NetworkCredential(username, password);
             return client.FileExists(filePathOnServer);
         }
@@ -161,7 +163,7 @@ class lanroLia_FTPUploader {
 
     public static void FTPClientDeleteFile(string filePathOnServer, string server, string username, string password) {
         using (FtpClient client = new FtpClient()) {
-            client.Host = server;
+            client.Host = Host(server);
             client.Credentials = new System.Net.NetworkCredential(username, password);
             client.DeleteFile(filePathOnServer);
         }
@@ -169,7 +171,7 @@ class lanroLia_FTPUploader {
 
     public static void Rename(string server, string username, string password, string oldPath, string newPath) {
         using (FtpClient client = new FtpClient()) {
-            client.Host = server;
+            client.Host = Host(server);
             client.Credentials = new System.Net.NetworkCredential(username, password);
             client.Rename(oldPath, newPath);
         }
@@ -182,7 +184,7 @@ class lanroLia_FTPUploader {
 
     public static long GetFileSize(string filePathOnServer, string server, string username, string password) {
         // Asks for the size with a raw FTP SIZE request and returns -1 on failure.
-        Uri u = new Uri("ftp://" + server + "/" + filePathOnServer);
+        Uri u = new Uri("ftp://" + Host(server) + "/" + filePathOnServer);
         System.Net.FtpWebRequest sizeRequest = System.Net.WebRequest.Create(u) as System.Net.FtpWebRequest;
         sizeRequest.Credentials = new System.Net.NetworkCredential(username, password);
         sizeRequest.KeepAlive = false;
@@ -202,7 +204,7 @@ class lanroLia_FTPUploader {
     //Request to String commands
     public static System.Collections.Generic.List<string> DirectoryListing(string Path, string ServerAdress, string Login, string Password) {
         // Path is joined straight after the host, so it has to start with '/'.
-        System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create("ftp://" + ServerAdress + Path);
+        System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create("ftp://" + Host(ServerAdress) + Path);
         request.Credentials = new System.Net.NetworkCredential(Login, Password);
         request.Method = System.Net.WebRequestMethods.Ftp.ListDirectory;
 
@@ -223,7 +225,7 @@ class lanroLia_FTPUploader {
     }
 
     public static void DeleteFTPFile(string Path, string ServerAdress, string Login, string Password) {
-        System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create("ftp://" + ServerAdress + Path);
+        System.Net.FtpWebRequest request = (System.Net.FtpWebRequest)System.Net.WebRequest.Create("ftp://" + Host(ServerAdress) + Path);
         request.Credentials = new System.Net.NetworkCredential(Login, Password);
         request.Method = System.Net.WebRequestMethods.Ftp.DeleteFile;
 

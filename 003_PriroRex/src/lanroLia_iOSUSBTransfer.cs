@@ -24,7 +24,7 @@ public class lanroLia_iOSUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTransfer 
 
 		// The -s, -t, -b, -c and -n flags are each followed by a quoted value and joined by "%_%".
 		// The -t value is fixed, and quotes are stripped from the other values.
-		string parameters = "-s%_%\""+StripQuotes(localTourPath)+"\"%_%-t%_%\"\"/Documents/MiteTra/\"%_%-b%_%\""+ StripQuotes(bundleIdentifier)+ "\"%_%-c%_%" + "\""+StripQuotes(clientID)+"\""+"%_%-n%_%\""+StripQuotes(tourName)+"\"";
+		string parameters = "-s%_%\""+StripQuotes(localTourPath)+"\"%_%-t%_%\"/Documents/MiteTra/\"%_%-b%_%\""+ StripQuotes(bundleIdentifier)+ "\"%_%-c%_%" + "\""+StripQuotes(clientID)+"\""+"%_%-n%_%\""+StripQuotes(tourName)+"\"";
 		UnityEngine.Debug.Log("Start USB Transfer: "+parameters);
 		currentSyncProcess.StartInfo.UseShellExecute = false;
 		currentSyncProcess.StartInfo.RedirectStandardOutput = true;

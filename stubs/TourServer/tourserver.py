@@ -11,7 +11,8 @@
 #   Tours/data.zip, Tours/settings.xml                  the default data package
 #   reports/                                            issue reports as they arrive
 # It answers the online check, the customer lookup (vrsuite/srvrdt.php: a folder Customers/<id>),
-# the tour lists (/api/tourlist/<customer>/xml3, /Customers/ListDirectories.php), the report page
+# the tour lists (/api/tourlist/<customer>/xml3, /Customers/ListDirectories.php: the FTP era's list,
+# where a tour is iOS compatible when the FTP upload left its flag file iOS.supported), the report page
 # and /reports.html (the number of reports, a page to cut a value from); every other licence
 # request (vrsuite/*.php) is refused; any other path is a file of the folder.
 # The upload session API (lanroLia_TourUploadSession, under /api/): createsession (login, tourName:
@@ -209,9 +210,11 @@ class Handler(BaseHTTPRequestHandler):
 
     def listing(self, directory, mode):
         if mode == "tours":
-            meta = lambda folder: read_json(os.path.join(folder, "metadata.json"))
+            # The FTP upload marks an iOS tour with the flag file iOS.supported (a session's metadata.json says it).
+            ios = lambda folder: os.path.isfile(os.path.join(folder, "iOS.supported")) or \
+                str(read_json(os.path.join(folder, "metadata.json")).get("iOSSupported", "false")).lower() == "true"
             return ("<tours>%s</tours>" % "".join(
-                '<tour path=%s ioscompatible="%s"/>' % (quoteattr(directory + "/" + name), str(meta(folder).get("iOSSupported", "true")).lower())
+                '<tour path=%s ioscompatible="%s"/>' % (quoteattr(directory + "/" + name), "true" if ios(folder) else "false")
                 for name, folder in self.tours(directory))).encode()
         folder = self.local("/Customers/" + directory)
         names = sorted(n for n in os.listdir(folder) if os.path.isfile(os.path.join(folder, n))) if folder and os.path.isdir(folder) else []
