@@ -57,6 +57,7 @@ public class lanroLia_iOSUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTransfer 
 	                           DataReceivedEventArgs e)
 	{
 		string outP = e.Data;
+		if (outP == null) currentSyncProcess.WaitForExit(1000); // the end of the output comes as the program ends
 		
 		if (outP != null && outP != string.Empty) {
 			string[] values = outP.Split( '_');
