@@ -24,15 +24,33 @@ namespace Player
             var spot = go.AddComponent<lanroLia_UniversalSpot>();
             go.AddComponent<lanroLia_UniversalSpotEdit>();
             button.OnExecute = spot;
-            // The editor's icon changer beside the spot: gazed at, it switches to the tour's next icon.
+            spot.iconChangerPrefab = IconChangerTemplate();
+            return go;
+        }
+
+        /// <summary>The editor's icon changer beside a spot: gazed at, it switches the spot to the tour's next icon.</summary>
+        private static GameObject IconChangerTemplate()
+        {
             var changer = SceneBuilder.Template("IconChanger");
             changer.AddComponent<SphereCollider>();
             changer.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
             changer.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
             var changerButton = changer.AddComponent<lanroLia_PanelButton>();
             changerButton.OnExecute = changer.AddComponent<lanroLia_IconChangerHotspot>();
-            spot.iconChangerPrefab = changer;
-            return go;
+            return changer;
+        }
+
+        /// <summary>
+        /// The icon changers of the link and slideshow hotspots, whose edit functions show and hide
+        /// them (the core calls this after the media part has made the slideshow hotspot).
+        /// </summary>
+        private static void EditorIconChangers(MainMenuContext ctx)
+        {
+            var changer = IconChangerTemplate();
+            var link = ctx.hotspotFactory.HotSpotPrefab.GetComponent<lanroLia_Hotspot>();
+            if (link.iconChangerPrefab == null) link.iconChangerPrefab = changer;
+            var slideshow = ctx.hotspotFactory.MediaHotSpotPrefab.GetComponent<lanroLia_btnSlideshow>();
+            if (slideshow != null && slideshow.iconChangerPrefab == null) slideshow.iconChangerPrefab = changer;
         }
 
         private static TextMeshProUGUI BarText(SceneBuilder b, string name, GameObject parent)
@@ -166,6 +184,15 @@ namespace Player
             if (xml.showOptionalLoadingNot == null)
                 xml.showOptionalLoadingNot = ctx.hud.GetComponentInChildren<lanroLia_ShowOptionalLoadingNot>(true);
 
+            // The overlay media's mesh definer: in editor mode J marks a corner where the crosshair
+            // points, U lays out the mesh with a handle (an overlay point) on each corner, I lays it
+            // out again from the handles and logs the overlay's media.xml line.
+            b.Add<lanroLia_MeshDefinerTest>(b.Make("OverlayMeshDefiner", ctx.app), d =>
+            {
+                d.crosshair = ctx.crosshair.transform;
+                d.material = Mat("Unlit/Texture");
+            });
+
             // The menu editor's lists save through the attribute saver of the location menu.
             var menu = ctx.menuManager.gameObject;
             var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
@@ -291,6 +318,19 @@ namespace Player
             UnityEngine.Resources.templates["runtimeID"] = runtimeId;
         }
 
+        /// <summary>
+        /// The rotatable object's button: the gaze reaches its edit function through a panel button,
+        /// which comes first on the object (the executer takes the first listener it finds).
+        /// </summary>
+        private static void RotatableButton(GameObject rotatable)
+        {
+            if (rotatable == null || rotatable.GetComponent<lanroLia_PanelButton>() != null) return;
+            var edit = rotatable.GetComponent<lanroLia_RotatableObjectEdit>();
+            if (edit != null) UnityEngine.Object.DestroyImmediate(edit);
+            rotatable.AddComponent<lanroLia_PanelButton>().OnExecute = rotatable.GetComponent<lanroLia_btnActivateRotatableR3D>();
+            rotatable.AddComponent<lanroLia_RotatableObjectEdit>();
+        }
+
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
         {
             ctx.hotspotFactory.universalHotspot = UniversalSpotTemplate();
@@ -300,6 +340,7 @@ namespace Player
                 executer.detectionLayers = ~0;
             ItemBar(ctx);
             EditorParts(ctx);
+            RotatableButton(ctx.hotspotFactory.rotatable3DPrefab);
             MenuEditorLists();
         }
     }

@@ -249,6 +249,7 @@ namespace Player
             MainMenuShare(ctx);
             MainMenuLogicAndEditor(ctx);
             MainMenuMedia(ctx);
+            EditorIconChangers(ctx);
         }
     }
 }

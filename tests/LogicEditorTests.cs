@@ -197,13 +197,10 @@ namespace Tests
             Run(() => false, 30);
         }
 
-        /// <summary>
-        /// The run's exceptions, but the splash's (its network menu is the conference part's) and the
-        /// link hotspot edit's (its icon changer is the tour part's).
-        /// </summary>
+        /// <summary>The run's exceptions, but the splash's (its network menu is the conference part's).</summary>
         private static IEnumerable<Exception> Exceptions()
         {
-            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox") && !e.StackTrace.Contains("lanroLia_HotspotEdit."));
+            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox"));
         }
 
         private static GameObject Spot(int id)
@@ -484,6 +481,81 @@ namespace Tests
             Assert.Empty(Exceptions());
         }
 
+
+        private static string Spot(int spotId, float pan, string content)
+        {
+            return "<hotspot text='spot " + spotId + "' scaleH='0.5' distanceH='6' pan='" + pan + "' tilt='0' color='' icon='' visibility='visible' iconType='auto' hideText='false' spotID='" + spotId + "'>" + content + "</hotspot>";
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+        }
+
+        [Fact]
+        public void EachEditFunctionPicksUpItsObjectAndSavesWhereItLands()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2")
+                + Spot(2, 40, "<poi headline='' subheadline='' />")
+                + Spot(3, 80, "<poi headline='Board' subheadline='of the hall' />")
+                + Spot(4, 120, "<sound path='ping.wav' falloff='30' volume='0.5' />")
+                + Spot(5, 160, "<slideshow url='slides/' distance='5' scale='1' />")
+                + Spot(6, 200, "<rotatable3DObject distance='8' lookRadius='20' tiltRadius='20' rotationSpeed='1' closeRadius='5' modelIndex='0' />")
+                + Spot(7, 240, "<effect3D type3D='lensFlare' />")),
+                Location("1_2", "court", Link(8, "1_1")));
+            Start();
+            NetworkObject();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            var head = UnityEngine.Object.FindObjectOfType<lanroLia_CameraManager>().monoCrosshairParent;
+
+            // For each object: the viewer turns its head, gazes at it and presses Return; the object follows the view and is saved there.
+            var picks = new (int spot, GameObject handle)[]
+            {
+                (1, Spot(1)),
+                (3, UnityEngine.Object.FindObjectOfType<lanroLia_advPOIEdit>().gameObject),
+                (4, UnityEngine.Object.FindObjectOfType<lanroLia_SoundEdit>().gameObject),
+                (5, Spot(5)),
+                (6, UnityEngine.Object.FindObjectOfType<lanroLia_RotatableObjectEdit>().gameObject),
+                (7, UnityEngine.Object.FindObjectOfType<lanroLia_EffectEdit>().gameObject),
+                (2, UnityEngine.Object.FindObjectOfType<lanroLia_POIEdit>().gameObject),
+            };
+            float turn = 10f;
+            foreach (var pick in picks)
+            {
+                turn += 25f;
+                head.rotation = Quaternion.Euler(-5f, turn, 0f);
+                Vector3 view = LANROLIA_Editor.Instance.CameraRotation;
+                Send("look " + PathOf(pick.handle), "wait 2", "key Return", "wait 5");
+                Run(() => false, 10);
+                Assert.True(Math.Abs(-view.y - float.Parse(MediaSpot(pick.spot).Attribute("pan").Value)) < 0.01, "spot " + pick.spot + " pan " + MediaSpot(pick.spot).Attribute("pan").Value + " view " + view);
+                Assert.Equal(view.x, float.Parse(MediaSpot(pick.spot).Attribute("tilt").Value), 3);
+            }
+            // The overlay's corners: J marks where the view points, U lays out the mesh with an overlay point on each corner.
+            foreach (float y in new[] { 0f, 30f, 30f, 0f })
+            {
+                head.rotation = Quaternion.Euler(y == 0f ? -20f : 20f, y, 0f);
+                Send("key J", "wait 1");
+                Run(() => false, 3);
+            }
+            Send("key U", "wait 2");
+            Run(() => false, 3);
+            Assert.True(Logged("Created Mesh"), "U lays out the overlay");
+            // A point picked up follows the view at the overlay's distance; I lays out the mesh again and logs its media.xml line.
+            var corner = UnityEngine.Object.FindObjectOfType<lanroLia_OverlaymediaPointEdit>().transform.parent.GetChild(0);
+            head.rotation = Quaternion.Euler(-30f, -10f, 0f);
+            Vector3 at = LANROLIA_Editor.Instance.CameraRotation;
+            Send("look " + PathOf(corner.gameObject), "wait 2", "key Return", "wait 3", "key I", "wait 2");
+            Run(() => false, 15);
+            Vector3 expected;
+            lanroLia_Tools.SphericalToCartesian(275f, at.y, at.x, out expected);
+            Assert.True(Vector3.Distance(expected, corner.position) < 0.01f, corner.position + " " + expected);
+            Assert.True(Logged("<overlaymedia path=\"\" p1=\"" + corner.position.x + ", " + corner.position.y + ", " + corner.position.z + "\""), "the overlay's line holds the moved corner");
+
+            Send("key LeftControl E");
+            Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
+            Assert.Empty(Exceptions());
+        }
 
         [Fact]
         public void TheClickCombinationAsksForTheEditorPasswordAndEachOpeningKeepsABackup()
