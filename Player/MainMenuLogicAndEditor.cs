@@ -301,10 +301,42 @@ namespace Player
 
             hotspots.allAttributes = manager.hotspotAttributes;
             FillTemplate(hotspots);
+            // A spot's row: its name button, four levels under the lists (the name changer finds them
+            // there), and the sound's volume, a slider whose change saves the volume.
             slideshow.allAttributes = manager.slideshowAttributes;
+            slideshow.slideshowAttributes = UiPart(manager.slideshowAttributes, "SlideshowRow");
+            slideshow.nameChangeButton = UiPart(slideshow.slideshowAttributes, "Name");
+            slideshow.spotNameChanger = UiPart(slideshow.nameChangeButton, "Changer").AddComponent<lanroLia_SpotNameChanger>();
+            slideshow.nameChangeButton.AddComponent<Button>().onClick.AddListener(slideshow.spotNameChanger.activateButton);
+            slideshow.soundAttributes = UiPart(manager.slideshowAttributes, "SoundRow");
+            slideshow.volumeController = slideshow.soundAttributes.AddComponent<lanroLia_UIVolumeController>();
+            slideshow.volumeController.soundIcon = UiPart(slideshow.soundAttributes, "SoundIcon").transform;
+            var volume = UiPart(slideshow.soundAttributes, "Volume").AddComponent<Slider>();
+            volume.onValueChanged.AddListener(slideshow.setVolume);
             FillTemplate(slideshow);
-            FillTemplate(settings);
-            FillTemplate(drop);
+
+            // A settings row: the toggle that steps through the row's values, or the input button
+            // that asks for the value (its name changer sits three levels under the lists).
+            settings.toggleButton = ListButton(manager.settingsAttributes, "Toggle", settings.toggleFieldText);
+            settings.toggleButtonText = UiPart(settings.toggleButton, "Text").AddComponent<Text>();
+            settings.toolTipOfToggle = settings.toggleButton.AddComponent<lanroLia_ToolTippDependendButton>();
+            settings.inputButton = UiPart(manager.settingsAttributes, "Input");
+            settings.changeSettingName = UiPart(settings.inputButton, "Name").AddComponent<lanroLia_ChangeSettingName>();
+            settings.changeSettingName.settingText = settings.changeSettingName.gameObject.AddComponent<Text>();
+            settings.inputButton.AddComponent<Image>();
+            settings.inputButton.AddComponent<BoxCollider>();
+            settings.inputButton.AddComponent<Button>().onClick.AddListener(settings.changeSettingName.activateButton);
+            settings.toolTipOfInput = settings.inputButton.AddComponent<lanroLia_ToolTippDependendButton>();
+
+            // A row of the drop list: "drop here" (after this row) for a location or a category,
+            // "drag me too", and "stop dragging me" for a row already dragged.
+            drop.buttondropLocParent = UiPart(manager.dropSettingsAttributes, "LocationDrop");
+            drop.dropButton = ListButton(drop.buttondropLocParent, "DropHere", drop.stopDropMode);
+            drop.buttondropLocCatParent = UiPart(manager.dropSettingsAttributes, "CategoryDrop");
+            drop.dropButtonCategory = ListButton(drop.buttondropLocCatParent, "DropHere", drop.stopDropMode);
+            drop.drageMeTooParent = UiPart(manager.dropSettingsAttributes, "DragToo");
+            ListButton(drop.drageMeTooParent, "Drag", drop.startDropLocMode);
+            drop.stopDraggingMe = ListButton(manager.dropSettingsAttributes, "StopDragging", drop.deleteMeOutOfDrag);
             foreach (var c in root.GetComponents<MonoBehaviour>()) FillTemplate(c);
 
             var runtimeId = SceneBuilder.Template("runtimeID");
@@ -331,6 +363,38 @@ namespace Player
             rotatable.AddComponent<lanroLia_RotatableObjectEdit>();
         }
 
+        /// <summary>
+        /// The menu editor's tabs (locations, hotspots, slideshows, settings, shared tours: a click
+        /// shows that list, the current one is highlighted) and the drag panel under the crosshair
+        /// that names the entries being moved. The location menu looks both up when it wakes.
+        /// </summary>
+        private static void MenuEditorTabs(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var tabs = b.Make("EditorTabs", ctx.menuManager.gameObject);
+            var switcher = b.Add<lanroLia_SwitchEditorStates>(tabs, s => s.menuMan = ctx.menuManager);
+            var actions = new UnityEngine.Events.UnityAction[]
+            {
+                switcher.activateLocationType, switcher.activateHotspotsType, switcher.activateSlideshowType,
+                switcher.activateSettingsType, switcher.activateShareTourType,
+            };
+            var names = new[] { "Locations", "Hotspots", "Slideshows", "Settings", "Share" };
+            switcher.allObjects = names.Select((name, i) =>
+            {
+                var tab = b.Make(name, tabs);
+                b.Add<Image>(tab);
+                b.Add<BoxCollider>(tab);
+                b.Add<Button>(tab).onClick.AddListener(actions[i]);
+                return b.Add<lanroLia_ColorChanger>(tab);
+            }).ToArray();
+
+            var drag = b.Make("LocationSwitchPositionDrag", ctx.menuManager.gameObject);
+            var dragPanel = b.Make("Panel", drag);
+            var dragText = b.Add<Text>(b.Make("Text", dragPanel));
+            b.Add<lanroLia_LocationSwitchPositionDrag>(drag, d => { d.panel = dragPanel; d.locationText = dragText; });
+            AwakeBeforeTheTour(b, tabs);
+        }
+
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
         {
             ctx.hotspotFactory.universalHotspot = UniversalSpotTemplate();
@@ -342,6 +406,7 @@ namespace Player
             EditorParts(ctx);
             RotatableButton(ctx.hotspotFactory.rotatable3DPrefab);
             MenuEditorLists();
+            MenuEditorTabs(ctx);
         }
     }
 }

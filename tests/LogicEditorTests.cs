@@ -445,7 +445,7 @@ namespace Tests
             Run(() => false, 10);
             Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
 
-            // The menu editor's attribute saver: names, lens flare, video controls, volume, order, settings.
+            // The menu editor's attribute saver: names, video controls, volume, order, settings.
             var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
             saver.setLocationName("1_2", "courtyard");
             saver.setCategoryName("halls", "rooms");
@@ -455,17 +455,9 @@ namespace Tests
             saver.changeHotspotName("1_1", "1_2", "To the court");
             saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
             saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
-            // The lists beside a location entry, as the location menu copies them: the lens flare.
-            var lists = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EditorAttributes", typeof(GameObject)));
-            var forLocation = lists.GetComponent<lanroLia_MenuEditorAttributesForLocation>();
-            forLocation.initAttributes(saver.loadLocAttributes("1_2"), saver, saver.menuManager);
-            forLocation.onHoverEntry();                            // the gaze rests on the entry
-            Send("click EditorAttributes(Clone)/Location/LocationRow/LensFlare");
-            Run(() => false, 3);
             saver.setShowVideoControls("1_1", true);               // its button shows for video locations only
             Run(() => false, 10);
             var locations = Media.Elements("location").ToList();
-            Assert.NotNull(locations[0].Elements("hotspot").Select(h => h.Element("effect3D")).FirstOrDefault(e => e != null && e.Attribute("type3D").Value == "lensFlare"));
             Assert.NotNull(locations[1].Element("showVideoControls"));
             Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
             Assert.Equal("courtyard", locations[0].Attribute("title").Value);
@@ -554,6 +546,73 @@ namespace Tests
 
             Send("key LeftControl E");
             Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void TheMenuEditorListsReorderByDragAndChangeSettingsAndVolume()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Spot(3, 120, "<sound path='ping.wav' falloff='30' volume='0.5' />")),
+                Location("1_2", "court", Link(2, "1_1")), Location("1_3", "roof", "").Replace("halls", "upper"));
+            Start();
+            NetworkObject();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling), "the menu opens");
+            string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+            string Entry(string title) => PathOf(menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title).gameObject);
+            string[] Order() => Media.Elements("location").Select(l => l.Attribute("id").Value).ToArray();
+            Assert.Equal(new[] { "hall", "court" }, Shown());
+
+            // The gaze on hall shows its drag button; in the drop list, court's "drop here" puts hall after court.
+            Send("look " + Entry("hall"), "wait 2", "click " + Entry("hall") + "/EditorAttributes(Clone)/Location/LocationRow/Drag", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.dropLocationList && !menu.IsScrolling, 30), "the drag starts the drop list");
+            Assert.Equal("hall, ", menu.LocationSwitchPositionDrag1.locationText.text);
+            Send("look " + Entry("court"), "wait 2", "click " + Entry("court") + "/EditorAttributes(Clone)/Drop/LocationDrop/DropHere", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.editorLocationlist && !menu.IsScrolling, 30), "the drop ends the drop list");
+            Assert.Equal(new[] { "1_2", "1_1", "1_3" }, Order());
+            Assert.Equal(new[] { "court", "hall" }, Shown());
+            // The lens flare button beside court's entry.
+            Send("look " + Entry("court"), "wait 2", "click " + Entry("court") + "/EditorAttributes(Clone)/Location/LocationRow/LensFlare", "wait 2");
+            Run(() => false, 6);
+            Assert.Equal("lensFlare", Media.Elements("location").First().Descendants("effect3D").Single().Attribute("type3D").Value);
+
+            // On the categories' page, halls is dragged after upper.
+            Send("click " + PathOf(menu.categoryBackButton));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().SequenceEqual(new[] { "halls", "upper" }), 60), string.Join(",", Shown()));
+            Send("look " + Entry("halls"), "wait 2", "click " + Entry("halls") + "/EditorAttributes(Clone)/Location/CategoryRow/DragCategory", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.dropLocationList && !menu.IsScrolling, 30), "the category's drag starts the drop list");
+            Send("look " + Entry("upper"), "wait 2", "click " + Entry("upper") + "/EditorAttributes(Clone)/Drop/CategoryDrop/DropHere", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.editorLocationlist && !menu.IsScrolling, 30), "the drop ends the drop list");
+            Assert.Equal(new[] { "1_3", "1_2", "1_1" }, Order());
+            Assert.Equal(new[] { "upper", "halls" }, Shown());
+
+            // The settings tab: a row's toggle steps to its next value, an input row asks for its value; settings.xml keeps both.
+            var tabs = UnityEngine.Object.FindObjectOfType<lanroLia_SwitchEditorStates>();
+            Send("click " + PathOf(tabs.allObjects[3].gameObject));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("Laserpointer & Guided Tour"), 60), string.Join(",", Shown()));
+            Send("click " + Entry("Laserpointer & Guided Tour") + "/EditorAttributes(Clone)/Settings/Toggle", "wait 2");
+            Run(() => false, 5);
+            XElement Value(string name) => XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("DefaultValues").Element(name);
+            Assert.Equal("true", Value("DefaultLaserpointer").Value);
+            if (UnityEngine.EventSystems.EventSystem.current == null)
+                new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            Send("click " + Entry("Your Name in Conference") + "/EditorAttributes(Clone)/Settings/Input", "wait 2");
+            var inputPanel = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>().GetComponent<lanroLia_PanelControl>();
+            Assert.True(Run(() => inputPanel.IsFadedIn, 300), "the input panel fades in");
+            Send("text app_folder/InputPanel/inputField guide", "click app_folder/InputPanel/Submit", "wait 2");
+            Run(() => false, 5);
+            Assert.Equal("guide", Value("DefaultUsername").Value);
+
+            // The spots tab: the sound's volume slider saves the volume.
+            Assert.True(Run(() => global::Input.allowInput, 300), "the input panel closes");
+            Send("click " + PathOf(tabs.allObjects[2].gameObject));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("1_1/ping.wav"), 60), string.Join(",", Shown()));
+            GameObject.Find(Entry("1_1/ping.wav") + "/EditorAttributes(Clone)/Slideshow/SoundRow/Volume").GetComponent<UnityEngine.UI.Slider>().value = 0.25f;
+            Run(() => false, 5);
+            Assert.Equal("0.25", MediaSpot(3).Element("sound").Attribute("volume").Value);
             Assert.Empty(Exceptions());
         }
 
