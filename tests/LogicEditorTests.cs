@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
@@ -43,6 +42,7 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= onLog;
+            Physics.lookTarget = null;
             EngineHost.Reset();
             ForgetSaveData();
             lanroLia_XML.debugOutput = false;
@@ -69,59 +69,6 @@ namespace Tests
     <crosshairSize>0.0375</crosshairSize>
     <globalPictureTime>3.5</globalPictureTime>";
 
-        /// <summary>The settings of a player folder that starts the demo tour at once, offline.</summary>
-        private const string Settings = @"<Settings>
-  <Parameters>
-    <LanMode>true</LanMode>
-    <OculusMode>0</OculusMode>
-    <CardboardMode>0</CardboardMode>
-    <LoadingMode>OnDemand</LoadingMode>
-    <DebugOutput>true</DebugOutput>
-    <PresentationNotes>false</PresentationNotes>
-    <QualitySetting>3</QualitySetting>
-    <CrosshairColliderSize>0.5</CrosshairColliderSize>
-    <CrosshairFadeDistance>2</CrosshairFadeDistance>
-    <CrosshairFadeSpeed>2</CrosshairFadeSpeed>
-    <VRTapSensitivity>1</VRTapSensitivity>
-    <UseASW>false</UseASW>
-    <ShowFPS>false</ShowFPS>
-    <useHttpServices>false</useHttpServices>
-    <DoubleClickOpensMenu>false</DoubleClickOpensMenu>
-    <GestureOffset>0</GestureOffset>
-    <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
-    <mouseLookSpeed>3</mouseLookSpeed>
-    <ServerKey>demo</ServerKey>
-    <SingleMirrorMode>false</SingleMirrorMode>
-    <LockedButtonPanoMenu>0</LockedButtonPanoMenu>
-    <AutomaticStart>disabled</AutomaticStart>
-    <SpectatorMode>false</SpectatorMode>
-    <Webcams>false</Webcams>
-    <PersistentTourChange>false</PersistentTourChange>
-    <ShowBackToMenuButton>true</ShowBackToMenuButton>
-    <ShowTourButton>true</ShowTourButton>
-    <TourDeleteButton>true</TourDeleteButton>
-    <AllowEscButton>true</AllowEscButton>
-    <ActivateEditorMode>doubleClick</ActivateEditorMode>
-    <runtimeIDType>allOver</runtimeIDType>
-    <automaticStartTour>demo</automaticStartTour>
-  </Parameters>
-  <DefaultValues>
-    <DefaultTourFolder>data_demo</DefaultTourFolder>
-    <DefaultConferenceName>conference</DefaultConferenceName>
-    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp>
-    <DefaultUsername>viewer</DefaultUsername>
-    <DefaultPassword></DefaultPassword>
-    <DefaultLaserpointer>false</DefaultLaserpointer>
-    <DefaultMultiUserSync>false</DefaultMultiUserSync>
-  </DefaultValues>
-  <MasterServer>
-    <useCustomMasterServer>false</useCustomMasterServer>
-    <ip>127.0.0.1</ip>
-    <port>23466</port>
-    <facilitatorPort>50005</facilitatorPort>
-  </MasterServer>
-</Settings>";
-
         private static string Location(string id, string title, string spots)
         {
             return "<location id='" + id + "' title='" + title + "' category='halls' pan='0' tilt='0' backgroundMusic='' northCorrection='0' volume='0.6'>" + spots + "</location>";
@@ -143,31 +90,13 @@ namespace Tests
             return "<event type='" + type + "' function='" + System.Security.SecurityElement.Escape(function) + "' condition='" + System.Security.SecurityElement.Escape(condition) + "' />";
         }
 
-        /// <summary>settings.xml, the tour's media.xml, a picture for each location and the icons.</summary>
+        /// <summary>The player folder of TourMaker (its settings and cube pictures) with this tour's media.xml and icons.</summary>
         private void MakeTour(string extraSettings, string icons, params string[] locations)
         {
-            Directory.CreateDirectory(Tour);
-            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
-            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings);
-            File.WriteAllText(Path.Combine(Tour, "media.xml"), "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
+            TourMaker.Make(TestEngine.Root, "OnDemand", media: "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
                 + string.Join("", locations) + "<id2list /></config>");
-            foreach (var loc in XDocument.Load(Path.Combine(Tour, "media.xml")).Root.Elements("location"))
-                Picture(Path.Combine(Tour, loc.Attribute("id").Value, loc.Attribute("title").Value + ".jpg"), 128, 64, ImageFormat.Jpeg);
-        }
-
-        private static void Picture(string path, int width, int height, ImageFormat format)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var bmp = new Bitmap(width, height))
-            {
-                using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(System.Drawing.Color.DarkGreen);
-                bmp.Save(path, format);
-            }
-        }
-
-        private void Icon(string name)
-        {
-            Picture(Path.Combine(Tour, "icons", name + ".png"), 16, 16, ImageFormat.Png);
+            foreach (var icon in XElement.Parse("<icons>" + icons + "</icons>").Elements("icon"))
+                TourMaker.Image(Path.Combine(Tour, icon.Attribute("path").Value), System.Drawing.Color.DarkGreen, 16, 16, ImageFormat.Png);
         }
 
         // ---- running ----
@@ -217,7 +146,6 @@ namespace Tests
             using (var broker = new Broker())
             using (var listener = new PostListener())
             {
-                Icon("gem"); Icon("gemFound"); Icon("gemLost");
                 string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
                 string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
                 string gamification = "<gamification><itemBar active='true'><level id='L1' time='300'>"
@@ -336,7 +264,6 @@ namespace Tests
         [Fact]
         public void TheItemBarsLevelsCountFindsEndOnTimeAndStopWhenDone()
         {
-            Icon("gem"); Icon("gemFound"); Icon("gemLost");
             string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
             string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
             string gamification = "<gamification><itemBar active='true'>"
@@ -620,7 +547,7 @@ namespace Tests
         public void TheClickCombinationAsksForTheEditorPasswordAndEachOpeningKeepsABackup()
         {
             MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
-            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings.Replace("doubleClick", "quintupleClick"));
+            File.WriteAllText(Path.Combine(data, "settings.xml"), TourMaker.Settings("OnDemand", "allOver").Replace("doubleClick", "quintupleClick"));
             // 26 backups already: each opening adds one and drops the oldest.
             string backup = Path.Combine(Tour, "backup");
             Directory.CreateDirectory(backup);
