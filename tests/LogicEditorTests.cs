@@ -447,7 +447,7 @@ namespace Tests
                 Vector3 view = LANROLIA_Editor.Instance.CameraRotation;
                 Send("look " + PathOf(pick.handle), "wait 2", "key Return", "wait 5");
                 Run(() => false, 10);
-                Assert.True(Math.Abs(-view.y - float.Parse(MediaSpot(pick.spot).Attribute("pan").Value)) < 0.01, "spot " + pick.spot + " pan " + MediaSpot(pick.spot).Attribute("pan").Value + " view " + view);
+                Assert.Equal(-view.y, float.Parse(MediaSpot(pick.spot).Attribute("pan").Value), 2);
                 Assert.Equal(view.x, float.Parse(MediaSpot(pick.spot).Attribute("tilt").Value), 3);
             }
             // The overlay's corners: J marks where the view points, U lays out the mesh with an overlay point on each corner.
