@@ -24,15 +24,33 @@ namespace Player
             var spot = go.AddComponent<lanroLia_UniversalSpot>();
             go.AddComponent<lanroLia_UniversalSpotEdit>();
             button.OnExecute = spot;
-            // The editor's icon changer beside the spot: gazed at, it switches to the tour's next icon.
+            spot.iconChangerPrefab = IconChangerTemplate();
+            return go;
+        }
+
+        /// <summary>The editor's icon changer beside a spot: gazed at, it switches the spot to the tour's next icon.</summary>
+        private static GameObject IconChangerTemplate()
+        {
             var changer = SceneBuilder.Template("IconChanger");
             changer.AddComponent<SphereCollider>();
             changer.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Quad" };
             changer.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
             var changerButton = changer.AddComponent<lanroLia_PanelButton>();
             changerButton.OnExecute = changer.AddComponent<lanroLia_IconChangerHotspot>();
-            spot.iconChangerPrefab = changer;
-            return go;
+            return changer;
+        }
+
+        /// <summary>
+        /// The icon changers of the link and slideshow hotspots, whose edit functions show and hide
+        /// them (the core calls this after the media part has made the slideshow hotspot).
+        /// </summary>
+        private static void EditorIconChangers(MainMenuContext ctx)
+        {
+            var changer = IconChangerTemplate();
+            var link = ctx.hotspotFactory.HotSpotPrefab.GetComponent<lanroLia_Hotspot>();
+            if (link.iconChangerPrefab == null) link.iconChangerPrefab = changer;
+            var slideshow = ctx.hotspotFactory.MediaHotSpotPrefab.GetComponent<lanroLia_btnSlideshow>();
+            if (slideshow != null && slideshow.iconChangerPrefab == null) slideshow.iconChangerPrefab = changer;
         }
 
         private static TextMeshProUGUI BarText(SceneBuilder b, string name, GameObject parent)
@@ -166,6 +184,15 @@ namespace Player
             if (xml.showOptionalLoadingNot == null)
                 xml.showOptionalLoadingNot = ctx.hud.GetComponentInChildren<lanroLia_ShowOptionalLoadingNot>(true);
 
+            // The overlay media's mesh definer: in editor mode J marks a corner where the crosshair
+            // points, U lays out the mesh with a handle (an overlay point) on each corner, I lays it
+            // out again from the handles and logs the overlay's media.xml line.
+            b.Add<lanroLia_MeshDefinerTest>(b.Make("OverlayMeshDefiner", ctx.app), d =>
+            {
+                d.crosshair = ctx.crosshair.transform;
+                d.material = Mat("Unlit/Texture");
+            });
+
             // The menu editor's lists save through the attribute saver of the location menu.
             var menu = ctx.menuManager.gameObject;
             var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
@@ -274,10 +301,42 @@ namespace Player
 
             hotspots.allAttributes = manager.hotspotAttributes;
             FillTemplate(hotspots);
+            // A spot's row: its name button, four levels under the lists (the name changer finds them
+            // there), and the sound's volume, a slider whose change saves the volume.
             slideshow.allAttributes = manager.slideshowAttributes;
+            slideshow.slideshowAttributes = UiPart(manager.slideshowAttributes, "SlideshowRow");
+            slideshow.nameChangeButton = UiPart(slideshow.slideshowAttributes, "Name");
+            slideshow.spotNameChanger = UiPart(slideshow.nameChangeButton, "Changer").AddComponent<lanroLia_SpotNameChanger>();
+            slideshow.nameChangeButton.AddComponent<Button>().onClick.AddListener(slideshow.spotNameChanger.activateButton);
+            slideshow.soundAttributes = UiPart(manager.slideshowAttributes, "SoundRow");
+            slideshow.volumeController = slideshow.soundAttributes.AddComponent<lanroLia_UIVolumeController>();
+            slideshow.volumeController.soundIcon = UiPart(slideshow.soundAttributes, "SoundIcon").transform;
+            var volume = UiPart(slideshow.soundAttributes, "Volume").AddComponent<Slider>();
+            volume.onValueChanged.AddListener(slideshow.setVolume);
             FillTemplate(slideshow);
-            FillTemplate(settings);
-            FillTemplate(drop);
+
+            // A settings row: the toggle that steps through the row's values, or the input button
+            // that asks for the value (its name changer sits three levels under the lists).
+            settings.toggleButton = ListButton(manager.settingsAttributes, "Toggle", settings.toggleFieldText);
+            settings.toggleButtonText = UiPart(settings.toggleButton, "Text").AddComponent<Text>();
+            settings.toolTipOfToggle = settings.toggleButton.AddComponent<lanroLia_ToolTippDependendButton>();
+            settings.inputButton = UiPart(manager.settingsAttributes, "Input");
+            settings.changeSettingName = UiPart(settings.inputButton, "Name").AddComponent<lanroLia_ChangeSettingName>();
+            settings.changeSettingName.settingText = settings.changeSettingName.gameObject.AddComponent<Text>();
+            settings.inputButton.AddComponent<Image>();
+            settings.inputButton.AddComponent<BoxCollider>();
+            settings.inputButton.AddComponent<Button>().onClick.AddListener(settings.changeSettingName.activateButton);
+            settings.toolTipOfInput = settings.inputButton.AddComponent<lanroLia_ToolTippDependendButton>();
+
+            // A row of the drop list: "drop here" (after this row) for a location or a category,
+            // "drag me too", and "stop dragging me" for a row already dragged.
+            drop.buttondropLocParent = UiPart(manager.dropSettingsAttributes, "LocationDrop");
+            drop.dropButton = ListButton(drop.buttondropLocParent, "DropHere", drop.stopDropMode);
+            drop.buttondropLocCatParent = UiPart(manager.dropSettingsAttributes, "CategoryDrop");
+            drop.dropButtonCategory = ListButton(drop.buttondropLocCatParent, "DropHere", drop.stopDropMode);
+            drop.drageMeTooParent = UiPart(manager.dropSettingsAttributes, "DragToo");
+            ListButton(drop.drageMeTooParent, "Drag", drop.startDropLocMode);
+            drop.stopDraggingMe = ListButton(manager.dropSettingsAttributes, "StopDragging", drop.deleteMeOutOfDrag);
             foreach (var c in root.GetComponents<MonoBehaviour>()) FillTemplate(c);
 
             var runtimeId = SceneBuilder.Template("runtimeID");
@@ -291,6 +350,51 @@ namespace Player
             UnityEngine.Resources.templates["runtimeID"] = runtimeId;
         }
 
+        /// <summary>
+        /// The rotatable object's button: the gaze reaches its edit function through a panel button,
+        /// which comes first on the object (the executer takes the first listener it finds).
+        /// </summary>
+        private static void RotatableButton(GameObject rotatable)
+        {
+            if (rotatable == null || rotatable.GetComponent<lanroLia_PanelButton>() != null) return;
+            var edit = rotatable.GetComponent<lanroLia_RotatableObjectEdit>();
+            if (edit != null) UnityEngine.Object.DestroyImmediate(edit);
+            rotatable.AddComponent<lanroLia_PanelButton>().OnExecute = rotatable.GetComponent<lanroLia_btnActivateRotatableR3D>();
+            rotatable.AddComponent<lanroLia_RotatableObjectEdit>();
+        }
+
+        /// <summary>
+        /// The menu editor's tabs (locations, hotspots, slideshows, settings, shared tours: a click
+        /// shows that list, the current one is highlighted) and the drag panel under the crosshair
+        /// that names the entries being moved. The location menu looks both up when it wakes.
+        /// </summary>
+        private static void MenuEditorTabs(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var tabs = b.Make("EditorTabs", ctx.menuManager.gameObject);
+            var switcher = b.Add<lanroLia_SwitchEditorStates>(tabs, s => s.menuMan = ctx.menuManager);
+            var actions = new UnityEngine.Events.UnityAction[]
+            {
+                switcher.activateLocationType, switcher.activateHotspotsType, switcher.activateSlideshowType,
+                switcher.activateSettingsType, switcher.activateShareTourType,
+            };
+            var names = new[] { "Locations", "Hotspots", "Slideshows", "Settings", "Share" };
+            switcher.allObjects = names.Select((name, i) =>
+            {
+                var tab = b.Make(name, tabs);
+                b.Add<Image>(tab);
+                b.Add<BoxCollider>(tab);
+                b.Add<Button>(tab).onClick.AddListener(actions[i]);
+                return b.Add<lanroLia_ColorChanger>(tab);
+            }).ToArray();
+
+            var drag = b.Make("LocationSwitchPositionDrag", ctx.menuManager.gameObject);
+            var dragPanel = b.Make("Panel", drag);
+            var dragText = b.Add<Text>(b.Make("Text", dragPanel));
+            b.Add<lanroLia_LocationSwitchPositionDrag>(drag, d => { d.panel = dragPanel; d.locationText = dragText; });
+            AwakeBeforeTheTour(b, tabs);
+        }
+
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
         {
             ctx.hotspotFactory.universalHotspot = UniversalSpotTemplate();
@@ -300,7 +404,9 @@ namespace Player
                 executer.detectionLayers = ~0;
             ItemBar(ctx);
             EditorParts(ctx);
+            RotatableButton(ctx.hotspotFactory.rotatable3DPrefab);
             MenuEditorLists();
+            MenuEditorTabs(ctx);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
@@ -43,6 +42,7 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= onLog;
+            Physics.lookTarget = null;
             EngineHost.Reset();
             ForgetSaveData();
             lanroLia_XML.debugOutput = false;
@@ -69,59 +69,6 @@ namespace Tests
     <crosshairSize>0.0375</crosshairSize>
     <globalPictureTime>3.5</globalPictureTime>";
 
-        /// <summary>The settings of a player folder that starts the demo tour at once, offline.</summary>
-        private const string Settings = @"<Settings>
-  <Parameters>
-    <LanMode>true</LanMode>
-    <OculusMode>0</OculusMode>
-    <CardboardMode>0</CardboardMode>
-    <LoadingMode>OnDemand</LoadingMode>
-    <DebugOutput>true</DebugOutput>
-    <PresentationNotes>false</PresentationNotes>
-    <QualitySetting>3</QualitySetting>
-    <CrosshairColliderSize>0.5</CrosshairColliderSize>
-    <CrosshairFadeDistance>2</CrosshairFadeDistance>
-    <CrosshairFadeSpeed>2</CrosshairFadeSpeed>
-    <VRTapSensitivity>1</VRTapSensitivity>
-    <UseASW>false</UseASW>
-    <ShowFPS>false</ShowFPS>
-    <useHttpServices>false</useHttpServices>
-    <DoubleClickOpensMenu>false</DoubleClickOpensMenu>
-    <GestureOffset>0</GestureOffset>
-    <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed>
-    <mouseLookSpeed>3</mouseLookSpeed>
-    <ServerKey>demo</ServerKey>
-    <SingleMirrorMode>false</SingleMirrorMode>
-    <LockedButtonPanoMenu>0</LockedButtonPanoMenu>
-    <AutomaticStart>disabled</AutomaticStart>
-    <SpectatorMode>false</SpectatorMode>
-    <Webcams>false</Webcams>
-    <PersistentTourChange>false</PersistentTourChange>
-    <ShowBackToMenuButton>true</ShowBackToMenuButton>
-    <ShowTourButton>true</ShowTourButton>
-    <TourDeleteButton>true</TourDeleteButton>
-    <AllowEscButton>true</AllowEscButton>
-    <ActivateEditorMode>doubleClick</ActivateEditorMode>
-    <runtimeIDType>allOver</runtimeIDType>
-    <automaticStartTour>demo</automaticStartTour>
-  </Parameters>
-  <DefaultValues>
-    <DefaultTourFolder>data_demo</DefaultTourFolder>
-    <DefaultConferenceName>conference</DefaultConferenceName>
-    <DefaultConferenceIp>127.0.0.1</DefaultConferenceIp>
-    <DefaultUsername>viewer</DefaultUsername>
-    <DefaultPassword></DefaultPassword>
-    <DefaultLaserpointer>false</DefaultLaserpointer>
-    <DefaultMultiUserSync>false</DefaultMultiUserSync>
-  </DefaultValues>
-  <MasterServer>
-    <useCustomMasterServer>false</useCustomMasterServer>
-    <ip>127.0.0.1</ip>
-    <port>23466</port>
-    <facilitatorPort>50005</facilitatorPort>
-  </MasterServer>
-</Settings>";
-
         private static string Location(string id, string title, string spots)
         {
             return "<location id='" + id + "' title='" + title + "' category='halls' pan='0' tilt='0' backgroundMusic='' northCorrection='0' volume='0.6'>" + spots + "</location>";
@@ -143,31 +90,13 @@ namespace Tests
             return "<event type='" + type + "' function='" + System.Security.SecurityElement.Escape(function) + "' condition='" + System.Security.SecurityElement.Escape(condition) + "' />";
         }
 
-        /// <summary>settings.xml, the tour's media.xml, a picture for each location and the icons.</summary>
+        /// <summary>The player folder of TourMaker (its settings and cube pictures) with this tour's media.xml and icons.</summary>
         private void MakeTour(string extraSettings, string icons, params string[] locations)
         {
-            Directory.CreateDirectory(Tour);
-            File.WriteAllText(Path.Combine(data, "connectionCheck.ignore"), "");
-            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings);
-            File.WriteAllText(Path.Combine(Tour, "media.xml"), "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
+            TourMaker.Make(TestEngine.Root, "OnDemand", media: "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
                 + string.Join("", locations) + "<id2list /></config>");
-            foreach (var loc in XDocument.Load(Path.Combine(Tour, "media.xml")).Root.Elements("location"))
-                Picture(Path.Combine(Tour, loc.Attribute("id").Value, loc.Attribute("title").Value + ".jpg"), 128, 64, ImageFormat.Jpeg);
-        }
-
-        private static void Picture(string path, int width, int height, ImageFormat format)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (var bmp = new Bitmap(width, height))
-            {
-                using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(System.Drawing.Color.DarkGreen);
-                bmp.Save(path, format);
-            }
-        }
-
-        private void Icon(string name)
-        {
-            Picture(Path.Combine(Tour, "icons", name + ".png"), 16, 16, ImageFormat.Png);
+            foreach (var icon in XElement.Parse("<icons>" + icons + "</icons>").Elements("icon"))
+                TourMaker.Image(Path.Combine(Tour, icon.Attribute("path").Value), System.Drawing.Color.DarkGreen, 16, 16, ImageFormat.Png);
         }
 
         // ---- running ----
@@ -197,13 +126,10 @@ namespace Tests
             Run(() => false, 30);
         }
 
-        /// <summary>
-        /// The run's exceptions, but the splash's (its network menu is the conference part's) and the
-        /// link hotspot edit's (its icon changer is the tour part's).
-        /// </summary>
+        /// <summary>The run's exceptions, but the splash's (its network menu is the conference part's).</summary>
         private static IEnumerable<Exception> Exceptions()
         {
-            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox") && !e.StackTrace.Contains("lanroLia_HotspotEdit."));
+            return EngineHost.exceptions.Where(e => !e.StackTrace.Contains("lanroLia_Splashbox"));
         }
 
         private static GameObject Spot(int id)
@@ -220,7 +146,6 @@ namespace Tests
             using (var broker = new Broker())
             using (var listener = new PostListener())
             {
-                Icon("gem"); Icon("gemFound"); Icon("gemLost");
                 string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
                 string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
                 string gamification = "<gamification><itemBar active='true'><level id='L1' time='300'>"
@@ -339,7 +264,6 @@ namespace Tests
         [Fact]
         public void TheItemBarsLevelsCountFindsEndOnTimeAndStopWhenDone()
         {
-            Icon("gem"); Icon("gemFound"); Icon("gemLost");
             string icons = "<icon name='gem' path='icons/gem.png' /><icon name='gemFound' path='icons/gemFound.png' /><icon name='gemLost' path='icons/gemLost.png' />";
             string item = "iconDefault='gem' iconFound='gemFound' iconTimeOver='gemLost'";
             string gamification = "<gamification><itemBar active='true'>"
@@ -448,7 +372,7 @@ namespace Tests
             Run(() => false, 10);
             Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
 
-            // The menu editor's attribute saver: names, lens flare, video controls, volume, order, settings.
+            // The menu editor's attribute saver: names, video controls, volume, order, settings.
             var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
             saver.setLocationName("1_2", "courtyard");
             saver.setCategoryName("halls", "rooms");
@@ -458,17 +382,9 @@ namespace Tests
             saver.changeHotspotName("1_1", "1_2", "To the court");
             saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
             saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
-            // The lists beside a location entry, as the location menu copies them: the lens flare.
-            var lists = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EditorAttributes", typeof(GameObject)));
-            var forLocation = lists.GetComponent<lanroLia_MenuEditorAttributesForLocation>();
-            forLocation.initAttributes(saver.loadLocAttributes("1_2"), saver, saver.menuManager);
-            forLocation.onHoverEntry();                            // the gaze rests on the entry
-            Send("click EditorAttributes(Clone)/Location/LocationRow/LensFlare");
-            Run(() => false, 3);
             saver.setShowVideoControls("1_1", true);               // its button shows for video locations only
             Run(() => false, 10);
             var locations = Media.Elements("location").ToList();
-            Assert.NotNull(locations[0].Elements("hotspot").Select(h => h.Element("effect3D")).FirstOrDefault(e => e != null && e.Attribute("type3D").Value == "lensFlare"));
             Assert.NotNull(locations[1].Element("showVideoControls"));
             Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
             Assert.Equal("courtyard", locations[0].Attribute("title").Value);
@@ -485,11 +401,153 @@ namespace Tests
         }
 
 
+        private static string Spot(int spotId, float pan, string content)
+        {
+            return "<hotspot text='spot " + spotId + "' scaleH='0.5' distanceH='6' pan='" + pan + "' tilt='0' color='' icon='' visibility='visible' iconType='auto' hideText='false' spotID='" + spotId + "'>" + content + "</hotspot>";
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+        }
+
+        [Fact]
+        public void EachEditFunctionPicksUpItsObjectAndSavesWhereItLands()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2")
+                + Spot(2, 40, "<poi headline='' subheadline='' />")
+                + Spot(3, 80, "<poi headline='Board' subheadline='of the hall' />")
+                + Spot(4, 120, "<sound path='ping.wav' falloff='30' volume='0.5' />")
+                + Spot(5, 160, "<slideshow url='slides/' distance='5' scale='1' />")
+                + Spot(6, 200, "<rotatable3DObject distance='8' lookRadius='20' tiltRadius='20' rotationSpeed='1' closeRadius='5' modelIndex='0' />")
+                + Spot(7, 240, "<effect3D type3D='lensFlare' />")),
+                Location("1_2", "court", Link(8, "1_1")));
+            Start();
+            NetworkObject();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            var head = UnityEngine.Object.FindObjectOfType<lanroLia_CameraManager>().monoCrosshairParent;
+
+            // For each object: the viewer turns its head, gazes at it and presses Return; the object follows the view and is saved there.
+            var picks = new (int spot, GameObject handle)[]
+            {
+                (1, Spot(1)),
+                (3, UnityEngine.Object.FindObjectOfType<lanroLia_advPOIEdit>().gameObject),
+                (4, UnityEngine.Object.FindObjectOfType<lanroLia_SoundEdit>().gameObject),
+                (5, Spot(5)),
+                (6, UnityEngine.Object.FindObjectOfType<lanroLia_RotatableObjectEdit>().gameObject),
+                (7, UnityEngine.Object.FindObjectOfType<lanroLia_EffectEdit>().gameObject),
+                (2, UnityEngine.Object.FindObjectOfType<lanroLia_POIEdit>().gameObject),
+            };
+            float turn = 10f;
+            foreach (var pick in picks)
+            {
+                turn += 25f;
+                head.rotation = Quaternion.Euler(-5f, turn, 0f);
+                Vector3 view = LANROLIA_Editor.Instance.CameraRotation;
+                Send("look " + PathOf(pick.handle), "wait 2", "key Return", "wait 5");
+                Run(() => false, 10);
+                Assert.Equal(-view.y, float.Parse(MediaSpot(pick.spot).Attribute("pan").Value), 2);
+                Assert.Equal(view.x, float.Parse(MediaSpot(pick.spot).Attribute("tilt").Value), 3);
+            }
+            // The overlay's corners: J marks where the view points, U lays out the mesh with an overlay point on each corner.
+            foreach (float y in new[] { 0f, 30f, 30f, 0f })
+            {
+                head.rotation = Quaternion.Euler(y == 0f ? -20f : 20f, y, 0f);
+                Send("key J", "wait 1");
+                Run(() => false, 3);
+            }
+            Send("key U", "wait 2");
+            Run(() => false, 3);
+            Assert.True(Logged("Created Mesh"), "U lays out the overlay");
+            // A point picked up follows the view at the overlay's distance; I lays out the mesh again and logs its media.xml line.
+            var corner = UnityEngine.Object.FindObjectOfType<lanroLia_OverlaymediaPointEdit>().transform.parent.GetChild(0);
+            head.rotation = Quaternion.Euler(-30f, -10f, 0f);
+            Vector3 at = LANROLIA_Editor.Instance.CameraRotation;
+            Send("look " + PathOf(corner.gameObject), "wait 2", "key Return", "wait 3", "key I", "wait 2");
+            Run(() => false, 15);
+            Vector3 expected;
+            lanroLia_Tools.SphericalToCartesian(275f, at.y, at.x, out expected);
+            Assert.True(Vector3.Distance(expected, corner.position) < 0.01f, corner.position + " " + expected);
+            Assert.True(Logged("<overlaymedia path=\"\" p1=\"" + corner.position.x + ", " + corner.position.y + ", " + corner.position.z + "\""), "the overlay's line holds the moved corner");
+
+            Send("key LeftControl E");
+            Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
+        public void TheMenuEditorListsReorderByDragAndChangeSettingsAndVolume()
+        {
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Spot(3, 120, "<sound path='ping.wav' falloff='30' volume='0.5' />")),
+                Location("1_2", "court", Link(2, "1_1")), Location("1_3", "roof", "").Replace("halls", "upper"));
+            Start();
+            NetworkObject();
+            Send("key LeftControl E");
+            Assert.True(Run(() => LANROLIA_Editor.EditorMode, 10), "Ctrl+E opens the editor");
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling), "the menu opens");
+            string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+            string Entry(string title) => PathOf(menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title).gameObject);
+            string[] Order() => Media.Elements("location").Select(l => l.Attribute("id").Value).ToArray();
+            Assert.Equal(new[] { "hall", "court" }, Shown());
+
+            // The gaze on hall shows its drag button; in the drop list, court's "drop here" puts hall after court.
+            Send("look " + Entry("hall"), "wait 2", "click " + Entry("hall") + "/EditorAttributes(Clone)/Location/LocationRow/Drag", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.dropLocationList && !menu.IsScrolling, 30), "the drag starts the drop list");
+            Assert.Equal("hall, ", menu.LocationSwitchPositionDrag1.locationText.text);
+            Send("look " + Entry("court"), "wait 2", "click " + Entry("court") + "/EditorAttributes(Clone)/Drop/LocationDrop/DropHere", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.editorLocationlist && !menu.IsScrolling, 30), "the drop ends the drop list");
+            Assert.Equal(new[] { "1_2", "1_1", "1_3" }, Order());
+            Assert.Equal(new[] { "court", "hall" }, Shown());
+            // The lens flare button beside court's entry.
+            Send("look " + Entry("court"), "wait 2", "click " + Entry("court") + "/EditorAttributes(Clone)/Location/LocationRow/LensFlare", "wait 2");
+            Run(() => false, 6);
+            Assert.Equal("lensFlare", Media.Elements("location").First().Descendants("effect3D").Single().Attribute("type3D").Value);
+
+            // On the categories' page, halls is dragged after upper.
+            Send("click " + PathOf(menu.categoryBackButton));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().SequenceEqual(new[] { "halls", "upper" }), 60), string.Join(",", Shown()));
+            Send("look " + Entry("halls"), "wait 2", "click " + Entry("halls") + "/EditorAttributes(Clone)/Location/CategoryRow/DragCategory", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.dropLocationList && !menu.IsScrolling, 30), "the category's drag starts the drop list");
+            Send("look " + Entry("upper"), "wait 2", "click " + Entry("upper") + "/EditorAttributes(Clone)/Drop/CategoryDrop/DropHere", "wait 2");
+            Assert.True(Run(() => lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.editorLocationlist && !menu.IsScrolling, 30), "the drop ends the drop list");
+            Assert.Equal(new[] { "1_3", "1_2", "1_1" }, Order());
+            Assert.Equal(new[] { "upper", "halls" }, Shown());
+
+            // The settings tab: a row's toggle steps to its next value, an input row asks for its value; settings.xml keeps both.
+            var tabs = UnityEngine.Object.FindObjectOfType<lanroLia_SwitchEditorStates>();
+            Send("click " + PathOf(tabs.allObjects[3].gameObject));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("Laserpointer & Guided Tour"), 60), string.Join(",", Shown()));
+            Send("click " + Entry("Laserpointer & Guided Tour") + "/EditorAttributes(Clone)/Settings/Toggle", "wait 2");
+            Run(() => false, 5);
+            XElement Value(string name) => XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("DefaultValues").Element(name);
+            Assert.Equal("true", Value("DefaultLaserpointer").Value);
+            if (UnityEngine.EventSystems.EventSystem.current == null)
+                new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            Send("click " + Entry("Your Name in Conference") + "/EditorAttributes(Clone)/Settings/Input", "wait 2");
+            var inputPanel = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>().GetComponent<lanroLia_PanelControl>();
+            Assert.True(Run(() => inputPanel.IsFadedIn, 300), "the input panel fades in");
+            Send("text app_folder/InputPanel/inputField guide", "click app_folder/InputPanel/Submit", "wait 2");
+            Run(() => false, 5);
+            Assert.Equal("guide", Value("DefaultUsername").Value);
+
+            // The spots tab: the sound's volume slider saves the volume.
+            Assert.True(Run(() => global::Input.allowInput, 300), "the input panel closes");
+            Send("click " + PathOf(tabs.allObjects[2].gameObject));
+            Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("1_1/ping.wav"), 60), string.Join(",", Shown()));
+            GameObject.Find(Entry("1_1/ping.wav") + "/EditorAttributes(Clone)/Slideshow/SoundRow/Volume").GetComponent<UnityEngine.UI.Slider>().value = 0.25f;
+            Run(() => false, 5);
+            Assert.Equal("0.25", MediaSpot(3).Element("sound").Attribute("volume").Value);
+            Assert.Empty(Exceptions());
+        }
+
         [Fact]
         public void TheClickCombinationAsksForTheEditorPasswordAndEachOpeningKeepsABackup()
         {
             MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
-            File.WriteAllText(Path.Combine(data, "settings.xml"), Settings.Replace("doubleClick", "quintupleClick"));
+            File.WriteAllText(Path.Combine(data, "settings.xml"), TourMaker.Settings("OnDemand", "allOver").Replace("doubleClick", "quintupleClick"));
             // 26 backups already: each opening adds one and drops the oldest.
             string backup = Path.Combine(Tour, "backup");
             Directory.CreateDirectory(backup);
