@@ -76,7 +76,14 @@ namespace Player
             return poi;
         }
 
-        /// <summary>The button of a rotatable 3D object: its icon, its label and the editor on the same object.</summary>
+        /// <summary>
+        /// The button of a rotatable 3D object: its icon, its label and the editor on the same object, and
+        /// its viewer as a child: a panel whose customizer takes the button's values and whose model
+        /// shows the ring (placed from the button, so the button's child too) with the model chosen by
+        /// its index (four stand-in models, the fifth the parent of the model loaded from the tour's
+        /// folder). A click on the ring closes it; a press on the collider inside turns the model by the
+        /// view without a headset.
+        /// </summary>
         private static GameObject RotatableTemplate(SceneBuilder b)
         {
             var r = SceneBuilder.Template("Rotatable3D");
@@ -85,8 +92,36 @@ namespace Player
             var button = r.AddComponent<lanroLia_btnActivateRotatableR3D>();
             r.AddComponent<lanroLia_RotatableObjectEdit>();
             Part(r, "Text", true);
-            button.runtime3DModelParent = new GameObject("ModelParent").transform;
-            button.runtime3DModelParent.SetParent(r.transform, false);
+
+            var viewer = new GameObject("Viewer");
+            viewer.transform.SetParent(r.transform, false);
+            var panel = viewer.AddComponent<lanroLia_PanelControl>();
+            panel.r3D = true;
+            panel.btnPosition = r.transform;
+            button.panelControl = panel;
+            button.rotatableR3DPanelControllCustomizer = viewer.AddComponent<lanroLia_PanelControlRotatableCustomizer>();
+            var model = viewer.AddComponent<lanroLia_RotatableR3DModel>();
+            model.panelControl = panel;
+            model.button = r;
+            model.rotationRing = Part(r, "RotationRing");
+            model.rotationRing.SetActive(false);
+            model.rotationRing.AddComponent<MeshCollider>();
+            var close = model.rotationRing.AddComponent<lanroLia_PanelButton>();
+            close.OnExecute = model;
+            close.startRotFix = false;
+            model.allModels3D = Enumerable.Range(0, 5).Select(i =>
+            {
+                var m = i < 4 ? Part(model.rotationRing, "Model" + i) : new GameObject("ModelParent");
+                if (i < 4) m.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Cube" };
+                else m.transform.SetParent(model.rotationRing.transform, false);
+                m.SetActive(false);
+                return m.transform;
+            }).ToArray();
+            button.runtime3DModelParent = model.allModels3D[4];
+            model.noculusCollider = new GameObject("NoculusCollider");
+            model.noculusCollider.transform.SetParent(model.rotationRing.transform, false);
+            model.noculusCollider.AddComponent<SphereCollider>();
+            model.noculusCollider.AddComponent<lanroLia_RotatableNoculusRotation>().rotObject = model;
             return r;
         }
 

@@ -299,6 +299,41 @@ namespace Tests
             NoExceptions();
         }
 
+        /// <summary>
+        /// A click on the rotatable 3D object opens its viewer with the hotspot's values; a press inside it turns the
+        /// model with the view (without a headset no dead zone); a click on the ring closes it and brings the button back.
+        /// </summary>
+        [Fact]
+        public void Job7_ARotatable3DObjectOpensTurnsAndClosesItsViewer()
+        {
+            Start("Preload");
+            Assert.True(Loaded("1_1"));
+            var spot = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>().getAllHotspots().First(h => h.GetComponent<lanroLia_btnActivateRotatableR3D>() != null);
+            var viewer = spot.GetComponentInChildren<lanroLia_RotatableR3DModel>();
+            Send("look " + ObjectPath(spot), "wait 5", "key Mouse0");
+            Assert.True(Run(() => viewer.panelControl.IsFadedIn), "the viewer fades in");
+            var values = spot.GetComponentInChildren<lanroLia_PanelControlRotatableCustomizer>();
+            Assert.Equal(new[] { 8f, 20, 20, 1, 5, 0 }, new[] { values.distance, values.lookRadius, values.tiltRadius, values.rotationSpeed, values.closeRadius, values.modelIndex });
+            var model = viewer.allModels3D[0];
+            Assert.True(viewer.rotationRing.activeSelf && model.gameObject.activeSelf);
+            Assert.False(spot.GetComponent<Renderer>().enabled || spot.GetComponent<Collider>().enabled, "the button hides");
+
+            // The press (one frame here) takes the view's direction; the model turns by the view's turn until the release,
+            // without a headset even by less than the hotspot's look radius (20).
+            Send("look " + ObjectPath(viewer.noculusCollider), "key Mouse0");
+            Assert.True(viewer.activateRotationControl, "the press holds the view for turning");
+            var before = model.rotation;
+            GameObject.Find("Player").transform.Rotate(0, 10, 0);
+            host.Frame();
+            Assert.True(Quaternion.Angle(before, model.rotation) > 0.01f, "turning the view turns the model");
+            Assert.True(Run(() => !viewer.activateRotationControl), "the release ends it");
+
+            Send("look " + ObjectPath(viewer.rotationRing), "wait 5", "key Mouse0");
+            Assert.True(Run(() => !viewer.rotationRing.activeSelf && spot.GetComponent<Renderer>().enabled && spot.GetComponent<Collider>().enabled), "a click on the ring closes the viewer");
+            Assert.False(viewer.panelControl.IsEnabled);
+            NoExceptions();
+        }
+
         [Fact]
         public void MenuShowsCategoriesAndLoadsTheChosenLocation()
         {

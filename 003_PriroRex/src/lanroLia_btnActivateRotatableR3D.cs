@@ -128,7 +128,8 @@ public class lanroLia_btnActivateRotatableR3D : lanroLia_Execute
     {
         // The fade-in is reported to the sync tool with the scene id, hotspot index and left
         // camera rotation before the panel is configured.
-        netToolSync.OnFadeIn(lanroLia_SceneManager.currentId, GetComponent<lanroLia_EditFunction>().hotspotIndex, mpc.LeftCamera.transform.rotation);
+        if (netToolSync != null)
+            netToolSync.OnFadeIn(lanroLia_SceneManager.currentId, GetComponent<lanroLia_EditFunction>().hotspotIndex, mpc.LeftCamera.transform.rotation);
         rotatableR3DPanelControllCustomizer.r3D = realtime3D;
         rotatableR3DPanelControllCustomizer.distance = distance;
         rotatableR3DPanelControllCustomizer.lookRadius = lookRadius;
@@ -145,7 +146,8 @@ public class lanroLia_btnActivateRotatableR3D : lanroLia_Execute
 
     public void deactivate()
     {
-        netToolSync.OnFadeOut(lanroLia_SceneManager.currentId, GetComponent<lanroLia_EditFunction>().hotspotIndex, mpc.LeftCamera.transform.rotation);
+        if (netToolSync != null)
+            netToolSync.OnFadeOut(lanroLia_SceneManager.currentId, GetComponent<lanroLia_EditFunction>().hotspotIndex, mpc.LeftCamera.transform.rotation);
         // Closing goes through the model component on the customizer, not through panelControl.
         rotatableR3DPanelControllCustomizer.GetComponent<lanroLia_RotatableR3DModel>().close();
     }
