@@ -45,7 +45,7 @@ namespace Tests
             Assert.Empty(EngineHost.exceptions.Where(e => !(e is NullReferenceException && e.StackTrace.Contains("lanroLia_Splashbox"))));
 
         /// <summary>Makes the tour and starts the program on it (scene 0, then the tour player).</summary>
-        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null, string realtime3D = null)
+        private void Start(string loadingMode = "Preload", string runtimeIDType = "allOver", string media = TourMaker.OldMedia, Action<string> more = null, string realtime3D = null, Action<string> files = null)
         {
             EngineHost.Reset();
             logName = loadingMode + runtimeIDType + (more == null ? "" : "-import");
@@ -53,6 +53,7 @@ namespace Tests
             lanroLia_XML.RESCANDATAFODLER = lanroLia_XML.CHECKINPUTFOLDER = false;
             tour = TourMaker.Make(TestEngine.Root, loadingMode, runtimeIDType, media, more == null, realtime3D);
             if (more != null) more(tour);
+            if (files != null) files(tour);
             host.Boot();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu"), "the tour player starts");
         }
@@ -306,16 +307,18 @@ namespace Tests
         [Fact]
         public void Job7_ARotatable3DObjectOpensTurnsAndClosesItsViewer()
         {
-            Start("Preload");
+            // The fifth model is the one loaded from the tour's folder.
+            Start("Preload", media: TourMaker.OldMedia.Replace("modelIndex='0'", "modelIndex='4' modelURL='vase.obj'"),
+                files: dir => File.WriteAllText(Path.Combine(dir, "vase.obj"), "v 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n"));
             Assert.True(Loaded("1_1"));
             var spot = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>().getAllHotspots().First(h => h.GetComponent<lanroLia_btnActivateRotatableR3D>() != null);
             var viewer = spot.GetComponentInChildren<lanroLia_RotatableR3DModel>();
             Send("look " + ObjectPath(spot), "wait 5", "key Mouse0");
             Assert.True(Run(() => viewer.panelControl.IsFadedIn), "the viewer fades in");
             var values = spot.GetComponentInChildren<lanroLia_PanelControlRotatableCustomizer>();
-            Assert.Equal(new[] { 8f, 20, 20, 1, 5, 0 }, new[] { values.distance, values.lookRadius, values.tiltRadius, values.rotationSpeed, values.closeRadius, values.modelIndex });
-            var model = viewer.allModels3D[0];
-            Assert.True(viewer.rotationRing.activeSelf && model.gameObject.activeSelf);
+            Assert.Equal(new[] { 8f, 20, 20, 1, 5, 4 }, new[] { values.distance, values.lookRadius, values.tiltRadius, values.rotationSpeed, values.closeRadius, values.modelIndex });
+            var model = viewer.allModels3D[4];
+            Assert.True(viewer.rotationRing.activeSelf && model.gameObject.activeSelf && model.GetComponentInChildren<MeshFilter>().sharedMesh.vertexCount == 3, "the ring shows the loaded model");
             Assert.False(spot.GetComponent<Renderer>().enabled || spot.GetComponent<Collider>().enabled, "the button hides");
 
             // The press (one frame here) takes the view's direction; the model turns by the view's turn until the release,
