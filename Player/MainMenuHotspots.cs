@@ -95,9 +95,9 @@ namespace Player
 
             var viewer = new GameObject("Viewer");
             viewer.transform.SetParent(r.transform, false);
+            // The model fades its ring in and out itself; the panel only hides the tour's other hotspots meanwhile.
             var panel = viewer.AddComponent<lanroLia_PanelControl>();
-            panel.r3D = true;
-            panel.btnPosition = r.transform;
+            panel.fadeMode = lanroLia_PanelControl.mode.customizerHandlesFading;
             button.panelControl = panel;
             button.rotatableR3DPanelControllCustomizer = viewer.AddComponent<lanroLia_PanelControlRotatableCustomizer>();
             var model = viewer.AddComponent<lanroLia_RotatableR3DModel>();

@@ -314,7 +314,7 @@ namespace Tests
             var spot = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>().getAllHotspots().First(h => h.GetComponent<lanroLia_btnActivateRotatableR3D>() != null);
             var viewer = spot.GetComponentInChildren<lanroLia_RotatableR3DModel>();
             Send("look " + ObjectPath(spot), "wait 5", "key Mouse0");
-            Assert.True(Run(() => viewer.panelControl.IsFadedIn), "the viewer fades in");
+            Assert.True(Run(() => viewer.rotationRing.transform.localScale.x > 0.2f), "the viewer's ring grows in");
             var values = spot.GetComponentInChildren<lanroLia_PanelControlRotatableCustomizer>();
             Assert.Equal(new[] { 8f, 20, 20, 1, 5, 4 }, new[] { values.distance, values.lookRadius, values.tiltRadius, values.rotationSpeed, values.closeRadius, values.modelIndex });
             var model = viewer.allModels3D[4];
