@@ -121,17 +121,23 @@ namespace Player
             });
             vrSuite.onClick.AddListener(configurator.showMiteTraOriginals);
 
-            var idInput = b.Make("CustomerIdInput", ui);
-            var idPanel = b.Make("Panel", idInput, false);
-            var customerIdInput = b.Add<lanroLia_CustomerIdInput>(idInput, c =>
+            // The customer id: the Cardboard (phone) launcher takes it in a panel with a field; the
+            // VR launcher asks for it on the input panel's keyboard (below).
+            bool cardboard = SceneManager.GetActiveScene().name == "AdvDataDownloader";
+            if (cardboard)
             {
-                c.customerid = Field(b, "CustomerId", idPanel);
-                c.childparent = idPanel;
-                c.tourconfig = configurator;
-            });
-            Button(b, "Ok", idPanel).onClick.AddListener(customerIdInput.PressedOkay);
-            Button(b, "Cancel", idPanel).onClick.AddListener(customerIdInput.Hide);
-            enterId.onClick.AddListener(customerIdInput.Show);
+                var idInput = b.Make("CustomerIdInput", ui);
+                var idPanel = b.Make("Panel", idInput, false);
+                var customerIdInput = b.Add<lanroLia_CustomerIdInput>(idInput, c =>
+                {
+                    c.customerid = Field(b, "CustomerId", idPanel);
+                    c.childparent = idPanel;
+                    c.tourconfig = configurator;
+                });
+                Button(b, "Ok", idPanel).onClick.AddListener(customerIdInput.PressedOkay);
+                Button(b, "Cancel", idPanel).onClick.AddListener(customerIdInput.Hide);
+                enterId.onClick.AddListener(customerIdInput.Show);
+            }
 
             // The on-screen keyboard that asks for a new tour's name (and a duplicate's).
             var inputPanel = b.Make("InputPanel", ui);
@@ -168,9 +174,29 @@ namespace Player
                 c.tourDownloadMenu = menu;
             });
             Button(b, "CreateTour", ui).onClick.AddListener(createTour.activateButton);
+            if (!cardboard)
+            {
+                // The download progress below the view (shown while looking down), which blocks a change of customer.
+                var progress = b.Make("ProgressText", player.GetComponent<lanroLia_CameraManager>().ChildrenCCam.gameObject);
+                var progressText = b.AddWired<lanroLia_ProgressText>(progress, p => p.cameraRotation = mono.transform);
+                var enterIdReceiver = b.Add<lanroLia_EnterCustomerIdInputReceiver>(b.Make("EnterCustomerIdReceiver", ui), r =>
+                {
+                    r.inputManager = inputManager;
+                    r.panelConrtolOfInputPanel = panel;
+                    r.progressText = progressText;
+                    r.tourDownloadConfigurator = configurator;
+                });
+                enterId.onClick.AddListener(enterIdReceiver.activateButton);
+            }
 
-            // The default data package.
-            var data = b.Make("DataDownloader", ui);
+            // The default data package; the phone launcher shows it a moment after start (in portrait),
+            // and quits on Escape or on four taps into the lower right corner within a second.
+            var data = b.Make("DataDownloader", ui, !cardboard);
+            if (cardboard)
+            {
+                b.Add<lanroLia_DataDownloaderLauncher>(ui, l => l.menu = data);
+                b.Add<lanroLia_ExitBy4Click>(ui);
+            }
             var downloader = b.Add<lanroLia_DataDownloader>(data, d =>
             {
                 d.statusString = Label(b, "Status", data);
@@ -202,6 +228,12 @@ namespace Player
                 l.logoSplashStatus = Label(b, "LogoSplashStatus", locker);
             });
             licenceUiLauncher.submitButton.onClick.AddListener(licenceUiLauncher.submit);
+            // Keypad 3 opens the licence panel, locked or unlocked as cpymngrLauncher's state says.
+            b.Add<lanroLia_PanelControlCopyrightLauncherCustomizer>(licenceUi, c => c.ccpyuiInstance = licenceUiLauncher);
+            licenceUiLauncher.panelcontrol = b.AddWired<lanroLia_PanelControl>(licenceUi);
+
+            // F12 forces debug mode for the tour started next.
+            b.Add<lanroLia_LauncherDebug>(ui);
         }
 
         private static GameObject tourObjectTemplate;

@@ -72,13 +72,30 @@ namespace Tests
             File.WriteAllText(Path.Combine(package, "media.xml"), "<config />");
             Directory.CreateDirectory(Path.Combine(TourServerStandIn.Folder, "Tours"));
             ZipUtil.Zip(Path.Combine(TourServerStandIn.Folder, "Tours/data.zip"), package, Path.Combine(package, "media.xml"));
-            Boot(false);
+            // The phone (Cardboard) launcher shows the data downloader a moment after start, in portrait.
+            Boot(false, cardboard: true);
+            Assert.True(Run(() => GameObject.Find("Launcher/DataDownloader/Download") != null));
+            Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
             Send("click Launcher/DataDownloader/Download");
             var status = GameObject.Find("Launcher/DataDownloader/Status").GetComponent<Text>();
             Assert.True(Run(() => status.text == "Done."), "the package arrives");
             Assert.True(File.Exists(Path.Combine(data, "data/media.xml")));
             Assert.True(GameObject.Find("Launcher/DataDownloader/Restart").GetComponent<Button>().interactable);
             Assert.Empty(EngineHost.exceptions);
+
+            // Four taps into the lower right corner within a second quit; three don't.
+            UnityEngine.Input.mousePosition = new Vector3(Screen.width - 10, 10, 0);
+            try
+            {
+                Send("key Mouse0", "key Mouse0", "key Mouse0");
+                Assert.False(EngineHost.quitRequested);
+                Send("key Mouse0");
+                Assert.True(EngineHost.quitRequested, "the fourth tap quits");
+            }
+            finally
+            {
+                UnityEngine.Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            }
         }
 
         [Fact]
@@ -86,12 +103,15 @@ namespace Tests
         {
             TourServerStandIn.Customer("abc-123");
             TourServerStandIn.Tour("abc-123", "Harbour");
+            // The VR launcher asks on the input panel's keyboard.
             Boot(false);
-            Send("click Launcher/EnterCustomerId", "text Launcher/CustomerIdInput/Panel/CustomerId abc123", "click Launcher/CustomerIdInput/Panel/Ok");
+            Send("click Launcher/EnterCustomerId", "wait 40", "text Launcher/InputPanel/Keyboard/InputField abc123", "key Return");
             Assert.True(Run(() => Tour("Harbour") != null));
             Assert.Equal("abc-123", PlayerPrefs.GetString("cstmr_id", ""));
             Assert.Equal(Path.Combine(TestEngine.Root, "abc-123"), lanroLia_SceneManager.DataFilePath);
 
+            // The phone launcher has a panel with a field.
+            Boot(cardboard: true);
             Send("click Launcher/EnterCustomerId", "text Launcher/CustomerIdInput/Panel/CustomerId xyz-999", "click Launcher/CustomerIdInput/Panel/Ok");
             var error = GameObject.Find("Launcher/ErrorText").GetComponent<Text>();
             Assert.True(Run(() => error.text == "Client ID is not registered."));
@@ -239,10 +259,26 @@ namespace Tests
             Assert.Empty(EngineHost.exceptions);
         }
 
-        /// <summary>Starts the program (scene 0, the online check) and waits for the launcher's tour list.</summary>
-        private void Boot(bool withTours = true)
+        /// <summary>Keypad 3 opens the launcher's licence panel, locked (the licence server refuses); F12 forces debug mode for the next tour.</summary>
+        [Fact]
+        public void TheLauncherKeysOpenTheLicencePanelAndForceDebugMode()
+        {
+            Boot(false);
+            var ui = UnityEngine.Object.FindObjectOfType<LicenseUiLauncher>();
+            Assert.Equal(0f, ui.transform.localScale.y);
+            Send("key Keypad3");
+            Assert.True(Run(() => ui.transform.localScale.y > 0 && ui.unlocker.activeSelf && !ui.locker.activeSelf), "the panel opens locked");
+            Assert.False(lanroLia_XML.debugForce);
+            Send("key F12");
+            Assert.True(lanroLia_XML.debugForce);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>Starts the program (scene 0, the online check; a Cardboard build's boot goes to its phone launcher) and waits for the launcher's tour list.</summary>
+        private void Boot(bool withTours = true, bool cardboard = false)
         {
             host.Boot();
+            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = cardboard;
             Assert.True(Run(() => GameObject.Find("Launcher/Menu") != null && GameObject.Find("Launcher/RefreshingTourList") == null &&
                 (withTours ? Listed().Length > 0 : GameObject.Find("Launcher/NoToursFound") != null)), "the launcher is up");
         }
