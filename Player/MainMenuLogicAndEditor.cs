@@ -196,6 +196,11 @@ namespace Player
             // The menu editor's lists save through the attribute saver of the location menu.
             var menu = ctx.menuManager.gameObject;
             var licence = ctx.app.transform.Find("cpymngr/CopyrightPanel");
+            // A changed setting shows the restart button, which loads the start scene again.
+            var restart = b.Make("RestartNecessary", menu, false);
+            b.Add<Image>(restart);
+            b.Add<BoxCollider>(restart);
+            b.Add<Button>(restart).onClick.AddListener(b.Add<lanroLia_RestartEditorSettingsButton>(restart).restart);
             ctx.menuManager.editorAttributeSaver = b.AddWired<lanroLia_EditorAttributeSaver>(b.Make("EditorAttributeSaver", menu), s =>
             {
                 s.xml = xml;
@@ -204,6 +209,7 @@ namespace Player
                 s.panelControlOfLocationMenu = ctx.menuManager.panelControlOfLocationMenu;
                 s.panelControlOfLicense = licence != null ? licence.GetComponent<lanroLia_PanelControl>() : null;
                 s.shareTour = ctx.app.GetComponentInChildren<lanroLia_ShareTour>(true);
+                s.restartnecessaryButton = restart;
             });
         }
 
@@ -225,6 +231,17 @@ namespace Player
             go.AddComponent<BoxCollider>();
             go.AddComponent<Button>().onClick.AddListener(press);
             return go;
+        }
+
+        /// <summary>A list button that opens the input panel through its activator (found by the activator's Start).</summary>
+        private static T ChangerButton<T>(GameObject parent) where T : lanroLia_iInputPanelActivator
+        {
+            var go = UiPart(parent, "Changer");
+            go.AddComponent<Image>();
+            go.AddComponent<BoxCollider>();
+            var changer = go.AddComponent<T>();
+            go.AddComponent<Button>().onClick.AddListener(changer.activateButton);
+            return changer;
         }
 
         /// <summary>Fills a template component's still empty objects, images, texts, sprites and arrays with children.</summary>
@@ -297,9 +314,21 @@ namespace Player
             location.headlineButtonChanger = headlineButton;
             location.startDropButton = ListButton(location.locAtts, "Drag", location.startDropLocMode);
             location.startCatDropButton = ListButton(location.categoryAtts, "DragCategory", location.startDropLocModeWithCategory);
+            // The name buttons of a location and a category, shown on hover: their changers sit five
+            // levels under the lists, the entry's text six.
+            location.changeInputNameButton = UiPart(location.locAtts, "Name");
+            ChangerButton<lanroLia_LocationNameChanger>(UiPart(location.changeInputNameButton, "Button"));
+            location.changeCategoryNameButton = UiPart(location.categoryAtts, "Name");
+            ChangerButton<lanroLia_CategoryNameChanger>(UiPart(location.changeCategoryNameButton, "Button"));
             FillTemplate(location);
 
+            // A link's name button, shown when the link's text differs from its goal's name: its
+            // changer sits four levels under the lists.
             hotspots.allAttributes = manager.hotspotAttributes;
+            hotspots.changeNameParent = UiPart(manager.hotspotAttributes, "ChangeName");
+            var nameButton = UiPart(hotspots.changeNameParent, "Button");
+            hotspots.changeNameImage = nameButton.AddComponent<Image>();
+            ChangerButton<lanroLia_HotspotNameChanger>(nameButton);
             FillTemplate(hotspots);
             // A spot's row: its name button, four levels under the lists (the name changer finds them
             // there), and the sound's volume, a slider whose change saves the volume.
@@ -388,11 +417,51 @@ namespace Player
                 return b.Add<lanroLia_ColorChanger>(tab);
             }).ToArray();
 
+            // The spots list's button that adds a POI where the view points (the input panel asks for
+            // its headlines), and the hotspot list's filter (only the locations that this one links to).
+            var input = ctx.app.transform.Find("InputPanel").GetComponent<lanroLia_InputManager>();
+            var saver = ctx.menuManager.editorAttributeSaver;
+            var addPoi = b.Add<lanroLia_EditorAddPOI>(MenuButton(b, ctx.menuManager.spotDependendButtons, "AddPOI"), a =>
+            {
+                a.inputManager = input;
+                a.panelConrtolOfInputPanel = input.panelConrtol;
+                a.editorAttributeSaver = saver;
+            });
+            addPoi.GetComponent<Button>().onClick.AddListener(addPoi.activateButton);
+            var filter = b.Add<lanroLia_btnActivateHotspotFilter>(MenuButton(b, ctx.menuManager.hotSpotDependendButtons, "HotspotFilter"), f =>
+            {
+                f.menuManager = ctx.menuManager;
+                f.activeImage = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+                f.deactiveImage = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+            });
+            filter.GetComponent<Button>().onClick.AddListener(filter.toggleFilter);
+
+            // The drag panel under the crosshair names the entries being moved; the drop list's button
+            // puts them into a new category (the input panel asks for its name).
             var drag = b.Make("LocationSwitchPositionDrag", ctx.menuManager.gameObject);
             var dragPanel = b.Make("Panel", drag);
             var dragText = b.Add<Text>(b.Make("Text", dragPanel));
-            b.Add<lanroLia_LocationSwitchPositionDrag>(drag, d => { d.panel = dragPanel; d.locationText = dragText; });
+            var dragger = b.Add<lanroLia_LocationSwitchPositionDrag>(drag, d => { d.panel = dragPanel; d.locationText = dragText; });
+            var create = b.Add<lanroLia_EditorCreateCategory>(MenuButton(b, ctx.menuManager.dropLocDependendButtons, "CreateCategory"), c =>
+            {
+                c.inputManager = input;
+                c.panelConrtolOfInputPanel = input.panelConrtol;
+                c.editorAttributeSaver = saver;
+                c.locationSwitchPositionDrag = dragger;
+                c.menuManager = ctx.menuManager;
+            });
+            create.GetComponent<Button>().onClick.AddListener(create.activateButton);
             AwakeBeforeTheTour(b, tabs);
+        }
+
+        /// <summary>A button of the menu editor in the scene: an image that a click (or the gaze's submit) presses.</summary>
+        private static GameObject MenuButton(SceneBuilder b, GameObject parent, string name)
+        {
+            var go = b.Make(name, parent);
+            b.Add<Image>(go);
+            b.Add<BoxCollider>(go);
+            b.Add<Button>(go);
+            return go;
         }
 
         static partial void MainMenuLogicAndEditor(MainMenuContext ctx)
@@ -407,6 +476,18 @@ namespace Player
             RotatableButton(ctx.hotspotFactory.rotatable3DPrefab);
             MenuEditorLists();
             MenuEditorTabs(ctx);
+
+            // The registration's id box (the licence part's): its button asks for the id through the input panel.
+            var registration = ctx.app.GetComponentInChildren<lanroLia_RegistrationProcess>(true);
+            if (registration != null && registration.customTextBox != null)
+            {
+                var idInput = ctx.b.Add<lanroLia_InputBtnChangeCustomTextbox>(MenuButton(ctx.b, registration.userInputField, "IdInput"), x =>
+                {
+                    x.header = "Please enter your id:";
+                    x.customTextBox = registration.customTextBox;
+                });
+                idInput.GetComponent<Button>().onClick.AddListener(idInput.activateButton);
+            }
         }
     }
 }

@@ -94,7 +94,8 @@ namespace Tests
         private void MakeTour(string extraSettings, string icons, params string[] locations)
         {
             TourMaker.Make(TestEngine.Root, "OnDemand", media: "<config><tourSettings>" + TourSettings + extraSettings + "</tourSettings><icons>" + icons + "</icons>"
-                + string.Join("", locations) + "<id2list /></config>");
+                + string.Join("", locations) + "<id2list />"
+                + "<TourGeneratorDefaultValues><POITwoRows><DefaultScale>0.3</DefaultScale><DefaultDistance>6</DefaultDistance></POITwoRows></TourGeneratorDefaultValues></config>");
             foreach (var icon in XElement.Parse("<icons>" + icons + "</icons>").Elements("icon"))
                 TourMaker.Image(Path.Combine(Tour, icon.Attribute("path").Value), System.Drawing.Color.DarkGreen, 16, 16, ImageFormat.Png);
         }
@@ -372,31 +373,101 @@ namespace Tests
             Run(() => false, 10);
             Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
 
-            // The menu editor's attribute saver: names, video controls, volume, order, settings.
-            var saver = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().editorAttributeSaver;
-            saver.setLocationName("1_2", "courtyard");
-            saver.setCategoryName("halls", "rooms");
+            // The menu editor: the name buttons, the headline button and the add-POI button ask through the input panel.
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            var tabs = UnityEngine.Object.FindObjectOfType<lanroLia_SwitchEditorStates>();
+            var input = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>();
+            if (UnityEngine.EventSystems.EventSystem.current == null)
+                new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+            string Entry(string title) => PathOf(menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title).gameObject);
+            void Shows(params string[] titles)
+            {
+                Assert.True(Run(() => host.Idle && !menu.IsScrolling && Shown().SequenceEqual(titles), 100), string.Join(",", Shown()) + " instead of " + string.Join(",", titles));
+            }
+            void Click(string path) => Send("click " + path, "wait 2");
+            void Open(string click)
+            {
+                Click(click);
+                Assert.True(Run(() => input.panelConrtol.IsFadedIn, 300), "the input panel fades in for " + click);
+            }
+            void Answer(params string[] answers)
+            {
+                foreach (string answer in answers)
+                    Send("text app_folder/InputPanel/inputField " + answer, "click app_folder/InputPanel/Submit", "wait 2");
+                Assert.True(Run(() => host.Idle && global::Input.allowInput, 300), "the input panel closes after " + string.Join(",", answers));
+            }
+            void Ask(string title, string button, params string[] answers)
+            {
+                Send("look " + Entry(title), "wait 5");
+                Open(Entry(title) + "/EditorAttributes(Clone)/" + button);
+                Answer(answers);
+            }
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling), "the menu opens");
+            Shows("hall", "court");
+            Ask("hall", "Location/LocationRow/Headline", "Welcome to the hall", "");
+            Ask("court", "Location/LocationRow/Name/Button/Changer", "courtyard");
+            Shows("hall", "courtyard");
+
+            // The spots tab: a POI needs a headline; it is added where the view points.
+            Click(PathOf(tabs.allObjects[2].gameObject));
+            Shows();
+            Open(PathOf(menu.spotDependendButtons) + "/AddPOI");
+            Send("text app_folder/InputPanel/inputField ", "click app_folder/InputPanel/Submit", "wait 2");
+            Assert.True(Run(() => input.failedMessage.text == "Empty headline", 10), "an empty headline is refused");
+            Answer("Board", "of the hall");
+            Shows("Board");
+            XElement poi = Media.Elements("location").First().Elements("hotspot").Last();
+            Assert.Equal("of the hall", poi.Element("poi").Attribute("subheadline").Value);
+            Assert.Equal(-view.y, float.Parse(poi.Attribute("pan").Value), 3);
+
+            // The hotspots tab: the filter shows only the locations that this one links to; the link's name button renames it.
+            Click(PathOf(tabs.allObjects[1].gameObject));
+            Shows("hall", "courtyard");
+            Click(PathOf(menu.hotSpotDependendButtons) + "/HotspotFilter");
+            Shows("courtyard");
+            Ask("courtyard", "Hotspot/ChangeName/Button/Changer", "To the court");
+
+            // The categories' page: halls is renamed; in it, hall is dragged into a new category.
+            Click(PathOf(tabs.allObjects[0].gameObject));
+            Shows("hall", "courtyard");
+            Click(PathOf(menu.categoryBackButton));
+            Shows("halls");
+            Ask("halls", "Location/CategoryRow/Name/Button/Changer", "rooms");
+            Shows("hall", "courtyard");                           // the menu opens the current location's category again
+            Send("look " + Entry("hall"), "wait 5");
+            Click(Entry("hall") + "/EditorAttributes(Clone)/Location/LocationRow/Drag");
+            Assert.True(Run(() => host.Idle && lanroLia_MenuManager.CurrentTypeOfList == lanroLia_MenuManager.TypeOfList.dropLocationList && !menu.IsScrolling, 30), "the drag starts the drop list");
+            Open(PathOf(menu.dropLocDependendButtons) + "/CreateCategory");
+            Answer("wing");
+            Shows("wing", "courtyard");
+
+            // The attribute saver's other changes (the drop list's reordering: the next test): volume, settings (a restart applies them), visibility, video controls.
+            var saver = menu.editorAttributeSaver;
             saver.setVolumeOfBackgroundSound("1_2", 0.25f);
-            saver.putLocationAfterAnother("1_1", "1_2");
             saver.setSettingAttribute("Parameters", "ShowFPS", "true");
-            saver.changeHotspotName("1_1", "1_2", "To the court");
             saver.setVisibilityTypeOfPossibleHotsspots("1_2", "1_1", 2);
-            saver.createOrDeleteWelcomeText(true, "1_1", "Welcome to the hall");
             saver.setShowVideoControls("1_1", true);               // its button shows for video locations only
             Run(() => false, 10);
             var locations = Media.Elements("location").ToList();
-            Assert.NotNull(locations[1].Element("showVideoControls"));
-            Assert.Equal(new[] { "1_2", "1_1" }, locations.Select(l => l.Attribute("id").Value));
-            Assert.Equal("courtyard", locations[0].Attribute("title").Value);
-            Assert.All(locations, l => Assert.Equal("rooms", l.Attribute("category").Value));
-            Assert.Equal("0.25", locations[0].Attribute("volume").Value);
+            Assert.NotNull(locations[0].Element("showVideoControls"));
+            Assert.Equal("courtyard", locations[1].Attribute("title").Value);
+            Assert.Equal(new[] { "rooms/wing", "rooms" }, locations.Select(l => l.Attribute("category").Value));
+            Assert.Equal("0.25", locations[1].Attribute("volume").Value);
             Assert.Equal("To the court", MediaSpot(1).Attribute("text").Value);
             Assert.Equal("onHoverOnly", MediaSpot(1).Attribute("visibility").Value);
-            Assert.Contains("Welcome to the hall", Media.ToString());
+            var note = Media.Element("tourSettings").Element("loadingInfoNotesSettings").Element("loadingInfoNote");
+            Assert.Equal(new[] { "1_1", "Welcome to the hall" }, new[] { note.Attribute("locID").Value, note.Attribute("text").Value });
             Assert.Equal("true", XDocument.Load(Path.Combine(data, "settings.xml")).Root.Element("Parameters").Element("ShowFPS").Value);
+            Assert.True(saver.restartnecessaryButton.activeSelf, "a changed setting shows the restart button");
 
             Send("key LeftControl E");
             Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");
+            // The restart button loads the start scene, which starts the tour again.
+            Send("click " + PathOf(saver.restartnecessaryButton));
+            Assert.True(Run(() => Scene == "StartUp", 10), "the restart loads the start scene");
+            Assert.True(Run(() => Scene == "MainMenu" && lanroLia_SceneManager.Instance != null && lanroLia_SceneManager.Instance.getCurrentLocationId() == "1_1"), "the tour starts again");
             Assert.Empty(Exceptions());
         }
 
