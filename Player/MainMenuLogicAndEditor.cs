@@ -407,6 +407,7 @@ namespace Player
             RotatableButton(ctx.hotspotFactory.rotatable3DPrefab);
             MenuEditorLists();
             MenuEditorTabs(ctx);
+            ShareButtons(ctx);
         }
     }
 }

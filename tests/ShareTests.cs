@@ -211,5 +211,72 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(device, "de.miteTra.VRSuiteGearVR", "acme", "data_demo", "media.xml")));
             Assert.Empty(EngineHost.exceptions);
         }
+        /// <summary>
+        /// The editor's share buttons (lanroLia_CreateAndShareNewTour): with the licence refusing, the share tab
+        /// hides them (the demo notice). Shown (as for a licensed device), the cloud button shares at once; the USB
+        /// button asks for the presentation name, then for the device (a smartphone, then Android), and shares the
+        /// tour as an Android Cardboard tour. Both end at the share's own gate, before any transfer or upload.
+        /// (A click waits for the notice's fade: one during a fade is ignored, as the panel does.)
+        /// </summary>
+        [Fact]
+        public void TheShareButtonsAskForTheNameAndTheDeviceAndStopAtTheGate()
+        {
+            string tour = TourMaker.Make(TestEngine.Root);
+            host.Boot();
+            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
+                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            EngineHost.exceptions.Clear();
+            if (UnityEngine.EventSystems.EventSystem.current == null)
+                new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            // The conference's network object, which the editor's start clears.
+            new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+            TestEngine.Send(host, "key LeftControl E");
+            var notice = lanroLia_Notification.instance.GetComponent<lanroLia_PanelControl>();
+            Assert.True(TestEngine.RunUntil(host, () => LANROLIA_Editor.EditorMode && !notice.IsEnabled, 1000), "Ctrl+E opens the editor, its notice closes");
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(TestEngine.RunUntil(host, () => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling), "the menu opens");
+            TestEngine.Send(host, "click " + PathOf(menu.transform.Find("EditorTabs/Share")));
+            Assert.True(TestEngine.RunUntil(host, () => menu.demoVersionNotification.activeInHierarchy && !menu.IsScrolling, 300), "the share tab shows the demo notice");
+            Assert.False(menu.usbShareTourDependendButtons.activeInHierarchy || menu.shareButtons.activeInHierarchy);
+
+            // Shown as the menu shows them where the licence allows sharing (the share's own gate stays), the cloud
+            // button shares the loaded tour at once: the gate's message, no name asked.
+            var input = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>();
+            var info = lanroLia_Notification.instance.transform.Find("InfoBox/Text").gameObject;
+            menu.shareButtons.SetActive(true);
+            menu.usbShareTourDependendButtons.SetActive(true);
+            TestEngine.Send(host, "wait 1", "click " + PathOf(menu.shareButtons.transform.Find("CreateNewTour")));
+            Assert.True(TestEngine.RunUntil(host, () => info.activeInHierarchy && info.GetComponent<UnityEngine.UI.Text>().text == "Device is not unlocked.", 2000), "the gate");
+            Assert.False(input.panelConrtol.IsEnabled);
+            Assert.True(TestEngine.RunUntil(host, () => !notice.IsEnabled, 1000), "the notice closes");
+
+            // The USB button: the menu closes, the input panel asks for the presentation name.
+            menu.panelControlOfLocationMenu.fadeIn();
+            Assert.True(TestEngine.RunUntil(host, () => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling), "the menu opens");
+            menu.usbShareTourDependendButtons.SetActive(true);
+            var usb = menu.usbShareTourDependendButtons.transform.Find("ShareViaUSB");
+            TestEngine.Send(host, "wait 1", "click " + PathOf(usb));
+            Assert.True(TestEngine.RunUntil(host, () => input.panelConrtol.IsFadedIn && !menu.panelControlOfLocationMenu.IsEnabled, 300), "the input panel asks");
+            Assert.Equal("Enter Presentation name:", input.headline.text);
+            Assert.Equal("demo", input.inputField.text);
+            TestEngine.Send(host, "text app_folder/InputPanel/inputField expo", "click app_folder/InputPanel/Submit");
+
+            // The device dialog: a smartphone, then Android.
+            var request = lanroLia_Notification.instance.transform.Find("RequestBox");
+            var text = request.Find("Text").GetComponent<UnityEngine.UI.Text>();
+            Assert.True(TestEngine.RunUntil(host, () => notice.IsFadedIn && notice.Status == 0 && request.gameObject.activeInHierarchy && text.text == "Please select your \ntarget device:", 100), "the device dialog: " + text.text);
+            Assert.Equal(new[] { "Oculus Go/GearVR", "Smartphone/Tablet", "Help" },
+                new[] { "Left", "Center", "Right" }.Select(n => request.Find(n + "/Text").GetComponent<UnityEngine.UI.Text>().text));
+            TestEngine.Send(host, "click " + PathOf(request.Find("Center")));
+            Assert.True(TestEngine.RunUntil(host, () => notice.IsFadedIn && notice.Status == 0 && request.gameObject.activeInHierarchy && text.text.StartsWith("Please select the \ntarget device type."), 600), "the smartphone's dialog: " + text.text);
+            TestEngine.Send(host, "click " + PathOf(request.Find("Left")));
+            Assert.True(TestEngine.RunUntil(host, () => info.activeInHierarchy && info.GetComponent<UnityEngine.UI.Text>().text == "Device is not unlocked.", 600), "the gate");
+            Assert.Equal(lanroLia_ShareTour.shareType.usbAndroidCardboard, usb.GetComponent<lanroLia_CreateAndShareNewTour>().shareType);
+            Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(tour), "temp_copy_files")));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 }
