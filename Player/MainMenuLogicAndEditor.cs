@@ -488,6 +488,7 @@ namespace Player
                 });
                 idInput.GetComponent<Button>().onClick.AddListener(idInput.activateButton);
             }
+            ShareButtons(ctx);
         }
     }
 }
