@@ -247,6 +247,7 @@ namespace Player
             MainMenuExport(ctx);
             MainMenuDevices(ctx);
             MainMenuShare(ctx);
+            MainMenuTourList(ctx);
             MainMenuLogicAndEditor(ctx);
             MainMenuMedia(ctx);
             EditorIconChangers(ctx);

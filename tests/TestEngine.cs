@@ -72,6 +72,7 @@ namespace Tests
             lanroLia_XML.SOFTRESTARTTRIGGER = false;
             lanroLia_XML.CHECKINPUTFOLDER = false;
             lanroLia_XML.RESCANDATAFODLER = false;
+            lanroLia_StartParameters.syncMediaTour = string.Empty;
             lanroLia_XML.lanMode = false;
             lanroLia_XML.useHTTPProxy = false;
             lanroLia_XML.debugOutput = false;

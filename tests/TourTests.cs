@@ -337,6 +337,49 @@ namespace Tests
             NoExceptions();
         }
 
+        /// <summary>
+        /// The main menu's tour list (job 3) shows each local tour with its two previews (1_1/1.jpg, 1_2/1.jpg); opened by
+        /// the start page's button it switches the pictures, and a click on the second tour's entry changes the tour.
+        /// </summary>
+        [Fact]
+        public void TheTourListShowsTheLocalToursAndChangesToTheChosenOne()
+        {
+            Start(files: dir =>
+            {
+                string second = Path.Combine(Path.GetDirectoryName(dir), "data_second");
+                foreach (var file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                {
+                    string copy = second + file.Substring(dir.Length);
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+                TourMaker.Cube(Path.Combine(second, "1_1"), System.Drawing.Color.Blue);
+                TourMaker.Cube(Path.Combine(second, "1_2"), System.Drawing.Color.Yellow);
+            });
+            Assert.True(Loaded("1_1"));
+            var list = UnityEngine.Object.FindObjectOfType<lanroLia_TourList>();
+            var entries = list.allTourEntries.OrderBy(e => e.tourName.text).ToList();
+            Assert.Equal(new[] { "demo", "second" }, entries.Select(e => e.tourName.text));
+            Color Preview(UnityEngine.UI.Image image) => image.sprite.texture.GetPixel(0, 0);
+            // data_demo: red 1_1 and (dark) green 1_2; data_second: blue and yellow.
+            Assert.True(Preview(entries[0].previewImage1).r > 0.9f && Preview(entries[0].previewImage2).g > 0.4f && Preview(entries[0].previewImage2).r < 0.1f, "data_demo's previews");
+            Assert.True(Preview(entries[1].previewImage1).b > 0.9f && Preview(entries[1].previewImage2).r > 0.9f && Preview(entries[1].previewImage2).g > 0.9f, "data_second's previews");
+
+            // The start page's button opens the list's page; the first picture drains and goes below the second.
+            Send("look app_folder/InfoPane/StartMenu/ToursButton", "wait 5", "key Mouse0", "look none");
+            var panel = list.GetComponent<lanroLia_PanelControl>();
+            Assert.True(Run(() => panel.IsFadedIn), "the tour list opens");
+            Assert.True(Run(() => entries.All(e => e.previewImage1.transform.parent == e.bottomImage && e.previewImage1.fillAmount == 1)), "the pictures switch");
+
+            // Outside VR the gaze module is off: the entry takes a click (as the start's click command gives it; both
+            // entries have one name, so not by path).
+            UnityEngine.EventSystems.ExecuteEvents.Execute(entries[1].gameObject, new UnityEngine.EventSystems.PointerEventData(null),
+                UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+            Assert.True(Run(() => lanroLia_SceneManager.DataTourPath == "data_second" && lanroLia_SceneManager.currentId == "1_1"
+                && SceneManager.GetActiveScene().name == "MainMenu" && Face("app_folder/lanroLia_PanoramaWindows", "1_1").b > 0.9f), "the second tour is loaded");
+            NoExceptions();
+        }
+
         [Fact]
         public void MenuShowsCategoriesAndLoadsTheChosenLocation()
         {

@@ -244,6 +244,8 @@ public partial class lanroLia_XML : MonoBehaviour
     {
         // Change setting value DefaultTourFolder on file system        
         bool valueChanged = updateSetting("DefaultValues", "DefaultTourFolder", path);
+        // A started tour's folder outranks DefaultTourFolder, so scene 0 starts the new tour by name, as syncProject does.
+        if (valueChanged && loadInstant && path.StartsWith("data_")) lanroLia_StartParameters.syncMediaTour = path.Substring("data_".Length);
 
         // Save settings if changed successfully, and if persistency is demanded
         if (valueChanged && persistent)
