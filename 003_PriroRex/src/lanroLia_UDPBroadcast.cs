@@ -132,8 +132,6 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 
 	void EndAsyncReceive (System.IAsyncResult objResult)
 	{
-		// The client is closed and dropped on destroy (a scene change) while a receive is pending.
-		if (objUDPClient == null) return;
 		IPEndPoint objIPEndPoint = new IPEndPoint (IPAddress.Any, 0);
 		byte[] bytReceived = objUDPClient.EndReceive (objResult, ref objIPEndPoint);
 		if (bytReceived.Length > 0 && objIPEndPoint.Address.ToString ().Equals (ipMirror) == false) {
