@@ -114,7 +114,7 @@ namespace UnityEngine
             if (typeof(GameObject).IsAssignableFrom(type))
                 return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy).ToArray();
             return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && c.IsAlive && (!(c is Behaviour) || ((Behaviour)c).enabled))
+                .SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && c.IsAlive)
                 .Cast<Object>().ToArray();
         }
 
