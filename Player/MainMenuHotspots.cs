@@ -190,11 +190,71 @@ namespace Player
             PageButton(menu.categoryBackButton, menu.lastHorizontalPage);
             PageButton(menu.scrollButtonDown, menu.nextVerticalPage);
             PageButton(menu.scrollButtonUp, menu.lastVerticalPage);
+            // The menu's button opens it on a click (when it shows fully); the category back button is marked as such.
+            if (menuButton != null)
+                GazeButton(b, menuButton, b.Add<lanroLia_btnPanoMenu>(menuButton, o => o.panelCrtl = menu.panelControlOfLocationMenu));
+            if (menu.categoryBackButton != null) b.Add<lanroLia_ButtonLastCatagory>(menu.categoryBackButton);
+            // The button that loads the tour's chosen location (media.xml's SpecificLocationButton, in its colour).
+            var specific = b.Make("LoadSpecificLocation", menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().panel);
+            b.Add<Image>(specific);
+            var loadSpecific = b.Add<lanroLia_btnLoadSpecificLocation>(specific, l =>
+            {
+                l.sceneManager = menu.scene;
+                l.panelControl = menu.panelControlOfLocationMenu;
+            });
+            b.Add<Button>(specific).onClick.AddListener(loadSpecific.command);
+            b.Add<lanroLia_ChangeIconColor>(specific);
             // The menu's helper-mode button, which the crosshair switches with the menu.
             var helper = b.Make("HelperMode", menu.gameObject);
             b.Add<Image>(helper);
             var helperMode = b.Add<lanroLia_btnActivateHelperMode>(helper);
             b.Add<Button>(helper).onClick.AddListener(helperMode.toggleHelperMode);
+        }
+
+        /// <summary>A gaze button: its renderer and collider, and the panel button that runs the command on a click (solid: always fully shown).</summary>
+        private static lanroLia_PanelButton GazeButton(SceneBuilder b, GameObject go, lanroLia_Execute command)
+        {
+            if (go.GetComponent<Renderer>() == null) b.Add<MeshRenderer>(go).sharedMaterial = Mat("Unlit/Transparent");
+            if (go.GetComponent<Collider>() == null) b.Add<BoxCollider>(go);
+            return b.Add<lanroLia_PanelButton>(go, p =>
+            {
+                p.OnExecute = command;
+                p.startRotFix = false;
+                p.buttonMode = lanroLia_PanelButton.buttonModes.solid;
+            });
+        }
+
+        /// <summary>A gaze button whose click runs the listeners given.</summary>
+        private static GameObject UniversalButton(SceneBuilder b, string name, GameObject parent, params UnityEngine.Events.UnityAction[] actions)
+        {
+            var go = b.Make(name, parent);
+            var u = b.Add<lanroLia_UniversalExecuteButton>(go, x => x.OnExecute = new UnityEngine.Events.UnityEvent());
+            foreach (var action in actions) u.OnExecute.AddListener(action);
+            GazeButton(b, go, u);
+            return go;
+        }
+
+        /// <summary>
+        /// The main menu's buttons, on the conference's pages (so made after them): the start page's conference
+        /// button opens the host list and the list's back button the start page; the tour button (settings'
+        /// ShowTourButton) starts the tour alone, back to menu (ShowBackToMenuButton) starts the program again
+        /// from its first scene, the X (outside VR only) quits.
+        /// </summary>
+        private static void MainMenuButtons(MainMenuContext ctx)
+        {
+            var b = ctx.b;
+            var infoPane = ctx.app.transform.Find("InfoPane").gameObject;
+            var pages = infoPane.GetComponent<lanroLia_PanelControlMainMenuCustomizer>().menus;
+            void Page(string name, GameObject page, int index)
+            {
+                var go = b.Make(name, page);
+                GazeButton(b, go, b.Add<lanroLia_btnChangeMenu>(go, c => c.menuIndex = index));
+            }
+            Page("Conferences", pages[0], 1);
+            Page("Back", pages[1], 0);
+            b.Add<lanroLia_CheckIfTourButtonIsNeeded>(UniversalButton(b, "Tour", pages[0], infoPane.GetComponent<lanroLia_NetworkMenu>().StartSingle));
+            b.Add<lanroLia_CheckIfBackToMenuButtonIsNeeded>(UniversalButton(b, "BackToMenu", pages[0], b.Add<lanroLia_HelperMethods>(infoPane).restart));
+            b.Add<lanroLia_CheckIfXCloseIsNeeded>(UniversalButton(b, "XClose", pages[0], Application.Quit));
         }
 
         static partial void MainMenuHotspots(MainMenuContext ctx)
@@ -288,6 +348,15 @@ namespace Player
             }
 
             LocationMenuEntries(ctx);
+
+            // The recenter panel below the view: its button loads the current location again, which turns the view
+            // back to the location's start, and closes the panel; a button in the HUD opens it.
+            var recenter = ctx.b.Make("RecenterPanel", ctx.app);
+            var recenterPanel = ctx.b.AddWired<lanroLia_PanelControl>(recenter, p => p.customizer = ctx.b.Add<lanroLia_PanelControlRecenterCustomizer>(recenter));
+            var recenterTool = ctx.b.Add<lanroLia_RecenterViewTool>(recenter, t => t.panel = recenterPanel);
+            UniversalButton(ctx.b, "Recenter", recenter, recenterTool.ResetVew, recenterPanel.fadeOut);
+            var openRecenter = ctx.b.Make("RecenterButton", ctx.hud);
+            GazeButton(ctx.b, openRecenter, ctx.b.Add<lanroLia_ExecOpenPanelControl>(openRecenter, o => o.panelControl = recenterPanel));
 
             // TextSize.Instance, which the labels measure with.
             var sizeTool = ctx.b.Make("TextSizeTool", ctx.app);

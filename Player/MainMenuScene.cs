@@ -250,6 +250,7 @@ namespace Player
             MainMenuLogicAndEditor(ctx);
             MainMenuMedia(ctx);
             EditorIconChangers(ctx);
+            MainMenuButtons(ctx);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Player;
@@ -157,6 +158,10 @@ namespace Tests
             var viewer = GameObject.Find("Player");
             Assert.Equal(path.GetPoint(path.numberOfPoints - 1).localPosition, viewer.transform.position);
             Assert.False(viewer.GetComponent<lanroLia_UserMovement>().enableGravity);
+            // The button at the chapter's end (near enough) teleports to the second chapter's end after a fade.
+            var second = UnityEngine.Object.FindObjectOfType<lanroLia_TourManager>().movePaths[1].GetComponent<CameraPath>();
+            Send("look Harbor/NextChapter", "wait 2", "key Mouse0", "look none");
+            Assert.True(Run(() => viewer.transform.position == second.GetPoint(second.numberOfPoints - 1).localPosition), "the chapter button teleports");
 
             Scene.LoadNewLocation("1_1");
             Assert.True(Loaded("1_1"));
@@ -337,14 +342,51 @@ namespace Tests
             NoExceptions();
         }
 
+        /// <summary>
+        /// The main menu's buttons show as the settings say (here without the tour button; the X outside VR only) and page
+        /// between the start page and the host list; the recenter panel opens from its button and its button loads the
+        /// location again, turning the view back to the location's start.
+        /// </summary>
+        [Fact]
+        public void Job7_TheMainMenuPagesAndTheRecenterButton()
+        {
+            string settings = Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml");
+            Start("Preload", files: dir => File.WriteAllText(settings, File.ReadAllText(settings).Replace("<ShowTourButton>true", "<ShowTourButton>false")));
+            Assert.True(Loaded("1_1"));
+            var start = GameObject.Find("app_folder/InfoPane/StartMenu");
+            Assert.Equal(new[] { false, true, true }, new[] { "Tour", "BackToMenu", "XClose" }.Select(n => start.transform.Find(n).gameObject.activeSelf));
+            Send("look app_folder/InfoPane/StartMenu/Conferences", "wait 2", "key Mouse0");
+            var list = GameObject.Find("app_folder/InfoPane/ServerListMenu");
+            Assert.True(list != null && !start.activeSelf, "the conference button opens the host list");
+            Send("look app_folder/InfoPane/ServerListMenu/Back", "wait 2", "key Mouse0", "look none");
+            Assert.True(start.activeSelf && !list.activeSelf, "its back button the start page");
+
+            var recenter = GameObject.Find("app_folder/RecenterPanel").GetComponent<lanroLia_PanelControl>();
+            Send("look " + ObjectPath(UnityEngine.Object.FindObjectOfType<lanroLia_ExecOpenPanelControl>().gameObject), "wait 2", "key Mouse0", "look none");
+            Assert.True(Run(() => recenter.IsFadedIn), "the recenter panel opens");
+            var viewer = GameObject.Find("Player").transform;
+            viewer.Rotate(0, 40, 0);
+            int loads = Regex.Matches(Log, "Loading Panorama: 1_1").Count;
+            Send("look app_folder/RecenterPanel/Recenter", "wait 2", "key Mouse0", "look none");
+            Assert.True(Run(() => Regex.Matches(Log, "Loading Panorama: 1_1").Count > loads && Mathf.Abs(viewer.rotation.eulerAngles.y - 120f) < 0.1f), "the view turns back to the start");
+            Assert.False(recenter.IsEnabled);
+            NoExceptions();
+        }
+
+        /// <summary>The location menu opens by a click on its button.</summary>
+        private void OpenMenu(lanroLia_MenuManager menu)
+        {
+            Send("look " + ObjectPath(menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu), "wait 2", "key Mouse0", "look none");
+            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+        }
+
         [Fact]
         public void MenuShowsCategoriesAndLoadsTheChosenLocation()
         {
             Start();
             Assert.True(Loaded("1_1"));
             var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
-            menu.panelControlOfLocationMenu.fadeIn();
-            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            OpenMenu(menu);
             string[] Shown() => menu.getCurrentTextEntries().Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
             UnityEngine.UI.Text Entry(string title) => menu.getCurrentTextEntries().First(t => t.gameObject.activeSelf && t.text == title);
             Assert.Equal(new[] { "Hall", "Yard" }, Shown());
@@ -367,16 +409,22 @@ namespace Tests
         public void MenuTakesTheTourCustomColours()
         {
             Start(media: TourMaker.OldMedia.Replace("<customColors active='false' />",
-                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='0' b='0' a='255' /></customColors>"));
+                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='0' b='0' a='255' /></customColors>")
+                .Replace("</tourSettings>", "<SpecificLocationButton enabled='true' r='0' g='0' b='255'>1_3</SpecificLocationButton></tourSettings>"));
             Assert.True(Loaded("1_1"));
             var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
-            menu.panelControlOfLocationMenu.fadeIn();
-            Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
+            OpenMenu(menu);
             var yard = menu.getCurrentTextEntries().First(t => t.text == "Yard");
             yard.GetComponent<lanroLia_LocationHover>().OnHoverStay();
             Assert.Equal(Color.red, yard.color);
             // The colour the tour lacks is written back to media.xml with the changer's default.
             Assert.True(Run(() => File.ReadAllText(Path.Combine(tour, "media.xml")).Contains("name=\"menuText\"")));
+            // The menu's button to the tour's chosen location, in its colour, loads it and closes the menu.
+            var specific = UnityEngine.Object.FindObjectOfType<lanroLia_btnLoadSpecificLocation>();
+            Assert.Equal(Color.blue, specific.GetComponent<UnityEngine.UI.Image>().color);
+            Send("click " + ObjectPath(specific.gameObject));
+            Assert.True(Loaded("1_3"));
+            Assert.False(menu.panelControlOfLocationMenu.IsEnabled);
             NoExceptions();
         }
     }
