@@ -251,6 +251,7 @@ namespace Player
             MainMenuLogicAndEditor(ctx);
             MainMenuMedia(ctx);
             EditorIconChangers(ctx);
+            MainMenuButtons(ctx);
         }
     }
 }
