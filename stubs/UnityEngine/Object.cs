@@ -113,9 +113,14 @@ namespace UnityEngine
         {
             if (typeof(GameObject).IsAssignableFrom(type))
                 return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy).ToArray();
-            return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && c.IsAlive && (!(c is Behaviour) || ((Behaviour)c).enabled))
+            Object[] found = EngineHost.AllGameObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && c.IsAlive)
                 .Cast<Object>().ToArray();
+            // The engine's array is of the type asked for, so that `as T[]` works on it.
+            if (!typeof(Object).IsAssignableFrom(type)) return found;
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
         }
 
         public static Object[] FindObjectsOfTypeAll(Type type) { return FindObjectsOfType(type); }
