@@ -133,7 +133,13 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 	void EndAsyncReceive (System.IAsyncResult objResult)
 	{
 		IPEndPoint objIPEndPoint = new IPEndPoint (IPAddress.Any, 0);
-		byte[] bytReceived = objUDPClient.EndReceive (objResult, ref objIPEndPoint);
+		byte[] bytReceived;
+		try {
+			bytReceived = objUDPClient.EndReceive (objResult, ref objIPEndPoint);
+		} catch (System.Exception) {
+			// The session was stopped (its client closed) while this receive waited.
+			return;
+		}
 		if (bytReceived.Length > 0 && objIPEndPoint.Address.ToString ().Equals (ipMirror) == false) {
 			string strReceived = ASCIIEncoding.ASCII.GetString (bytReceived);
 
