@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -5,7 +6,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>A join button of the server lists: its label and the join-menu command.</summary>
+        /// <summary>A join button of the server lists: its label and the gaze button of the join-menu command.</summary>
         private static GameObject ServerButtonTemplate()
         {
             var button = SceneBuilder.Template("ServerButton");
@@ -13,7 +14,8 @@ namespace Player
             var label = new GameObject("Label");
             label.transform.SetParent(button.transform, false);
             label.AddComponent<TextMesh>();
-            button.AddComponent<lanroLia_btnJoinMenu>();
+            button.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
+            button.AddComponent<lanroLia_PanelButton>().OnExecute = button.AddComponent<lanroLia_btnJoinMenu>();
             return button;
         }
 
@@ -58,6 +60,32 @@ namespace Player
             return net;
         }
 
+        /// <summary>A gaze button of the menus: its quad and collider, and the button that runs the command.</summary>
+        private static T MenuButton<T>(SceneBuilder b, string name, GameObject parent, Action<T> wire = null) where T : lanroLia_Execute
+        {
+            var go = b.Make(name, parent);
+            b.Add<BoxCollider>(go);
+            b.Add<MeshRenderer>(go).sharedMaterial = Mat("Unlit/Transparent");
+            var command = b.Add(go, wire);
+            b.Add<lanroLia_PanelButton>(go, p => p.OnExecute = command);
+            return command;
+        }
+
+        /// <summary>A text box of the menus: its text under it, its default text while empty.</summary>
+        private static lanroLia_CustomTextbox TextBox(SceneBuilder b, string name, GameObject parent, string defaultText)
+        {
+            var go = parent.name == name ? parent : b.Make(name, parent);
+            var text = b.Make("Text", go);
+            b.Add<MeshRenderer>(text).sharedMaterial = Mat("Unlit/Transparent");
+            var mesh = b.Add<TextMesh>(text);
+            return b.Add<lanroLia_CustomTextbox>(go, t =>
+            {
+                t.mesh = mesh;
+                t.guiId = parent.name + name;
+                t.defaultText = defaultText;
+            });
+        }
+
         static partial void MainMenuConference(MainMenuContext ctx)
         {
             var b = ctx.b;
@@ -90,8 +118,9 @@ namespace Player
             });
 
             // The host lists: the plain one and the one that also keeps the LAN hosts it is told of.
+            // The plain one stays on the pane (its buttons only on the list page): the join pages use it.
             var button = ServerButtonTemplate();
-            b.Add<lanroLia_ServerList>(list, l =>
+            b.Add<lanroLia_ServerList>(infoPane, l =>
             {
                 l.serverPrefab = button;
                 l.buttonParent = b.Make("Buttons", list).transform;
@@ -102,6 +131,67 @@ namespace Player
                 l.serverPrefab = button;
                 l.buttonParent = b.Make("Buttons", advanced).transform;
             });
+
+            // The start page: the conference's name, password and the viewer's name (filled from the
+            // settings' defaults), hosting with them or a single run; the host's LAN address while offline.
+            var confName = TextBox(b, "ConferenceName", start, "Conference");
+            b.Add<lanroLia_DefaultConferenceName>(confName.gameObject, d => d.customTextBox = confName);
+            var confPassword = TextBox(b, "Password", start, "");
+            b.Add<LANROLIA_DefaultPassword>(confPassword.gameObject, d => d.customTextBox = confPassword);
+            var userName = TextBox(b, "UserName", start, "Guest");
+            b.Add<LANROLIA_DefaultName>(userName.gameObject, d => d.customTextBox = userName);
+            MenuButton<lanroLia_btnStartServer>(b, "StartServer", start, s =>
+            {
+                s.confName = confName;
+                s.confPassword = confPassword;
+                s.userName = userName;
+            });
+            MenuButton<lanroLia_btnStartServer>(b, "StartSingle", start);
+            var localIp = b.Make("Text", b.Make("LocalIp", start));
+            b.Add<MeshRenderer>(localIp).sharedMaterial = Mat("Unlit/Transparent");
+            b.Add<lanroLia_LocalIpToTextMesh>(localIp, l => l.text = b.Add<TextMesh>(localIp));
+
+            // Joining the chosen host: the viewer's name, the password when the host asks for one,
+            // as a viewer or as a spectator.
+            var joinName = TextBox(b, "UserName", join, "Guest");
+            b.Add<LANROLIA_DefaultName>(joinName.gameObject, d => d.customTextBox = joinName);
+            var joinPassword = TextBox(b, "LoginPassword", password, "");
+            b.Add<LANROLIA_DefaultPassword>(password, d => d.customTextBox = joinPassword);
+            MenuButton<lanroLia_btnJoinServer>(b, "Join", join, j =>
+            {
+                j.userName = joinName;
+                j.confPassword = joinPassword;
+            });
+            MenuButton<lanroLia_btnJoinServer>(b, "JoinAsSpectator", join, j =>
+            {
+                j.userName = joinName;
+                j.confPassword = joinPassword;
+                j.joinAsSpectator = true;
+            });
+
+            // Joining by address (the N key's page): the host's address, the viewer's name and the password.
+            var ip = TextBox(b, "Ip", direct, "IP");
+            b.Add<lanroLia_DefaultLocalIP>(ip.gameObject, d => d.customTextBox = ip);
+            var directName = TextBox(b, "UserName", direct, "Guest");
+            b.Add<LANROLIA_DefaultName>(directName.gameObject, d => d.customTextBox = directName);
+            var directPassword = TextBox(b, "Password", direct, "");
+            b.Add<LANROLIA_DefaultPassword>(directPassword.gameObject, d => d.customTextBox = directPassword);
+            MenuButton<lanroLia_btnJoinServerDirect>(b, "Join", direct, j =>
+            {
+                j.ip = ip;
+                j.userName = directName;
+                j.confPassword = directPassword;
+            });
+
+            // The multi-user menu's buttons (the menu fades them in): lead the others, follow the
+            // leader, point with the laser.
+            var muMenu = ctx.app.transform.Find("MUMenu").GetComponent<LANROLIA_MUMenu>();
+            muMenu.buttons = new[]
+            {
+                MenuButton<LANROLIA_btnLead>(b, "Lead", muMenu.MUMenu).gameObject,
+                MenuButton<LANROLIA_btnFollow>(b, "Follow", muMenu.MUMenu).gameObject,
+                MenuButton<LANROLIA_btnLaser>(b, "Laser", muMenu.MUMenu).gameObject,
+            };
 
             // What the network object's parts look for in the scene: the web-mirror exit for
             // spectators and the screensaver that a spectator shows while nobody leads.

@@ -82,8 +82,8 @@ namespace Tests
             Network.ReceiveRPC(view, "spawnReddot", viewer, id, Vector3.forward, Quaternion.identity, "1_1", "Guest");
             Assert.Equal("Guest", lanroLia_NetToolReddot.Instance.getInstanceFromUser(id).GetComponentInChildren<TextMesh>().text);
 
-            // Master teleport: everybody follows the leader to its location.
-            net.GetComponent<lanroLia_NetToolPanoTeleport>().masterTeleport();
+            // Master teleport (the multi-user menu's Lead button): everybody follows the leader to its location.
+            Press("Lead");
             Assert.Equal("1_1", Sent("teleportAllPlayers", null).args[0]);
             // Slave teleport: the viewer asks, the leader sends it to the leader's location.
             Network.ReceiveRPC(view, "teleportRequest", viewer, id);
@@ -154,25 +154,68 @@ namespace Tests
             Assert.Equal(new[] { "Enter Conference: Local 1", "Enter Conference: Online Conf..." },
                 Enumerable.Range(0, 2).Select(i => list.buttonParent.GetChild(i).GetComponentInChildren<TextMesh>().text));
 
-            // Choosing the online host and joining connects to it.
-            host.Frame();
-            list.buttonParent.GetChild(1).GetComponent<lanroLia_btnJoinMenu>().Command();
-            Assert.Equal(1, lanroLia_NetworkMenu.StaticToJoinIndex);
-            list.joinServer("Guest", "", lanroLia_NetworkMenu.StaticToJoinIndex);
+            // Choosing the LAN host opens the join page; joining as a spectator with the name from the settings connects to it.
+            Send("look " + PathOf(list.buttonParent.GetChild(0)), "wait 2", "key Mouse0", "wait 2");
+            Assert.Equal(0, lanroLia_NetworkMenu.StaticToJoinIndex);
+            Send("look app_folder/InfoPane/JoinMenu/JoinAsSpectator", "wait 2", "key Mouse0");
             Assert.True(Run(() => Network.isClient && Logs("Client is running!")), "the viewer joins");
-            Assert.Equal("online", lanroLia_NetworkMenu.connectToServer.guid);
+            Assert.Equal("Local 1", lanroLia_NetworkMenu.connectToServer.gameName);
+            Assert.Equal("viewer", lanroLia_NetworkMenu.playerName);
+            Assert.True(lanroLia_XML.spectatorMode);
+
+            // The host gives the spectator its id; the spectator asks to follow the leader's view.
+            var view = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().GetComponent<NetworkView>();
+            Network.ReceiveRPC(view, "setGUIfromServer", Network.connections[0], "viewer-id");
+            Assert.Equal(new object[] { "viewer-id", false }, Sent("addMeAsSpectator", null).args);
+            Assert.Empty(EngineHost.exceptions);
+        }
+
+        [Fact]
+        public void ASingleRunAndAJoinByAddressStartFromTheirButtons()
+        {
+            // The start page's Single button: the tour runs without a network, and the multi-user menu stays shut.
+            Tour("disabled");
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartSingle") != null), "the start menu shows");
+            Send("look app_folder/InfoPane/StartMenu/StartSingle", "wait 2", "key Mouse0");
+            Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the tour starts");
+            Assert.True(lanroLia_NetworkMenu.isSingle);
+            Assert.False(Network.isServer || Network.isClient);
+            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
+            Assert.Null(GameObject.Find("app_folder/MUMenu/MUMenuButton"));
+
+            // From the start again: the N key's page joins the host at the settings' address.
+            EngineHost.Reset();
+            Network.Reset();
+            lanroLia_NetworkMenu.isSingle = false;
+            Network.AddReachableServer("127.0.0.1", 6666, "");
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartServer") != null), "the start menu shows again");
+            Send("key N", "wait 2", "look app_folder/InfoPane/JoinDirectMenu/Join", "wait 2", "key Mouse0");
+            Assert.True(Run(() => Network.isClient && Logs("Client is running!")), "the viewer joins");
+            Assert.Equal("127.0.0.1", lanroLia_NetworkMenu.connectToServer.ip[0]);
 
             // The host gives the viewer its id; the viewer tells the others its name.
             var view = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().GetComponent<NetworkView>();
             Network.ReceiveRPC(view, "setGUIfromServer", Network.connections[0], "viewer-id");
-            Assert.Equal(new object[] { "viewer-id", "Guest" }, Sent("shareMyName", null).args);
+            Assert.Equal(new object[] { "viewer-id", "viewer" }, Sent("shareMyName", null).args);
+
+            // The Follow button asks the leader to bring this viewer to its location.
+            Press("Follow");
+            Assert.Equal("viewer-id", Sent("teleportRequest", null).args[0]);
             Assert.Empty(EngineHost.exceptions);
         }
 
         [Fact]
         public void ALeaderChangeReachesEveryNetworkPartAndALeavingLeaderHandsBack()
         {
-            var net = Host("start");
+            // The start menu's Start button hosts with the settings' conference and viewer names.
+            Tour("disabled");
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartServer") != null), "the start menu shows");
+            Send("look app_folder/InfoPane/StartMenu/StartServer", "wait 2", "key Mouse0");
+            var net = Hosted();
+            Assert.Equal(new[] { "conference", "viewer" }, new[] { lanroLia_NetworkMenu.gameName, lanroLia_NetworkMenu.playerName });
             var view = net.GetComponent<NetworkView>();
             var players = net.GetComponent<lanroLia_NetworkPlayerManager>();
             var dots = net.GetComponent<lanroLia_NetToolReddot>();
@@ -199,6 +242,11 @@ namespace Tests
             Assert.Equal("A User", players.getUsername(id));
             Assert.Equal(Color.red, DotColor(dots, me));
 
+            // The Laser button takes the leader's dot away.
+            Press("Laser");
+            Assert.True(Run(() => dots.getInstanceFromUser(me) == null), "the dot goes");
+            Assert.False(dots.IsEnabled);
+
             // In spectator mode each viewer who joins becomes the leader.
             lanroLia_XML.spectatorMode = true;
             var next = Network.AddRemotePlayer("127.0.0.1");
@@ -217,6 +265,11 @@ namespace Tests
         {
             Tour(automaticStart);
             host.Boot();
+            return Hosted();
+        }
+
+        private GameObject Hosted()
+        {
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu" && Network.isServer && lanroLia_NetworkManager.isLife
                 && UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the conference is hosted");
             return UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().gameObject;
@@ -227,6 +280,26 @@ namespace Tests
         {
             TourMaker.LooseImages(TourMaker.Make(TestEngine.Root, media: null, withLocations: false, online: true,
                 settings: TourMaker.Settings("OnDemand", "allOver", automaticStart, lanMode: false)));
+        }
+
+        /// <summary>
+        /// Presses a button of the multi-user menu: the menu opens as the crosshair reaches it (the
+        /// engine stand-in has no trigger contacts, so the test tells it), then look and click.
+        /// </summary>
+        private void Press(string button)
+        {
+            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
+            Send("look app_folder/MUMenu/MUMenuButton/" + button, "wait 2", "key Mouse0", "wait 2");
+        }
+
+        private static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        private void Send(params string[] commands)
+        {
+            TestEngine.Send(host, commands);
         }
 
         /// <summary>The last RPC of that name sent to that peer (null: to every other peer).</summary>
