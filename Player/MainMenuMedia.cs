@@ -139,10 +139,46 @@ namespace Player
 
             // The video controls under a video slide: time slider and play, pause, reset, seek.
             var videoControls = slideManager.videoControls;
-            var timeSlider = b.AddWired<lanroLia_UITimeSlider>(videoControls, t => t.slideShowManager = slideManager);
+            // The seek bar is hidden until the crosshair comes onto the controls.
+            var seekbar = b.Add<Slider>(b.Make("slider", videoControls, false));
+            var timeSlider = b.AddWired<lanroLia_UITimeSlider>(videoControls, t =>
+            {
+                t.slideShowManager = slideManager;
+                t.slider = seekbar;
+            });
             var videoController = b.AddWired<lanroLia_SlideVideoController>(videoControls, v => v.movie = slideMovie);
             OnClick(b, b.Make("PlayPause", videoControls), videoController.PlayOrPause);
             OnClick(b, b.Make("Reset", videoControls), videoController.ResetMovie);
+            b.Add<BoxCollider>(videoControls);
+            b.Add<lanroLia_VidCrtlFadeInSeekbar>(videoControls, f => f.seekbar = seekbar.transform);
+
+            // The page slide's next and previous buttons step through the settings' browser URLs.
+            foreach (var mode in new[] { LANROLIA_btnChangeUrl.mode.next, LANROLIA_btnChangeUrl.mode.last })
+            {
+                var change = b.Add<LANROLIA_btnChangeUrl>(b.Make(mode == LANROLIA_btnChangeUrl.mode.next ? "NextURL" : "LastURL", slideManager.browser), c =>
+                {
+                    c.bcURL = slideManager.changeURLBrowser;
+                    c.changeMode = mode;
+                });
+                OnClick(b, change.gameObject, change.Command);
+            }
+
+            // In the editor, the slide coordinates (the spots' posx/posy) that the viewer looks at. The
+            // screen is a plane facing as the spots do (their local z up), in their plane.
+            slideManager.transform.localRotation = Quaternion.Euler(270f, 180f, 0f);
+            slideManager.transform.localPosition = new Vector3(0f, 0f, 230f);
+            var spotHelper = b.Make("SlideSpotHelper", info.gameObject);
+            var coords = b.Make("Coords", spotHelper);
+            b.Add<TMPro.TextMeshProUGUI>(coords).enabled = false;
+            b.Add<lanroLia_SlideSpotHelper>(spotHelper, h =>
+            {
+                h.forward = ctx.mono.transform;
+                h.useScaleFrom = slideManager.transform;
+            });
+
+            // The presenter's clock beside the presentation notes.
+            var timer = b.Make("PresentationTimer", ctx.hud.transform.Find("PresentationNotes").gameObject);
+            b.Add<lanroLia_PresentationTimer>(timer, t => t.text = b.Add<Text>(timer));
 
             // Remote slideshows are fetched by the downloading tool before the tour starts.
             b.Add<lanroLia_SlideshowDownloadingTool>(b.Make("SlideshowDownloadingTool", ctx.app));

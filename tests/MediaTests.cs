@@ -49,8 +49,14 @@ namespace Tests
                 "<slidespot_sound posx=\"0.2\" posy=\"0.5\" scale=\"1\" corresponding_file=\"a.png\" icon=\"\" sound_file=\"sounds/ping.wav\" autostart=\"true\" />" +
                 "<slidespot_text posx=\"0.8\" posy=\"0.5\" scale=\"1\" corresponding_file=\"a.png\" icon=\"\" text=\"Harbour\" fontsize=\"20\" />" +
                 "</slidespots>";
+            // Presentation notes on: the presenter's clock counts up beside them.
+            tour.Overlay = "<notes><note>Welcome</note></notes>";
+            string settings = Path.Combine(Path.GetDirectoryName(tour.Folder), "settings.xml");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("<PresentationNotes>false", "<PresentationNotes>true"));
             tour.Write();
             Boot();
+            var clock = Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_PresentationTimer>());
+            Assert.True(Run(() => clock.isActiveAndEnabled && clock.text.text == "0"), "the presentation clock runs");
 
             var manager = OpenSlideshow();
             Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture != null && manager.localTexture.width == 64), "the first slide shows");
@@ -76,6 +82,10 @@ namespace Tests
             Assert.True(Run(() => manager.movie.isPlaying() && slider.slider.value > 0.1f), "the video plays and the slider follows it");
             Assert.True(manager.videoControls.activeInHierarchy, "the video controls show");
             Assert.Equal(2f, slider.Duration, 1);
+            // The seek bar shows when the crosshair comes onto the controls (the trigger that physics would send).
+            Assert.False(slider.slider.gameObject.activeSelf);
+            UnityEngine.Object.FindObjectOfType<lanroLia_Crosshair>().SendMessage("OnTriggerEnter", manager.videoControls.GetComponent<Collider>());
+            Assert.True(slider.slider.gameObject.activeSelf, "the seek bar shows");
             Send("click " + Slides + "videoControls/PlayPause");
             Assert.False(manager.movie.isPlaying());
             Send("click " + Slides + "videoControls/Reset");
@@ -87,8 +97,25 @@ namespace Tests
             Send("click " + Slides + "buttonRight");
             Assert.Equal("http://127.0.0.1:1/page.html", manager.currenfile);
             Assert.True(manager.browser.activeSelf && !manager.videoControls.activeSelf, "the page shows");
+            // Its buttons step through the settings' three browser URLs, round from the first to the last.
+            var urls = typeof(LANROLIA_BrowserChangeURL).GetField("currentURLIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Send("click " + Slides + "browser/LastURL");
+            Assert.Equal(2, urls.GetValue(manager.changeURLBrowser));
+            Send("click " + Slides + "browser/NextURL");
+            Assert.Equal(0, urls.GetValue(manager.changeURLBrowser));
             Send("click " + Slides + "buttonRight");
             Assert.True(Run(() => manager.currenfile.EndsWith("a.png") && manager.localTexture.width == 64), "the show starts over");
+
+            // In the editor the slide's coordinates under the gaze show, for placing slide spots.
+            if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
+                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+            var coords = UnityEngine.Object.FindObjectOfType<lanroLia_SlideSpotHelper>().GetComponentInChildren<TMPro.TextMeshProUGUI>();
+            var spot = Run(() => manager.slideSpotParent.GetComponentInChildren<lanroLia_SlideshowSpot>());
+            Send("look " + PathOf(spot.gameObject), "key LeftControl E");
+            // The spot stands at posx 0.2, posy 0.5.
+            Assert.True(Run(() => coords.enabled && coords.text == "X: 0.200 Y: 0.500"), "the coordinates show");
+            Send("key LeftControl E");
+            Assert.True(Run(() => !LANROLIA_Editor.EditorMode && !coords.enabled), "they go with the editor");
             Assert.Empty(Exceptions());
         }
 
