@@ -8,7 +8,7 @@ namespace Player
         /// <summary>
         /// The licence parts of the MainMenu scene that the core leaves out (job 14): the licence
         /// panel's serial field and submit collider, the branding with its watermark text, the
-        /// registration's text box and buy buttons, the location licence panel (cpybuyui), the splash
+        /// registration's text box, buy buttons and abort button, the location licence panel (cpybuyui), the splash
         /// screen and the location logo.
         /// </summary>
         static partial void MainMenuLicence(MainMenuContext ctx)
@@ -47,6 +47,8 @@ namespace Player
             b.Add<lanroLia_btnRegisterOnePano>(registration.buttonSingle, x => x.registrationProcess = registration);
             b.Add<lanroLia_btnRegisterMultiPano>(registration.buttonMulti, x => x.registrationProcess = registration);
             b.Add<lanroLia_btnConfirmBuy>(registration.buttonOK, x => x.registrationProcess = registration);
+            // The abort button (shown with the buy menu and after a refused id) closes the menu without buying.
+            GazeButton(b, registration.buttonAbort, b.Add<lanroLia_btnAbortBuyProcess>(registration.buttonAbort, x => x.registrationProcess = registration));
 
             // The location licence panel: it asks cpymngr for the prices and shows them in cpybuyui.
             var buyPanel = b.Make("LicenseLocationPanel", licence);

@@ -263,6 +263,12 @@ namespace Tests
             Assert.Equal(asked + 1, TourServerStandIn.Requests.Count(r => r == "POST /LANROLIA/registerPano.php"));
             Assert.True(Logs("F_unpaid: the order of " + registration.Md5Sum(File.ReadAllText(location), false, "1_2") + " for 12.5 EUR is not paid"));
             Assert.False(File.Exists(Path.Combine(TourServerStandIn.Folder, "billing/123456.registered")));
+
+            // The abort button (a gaze and a click) closes the registration menu without buying.
+            Assert.True(registration.buttonAbort.activeSelf, "the abort button shows");
+            TestEngine.Send(host, "look app_folder/cpymngr/" + registration.buttonAbort.name, "wait 2", "key Mouse0", "look none");
+            Assert.True(Run(() => !registration.buttonAbort.activeSelf && !registration.loadingNotification.activeSelf), "the menu closes");
+            Assert.False(registration.buyMenu.activeSelf || registration.userInputField.activeSelf || registration.safetyState.activeSelf);
             AssertLockedFreeLicence(Find<cpymngr>());
             NoExceptions();
         }
