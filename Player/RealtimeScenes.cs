@@ -11,7 +11,12 @@ namespace Player
         /// that name: the location's parent (lanroLia_Realtime3DParent, which the next location change
         /// removes), its lanroLia_TourManager with two chapters' camera paths (approach, start, end)
         /// and the trail that draws them, and the button at the first chapter's end that teleports to the
-        /// second. False when no open bundle holds the scene.
+        /// second. The scene named Plant stands in for a scanned plant instead: no chapters, but the start
+        /// marker (lanroLia_R3DStartPosition) that puts the viewer at its pose, the point cloud (its size
+        /// kept by lanroLia_PointCloudSizeChanger) and the 3D model that lanroLia_SwitchPointOr3D shows in
+        /// turn (its switch3DModel button has no key here: a gaze button runs it). Every scene has a logo
+        /// cube whose logos (the tour's Realtime3DLogos folder) I and U page. False when no open bundle
+        /// holds the scene.
         /// </summary>
         private static bool BundleScene(SceneBuilder b, string name)
         {
@@ -19,6 +24,25 @@ namespace Player
                 return false;
             var root = b.Make(name);
             b.Add<lanroLia_Realtime3DParent>(root);
+            // The logos are read before the cube's changer looks for them.
+            b.Add<LANROLIA_LoadAllRealtime3DLogos>(b.Make("Logos", root));
+            var cube = b.Make("LogoCube", root);
+            var logo = b.Add<MeshRenderer>(cube).sharedMaterial = Mat("Standard");
+            b.Add<lanroLia_LogoChanger>(cube, c => c.cubeMaterials = new[] { logo });
+            if (name == "Plant")
+            {
+                var marker = b.Make("StartPosition", b.Make("CameraBase", root));
+                marker.transform.position = new Vector3(2, 1.6f, 4);
+                b.Add<lanroLia_R3DStartPosition>(marker);
+                var cloud = b.Make("PointCloud", root);
+                var points = b.Add<MeshRenderer>(cloud).sharedMaterial = Mat("Standard");
+                points.SetFloat("_Size", 0.02f);
+                b.Add<lanroLia_PointCloudSizeChanger>(cloud, c => c.pointCloudMaterial = points);
+                var model = b.Make("Model", root);
+                var switcher = b.Add<lanroLia_SwitchPointOr3D>(root, w => { w.pointCloud = cloud; w.model3D = model; });
+                UniversalButton(b, "SwitchModel", root, switcher.next).transform.position = new Vector3(2, 1.6f, 6);
+                return true;
+            }
             var tour = b.Make("TourManager", root);
             CameraPathAnimator Chapter(int n, float x)
             {

@@ -146,7 +146,13 @@ namespace Tests
         public void Job6_ARealtime3DLocationLoadsTheSceneOfItsBundle(string loadingMode)
         {
             Start(loadingMode, media: TourMaker.OldMedia.Replace("</config>",
-                "<location id='1_7' title='Harbor' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' /></config>"), realtime3D: "1_7");
+                "<location id='1_7' title='Harbor' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' />" +
+                "<location id='1_8' title='Plant' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' /></config>"), realtime3D: "1_7", files: dir =>
+                {
+                    TourMaker.Bundles(System.IO.Path.Combine(dir, "1_8"), "Plant");
+                    TourMaker.Image(System.IO.Path.Combine(dir, "Realtime3DLogos", "a.png"), System.Drawing.Color.Red, 8, 8, System.Drawing.Imaging.ImageFormat.Png);
+                    TourMaker.Image(System.IO.Path.Combine(dir, "Realtime3DLogos", "b.png"), System.Drawing.Color.Blue, 16, 8, System.Drawing.Imaging.ImageFormat.Png);
+                });
             Assert.True(Loaded("1_1"));
             Scene.LoadNewLocation("1_7");
             Assert.True(Loaded("1_7"));
@@ -163,9 +169,32 @@ namespace Tests
             Send("look Harbor/NextChapter", "wait 2", "key Mouse0", "look none");
             Assert.True(Run(() => viewer.transform.position == second.GetPoint(second.numberOfPoints - 1).localPosition), "the chapter button teleports");
 
+            // The scanned plant (no chapters): the viewer starts at the scene's marker; the tour's logos are on the
+            // logo cube, I and U page them; the gaze button switches point cloud, both (with the reflection light) and model.
+            Scene.LoadNewLocation("1_8");
+            Assert.True(Loaded("1_8"));
+            Assert.True(Run(() => GameObject.Find("Plant") != null && GameObject.Find("Harbor") == null && Log.Contains("NOTOURMANAGER")));
+            Assert.Equal(GameObject.Find("Plant/CameraBase/StartPosition").transform.position, viewer.transform.position);
+            var logo = GameObject.Find("Plant/LogoCube").GetComponent<Renderer>().sharedMaterial;
+            int first = logo.mainTexture.width;
+            Send("key I");
+            Assert.Equal(24 - first, logo.mainTexture.width);
+            Send("key U");
+            Assert.Equal(first, logo.mainTexture.width);
+            var switcher = GameObject.Find("Plant").GetComponent<lanroLia_SwitchPointOr3D>();
+            GameObject cloud = switcher.pointCloud, model = switcher.model3D;
+            var light = UnityEngine.Object.FindObjectOfType<lanroLia_IndustrailCADEffects>().pointLightForReflexion;
+            Assert.False(model.activeSelf);
+            Send("look Plant/SwitchModel", "wait 2", "key Mouse0", "wait 5", "key Mouse0", "look none");
+            Assert.True(Run(() => !cloud.activeSelf && model.activeSelf && light.activeSelf), "point cloud, both, then the model");
+            // The point size (the Vertical2 axis, which has no key here) goes back when the scene is removed.
+            var points = cloud.GetComponent<Renderer>().sharedMaterial;
+            points.SetFloat("_Size", 0.1f);
+
             Scene.LoadNewLocation("1_1");
             Assert.True(Loaded("1_1"));
-            Assert.True(Run(() => GameObject.Find("Harbor") == null), "the next location removes the scene");
+            Assert.True(Run(() => GameObject.Find("Plant") == null), "the next location removes the scene");
+            Assert.Equal(0.02f, points.GetFloat("_Size"));
             if (loadingMode == "Preload")
             {
                 Scene.LoadNewLocation("1_4");
