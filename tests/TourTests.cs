@@ -137,7 +137,8 @@ namespace Tests
 
         /// <summary>
         /// A realtime-3D location (a folder of asset bundles) loads its bundle's scene beside the tour player and puts the
-        /// viewer at its chapter's start; the next location removes it. Preload, which takes any folder without a cube or
+        /// viewer at its chapter's start; a scene without chapters (Plant) puts it at its start marker, and its logo
+        /// cube, point cloud and model switch answer keys and a gaze; the next location removes it. Preload, which takes any folder without a cube or
         /// a video for realtime 3D, refuses the single image 1_4 with a logged error instead of an exception.
         /// </summary>
         [Theory]
