@@ -13,8 +13,8 @@ namespace Player
         /// and the trail that draws them, and the button at the first chapter's end that teleports to the
         /// second. The scene named Plant stands in for a scanned plant instead: no chapters, but the start
         /// marker (lanroLia_R3DStartPosition) that puts the viewer at its pose, the point cloud (its size
-        /// kept by lanroLia_PointCloudSizeChanger) and the 3D model that lanroLia_SwitchPointOr3D shows in
-        /// turn (its switch3DModel button has no key here: a gaze button runs it). Every scene has a logo
+        /// changed by lanroLia_PointCloudSizeChanger on the Vertical2 axis) and the 3D model that
+        /// lanroLia_SwitchPointOr3D shows in turn (its switch3DModel button). Every scene has a logo
         /// cube whose logos (the tour's Realtime3DLogos folder) I and U page. False when no open bundle
         /// holds the scene.
         /// </summary>
@@ -39,8 +39,7 @@ namespace Player
                 points.SetFloat("_Size", 0.02f);
                 b.Add<lanroLia_PointCloudSizeChanger>(cloud, c => c.pointCloudMaterial = points);
                 var model = b.Make("Model", root);
-                var switcher = b.Add<lanroLia_SwitchPointOr3D>(root, w => { w.pointCloud = cloud; w.model3D = model; });
-                UniversalButton(b, "SwitchModel", root, switcher.next).transform.position = new Vector3(2, 1.6f, 6);
+                b.Add<lanroLia_SwitchPointOr3D>(root, w => { w.pointCloud = cloud; w.model3D = model; });
                 return true;
             }
             var tour = b.Make("TourManager", root);

@@ -186,11 +186,12 @@ namespace Tests
             GameObject cloud = switcher.pointCloud, model = switcher.model3D;
             var light = UnityEngine.Object.FindObjectOfType<lanroLia_IndustrailCADEffects>().pointLightForReflexion;
             Assert.False(model.activeSelf);
-            Send("look Plant/SwitchModel", "wait 2", "key Mouse0", "wait 5", "key Mouse0", "look none");
-            Assert.True(Run(() => !cloud.activeSelf && model.activeSelf && light.activeSelf), "point cloud, both, then the model");
-            // The point size (the Vertical2 axis, which has no key here) goes back when the scene is removed.
+            // The point size grows on the Vertical2 axis and goes back when the scene is removed.
             var points = cloud.GetComponent<Renderer>().sharedMaterial;
-            points.SetFloat("_Size", 0.1f);
+            Send("key Z");
+            Assert.Equal(0.021f, points.GetFloat("_Size"), 4);
+            Send("key M", "wait 5", "key M");
+            Assert.True(Run(() => !cloud.activeSelf && model.activeSelf && light.activeSelf), "point cloud, both, then the model");
 
             Scene.LoadNewLocation("1_1");
             Assert.True(Loaded("1_1"));

@@ -145,6 +145,8 @@ namespace UnityEngine
                 case "Jump": return new[] { KeyCode.Space };
                 case "Submit": return new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
                 case "Cancel": return new[] { KeyCode.Escape };
+                // The project's own button (its input manager isn't here): point cloud, both, model.
+                case "switch3DModel": return new[] { KeyCode.M };
                 default: return new KeyCode[0];
             }
         }
@@ -163,6 +165,8 @@ namespace UnityEngine
                 case "Vertical": return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
                 // The project's own axis (its input manager isn't here): turning the viewer, E right and Q left.
                 case "Rotate": return (GetKey(KeyCode.E) ? 1f : 0f) - (GetKey(KeyCode.Q) ? 1f : 0f);
+                // The project's second vertical axis (tilt, point size): Z up, Y down.
+                case "Vertical2": return (GetKey(KeyCode.Z) ? 1f : 0f) - (GetKey(KeyCode.Y) ? 1f : 0f);
                 default: return 0f;
             }
         }
