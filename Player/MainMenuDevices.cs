@@ -82,6 +82,10 @@ namespace Player
             var eventSystem = b.Make("EventSystem", ctx.app);
             b.Add<EventSystem>(eventSystem);
             b.Add<VRInputModule>(eventSystem, m => m.corssahair = ctx.crosshair);
+
+            // A double click toggles the location menu (settings.xml's DoubleClickOpensMenu); F12 forces the debug log.
+            b.Add<lanroLia_DoubleClick>(ctx.app, d => d.pcFadeIn = ctx.menuManager.panelControlOfLocationMenu);
+            b.Add<lanroLia_ActivateDebugMode>(ctx.app);
         }
     }
 }

@@ -42,15 +42,18 @@ namespace Tests
         }
 
         /// <summary>A player folder below root: settings.xml with the headset setting, a demo tour of two loose images.</summary>
-        private static void MakeTour(string root, int oculusMode)
+        private static void MakeTour(string root, int oculusMode, bool menuGestures = false)
         {
-            TourMaker.LooseImages(TourMaker.Make(root, media: null, withLocations: false, settings: TourMaker.Settings("OnDemand", "allOver", oculusMode: oculusMode)));
+            string settings = TourMaker.Settings("OnDemand", "allOver", oculusMode: oculusMode);
+            // The menu button shows on looking down ("I Menu Response" High), a double click opens the menu.
+            if (menuGestures) settings = settings.Replace("<GestureOffset>0<", "<GestureOffset>16<").Replace("<DoubleClickOpensMenu>false<", "<DoubleClickOpensMenu>true<");
+            TourMaker.LooseImages(TourMaker.Make(root, media: null, withLocations: false, settings: settings));
         }
 
         /// <summary>Starts the program on the made tour and runs it until the camera manager has set up its rig.</summary>
-        private lanroLia_CameraManager StartTour(int oculusMode)
+        private lanroLia_CameraManager StartTour(int oculusMode, bool menuGestures = false)
         {
-            MakeTour(TestEngine.Root, oculusMode);
+            MakeTour(TestEngine.Root, oculusMode, menuGestures);
             host.Boot();
             lanroLia_CameraManager cm = null;
             Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu"
@@ -220,6 +223,21 @@ namespace Tests
             Assert.True(global::Input.GetKeyDown(KeyCode.Return));
             global::Input.allowInput = true;
             EngineHost.RunFrame();
+        }
+
+        /// <summary>A double click toggles the location menu (settings.xml's DoubleClickOpensMenu); F12 forces the debug log.</summary>
+        [Fact]
+        public void ADoubleClickOpensTheMenuAndF12TheDebugLog()
+        {
+            StartTour(0, menuGestures: true);
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().panelControlOfLocationMenu;
+            TestEngine.Send(host, "key Mouse0", "wait 30", "key Mouse0");
+            Assert.False(menu.IsEnabled);
+            TestEngine.Send(host, "key Mouse0", "key Mouse0");
+            Assert.True(TestEngine.RunUntil(host, () => menu.IsFadedIn, 300), "a double click opens the menu");
+            Hold(KeyCode.F12, 1);
+            Assert.True(lanroLia_XML.debugForce);
+            Assert.Empty(EngineHost.exceptions);
         }
 
         /// <summary>The device test scripts and the Android helpers, followed to the stand-ins they end at.</summary>
