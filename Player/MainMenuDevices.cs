@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -83,9 +84,40 @@ namespace Player
             b.Add<EventSystem>(eventSystem);
             b.Add<VRInputModule>(eventSystem, m => m.corssahair = ctx.crosshair);
 
+            // The menu button is the menu gesture's icon: looking down fades it in and enables its
+            // collider again (the button opens the menu only when fully shown and is switched off
+            // while the menu is open); the multi-user menu sits on it, opened as the crosshair reaches
+            // the button and faded out with it, which frees the Lead/Follow/Laser buttons again.
+            var gesture = ctx.player.GetComponent<lanroLia_MenuGesture>();
+            var menuButton = ctx.menuManager.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
+            var muMenu = ctx.app.transform.Find("MUMenu").GetComponent<LANROLIA_MUMenu>();
+            b.Add<LANROLIA_MUMenu>(menuButton, m => { m.MUMenu = muMenu.MUMenu; m.buttons = muMenu.buttons; });
+            Object.DestroyImmediate(muMenu);
+            gesture.icon = menuButton.transform;
+            b.Add<MenuGestureOn>(ctx.app, o => o.gesture = gesture);
+
             // A double click toggles the location menu (settings.xml's DoubleClickOpensMenu); F12 forces the debug log.
             b.Add<lanroLia_DoubleClick>(ctx.app, d => d.pcFadeIn = ctx.menuManager.panelControlOfLocationMenu);
             b.Add<lanroLia_ActivateDebugMode>(ctx.app);
+        }
+    }
+
+    /// <summary>
+    /// lanroLia_SceneLoader's part that the scene lacks: the menu gesture switches itself off at its
+    /// start and hides its icon a frame later; this switches it on after that (its OnEnable shows the
+    /// icon). The loader itself is not in the scene: the scene manager loads the start location and
+    /// the hotspot factory is on already, so it would load the start location a second time.
+    /// </summary>
+    internal class MenuGestureOn : MonoBehaviour
+    {
+        public lanroLia_MenuGesture gesture;
+
+        private IEnumerator Start()
+        {
+            yield return null;
+            yield return null;
+            gesture.enabled = true;
+            Destroy(this);
         }
     }
 }

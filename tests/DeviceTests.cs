@@ -240,6 +240,39 @@ namespace Tests
             Assert.Empty(EngineHost.exceptions);
         }
 
+        /// <summary>
+        /// The menu button is the menu gesture's icon: it shows while the viewer looks down, opens the
+        /// location menu, and after the menu closes shows and opens it again, with the multi-user menu on it.
+        /// </summary>
+        [Fact]
+        public void LookingDownShowsTheMenuButtonAgainAfterTheMenuCloses()
+        {
+            var cm = StartTour(0, menuGestures: true);
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>().panelControlOfLocationMenu;
+            var button = menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
+            var view = GameObject.Find("Player/CameraMono").transform;
+            Assert.Same(button.transform, cm.GetComponent<lanroLia_MenuGesture>().icon);
+            var mu = button.GetComponent<LANROLIA_MUMenu>();
+            lanroLia_NetworkMenu.isSingle = false;
+            Assert.False(button.GetComponent<Collider>().enabled);
+            for (int round = 0; round < 2; round++)
+            {
+                view.localRotation = Quaternion.Euler(25.5f, 0f, 0f);
+                Assert.True(TestEngine.RunUntil(host, () => button.GetComponent<Collider>().enabled, 120), "looking down shows the button, round " + round);
+                // The crosshair's arrival (told by the test: the stand-in has no trigger contacts) opens the
+                // multi-user menu with its buttons on; the location menu's opening closes it again.
+                mu.OnCrosshairIncoming();
+                Assert.True(mu.MUMenu.activeSelf && mu.buttons.All(x => x.GetComponent<Collider>().enabled));
+                TestEngine.Send(host, "look app_folder/lanroLia_LocationMenu46/btnLocationMenu", "wait 2", "key Mouse0", "look none");
+                Assert.True(TestEngine.RunUntil(host, () => menu.IsFadedIn && !mu.MUMenu.activeSelf, 300), "the button opens the menu");
+                Assert.False(button.GetComponent<Collider>().enabled);
+                view.localRotation = Quaternion.identity;
+                menu.fadeOut();
+                Assert.True(TestEngine.RunUntil(host, () => !menu.IsEnabled, 300), "the menu closes");
+            }
+            Assert.Empty(EngineHost.exceptions);
+        }
+
         /// <summary>The device test scripts and the Android helpers, followed to the stand-ins they end at.</summary>
         [Fact]
         public void TheDeviceScriptsAndAndroidHelpersMeetNoDevice()
