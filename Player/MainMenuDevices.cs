@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -94,30 +93,12 @@ namespace Player
             b.Add<LANROLIA_MUMenu>(menuButton, m => { m.MUMenu = muMenu.MUMenu; m.buttons = muMenu.buttons; });
             Object.DestroyImmediate(muMenu);
             gesture.icon = menuButton.transform;
-            b.Add<MenuGestureOn>(ctx.app, o => o.gesture = gesture);
+            // The tour's start (the network menu's OnTourStart: single, host or join) switches the gesture on.
+            ctx.app.GetComponentInChildren<lanroLia_NetworkMenu>(true).OnTourStart.AddListener(() => gesture.enabled = true);
 
             // A double click toggles the location menu (settings.xml's DoubleClickOpensMenu); F12 forces the debug log.
             b.Add<lanroLia_DoubleClick>(ctx.app, d => d.pcFadeIn = ctx.menuManager.panelControlOfLocationMenu);
             b.Add<lanroLia_ActivateDebugMode>(ctx.app);
-        }
-    }
-
-    /// <summary>
-    /// lanroLia_SceneLoader's part that the scene lacks: the menu gesture switches itself off at its
-    /// start and hides its icon a frame later; this switches it on after that (its OnEnable shows the
-    /// icon). The loader itself is not in the scene: the scene manager loads the start location and
-    /// the hotspot factory is on already, so it would load the start location a second time.
-    /// </summary>
-    internal class MenuGestureOn : MonoBehaviour
-    {
-        public lanroLia_MenuGesture gesture;
-
-        private IEnumerator Start()
-        {
-            yield return null;
-            yield return null;
-            gesture.enabled = true;
-            Destroy(this);
         }
     }
 }

@@ -45,8 +45,8 @@ namespace Tests
         private static void MakeTour(string root, int oculusMode, bool menuGestures = false)
         {
             string settings = TourMaker.Settings("OnDemand", "allOver", oculusMode: oculusMode);
-            // The menu button shows on looking down ("I Menu Response" High), a double click opens the menu.
-            if (menuGestures) settings = settings.Replace("<GestureOffset>0<", "<GestureOffset>16<").Replace("<DoubleClickOpensMenu>false<", "<DoubleClickOpensMenu>true<");
+            // A double click opens the menu.
+            if (menuGestures) settings = settings.Replace("<DoubleClickOpensMenu>false<", "<DoubleClickOpensMenu>true<");
             TourMaker.LooseImages(TourMaker.Make(root, media: null, withLocations: false, settings: settings));
         }
 
@@ -253,8 +253,9 @@ namespace Tests
             var view = GameObject.Find("Player/CameraMono").transform;
             Assert.Same(button.transform, cm.GetComponent<lanroLia_MenuGesture>().icon);
             var mu = button.GetComponent<LANROLIA_MUMenu>();
-            lanroLia_NetworkMenu.isSingle = false;
-            Assert.False(button.GetComponent<Collider>().enabled);
+            // The tour's start switches the gesture on (here a conference's, for the multi-user menu).
+            TestEngine.StartTour(host, "StartServer");
+            Assert.True(TestEngine.RunUntil(host, () => !button.GetComponent<Collider>().enabled, 60), "the button is hidden while the viewer looks ahead");
             for (int round = 0; round < 2; round++)
             {
                 view.localRotation = Quaternion.Euler(25.5f, 0f, 0f);

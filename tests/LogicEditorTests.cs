@@ -328,11 +328,11 @@ namespace Tests
             return Media.Descendants("hotspot").First(h => h.Attribute("spotID").Value == id.ToString());
         }
 
-        /// <summary>The editor clears the guided-tour dot of the network object, which the conference part makes.</summary>
-        private static void NetworkObject()
+        /// <summary>The editor clears the guided-tour dot of the network object, which the tour's start (the main menu's StartSingle) makes.</summary>
+        private void NetworkObject()
         {
             if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
-                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+                TestEngine.StartTour(host);
         }
 
         [Fact]

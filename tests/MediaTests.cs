@@ -108,7 +108,7 @@ namespace Tests
 
             // In the editor the slide's coordinates under the gaze show, for placing slide spots.
             if (UnityEngine.Object.FindObjectOfType<lanroLia_NetToolReddot>() == null)
-                new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+                TestEngine.StartTour(host);
             var coords = UnityEngine.Object.FindObjectOfType<lanroLia_SlideSpotHelper>().GetComponentInChildren<TMPro.TextMeshProUGUI>();
             var spot = Run(() => manager.slideSpotParent.GetComponentInChildren<lanroLia_SlideshowSpot>());
             Send("look " + PathOf(spot.gameObject), "key LeftControl E");

@@ -228,8 +228,8 @@ namespace Tests
             EngineHost.exceptions.Clear();
             if (UnityEngine.EventSystems.EventSystem.current == null)
                 new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            // The conference's network object, which the editor's start clears.
-            new GameObject("NetworkObject").AddComponent<lanroLia_NetToolReddot>();
+            // The tour starts alone (its network object's dot is what the editor's start clears).
+            TestEngine.StartTour(host);
             TestEngine.Send(host, "key LeftControl E");
             var notice = lanroLia_Notification.instance.GetComponent<lanroLia_PanelControl>();
             Assert.True(TestEngine.RunUntil(host, () => LANROLIA_Editor.EditorMode && !notice.IsEnabled, 1000), "Ctrl+E opens the editor, its notice closes");

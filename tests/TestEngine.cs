@@ -81,9 +81,21 @@ namespace Tests
             typeof(lanroLia_MenuManager).GetField("currentTypeOfList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
                 .SetValue(null, lanroLia_MenuManager.TypeOfList.editorLocationlist);
             lanroLia_SceneManager.currentId = null;
+            lanroLia_NetworkMenu.isSingle = lanroLia_NetworkMenu.isServer = false;
+            Network.Reset();
             AssetBundle.UnloadAllAssetBundles(true);
             foreach (var name in new[] { "editorMode", "unlockedByPassword" })
                 typeof(LANROLIA_Editor).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        }
+
+        /// <summary>
+        /// Starts the tour from the main menu once the splash has handed over to it (StartSingle, or the
+        /// button named): the network object comes, and the menu gesture is switched on.
+        /// </summary>
+        public static void StartTour(Host host, string button = "StartSingle")
+        {
+            Xunit.Assert.True(Run(host, () => UnityEngine.Object.FindObjectOfType<lanroLia_Splashbox>() == null, 20), "the splash hands over to the main menu");
+            Send(host, "look app_folder/InfoPane/StartMenu/" + button, "wait 2", "key Mouse0", "look none");
         }
 
         /// <summary>Runs frames through the start's loop until the condition holds (at most the seconds given, in real time).</summary>

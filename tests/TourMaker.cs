@@ -24,7 +24,7 @@ $@"<?xml version=""1.0"" encoding=""utf-8""?>
     <DebugOutput>true</DebugOutput><PresentationNotes>false</PresentationNotes><QualitySetting>3</QualitySetting>
     <CrosshairColliderSize>0.5</CrosshairColliderSize><CrosshairFadeDistance>2</CrosshairFadeDistance><CrosshairFadeSpeed>2</CrosshairFadeSpeed>
     <VRTapSensitivity>1</VRTapSensitivity><UseASW>false</UseASW><ShowFPS>false</ShowFPS><useHttpServices>false</useHttpServices>
-    <DoubleClickOpensMenu>false</DoubleClickOpensMenu><GestureOffset>0</GestureOffset>
+    <DoubleClickOpensMenu>false</DoubleClickOpensMenu><GestureOffset>16</GestureOffset>
     <mouseLookSmoothingSpeed>8</mouseLookSmoothingSpeed><mouseLookSpeed>3</mouseLookSpeed><ServerKey>demo</ServerKey>
     <SingleMirrorMode>false</SingleMirrorMode><LockedButtonPanoMenu>0</LockedButtonPanoMenu><AutomaticStart>{automaticStart}</AutomaticStart>
     <SpectatorMode>false</SpectatorMode><Webcams>false</Webcams><PersistentTourChange>false</PersistentTourChange>

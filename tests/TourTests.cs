@@ -450,7 +450,15 @@ namespace Tests
         /// <summary>The location menu opens by a click on its button.</summary>
         private void OpenMenu(lanroLia_MenuManager menu)
         {
-            Send("look " + ObjectPath(menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu), "wait 2", "key Mouse0", "look none");
+            // The tour starts alone (the main menu's StartSingle), which switches the menu gesture on; the
+            // menu button is the gesture's icon: it shows while the viewer looks down.
+            TestEngine.StartTour(host);
+            var button = menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
+            var view = GameObject.Find("Player/CameraMono").transform;
+            view.localRotation = Quaternion.Euler(25.5f, 0f, 0f);
+            Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_MenuGesture>().enabled && button.GetComponent<Renderer>().material.color.a >= 1f), "looking down shows the menu button");
+            Send("look " + ObjectPath(button), "wait 2", "key Mouse0", "look none");
+            view.localRotation = Quaternion.identity;
             Assert.True(Run(() => menu.panelControlOfLocationMenu.IsFadedIn && !menu.IsScrolling));
         }
 
