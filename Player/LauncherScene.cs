@@ -128,9 +128,18 @@ namespace Player
             {
                 var idInput = b.Make("CustomerIdInput", ui);
                 var idPanel = b.Make("Panel", idInput, false);
+                var idField = Field(b, "CustomerId", idPanel);
+                // Typing into the field switches the program's own keys off (Keypad 3, Escape) until its
+                // edit ends; in a VR mode a press on it opens the input panel's keyboard instead.
+                var activator = b.Add<lanroLia_InputFieldActivator>(idField.gameObject, a => a.inputfield = idField);
+                var click = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
+                click.callback.AddListener(e => activator.activateInputfield());
+                b.Add<EventTrigger>(idField.gameObject).triggers.Add(click);
+                idField.onEndEdit.AddListener(text => activator.deactivateInputField());
+                b.Add<lanroLia_VRInputField>(idField.gameObject, v => v.label = "Customer ID");
                 var customerIdInput = b.Add<lanroLia_CustomerIdInput>(idInput, c =>
                 {
-                    c.customerid = Field(b, "CustomerId", idPanel);
+                    c.customerid = idField;
                     c.childparent = idPanel;
                     c.tourconfig = configurator;
                 });
@@ -140,7 +149,8 @@ namespace Player
             }
 
             // The on-screen keyboard that asks for a new tour's name (and a duplicate's).
-            var inputPanel = b.Make("InputPanel", ui);
+            // lanroLia_VRInputField takes the panel from the input panel's root: on the phone launcher it is one.
+            var inputPanel = cardboard ? b.Make("InputPanel") : b.Make("InputPanel", ui);
             var keyboard = b.Make("Keyboard", inputPanel);
             var panel = b.Add<lanroLia_PanelControl>(inputPanel, p =>
             {

@@ -71,6 +71,8 @@ namespace Player
                 c.mode = lanroLia_CameraCopy.CameraCopyMode.OnceAtStart;
             });
             cameraManager.customDeviceView = b.Add<lanroLia_CustomDeviceView>(deviceView, v => v.cameraCopy = copy);
+            // The mirror's camera is kept on, else its render texture stays black.
+            b.Add<lanroLia_MirrorModeFix>(deviceView);
 
             // Head gestures: each ComplexGesture lists its steps; they run with an Oculus headset only.
             var gestures = b.Make("Gestures", ctx.app);

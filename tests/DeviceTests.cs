@@ -274,6 +274,48 @@ namespace Tests
             Assert.Empty(EngineHost.exceptions);
         }
 
+        /// <summary>
+        /// The phone launcher's customer id field: while it has focus a typed digit is not the launcher's
+        /// Keypad 3 (licence panel), after its edit the key works again; in a VR mode (here SteamVR from
+        /// the command line's flag) a press on it opens the input panel, whose submitted text lands in it.
+        /// </summary>
+        [Fact]
+        public void AFocusedFieldKeepsTheKeysAndInVRAPressOpensTheKeyboard()
+        {
+            string data = Path.Combine(TestEngine.Root, "VR-Suite");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            TourServerStandIn.Clear();
+            TourServerStandIn.Customer("MiteTra");
+            lanroLia_TourDownloadMenu.isDownloading = false;
+            Func<bool> launcher = () => GameObject.Find("Launcher/Menu") != null && GameObject.Find("Launcher/RefreshingTourList") == null;
+            host.Boot();
+            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = true;
+            Assert.True(TestEngine.Run(host, launcher, 15), "the phone launcher is up");
+            var licence = UnityEngine.Object.FindObjectOfType<LicenseUiLauncher>().transform;
+            TestEngine.Send(host, "click Launcher/EnterCustomerId", "click Launcher/CustomerIdInput/Panel/CustomerId", "key Keypad3", "wait 30");
+            Assert.Equal(0f, licence.localScale.y);
+            TestEngine.Send(host, "text Launcher/CustomerIdInput/Panel/CustomerId 3", "key Keypad3");
+            Assert.True(TestEngine.Run(host, () => licence.localScale.y > 0, 10), "after the edit Keypad 3 opens the licence panel");
+
+            lanroLia_XML.forceSteamVR = true;
+            host.Boot();
+            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = true;
+            Assert.True(TestEngine.Run(host, launcher, 15), "the phone launcher is up in VR");
+            Assert.True(lanroLia_CameraManager.IsVRModeActiv);
+            TestEngine.Send(host, "click Launcher/EnterCustomerId");
+            var field = GameObject.Find("Launcher/CustomerIdInput/Panel/CustomerId");
+            UnityEngine.EventSystems.ExecuteEvents.Execute(field, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current),
+                UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            var keyboard = UnityEngine.Object.FindObjectOfType<lanroLia_InputManager>();
+            Assert.True(TestEngine.Run(host, () => keyboard.panelConrtol.IsFadedIn, 10), "the press opens the input panel");
+            TestEngine.Send(host, "text InputPanel/Keyboard/InputField xyz-999", "key Return", "wait 2");
+            Assert.Equal("xyz-999", field.GetComponent<InputField>().text);
+            TestEngine.Send(host, "click Launcher/CustomerIdInput/Panel/Ok");
+            var error = GameObject.Find("Launcher/ErrorText").GetComponent<Text>();
+            Assert.True(TestEngine.Run(host, () => error.text == "Client ID is not registered.", 15));
+            Assert.Empty(EngineHost.exceptions);
+        }
+
         /// <summary>The device test scripts and the Android helpers, followed to the stand-ins they end at.</summary>
         [Fact]
         public void TheDeviceScriptsAndAndroidHelpersMeetNoDevice()
