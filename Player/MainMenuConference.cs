@@ -185,7 +185,7 @@ namespace Player
 
             // The multi-user menu's buttons (the menu fades them in): lead the others, follow the
             // leader, point with the laser.
-            var muMenu = ctx.app.transform.Find("MUMenu").GetComponent<LANROLIA_MUMenu>();
+            var muMenu = ctx.menuManager.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu.GetComponent<LANROLIA_MUMenu>();
             muMenu.buttons = new[]
             {
                 MenuButton<LANROLIA_btnLead>(b, "Lead", muMenu.MUMenu).gameObject,

@@ -90,11 +90,6 @@ namespace Player
             // while the menu is open); the multi-user menu sits on it, opened as the crosshair reaches
             // the button and faded out with it, which frees the Lead/Follow/Laser buttons again.
             var gesture = ctx.player.GetComponent<lanroLia_MenuGesture>();
-            var menuButton = ctx.menuManager.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
-            var muMenu = ctx.app.transform.Find("MUMenu").GetComponent<LANROLIA_MUMenu>();
-            b.Add<LANROLIA_MUMenu>(menuButton, m => { m.MUMenu = muMenu.MUMenu; m.buttons = muMenu.buttons; });
-            Object.DestroyImmediate(muMenu);
-            gesture.icon = menuButton.transform;
             // The tour's start (the network menu's OnTourStart: single, host or join) switches the gesture on.
             ctx.app.GetComponentInChildren<lanroLia_NetworkMenu>(true).OnTourStart.AddListener(() => gesture.enabled = true);
 

@@ -174,14 +174,14 @@ namespace Player
             // The entries' normal and highlighted colours: the tour's custom colours when media.xml turns them on.
             if (marker.normalCustomColor == null) marker.normalCustomColor = b.AddWired<lanroLia_CustomColorChanger>(b.Make("NormalColor", marker.gameObject), c => { c.textureName = "menuText"; c.useDefaultColor = true; c.defaultColor = Color.black; });
             if (marker.highlightedCustomColor == null) marker.highlightedCustomColor = b.AddWired<lanroLia_CustomColorChanger>(b.Make("HighlightColor", marker.gameObject), c => { c.textureName = "menuTextHighlighted"; c.useDefaultColor = true; c.defaultColor = Color.white; });
-            // The multi-user menu button the location menu fades out, and the menu button's collider.
-            var mu = b.Make("MUMenu", ctx.app);
-            var muButton = b.Make("MUMenuButton", mu, false);
-            b.Add<MeshRenderer>(muButton).sharedMaterial = Mat("Unlit/Transparent");
-            b.Add<BoxCollider>(muButton);
-            b.Add<LANROLIA_MUMenu>(mu, m => m.MUMenu = muButton);
+            // The menu button's collider, and the multi-user menu on the button (the crosshair on it opens
+            // the menu's panel, app_folder/MUMenu/MUMenuButton; the location menu fades it out).
             var menuButton = menu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu;
             if (menuButton != null && menuButton.GetComponent<Collider>() == null) b.Add<BoxCollider>(menuButton);
+            var muButton = b.Make("MUMenuButton", b.Make("MUMenu", ctx.app), false);
+            b.Add<MeshRenderer>(muButton).sharedMaterial = Mat("Unlit/Transparent");
+            b.Add<BoxCollider>(muButton);
+            b.Add<LANROLIA_MUMenu>(menuButton, m => m.MUMenu = muButton);
             // The category back button and the scroll buttons page the menu.
             void PageButton(GameObject button, UnityEngine.Events.UnityAction page)
             {

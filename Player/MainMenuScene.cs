@@ -201,15 +201,13 @@ namespace Player
             b.AddWired<lanroLia_PanelControlVideoControlCustomizer>(videoControls, c => c.videoScrollBar = scrollbar);
             b.AddWired<lanroLia_PanelControlFadeInOnDegree>(videoControls, f => f.pc = videoPanel);
             // Gestures, keys and the presentation notes.
-            // The gesture and the tap read the viewer's movement beside them; the icon is what shows.
-            var menuIcon = b.Make("MenuIcon", hud);
-            b.Add<BoxCollider>(menuIcon);
-            b.Add<MeshRenderer>(menuIcon).sharedMaterial = Mat("Unlit/Transparent");
+            // The gesture and the tap read the viewer's movement beside them; the gesture's icon is the
+            // location menu's button.
             b.AddWired<lanroLia_MenuGesture>(player, g =>
             {
                 g.locationMenuControl = locationPanel;
                 g.crosshair = crosshair.transform;
-                g.icon = menuIcon.transform;
+                g.icon = locationMenu.GetComponent<lanroLia_PanelControlLocationMenuCustomizer>().btnLocationMenu.transform;
                 g.parentIcon = hud.transform;
             });
             b.Add<lanroLia_VRTap>(player);

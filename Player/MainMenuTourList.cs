@@ -52,15 +52,8 @@ namespace Player
             mainMenu.menus = (mainMenu.menus ?? new GameObject[0]).Concat(new[] { page }).ToArray();
 
             var start = infoPane.transform.Find("StartMenu");
-            var open = b.Make("ToursButton", start != null ? start.gameObject : infoPane);
-            b.Add<BoxCollider>(open);
-            b.Add<MeshRenderer>(open).sharedMaterial = Mat("Unlit/Transparent");
-            var change = b.Add<lanroLia_btnChangeMenu>(open, c => c.menuIndex = mainMenu.menus.Length - 1);
-            b.Add<lanroLia_PanelButton>(open, p =>
-            {
-                p.OnExecute = change;
-                p.startRotFix = false;
-            });
+            var open = MenuButton<lanroLia_btnChangeMenu>(b, "ToursButton", start != null ? start.gameObject : infoPane, c => c.menuIndex = mainMenu.menus.Length - 1);
+            open.GetComponent<lanroLia_PanelButton>().startRotFix = false;
         }
     }
 }

@@ -233,17 +233,12 @@ namespace UnityEngine.SceneManagement
             return EngineHost.sceneNames[index];
         }
 
-        public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName, null); }
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineHost.RequestScene(sceneName, null, mode == LoadSceneMode.Additive); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(sceneBuildIndex); }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            EngineHost.RequestScene(sceneName, op);
-            return op;
-        }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
