@@ -1,18 +1,27 @@
 // Stand-in for the engine (UnityEngine): the legacy networking (Network, NetworkView and the [RPC]
-// attribute, NetworkPlayer, NetworkMessageInfo, HostData, MasterServer and their enums). It works
-// inside this one process: a server is started here, RPCs for this peer are delivered to the
-// components here by method name (methods marked [RPC], with an optional NetworkMessageInfo last),
-// RPCs for other peers are recorded in Network.sentRPCs, and the master server is a host list kept
-// here. No other peer exists unless the start or a test adds one (Network.AddRemotePlayer,
-// Network.AddReachableServer, Network.ReceiveRPC); a connection to any other server fails, as to a
-// server that doesn't answer.
+// attribute, NetworkPlayer, NetworkMessageInfo, HostData, MasterServer and their enums), carried
+// between programs over TCP. A server listens on its port (on every address); a client connects,
+// sends the password and gets its player number or the refusal. RPCs go as frames (the view's id,
+// the method's name, the arguments: string, int, float, bool, Vector3, Quaternion, NetworkPlayer,
+// NetworkViewID); the server passes on what its clients send to the others, keeps the buffered ones
+// for a client that joins later, and each side delivers to the [RPC] method of that name on the view
+// with the same id (with an optional NetworkMessageInfo last). A view's id follows from its object's
+// place in the scene (its path; a copy keeps its template's), the same in every program that builds
+// the scene, as the engine numbers a scene's views. Connections, messages and the callbacks
+// (OnServerInitialized, OnConnectedToServer, OnFailedToConnect, OnPlayerConnected/Disconnected,
+// OnDisconnectedFromServer, OnMasterServerEvent, OnFailedToConnectToMasterServer) reach the scripts
+// on the main thread in the frame loop. The master server is a program of its own
+// (stubs/MasterServer/masterserver.py) at MasterServer.ipAddress:port: one line a request over TCP.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -129,23 +138,9 @@ namespace UnityEngine
         public string guid { get; set; }
     }
 
-    /// <summary>An RPC that this peer sent to another peer.</summary>
-    public sealed class SentRPC
-    {
-        public string method;
-        public string gameObject;
-        /// <summary>The receiving peer; null for every other peer (RPCMode.Others and the buffered modes).</summary>
-        public NetworkPlayer? target;
-        public RPCMode mode;
-        public object[] args;
-    }
-
     public class NetworkView : Behaviour
     {
-        private static int nextViewId = 1;
-        private readonly NetworkViewID id = new NetworkViewID { id = nextViewId++ };
-
-        public NetworkViewID viewID { get { return id; } }
+        public NetworkViewID viewID { get { return new NetworkViewID { id = Network.ViewId(gameObject) }; } }
         public bool isMine { get { return true; } }
         public NetworkPlayer owner { get { return Network.player; } }
         public Component observed { get; set; }
@@ -153,19 +148,12 @@ namespace UnityEngine
 
         public void RPC(string name, RPCMode mode, params object[] args)
         {
-            if (!Network.CanSend(name)) return;
-            bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
-            bool remote = mode != RPCMode.Server || !Network.isServer;
-            if (remote && Network.HasOtherPeers)
-                Network.Record(new SentRPC { method = name, gameObject = gameObject.name, target = mode == RPCMode.Server ? new NetworkPlayer(0) : (NetworkPlayer?)null, mode = mode, args = args });
-            if (local) Network.Deliver(this, name, Network.player, args);
+            if (Network.CanSend(name)) Network.Send(this, name, mode, -1, args);
         }
 
         public void RPC(string name, NetworkPlayer target, params object[] args)
         {
-            if (!Network.CanSend(name)) return;
-            if (target == Network.player) Network.Deliver(this, name, target, args);
-            else Network.Record(new SentRPC { method = name, gameObject = gameObject.name, target = target, mode = RPCMode.Others, args = args });
+            if (Network.CanSend(name)) Network.Send(this, name, RPCMode.Others, target.index, args);
         }
     }
 
@@ -178,16 +166,71 @@ namespace UnityEngine
             public string guid;
         }
 
+        /// <summary>One TCP connection to another program, with its reading thread.</summary>
+        private sealed class Link
+        {
+            public TcpClient client;
+            public NetworkStream stream;
+            public int index;
+            public bool closed;
+
+            public void Write(byte[] frame)
+            {
+                lock (this)
+                {
+                    if (closed) return;
+                    try
+                    {
+                        stream.Write(BitConverter.GetBytes(frame.Length), 0, 4);
+                        stream.Write(frame, 0, frame.Length);
+                    }
+                    catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+                    {
+                    }
+                }
+            }
+
+            /// <summary>The next frame; null when the connection ends.</summary>
+            public byte[] Read()
+            {
+                byte[] size = ReadExactly(4);
+                return size == null ? null : ReadExactly(BitConverter.ToInt32(size, 0));
+            }
+
+            private byte[] ReadExactly(int count)
+            {
+                var data = new byte[count];
+                try
+                {
+                    for (int done = 0, n; done < count; done += n)
+                        if ((n = stream.Read(data, done, count - done)) <= 0) return null;
+                }
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+                {
+                    return null;
+                }
+                return data;
+            }
+
+            public void Close()
+            {
+                lock (this) closed = true;
+                client.Close();
+            }
+        }
+
+        private const byte Hello = 1, Welcome = 2, Refused = 3, Call = 4, Bye = 5;
+
         private static readonly Dictionary<int, PeerInfo> peers = new Dictionary<int, PeerInfo>();
-        private static readonly List<NetworkPlayer> remotePlayers = new List<NetworkPlayer>();
-        private static readonly Dictionary<string, string> reachableServers = new Dictionary<string, string>();
+        private static readonly Dictionary<int, Link> links = new Dictionary<int, Link>();
+        private static readonly List<KeyValuePair<int, byte[]>> buffered = new List<KeyValuePair<int, byte[]>>();
         private static readonly string processGuid = Guid.NewGuid().ToString("N").Substring(0, 16);
+        private static TcpListener listener;
+        // A new session (server, connect, disconnect) makes what the old one's threads hand back stale.
+        private static int session;
         private static int localIndex;
         private static int nextIndex = 1;
         private static int listenPort;
-
-        /// <summary>Every RPC that this peer sent to another peer, in order.</summary>
-        public static readonly List<SentRPC> sentRPCs = new List<SentRPC>();
 
         public static NetworkPeerType peerType { get; private set; }
         public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
@@ -200,9 +243,7 @@ namespace UnityEngine
         public static bool isMessageQueueRunning { get; set; } = true;
         public static double time { get { return Time.realtimeSinceStartup; } }
         public static NetworkPlayer player { get { return new NetworkPlayer(localIndex); } }
-        public static NetworkPlayer[] connections { get { return remotePlayers.ToArray(); } }
-
-        internal static bool HasOtherPeers { get { return remotePlayers.Count > 0; } }
+        public static NetworkPlayer[] connections { get { return links.Keys.Select(i => new NetworkPlayer(i)).ToArray(); } }
 
         internal static PeerInfo PlayerInfo(int index)
         {
@@ -254,20 +295,85 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>Listens on the port (every address); each client that connects with the incoming password becomes a player.</summary>
         public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
         {
-            if (peerType != NetworkPeerType.Disconnected)
+            var socket = new TcpListener(IPAddress.Any, listenPort);
+            try
+            {
+                if (peerType != NetworkPeerType.Disconnected) throw new SocketException();
+                socket.Start();
+            }
+            catch (SocketException)
             {
                 Debug.LogError("Failed to initialize network interface. Is the listen port already in use?");
                 return NetworkConnectionError.CreateSocketOrThreadFailure;
             }
+            listener = socket;
             maxConnections = connections;
             Network.listenPort = listenPort;
             localIndex = 0;
+            nextIndex = 1;
             peers[0] = new PeerInfo { ip = LocalAddress(), port = listenPort, guid = processGuid };
             peerType = NetworkPeerType.Server;
-            MainThread.Post(() => { if (isServer) SendToAll("OnServerInitialized", null); });
+            int s = ++session;
+            MainThread.Post(() => { if (s == session) SendToAll("OnServerInitialized", null); });
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var link = new Link { client = socket.AcceptTcpClient() };
+                        link.stream = link.client.GetStream();
+                        new Thread(() => Serve(link, s)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                }
+            }) { IsBackground = true }.Start();
             return NetworkConnectionError.NoError;
+        }
+
+        /// <summary>A client's connection on the server: its password first, then its frames.</summary>
+        private static void Serve(Link link, int s)
+        {
+            byte[] hello = link.Read();
+            if (hello == null || hello[0] != Hello) { link.Close(); return; }
+            string password = new BinaryReader(new MemoryStream(hello, 1, hello.Length - 1)).ReadString();
+            string ip = ((IPEndPoint)link.client.Client.RemoteEndPoint).Address.ToString();
+            MainThread.Post(() =>
+            {
+                var error = s != session ? NetworkConnectionError.ConnectionFailed
+                    : password != (incomingPassword ?? "") ? NetworkConnectionError.InvalidPassword
+                    : links.Count >= maxConnections ? NetworkConnectionError.TooManyConnectedPlayers : NetworkConnectionError.NoError;
+                if (error != NetworkConnectionError.NoError)
+                {
+                    link.Write(Frame(Refused, w => w.Write((int)error)));
+                    link.Close();
+                    return;
+                }
+                link.index = nextIndex++;
+                peers[link.index] = new PeerInfo { ip = ip, port = ((IPEndPoint)link.client.Client.RemoteEndPoint).Port, guid = Guid.NewGuid().ToString("N").Substring(0, 16) };
+                links[link.index] = link;
+                link.Write(Frame(Welcome, w => { w.Write(link.index); w.Write(ip); }));
+                foreach (var rpc in buffered) link.Write(rpc.Value);
+                SendToAll("OnPlayerConnected", new NetworkPlayer(link.index));
+            });
+            Receive(link, s);
+        }
+
+        /// <summary>Hands each frame of the connection to the main thread; then its end.</summary>
+        private static void Receive(Link link, int s)
+        {
+            byte[] frame;
+            while ((frame = link.Read()) != null)
+            {
+                byte[] f = frame;
+                MainThread.Post(() => { if (s == session && !link.closed) Handle(link, f); });
+            }
+            MainThread.Post(() => { if (s == session && !link.closed) Lost(link, NetworkDisconnection.LostConnection); });
         }
 
         public static NetworkConnectionError Connect(HostData hostData) { return Connect(hostData, ""); }
@@ -282,58 +388,90 @@ namespace UnityEngine
         public static NetworkConnectionError Connect(string IP, int remotePort) { return Connect(IP, remotePort, ""); }
 
         /// <summary>
-        /// Succeeds (OnConnectedToServer next frame) only for a server that the start or a test made
-        /// reachable with AddReachableServer; any other fails next frame with OnFailedToConnect.
+        /// Connects to the server and gives the password; OnConnectedToServer when the server takes
+        /// this client, OnFailedToConnect with the reason when it refuses or can't be reached.
         /// </summary>
         public static NetworkConnectionError Connect(string IP, int remotePort, string password)
         {
             if (peerType != NetworkPeerType.Disconnected) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
             if (string.IsNullOrEmpty(IP)) return NetworkConnectionError.EmptyConnectTarget;
             peerType = NetworkPeerType.Connecting;
-            string expected;
-            bool reachable = reachableServers.TryGetValue(IP + ":" + remotePort, out expected);
-            MainThread.Post(() =>
+            int s = ++session;
+            new Thread(() =>
             {
-                if (peerType != NetworkPeerType.Connecting) return;
-                if (!reachable || (expected ?? "") != (password ?? ""))
+                var link = new Link { client = new TcpClient(), index = 0 };
+                byte[] answer = null;
+                try
                 {
-                    peerType = NetworkPeerType.Disconnected;
-                    SendToAll("OnFailedToConnect", reachable ? NetworkConnectionError.InvalidPassword : NetworkConnectionError.ConnectionFailed);
-                    return;
+                    if (!link.client.ConnectAsync(IP, remotePort).Wait(5000)) throw new SocketException();
+                    link.stream = link.client.GetStream();
+                    link.Write(Frame(Hello, w => w.Write(password ?? "")));
+                    answer = link.Read();
                 }
-                peerType = NetworkPeerType.Client;
-                peers[0] = new PeerInfo { ip = IP, port = remotePort, guid = "server" };
-                remotePlayers.Add(new NetworkPlayer(0));
-                localIndex = nextIndex++;
-                peers[localIndex] = new PeerInfo { ip = LocalAddress(), port = remotePort, guid = processGuid };
-                SendToAll("OnConnectedToServer", null);
-            });
+                catch (Exception e) when (e is SocketException || e is AggregateException || e is IOException || e is InvalidOperationException)
+                {
+                }
+                var reader = answer == null ? null : new BinaryReader(new MemoryStream(answer, 1, answer.Length - 1));
+                MainThread.Post(() =>
+                {
+                    if (s != session) { link.Close(); return; }
+                    if (answer == null || answer[0] != Welcome)
+                    {
+                        link.Close();
+                        peerType = NetworkPeerType.Disconnected;
+                        SendToAll("OnFailedToConnect", answer == null ? NetworkConnectionError.ConnectionFailed : (NetworkConnectionError)reader.ReadInt32());
+                        return;
+                    }
+                    localIndex = reader.ReadInt32();
+                    peers[localIndex] = new PeerInfo { ip = reader.ReadString(), port = ((IPEndPoint)link.client.Client.LocalEndPoint).Port, guid = processGuid };
+                    peers[0] = new PeerInfo { ip = IP, port = remotePort, guid = "server" };
+                    links[0] = link;
+                    peerType = NetworkPeerType.Client;
+                    SendToAll("OnConnectedToServer", null);
+                });
+                if (answer != null && answer[0] == Welcome) Receive(link, s);
+            }) { IsBackground = true }.Start();
             return NetworkConnectionError.NoError;
         }
 
         public static void Disconnect() { Disconnect(200); }
 
+        /// <summary>Ends the session: the others hear it (a server's clients and a client's server), then OnDisconnectedFromServer here.</summary>
         public static void Disconnect(int timeout)
         {
             if (peerType == NetworkPeerType.Disconnected) return;
             bool wasServer = isServer;
-            peerType = NetworkPeerType.Disconnected;
-            remotePlayers.Clear();
-            peers.Clear();
-            localIndex = 0;
+            Close();
             if (wasServer) MasterServer.UnregisterHost();
             SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
         }
 
+        private static void Close()
+        {
+            session++;
+            foreach (var link in links.Values) { link.Write(Frame(Bye, w => { })); link.Close(); }
+            if (listener != null) listener.Stop();
+            listener = null;
+            peerType = NetworkPeerType.Disconnected;
+            links.Clear();
+            peers.Clear();
+            buffered.Clear();
+            localIndex = 0;
+        }
+
+        /// <summary>On a server: drops that client (it hears of it if asked), OnPlayerDisconnected here.</summary>
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
         {
-            RemoveRemotePlayer(target);
+            Link link;
+            if (!links.TryGetValue(target.index, out link)) return;
+            if (sendDisconnectionNotification) link.Write(Frame(Bye, w => { }));
+            Lost(link, NetworkDisconnection.Disconnected);
         }
 
         /// <summary>Drops the buffered RPCs that came from the player.</summary>
         public static void RemoveRPCs(NetworkPlayer playerToRemove)
         {
-            buffered.RemoveAll(r => r.Key == playerToRemove);
+            buffered.RemoveAll(r => r.Key == playerToRemove.index);
         }
 
         /// <summary>Objects made with Network.Instantiate; none are made here, so there is nothing to destroy.</summary>
@@ -341,7 +479,22 @@ namespace UnityEngine
         {
         }
 
-        private static readonly List<KeyValuePair<NetworkPlayer, SentRPC>> buffered = new List<KeyValuePair<NetworkPlayer, SentRPC>>();
+        private static void Lost(Link link, NetworkDisconnection how)
+        {
+            link.Close();
+            links.Remove(link.index);
+            if (isServer)
+            {
+                SendToAll("OnPlayerDisconnected", new NetworkPlayer(link.index));
+                peers.Remove(link.index);
+                return;
+            }
+            session++;
+            peerType = NetworkPeerType.Disconnected;
+            peers.Clear();
+            localIndex = 0;
+            SendToAll("OnDisconnectedFromServer", how);
+        }
 
         internal static bool CanSend(string name)
         {
@@ -350,11 +503,127 @@ namespace UnityEngine
             return false;
         }
 
-        internal static void Record(SentRPC rpc)
+        /// <summary>The view's id: a hash of its object's path, "(Clone)" left out, so that every program's copy of one template has the same.</summary>
+        internal static int ViewId(GameObject go)
         {
-            Debug.Log("RPC sent: " + rpc.method + " on " + rpc.gameObject + " to " + (rpc.target.HasValue ? "player " + rpc.target.Value : rpc.mode.ToString()));
-            sentRPCs.Add(rpc);
-            if (rpc.mode == RPCMode.AllBuffered || rpc.mode == RPCMode.OthersBuffered) buffered.Add(new KeyValuePair<NetworkPlayer, SentRPC>(player, rpc));
+            uint hash = 2166136261;
+            for (Transform t = go.transform; t != null; t = t.parent)
+                foreach (char c in t.gameObject.name.Replace("(Clone)", "") + "/") hash = (hash ^ c) * 16777619;
+            return (int)(hash & 0x7fffffff) | 1;
+        }
+
+        /// <summary>
+        /// An RPC from this program: to the player numbered target (-1: by mode), to this program's
+        /// view where the mode or target includes it, to the others over the connections.
+        /// </summary>
+        internal static void Send(NetworkView view, string name, RPCMode mode, int target, object[] args)
+        {
+            args = args ?? new object[0];
+            byte[] frame;
+            try
+            {
+                frame = Frame(Call, w =>
+                {
+                    w.Write(localIndex);
+                    w.Write(player.ipAddress);
+                    w.Write(target);
+                    w.Write((int)mode);
+                    w.Write(view.viewID.id);
+                    w.Write(name);
+                    w.Write(args.Length);
+                    foreach (object a in args) WriteArg(w, a);
+                });
+            }
+            catch (ArgumentException e)
+            {
+                Debug.LogError("Sending RPC '" + name + "' failed: " + e.Message);
+                return;
+            }
+            if (links.Count > 0) Debug.Log("RPC sent: " + name + " on " + view.gameObject.name + " to " + (target >= 0 ? "player " + target : mode.ToString()));
+            if (target >= 0)
+            {
+                if (target == localIndex) Deliver(view, name, player, args);
+                else Forward(frame, isServer ? target : 0, -1);
+                return;
+            }
+            bool all = mode == RPCMode.All || mode == RPCMode.AllBuffered;
+            if (all || (mode == RPCMode.Server && isServer)) Deliver(view, name, player, args);
+            if (mode != RPCMode.Server || !isServer) Forward(frame, -1, -1);
+            if (isServer && (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)) buffered.Add(new KeyValuePair<int, byte[]>(localIndex, frame));
+        }
+
+        /// <summary>Sends the frame to that player's connection, or (to -1) to every connection but the one of except.</summary>
+        private static void Forward(byte[] frame, int to, int except)
+        {
+            Link link;
+            if (to >= 0) { if (links.TryGetValue(to, out link)) link.Write(frame); }
+            else foreach (var l in links.Values) if (l.index != except) l.Write(frame);
+        }
+
+        /// <summary>A frame from the other side, on the main thread.</summary>
+        private static void Handle(Link link, byte[] frame)
+        {
+            if (frame[0] == Bye) { Lost(link, NetworkDisconnection.Disconnected); return; }
+            if (frame[0] != Call) return;
+            var r = new BinaryReader(new MemoryStream(frame, 1, frame.Length - 1));
+            int sender = r.ReadInt32();
+            string senderIp = r.ReadString();
+            int target = r.ReadInt32();
+            var mode = (RPCMode)r.ReadInt32();
+            int viewId = r.ReadInt32();
+            string name = r.ReadString();
+            var args = new object[r.ReadInt32()];
+            for (int i = 0; i < args.Length; i++) args[i] = ReadArg(r);
+            if (isServer)
+            {
+                sender = link.index;
+                if (target > 0) { Forward(frame, target, -1); return; }
+                if (target < 0 && mode != RPCMode.Server) Forward(frame, -1, sender);
+                if (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered) buffered.Add(new KeyValuePair<int, byte[]>(sender, frame));
+            }
+            else if (!peers.ContainsKey(sender))
+                peers[sender] = new PeerInfo { ip = senderIp, guid = "0" };
+            var view = EngineHost.AllGameObjects().Select(g => g.GetComponent<NetworkView>()).FirstOrDefault(v => v != null && v.viewID.id == viewId);
+            if (view == null) Debug.LogError("Could't invoke RPC function '" + name + "' because the networkView '" + viewId + "' doesn't exist");
+            else Deliver(view, name, new NetworkPlayer(sender), args);
+        }
+
+        private static byte[] Frame(byte kind, Action<BinaryWriter> write)
+        {
+            var data = new MemoryStream();
+            var w = new BinaryWriter(data, Encoding.UTF8);
+            w.Write(kind);
+            write(w);
+            w.Flush();
+            return data.ToArray();
+        }
+
+        private static void WriteArg(BinaryWriter w, object a)
+        {
+            if (a is string) { w.Write((byte)1); w.Write((string)a); }
+            else if (a is int) { w.Write((byte)2); w.Write((int)a); }
+            else if (a is float) { w.Write((byte)3); w.Write((float)a); }
+            else if (a is bool) { w.Write((byte)4); w.Write((bool)a); }
+            else if (a is Vector3) { var v = (Vector3)a; w.Write((byte)5); w.Write(v.x); w.Write(v.y); w.Write(v.z); }
+            else if (a is Quaternion) { var q = (Quaternion)a; w.Write((byte)6); w.Write(q.x); w.Write(q.y); w.Write(q.z); w.Write(q.w); }
+            else if (a is NetworkPlayer) { w.Write((byte)7); w.Write(((NetworkPlayer)a).index); }
+            else if (a is NetworkViewID) { w.Write((byte)8); w.Write(((NetworkViewID)a).id); }
+            else throw new ArgumentException("the parameter type " + (a == null ? "null" : a.GetType().Name) + " is not supported");
+        }
+
+        private static object ReadArg(BinaryReader r)
+        {
+            switch (r.ReadByte())
+            {
+                case 1: return r.ReadString();
+                case 2: return r.ReadInt32();
+                case 3: return r.ReadSingle();
+                case 4: return r.ReadBoolean();
+                case 5: return new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+                case 6: return new Quaternion(r.ReadSingle(), r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
+                case 7: return new NetworkPlayer(r.ReadInt32());
+                default: return new NetworkViewID { id = r.ReadInt32() };
+            }
         }
 
         /// <summary>Calls the [RPC] method of that name on the view's game object, with the arguments and, where it takes one, a NetworkMessageInfo.</summary>
@@ -411,62 +680,23 @@ namespace UnityEngine
             }
         }
 
-        // The start's and the tests' side: the other peers that a run can have.
-
-        /// <summary>On a server: a client connects (OnPlayerConnected); the buffered RPCs are sent to it.</summary>
-        public static NetworkPlayer AddRemotePlayer(string ipAddress)
-        {
-            if (!isServer) throw new InvalidOperationException("No server is running in this process");
-            var p = new NetworkPlayer(nextIndex++);
-            peers[p.index] = new PeerInfo { ip = ipAddress, port = listenPort, guid = Guid.NewGuid().ToString("N").Substring(0, 16) };
-            remotePlayers.Add(p);
-            foreach (var rpc in buffered.Select(b => b.Value).ToArray())
-                sentRPCs.Add(new SentRPC { method = rpc.method, gameObject = rpc.gameObject, target = p, mode = rpc.mode, args = rpc.args });
-            SendToAll("OnPlayerConnected", p);
-            return p;
-        }
-
-        /// <summary>On a server: the client leaves (OnPlayerDisconnected).</summary>
-        public static void RemoveRemotePlayer(NetworkPlayer p)
-        {
-            if (!remotePlayers.Remove(p)) return;
-            SendToAll("OnPlayerDisconnected", p);
-            peers.Remove(p.index);
-        }
-
-        /// <summary>Makes a server at that address reachable for Connect, with that password ("" for none).</summary>
-        public static void AddReachableServer(string ip, int port, string password)
-        {
-            reachableServers[ip + ":" + port] = password ?? "";
-        }
-
-        /// <summary>An RPC from another peer arrives at the view.</summary>
-        public static void ReceiveRPC(NetworkView view, string name, NetworkPlayer sender, params object[] args)
-        {
-            Deliver(view, name, sender, args);
-        }
-
-        /// <summary>Back to no connection and no peers, for a fresh run in the same process.</summary>
+        /// <summary>Back to no connection (closed without callbacks), for a fresh run in the same process.</summary>
         public static void Reset()
         {
-            peerType = NetworkPeerType.Disconnected;
-            peers.Clear();
-            remotePlayers.Clear();
-            reachableServers.Clear();
-            buffered.Clear();
-            sentRPCs.Clear();
-            localIndex = 0;
+            Close();
             nextIndex = 1;
             MasterServer.Reset();
         }
     }
 
-    /// <summary>The master server: a host list kept in this process (the address settings are kept, nothing is sent).</summary>
+    /// <summary>
+    /// The master server, a program of its own (stubs/MasterServer/masterserver.py) at ipAddress:port:
+    /// a host stays registered while its registration's connection is open; a host list is one request.
+    /// </summary>
     public static class MasterServer
     {
-        private static readonly List<HostData> registered = new List<HostData>();
         private static HostData[] received = new HostData[0];
-        private static HostData own;
+        private static TcpClient registration;
 
         public static string ipAddress { get; set; } = "127.0.0.1";
         public static int port { get; set; } = 23466;
@@ -493,53 +723,84 @@ namespace UnityEngine
                 MainThread.Post(() => Network.SendToAll("OnMasterServerEvent", MasterServerEvent.RegistrationFailedGameName));
                 return;
             }
-            if (own != null) registered.Remove(own);
-            own = new HostData
-            {
-                gameType = gameTypeName,
-                gameName = gameName,
-                comment = comment,
-                ip = new[] { Network.player.ipAddress },
-                port = Network.player.port,
-                guid = Network.player.guid,
-                playerLimit = Network.maxConnections,
-                connectedPlayers = 1 + Network.connections.Length,
-                passwordProtected = !string.IsNullOrEmpty(Network.incomingPassword),
-                useNat = false
-            };
-            registered.Add(own);
-            MainThread.Post(() => Network.SendToAll("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded));
+            UnregisterHost();
+            // The master server takes the host's address from the connection.
+            string line = Line("REGISTER", gameTypeName, gameName, comment, Network.player.port.ToString(), Network.maxConnections.ToString(),
+                (1 + Network.connections.Length).ToString(), string.IsNullOrEmpty(Network.incomingPassword) ? "0" : "1", Network.player.guid);
+            var client = registration = new TcpClient();
+            Request(client, line, answer => Network.SendToAll("OnMasterServerEvent", MasterServerEvent.RegistrationSucceeded), true);
         }
 
         public static void UnregisterHost()
         {
-            if (own != null) registered.Remove(own);
-            own = null;
+            if (registration != null) registration.Close();
+            registration = null;
         }
 
-        /// <summary>The hosts of that game type arrive next frame (OnMasterServerEvent HostListReceived).</summary>
+        /// <summary>The hosts of that game type arrive (OnMasterServerEvent HostListReceived).</summary>
         public static void RequestHostList(string gameTypeName)
         {
-            HostData[] list = registered.Where(h => h.gameType == gameTypeName).ToArray();
-            MainThread.Post(() =>
+            Request(new TcpClient(), Line("LIST", gameTypeName), answer =>
             {
-                received = list;
+                received = answer.Select(l => l.Split('\t')).Where(f => f.Length == 9).Select(f => new HostData
+                {
+                    ip = new[] { f[0] },
+                    gameType = f[1],
+                    gameName = f[2],
+                    comment = f[3],
+                    port = int.Parse(f[4]),
+                    playerLimit = int.Parse(f[5]),
+                    connectedPlayers = int.Parse(f[6]),
+                    passwordProtected = f[7] == "1",
+                    guid = f[8]
+                }).ToArray();
                 Network.SendToAll("OnMasterServerEvent", MasterServerEvent.HostListReceived);
-            });
+            }, false);
         }
 
         public static HostData[] PollHostList() { return (HostData[])received.Clone(); }
 
         public static void ClearHostList() { received = new HostData[0]; }
 
-        /// <summary>A host that another process registered, for the start and the tests.</summary>
-        public static void AddHost(HostData host) { registered.Add(host); }
+        private static string Line(params string[] fields)
+        {
+            return string.Join("\t", fields.Select(f => (f ?? "").Replace('\t', ' ').Replace('\n', ' '))) + "\n";
+        }
+
+        /// <summary>Sends the request line, reads the answer's lines up to an empty one and hands them to the main thread; keep: the connection stays open.</summary>
+        private static void Request(TcpClient client, string line, Action<List<string>> done, bool keep)
+        {
+            string host = ipAddress;
+            int p = port;
+            new Thread(() =>
+            {
+                var answer = new List<string>();
+                try
+                {
+                    if (!client.ConnectAsync(host, p).Wait(5000)) throw new SocketException();
+                    var stream = client.GetStream();
+                    byte[] bytes = Encoding.UTF8.GetBytes(line);
+                    stream.Write(bytes, 0, bytes.Length);
+                    var reader = new StreamReader(stream, Encoding.UTF8);
+                    string l;
+                    while (!string.IsNullOrEmpty(l = reader.ReadLine())) answer.Add(l);
+                    if (l == null) throw new IOException();
+                }
+                catch (Exception e) when (e is SocketException || e is AggregateException || e is IOException || e is ObjectDisposedException)
+                {
+                    client.Close();
+                    MainThread.Post(() => Network.SendToAll("OnFailedToConnectToMasterServer", NetworkConnectionError.ConnectionFailed));
+                    return;
+                }
+                if (!keep) client.Close();
+                MainThread.Post(() => done(answer));
+            }) { IsBackground = true }.Start();
+        }
 
         internal static void Reset()
         {
-            registered.Clear();
+            UnregisterHost();
             received = new HostData[0];
-            own = null;
         }
     }
 }
