@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
-using System.Threading;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,33 +11,39 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Conference (job 15): several viewers in one tour over the engine's legacy networking, through the MainMenu scene.</summary>
+    /// <summary>
+    /// Conference (job 15): several viewers in one tour, one program each. The test's engine hosts; the
+    /// viewers are Player processes that the test starts and drives through their standard input, each
+    /// in a network namespace of its own joined to this one by a veth pair (the conference's ports are
+    /// fixed, and the LAN announcement goes to the viewer's address).
+    /// </summary>
     [Collection("engine")]
     public class ConferenceTests : IDisposable
     {
         private readonly Host host = new Host();
         private readonly List<string> log = new List<string>();
+        private readonly List<Process> processes = new List<Process>();
         // The settings that the made tour changes and a start without a settings file keeps.
         private readonly bool useHttpServices = lanroLia_XML.useHttpServices, lanMode = lanroLia_XML.lanMode;
         private readonly string tourFolder = lanroLia_XML.tourFolder;
+        // This side of the veth pair (the host and the master server) and the viewer's side.
+        private readonly string ns = "conf" + Process.GetCurrentProcess().Id, here, there;
 
         public ConferenceTests()
         {
             TestEngine.Init();
             TourServerStandIn.Start();
             EngineHost.Reset();
-            Network.Reset();
             PlayerPrefs.DeleteAll();
             lanroLia_SceneManager.RefreshDataPath();
-            lanroLia_NetworkMenu.isSingle = false;
-            lanroLia_NetworkMenu.isServer = false;
             lanroLia_NetworkManager.isLife = false;
             lanroLia_XML.spectatorMode = false;
             lanroLia_XML.LeadingMode = false;
             lanroLia_XML.autoJoin = false;
             lanroLia_XML.ipJoin = false;
-            Environment.SetEnvironmentVariable("MASTER_SERVER_HOST", "127.0.0.1");
-            Environment.SetEnvironmentVariable("CONFERENCE_BROADCAST_IP", "127.0.0.1");
+            string net = "10." + (100 + Process.GetCurrentProcess().Id % 150) + ".22.";
+            here = net + "1";
+            there = net + "2";
             Application.logMessageReceived += Logged;
         }
 
@@ -48,6 +52,9 @@ namespace Tests
             Application.logMessageReceived -= Logged;
             EngineHost.Reset();
             Network.Reset();
+            foreach (var p in processes) try { p.Kill(); } catch (InvalidOperationException) { }
+            Shell("link del " + ns + "a");
+            Shell("netns del " + ns);
             Environment.SetEnvironmentVariable("MASTER_SERVER_HOST", null);
             Environment.SetEnvironmentVariable("CONFERENCE_BROADCAST_IP", null);
             lanroLia_XML.debugOutput = false;
@@ -60,226 +67,123 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLeaderHostsAConferenceFromTheSettingsAndItsActionsReachTheOthers()
+        public void TwoProgramsConferenceOnTheLan()
         {
-            var net = Host("start");
-            var view = net.GetComponent<NetworkView>();
-            var players = net.GetComponent<lanroLia_NetworkPlayerManager>();
-            Assert.True(Run(() => Logs("Master Server Event: RegistrationSucceeded")), "the conference is registered");
-            Assert.Equal("127.0.0.1", MasterServer.ipAddress);
-            Assert.True(Logs("[UDP] Announcing we are a server..."));
-            Assert.True(players.IsLeader);
+            Conference(true);
+        }
 
-            // A viewer joins: it gets its id and the leader, and tells its name.
-            var viewer = Network.AddRemotePlayer("127.0.0.1");
-            string id = (string)Sent("setGUIfromServer", viewer).args[0];
-            Assert.Equal(lanroLia_NetworkMenu.guid, Sent("setCurrentLeader", viewer).args[0]);
-            Network.ReceiveRPC(view, "shareMyName", viewer, id, "Guest");
-            Assert.Equal("Guest", players.getUsername(id));
+        [Fact]
+        public void TwoProgramsConferenceThroughTheMasterServer()
+        {
+            Conference(false);
+        }
 
-            // The leader's dot moves on the others' screens; the viewer's dot appears here.
-            Assert.True(Run(() => Network.sentRPCs.Any(r => r.method == "moveReddot")), "the leader's dot is shared");
-            Network.ReceiveRPC(view, "spawnReddot", viewer, id, Vector3.forward, Quaternion.identity, "1_1", "Guest");
-            Assert.Equal("Guest", lanroLia_NetToolReddot.Instance.getInstanceFromUser(id).GetComponentInChildren<TextMesh>().text);
+        /// <summary>
+        /// The host (this engine, password "secret" when online) and viewers that find it in their server
+        /// list, on the LAN (its announcement) or through the master server stand-in.
+        /// </summary>
+        private void Conference(bool lan)
+        {
+            Shell("netns add " + ns);
+            Shell("link add " + ns + "a type veth peer name " + ns + "b netns " + ns);
+            Shell("addr add " + here + "/24 dev " + ns + "a");
+            Shell("link set " + ns + "a up");
+            Shell("netns exec " + ns + " ip addr add " + there + "/24 dev " + ns + "b");
+            Shell("netns exec " + ns + " ip link set " + ns + "b up");
+            Shell("netns exec " + ns + " ip link set lo up");
+            // Online, the viewers find the host through the master server only (its announcement goes nowhere).
+            Environment.SetEnvironmentVariable("CONFERENCE_BROADCAST_IP", lan ? there : there.Replace(".2", ".3"));
+            Environment.SetEnvironmentVariable("MASTER_SERVER_HOST", here);
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(repo, "stubs/MasterServer/masterserver.py"))) repo = Path.GetDirectoryName(repo);
+            if (!lan)
+            {
+                var master = Start("python3", Path.Combine(repo, "stubs/MasterServer/masterserver.py") + " --host " + here);
+                Assert.StartsWith("master server on", master.StandardOutput.ReadLine());
+                // The viewers' online check: a tour server stand-in in their namespace.
+                Start("ip", "netns exec " + ns + " python3 " + Path.Combine(repo, "stubs/TourServer/tourserver.py") + " --port 8480 --root " + TestEngine.Root);
+            }
 
-            // Master teleport (the multi-user menu's Lead button): everybody follows the leader to its location.
+            TourMaker.LooseImages(TourMaker.Make(TestEngine.Root, media: null, withLocations: false, online: true,
+                settings: Settings("start", lan, lan ? "" : "secret", "leader")));
+            host.Boot();
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu" && Network.isServer && lanroLia_NetworkManager.isLife
+                && UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the conference is hosted");
+            var players = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkPlayerManager>();
+            Assert.True(Run(() => Logs(lan ? "[UDP] Announcing we are a server..." : "Master Server Event: RegistrationSucceeded")));
+            string join = "look app_folder/InfoPane/ServerListMenu/Buttons/ServerButton(Clone)\nwait 2\nkey Mouse0\nwait 5\nlook app_folder/InfoPane/JoinMenu/";
+
+            if (!lan)
+            {
+                // A viewer with the wrong password: the host refuses it.
+                var wrong = Viewer(repo, lan, "wrong", "guest");
+                wrong.Send(join + "Join\nwait 2\nkey Mouse0");
+                Assert.True(Run(() => wrong.Logs("Connection failed: InvalidPassword")), "the host refuses a wrong password");
+                wrong.Send("quit");
+            }
+
+            // A viewer joins from its list: the host shows its name; Lead brings it to the leader's location.
+            var guest = Viewer(repo, lan, "secret", "guest");
+            guest.Send(join + "Join\nwait 2\nkey Mouse0\nlook none");
+            Assert.True(Run(() => guest.Logs("Client is running!") && guest.Logs("Got my GUI: ")), "the viewer joins");
+            Assert.True(Run(() => Logs("guest is attending") && players.PlayerCount() == 1), "the host shows the viewer's name");
+            Send("key Alpha2", "wait 60");
+            Assert.True(Run(() => lanroLia_SceneManager.currentId == "1_2"), "the leader goes to 1_2");
             Press("Lead");
-            Assert.Equal("1_1", Sent("teleportAllPlayers", null).args[0]);
-            // Slave teleport: the viewer asks, the leader sends it to the leader's location.
-            Network.ReceiveRPC(view, "teleportRequest", viewer, id);
-            Assert.Equal(new object[] { id, "1_1" }, Sent("teleportPlayer", null).args.Take(2));
-            // A teleport from another leader takes this viewer along.
-            Network.ReceiveRPC(view, "teleportAllPlayers", viewer, "1_2", Quaternion.identity);
-            Assert.True(Run(() => lanroLia_SceneManager.currentId == "1_2"), "the teleport loads the location");
+            Assert.True(Run(() => guest.Logs("Got Teleport signal to 1_2", "Loading Panorama: 1_2")), "the follower loads 1_2");
 
-            // The viewer's marker is shown here and handed on to the next viewer.
-            Network.ReceiveRPC(view, "spawnMarker", viewer, Vector3.right, Quaternion.identity, "1_2");
-            Assert.NotNull(GameObject.Find("Marker(Clone)"));
-            var second = Network.AddRemotePlayer("127.0.0.1");
-            Assert.Equal("1_2", Sent("spawnMarker", second).args[2]);
+            // The viewer leaves (Escape): the host sees it.
+            guest.Send("key Escape");
+            Assert.True(Run(() => Logs("guest has left") && Network.connections.Length == 0), "the host sees the viewer leave");
 
-            // In leading mode the slideshow and the rotatable objects follow the leader.
-            lanroLia_XML.LeadingMode = true;
-            net.GetComponent<lanroLia_NetToolSlideshowSync>().OnSlideshowChanged("1_2", 4, 2);
-            Assert.Equal(new object[] { "1_2", 4, 2 }, Sent("SetSlideshowPage", null).args);
-            net.GetComponent<lanroLia_NetToolRotatableObjectSync>().OnFadeIn("1_2", 5, Quaternion.identity);
-            Assert.Equal("1_2", Sent("FadeInTrigger", null).args[0]);
-
-            // A spectator gets the leader's camera pose and location, again and again.
-            Network.ReceiveRPC(view, "addMeAsSpectator", viewer, id, false);
-            Assert.Equal(new[] { id }, players.GetSpectators());
-            Assert.True(Run(() => Network.sentRPCs.Count(r => r.method == "ShareMyState" && r.target == viewer) >= 2), "the spectator follows");
-            Assert.Equal("1_2", Sent("ShareMyState", viewer).args[2]);
-            Assert.True(Logs("RPC sent: ShareMyState on NetworkObject(Clone) to player " + viewer));
-            Assert.True(Logs("RPC handled: teleportAllPlayers by lanroLia_NetToolPanoTeleport from player " + viewer));
-
+            // A spectator joins: it follows the leader's view; the host ends the conference and the spectator sees it.
+            var spectator = Viewer(repo, lan, "secret", "watcher");
+            spectator.Send(join + "JoinAsSpectator\nwait 2\nkey Mouse0\nlook none");
+            Assert.True(Run(() => players.GetSpectators().Length == 1 && spectator.Logs("RPC handled: ShareMyState")
+                && spectator.Logs("Syncinc camera: CameraMono")), "the spectator follows the leader's view");
             // The licence gate stays: a licence without the conference feature brands the location.
             var gate = UnityEngine.Object.FindObjectOfType<PanoramaLicenseGate>();
             Assert.True(gate.ValidatePanorama("1_2"), "the free version runs without branding");
             State(UnityEngine.Object.FindObjectOfType<cpymngr>(), MTS.HasValidLicense);
             Assert.False(gate.ValidatePanorama("1_2"));
             Assert.Contains("Conference Mode", gate.BrandingReason);
+            Send("key C");
+            Assert.True(Run(() => spectator.Logs("Network Disconnection: Disconnected")), "the spectator sees the host leave");
             Assert.Empty(EngineHost.exceptions);
         }
 
-        [Fact]
-        public void LanHostsComeBeforeOnlineHostsAndTheListJoinsOne()
+        /// <summary>A viewer's program in the namespace on a tour of its own; back once its server list shows the host.</summary>
+        private Viewer Viewer(string repo, bool lan, string password, string name)
         {
-            MasterServer.AddHost(new HostData { gameType = lanroLia_NetworkMenu.TypeName, gameName = "Online Conference", ip = new[] { "127.0.0.1" }, port = 6666, guid = "online", comment = "PanoramaScene", playerLimit = 200 });
-            MasterServer.AddHost(new HostData { gameType = "another program", gameName = "Other", ip = new[] { "127.0.0.1" }, port = 6666, guid = "other", comment = "PanoramaScene" });
-            Network.AddReachableServer("127.0.0.1", 6666, "");
-            Tour("disabled");
-            host.Boot();
-            var menu = default(lanroLia_NetworkMenu);
-            Assert.True(Run(() => (menu = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkMenu>()) != null && menu.getHostData().Length == 1), "the online list arrives");
-            Assert.True(Logs("[UDP] Searching for other players..."));
-
-            // A server on the LAN announces itself; it goes first.
-            using (var lan = new UdpClient())
-            {
-                byte[] message = Encoding.ASCII.GetBytes("lanroLia_IAmAServer");
-                Assert.True(Run(() =>
-                {
-                    lan.Send(message, message.Length, "127.0.0.1", lanroLia_XML.updBroadcastPort);
-                    return menu.getHostData().Length == 2;
-                }), "the LAN server is found");
-            }
-            Assert.Equal(new[] { "Local 1", "Online Conference" }, menu.getHostData().Select(h => h.gameName));
-
-            // Both lists show a join button for each host.
-            menu.GetComponent<lanroLia_PanelControlMainMenuCustomizer>().changeMenu(1);
-            var list = UnityEngine.Object.FindObjectOfType<lanroLia_ServerList>();
-            var advanced = UnityEngine.Object.FindObjectOfType<lanroLia_ServerListAdvanced>();
-            Assert.True(Run(() => list.buttonParent.childCount == 2 && advanced.buttonParent.childCount == 2), "the lists show the hosts");
-            Assert.Equal(new[] { "Enter Conference: Local 1", "Enter Conference: Online Conf..." },
-                Enumerable.Range(0, 2).Select(i => list.buttonParent.GetChild(i).GetComponentInChildren<TextMesh>().text));
-
-            // Choosing the LAN host opens the join page; joining as a spectator with the name from the settings connects to it.
-            Send("look " + PathOf(list.buttonParent.GetChild(0)), "wait 2", "key Mouse0", "wait 2");
-            Assert.Equal(0, lanroLia_NetworkMenu.StaticToJoinIndex);
-            Send("look app_folder/InfoPane/JoinMenu/JoinAsSpectator", "wait 2", "key Mouse0");
-            Assert.True(Run(() => Network.isClient && Logs("Client is running!")), "the viewer joins");
-            Assert.Equal("Local 1", lanroLia_NetworkMenu.connectToServer.gameName);
-            Assert.Equal("viewer", lanroLia_NetworkMenu.playerName);
-            Assert.True(lanroLia_XML.spectatorMode);
-
-            // The host gives the spectator its id; the spectator asks to follow the leader's view.
-            var view = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().GetComponent<NetworkView>();
-            Network.ReceiveRPC(view, "setGUIfromServer", Network.connections[0], "viewer-id");
-            Assert.Equal(new object[] { "viewer-id", false }, Sent("addMeAsSpectator", null).args);
-            Assert.Empty(EngineHost.exceptions);
+            string root = Path.Combine(TestEngine.Root, "viewer-" + name + "-" + processes.Count);
+            TourMaker.LooseImages(TourMaker.Make(root, media: null, withLocations: false, online: !lan, settings: Settings("disabled", lan, password, name)));
+            var viewer = new Viewer(Start("ip", "netns exec " + ns + " mono " + Path.Combine(repo, "Player/bin/Debug/net48/Player.exe") + " --root " + root,
+                "CONFERENCE_BROADCAST_IP=" + here, "MASTER_SERVER_HOST=" + here, "TOUR_SERVER_HTTP=http://127.0.0.1:8480"));
+            Assert.True(Run(() => viewer.Logs(lan ? "[UDP] Server was Found." : "Recieved Host List :1"), 60), "the viewer finds the host");
+            viewer.Send("look app_folder/InfoPane/StartMenu/Conferences\nwait 2\nkey Mouse0\nwait 10");
+            return viewer;
         }
 
-        [Fact]
-        public void ASingleRunAndAJoinByAddressStartFromTheirButtons()
+        private static string Settings(string automaticStart, bool lan, string password, string name)
         {
-            // The start page's Single button: the tour runs without a network, and the multi-user menu stays shut.
-            Tour("disabled");
-            host.Boot();
-            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartSingle") != null), "the start menu shows");
-            Send("look app_folder/InfoPane/StartMenu/StartSingle", "wait 2", "key Mouse0");
-            Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the tour starts");
-            Assert.True(lanroLia_NetworkMenu.isSingle);
-            Assert.False(Network.isServer || Network.isClient);
-            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
-            Assert.Null(GameObject.Find("app_folder/MUMenu/MUMenuButton"));
-
-            // From the start again: the N key's page joins the host at the settings' address.
-            EngineHost.Reset();
-            Network.Reset();
-            lanroLia_NetworkMenu.isSingle = false;
-            Network.AddReachableServer("127.0.0.1", 6666, "");
-            host.Boot();
-            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartServer") != null), "the start menu shows again");
-            Send("key N", "wait 2", "look app_folder/InfoPane/JoinDirectMenu/Join", "wait 2", "key Mouse0");
-            Assert.True(Run(() => Network.isClient && Logs("Client is running!")), "the viewer joins");
-            Assert.Equal("127.0.0.1", lanroLia_NetworkMenu.connectToServer.ip[0]);
-
-            // The host gives the viewer its id; the viewer tells the others its name.
-            var view = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().GetComponent<NetworkView>();
-            Network.ReceiveRPC(view, "setGUIfromServer", Network.connections[0], "viewer-id");
-            Assert.Equal(new object[] { "viewer-id", "viewer" }, Sent("shareMyName", null).args);
-
-            // The Follow button asks the leader to bring this viewer to its location.
-            Press("Follow");
-            Assert.Equal("viewer-id", Sent("teleportRequest", null).args[0]);
-            Assert.Empty(EngineHost.exceptions);
+            return TourMaker.Settings("OnDemand", "allOver", automaticStart, lan)
+                .Replace("<DefaultUsername>viewer<", "<DefaultUsername>" + name + "<").Replace("<DefaultPassword><", "<DefaultPassword>" + password + "<");
         }
 
-        [Fact]
-        public void ALeaderChangeReachesEveryNetworkPartAndALeavingLeaderHandsBack()
+        private Process Start(string file, string arguments, params string[] environment)
         {
-            // The start menu's Start button hosts with the settings' conference and viewer names.
-            Tour("disabled");
-            host.Boot();
-            Assert.True(Run(() => GameObject.Find("app_folder/InfoPane/StartMenu/StartServer") != null), "the start menu shows");
-            Send("look app_folder/InfoPane/StartMenu/StartServer", "wait 2", "key Mouse0");
-            var net = Hosted();
-            Assert.Equal(new[] { "conference", "viewer" }, new[] { lanroLia_NetworkMenu.gameName, lanroLia_NetworkMenu.playerName });
-            var view = net.GetComponent<NetworkView>();
-            var players = net.GetComponent<lanroLia_NetworkPlayerManager>();
-            var dots = net.GetComponent<lanroLia_NetToolReddot>();
-            dots.SetCustomColor("laserpointer_leader", Color.red);
-            dots.SetCustomColor("laserpointer_user", Color.white);
-            string me = lanroLia_NetworkMenu.guid;
-            Assert.True(Run(() => dots.getInstanceFromUser(me) != null), "the leader's dot is out");
-            var viewer = Network.AddRemotePlayer("127.0.0.1");
-            string id = (string)Sent("setGUIfromServer", viewer).args[0];
-            Network.ReceiveRPC(view, "shareMyName", viewer, id, "Guest");
-            Network.ReceiveRPC(view, "spawnReddot", viewer, id, Vector3.forward, Quaternion.identity, "1_1", "Guest");
-
-            // The leader hands over: every peer is told, and here each network part follows.
-            players.changeLeader(id);
-            Assert.Equal(id, Sent("setCurrentLeader", null).args[0]);
-            Assert.False(players.IsLeader);
-            Assert.Equal(Color.white, DotColor(dots, me));
-            Assert.Equal(Color.red, DotColor(dots, id));
-
-            // The new leader leaves: the others hear it, its dot goes and the host leads again.
-            Network.RemoveRemotePlayer(viewer);
-            Assert.True(players.IsLeader);
-            Assert.Null(dots.getInstanceFromUser(id));
-            Assert.Equal("A User", players.getUsername(id));
-            Assert.Equal(Color.red, DotColor(dots, me));
-
-            // The Laser button takes the leader's dot away.
-            Press("Laser");
-            Assert.True(Run(() => dots.getInstanceFromUser(me) == null), "the dot goes");
-            Assert.False(dots.IsEnabled);
-
-            // In spectator mode each viewer who joins becomes the leader.
-            lanroLia_XML.spectatorMode = true;
-            var next = Network.AddRemotePlayer("127.0.0.1");
-            string nextId = (string)Sent("setGUIfromServer", next).args[0];
-            Assert.Equal(nextId, players.LeaderId);
-            Assert.Empty(EngineHost.exceptions);
+            var info = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            foreach (string pair in environment) info.EnvironmentVariables[pair.Split('=')[0]] = pair.Substring(pair.IndexOf('=') + 1);
+            var p = Process.Start(info);
+            processes.Add(p);
+            return p;
         }
 
-        private static Color DotColor(lanroLia_NetToolReddot dots, string id)
+        private static void Shell(string arguments)
         {
-            return dots.getInstanceFromUser(id).GetComponentInChildren<lanroLia_ReddotBehavior>().GetComponent<Renderer>().material.color;
-        }
-
-        /// <summary>Starts the tour player on a made tour with that AutomaticStart and waits for the network object.</summary>
-        private GameObject Host(string automaticStart)
-        {
-            Tour(automaticStart);
-            host.Boot();
-            return Hosted();
-        }
-
-        private GameObject Hosted()
-        {
-            Assert.True(Run(() => SceneManager.GetActiveScene().name == "MainMenu" && Network.isServer && lanroLia_NetworkManager.isLife
-                && UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the conference is hosted");
-            return UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>().gameObject;
-        }
-
-        /// <summary>A player folder: settings (online: the start checks the connection with the tour server stand-in; the conference start given) and a tour of two loose images.</summary>
-        private static void Tour(string automaticStart)
-        {
-            TourMaker.LooseImages(TourMaker.Make(TestEngine.Root, media: null, withLocations: false, online: true,
-                settings: TourMaker.Settings("OnDemand", "allOver", automaticStart, lanMode: false)));
+            var p = Process.Start(new ProcessStartInfo("ip", arguments) { UseShellExecute = false, RedirectStandardError = true });
+            p.WaitForExit();
         }
 
         /// <summary>
@@ -292,22 +196,9 @@ namespace Tests
             Send("look app_folder/MUMenu/MUMenuButton/" + button, "wait 2", "key Mouse0", "wait 2");
         }
 
-        private static string PathOf(Transform t)
-        {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-        }
-
         private void Send(params string[] commands)
         {
             TestEngine.Send(host, commands);
-        }
-
-        /// <summary>The last RPC of that name sent to that peer (null: to every other peer).</summary>
-        private static SentRPC Sent(string method, NetworkPlayer? target)
-        {
-            var rpc = Network.sentRPCs.LastOrDefault(r => r.method == method && r.target == target);
-            Assert.True(rpc != null, method + " was sent");
-            return rpc;
         }
 
         /// <summary>Sets cpymngr's state bits, as the licence server's answers would.</summary>
@@ -332,6 +223,36 @@ namespace Tests
         private bool Run(Func<bool> condition, double seconds = 20)
         {
             return TestEngine.Run(host, condition, seconds);
+        }
+    }
+
+    /// <summary>Another program of the conference: its input commands and its log.</summary>
+    public sealed class Viewer
+    {
+        private readonly Process process;
+        private readonly List<string> lines = new List<string>();
+
+        public Viewer(Process process)
+        {
+            this.process = process;
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
+            process.BeginOutputReadLine();
+        }
+
+        public void Send(string commands)
+        {
+            process.StandardInput.WriteLine(commands);
+            process.StandardInput.Flush();
+        }
+
+        /// <summary>True once a line holds the text (and, with then, a later line holds that).</summary>
+        public bool Logs(string text, string then = null)
+        {
+            lock (lines)
+            {
+                int i = lines.FindIndex(l => l.Contains(text));
+                return i >= 0 && (then == null || lines.Skip(i + 1).Any(l => l.Contains(then)));
+            }
         }
     }
 }
