@@ -301,10 +301,12 @@ namespace UnityEngine
             var socket = new TcpListener(IPAddress.Any, listenPort);
             try
             {
-                if (peerType != NetworkPeerType.Disconnected) throw new SocketException();
-                socket.Start();
+                if (peerType == NetworkPeerType.Disconnected) socket.Start();
             }
             catch (SocketException)
+            {
+            }
+            if (!socket.Server.IsBound)
             {
                 Debug.LogError("Failed to initialize network interface. Is the listen port already in use?");
                 return NetworkConnectionError.CreateSocketOrThreadFailure;
@@ -342,7 +344,8 @@ namespace UnityEngine
             byte[] hello = link.Read();
             if (hello == null || hello[0] != Hello) { link.Close(); return; }
             string password = new BinaryReader(new MemoryStream(hello, 1, hello.Length - 1)).ReadString();
-            string ip = ((IPEndPoint)link.client.Client.RemoteEndPoint).Address.ToString();
+            var remote = (IPEndPoint)link.client.Client.RemoteEndPoint;
+            string ip = remote.Address.ToString();
             MainThread.Post(() =>
             {
                 var error = s != session ? NetworkConnectionError.ConnectionFailed
@@ -355,7 +358,7 @@ namespace UnityEngine
                     return;
                 }
                 link.index = nextIndex++;
-                peers[link.index] = new PeerInfo { ip = ip, port = ((IPEndPoint)link.client.Client.RemoteEndPoint).Port, guid = Guid.NewGuid().ToString("N").Substring(0, 16) };
+                peers[link.index] = new PeerInfo { ip = ip, port = remote.Port, guid = Guid.NewGuid().ToString("N").Substring(0, 16) };
                 links[link.index] = link;
                 link.Write(Frame(Welcome, w => { w.Write(link.index); w.Write(ip); }));
                 foreach (var rpc in buffered) link.Write(rpc.Value);
