@@ -175,7 +175,12 @@ namespace UnityEngine
         internal static object CloneFields(object source, object target)
         {
             Type t = source.GetType();
-            if (target == null)
+            // The project's own classes are made anew (their field initializers run) and get only the
+            // fields that the engine serializes (public or [SerializeField]); the stand-ins' keep all.
+            bool project = t.Assembly != typeof(Object).Assembly;
+            if (target == null && project)
+                target = Activator.CreateInstance(t, true);
+            else if (target == null)
             {
                 target = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(t);
                 ((Object)target).instanceId = nextInstanceId++;
@@ -183,6 +188,7 @@ namespace UnityEngine
             for (Type ty = t; ty != null && ty != typeof(Object); ty = ty.BaseType)
                 foreach (var f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (ty.Assembly != typeof(Object).Assembly && (f.IsPublic ? f.IsNotSerialized : !f.IsDefined(typeof(SerializeField), false))) continue;
                     object v = f.GetValue(source);
                     if (v is Array && !(v is Object)) v = ((Array)v).Clone();
                     else if (v is Events.UnityEventBase) v = ((Events.UnityEventBase)v).CopyForClone();
