@@ -127,8 +127,11 @@ namespace Tests
             Assert.Equal("Create the Presentation \"Mine\"", GameObject.Find("Launcher/Request/Headline").GetComponent<Text>().text);
             Send("click Launcher/Request/Left", "wait 40");
 
+            // The copy of a tour with a location but no preview.jpg gets its preview from the location's folder.
+            TourMaker.Cube(Path.Combine(data, "data_Mine", "1_1"), System.Drawing.Color.Red);
             Send("click Launcher/Menu/TourObject_Mine/InstalledArea/Duplicate", "wait 40", "key Return");
             Assert.True(Run(() => Directory.Exists(Path.Combine(data, "data_Mine_2/Input")) && Tour("Mine_2") != null));
+            Assert.True(Run(() => File.Exists(Path.Combine(data, "ImageCache", "_Mine_2.jpg"))), "the preview is made");
             Send("click Launcher/Request/Center", "wait 40");
 
             Send("click Launcher/Menu/TourObject_Mine_2/InstalledArea/Delete", "click Launcher/Request/Left");

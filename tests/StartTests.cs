@@ -111,6 +111,13 @@ namespace Tests
             Directory.CreateDirectory(Path.Combine(data, "data_demo", "Input"));
             File.WriteAllText(Path.Combine(data, "settings.xml"),
                 "<Settings><Parameters><OculusMode>0</OculusMode><automaticStartTour>demo</automaticStartTour></Parameters></Settings>");
+            // Without media.xml and with an empty Input/ the start says so (and opens the folder) instead.
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Canvas/FadeMessage") != null), "the message shows");
+            Assert.Equal("Input folder is empty. Please provide tour media.", GameObject.Find("Canvas/FadeMessage").GetComponent<Text>().text);
+            Assert.Empty(EngineHost.exceptions);
+            Assert.Equal("StartUp", Scene);
+
             File.WriteAllText(Path.Combine(data, "data_demo", "media.xml"), "<config><tourSettings /></config>");
             host.Boot();
             Assert.True(Run(() => Scene == "MainMenu"), "the tour starts");
@@ -128,9 +135,11 @@ namespace Tests
                 host.Boot();
                 Assert.True(Run(() => GameObject.Find("Canvas/ProxySettings") != null), "the proxy panel shows");
                 Send("wait 2", "text Canvas/ProxySettings/Server 127.0.0.1", "text Canvas/ProxySettings/Port " + ((IPEndPoint)proxy.LocalEndpoint).Port,
-                    "click Canvas/ProxySettings/ConnectViaProxy");
+                    "text Canvas/ProxySettings/Username user", "text Canvas/ProxySettings/Password pass", "click Canvas/ProxySettings/ConnectViaProxy");
                 Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads");
                 lock (seen) Assert.Contains("GET " + TourServerStandIn.Address + "/onlinecheck/onlinecheck.php HTTP/1.1", seen);
+                // The launcher's licence request, a POST, passes the proxy's question for credentials too.
+                Assert.True(Run(() => { lock (seen) return seen.Contains("POST " + TourServerStandIn.Address + "/vrsuite/getPlayerInformations.php HTTP/1.1"); }), string.Join("|", seen));
                 Assert.Equal("127.0.0.1", EncryptedPlayerPrefs.GetString("enc_proxyServer", ""));
             }
             finally
@@ -140,18 +149,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ProceedingWithoutTheProxyClearsTheFlagAndProxyXmlIsRead()
+        public void ProxyXmlShowsTheProxyPanelAndProceedingWithoutTheProxyClearsTheFlag()
         {
-            EncryptedPlayerPrefs.SetInt("enc_proxyEnabled", 1);
-            host.Boot();
-            Assert.True(Run(() => GameObject.Find("Canvas/ProxySettings") != null), "the proxy panel shows");
+            // Without the stored flag, proxy.xml's enabled decides; a value that is no bool turns the proxy off.
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, "proxy.xml"), "<Parameters><ProxyServer enabled=\"yes\" /></Parameters>");
-            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().setProxySettingsFromXML();
-            Assert.False(lanroLia_XML.useHTTPProxy);
+            host.Boot();
+            Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads without the panel");
             File.WriteAllText(Path.Combine(data, "proxy.xml"), "<Parameters><ProxyServer enabled=\"true\" /></Parameters>");
-            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().setProxySettingsFromXML();
-            Assert.True(lanroLia_XML.useHTTPProxy);
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Canvas/ProxySettings") != null), "the proxy panel shows");
 
             Send("click Canvas/ProxySettings/ProceedWithStartup");
             Assert.True(Run(() => Scene == "AdvDataDownloaderGearVR"), "the launcher loads");
@@ -184,7 +191,10 @@ namespace Tests
             return port;
         }
 
-        /// <summary>A plain HTTP proxy on 127.0.0.1: records each request line and fetches it directly.</summary>
+        /// <summary>
+        /// A plain HTTP proxy on 127.0.0.1 that asks for Basic credentials (user, pass): records each request line that
+        /// brings them and fetches it directly, with its form body.
+        /// </summary>
         private static TcpListener Proxy(List<string> seen)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -200,19 +210,42 @@ namespace Tests
                     using (var stream = client.GetStream())
                     {
                         var reader = new StreamReader(stream, Encoding.ASCII);
-                        string first = reader.ReadLine();
-                        while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                        string first = reader.ReadLine(), line, auth = null;
+                        int length = 0;
+                        while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                        {
+                            if (line.StartsWith("Proxy-Authorization: ")) auth = line.Substring(21);
+                            if (line.StartsWith("Content-Length: ")) length = int.Parse(line.Substring(16));
+                        }
+                        var form = new char[length];
+                        for (int n = 0; n < length; ) n += reader.Read(form, n, length - n);
+                        if (auth != "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("user:pass")))
+                        {
+                            byte[] ask = Encoding.ASCII.GetBytes("HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                            stream.Write(ask, 0, ask.Length);
+                            continue;
+                        }
                         lock (seen) seen.Add(first);
                         var request = (HttpWebRequest)WebRequest.Create(first.Split(' ')[1]);
                         request.Proxy = null;
+                        request.Method = first.Split(' ')[0];
+                        if (length > 0)
+                        {
+                            request.ContentType = "application/x-www-form-urlencoded";
+                            using (var w = new StreamWriter(request.GetRequestStream())) w.Write(form);
+                        }
+                        HttpWebResponse response;
+                        try { response = (HttpWebResponse)request.GetResponse(); }
+                        catch (WebException e) { response = (HttpWebResponse)e.Response; }
+                        string status = (int)response.StatusCode + " " + response.StatusDescription;
                         byte[] body;
-                        using (var response = request.GetResponse())
+                        using (response)
                         using (var ms = new MemoryStream())
                         {
                             response.GetResponseStream().CopyTo(ms);
                             body = ms.ToArray();
                         }
-                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
                         stream.Write(head, 0, head.Length);
                         stream.Write(body, 0, body.Length);
                     }

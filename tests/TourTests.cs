@@ -77,6 +77,7 @@ namespace Tests
         {
             var sky = GameObject.Find(skyboxObject).GetComponent<lanroLia_SkyboxMesh>().skybox;
             Assert.NotNull(sky);
+            Assert.True(sky.GetTexture("_FrontTex") != null, id + "'s front face has its texture");
             return ((Texture2D)sky.GetTexture("_FrontTex")).GetPixel(0, 0);
         }
 
@@ -109,6 +110,9 @@ namespace Tests
             Assert.Equal(LocationType.panoramaStereo, Scene.getCurrentLocationType());
             Assert.True(Face("app_folder/lanroLia_PanoramaWindows", "1_3").b > 0.9f);
             Assert.True(Face("app_folder/lanroLia_PanoramaWindowsStereo", "1_3").b < 0.7f);
+            // Back at 1_1 (which IntelligentOnDemand keeps in its cache), its faces are there again.
+            Scene.LoadNewLocation("1_1");
+            Assert.True(Run(() => Regex.Matches(Log, "Loading Panorama: 1_1").Count == 2 && Face("app_folder/lanroLia_PanoramaWindows", "1_1").r > 0.9f));
 
             if (loadingMode == "OnDemand")
             {
@@ -233,7 +237,10 @@ namespace Tests
         [Fact]
         public void Job5_AnInputFolderAndAFaroExportAreImported()
         {
-            Start("OnDemand", "allOver", null, dir =>
+            // media.xml's start location no longer exists: the first location is the start.
+            string defaults = "<DefaultScale>0.3</DefaultScale><DefaultDistance>6</DefaultDistance>";
+            Start("OnDemand", "allOver", "<config><tourSettings><startPanoramaId>9_9</startPanoramaId><mediaVersion>140</mediaVersion></tourSettings>" +
+                "<TourGeneratorDefaultValues><location>" + defaults + "</location><location-tour>" + defaults + "</location-tour></TourGeneratorDefaultValues></config>", dir =>
             {
                 string input = System.IO.Path.Combine(dir, "Input");
                 TourMaker.Image(System.IO.Path.Combine(input, "hall red.jpg"), System.Drawing.Color.Red, 32, 16);
@@ -243,7 +250,8 @@ namespace Tests
                 File.WriteAllText(System.IO.Path.Combine(faro, "project.json"), "{}");
                 File.WriteAllText(System.IO.Path.Combine(faro, "workspace.json"),
                     "{\"Children\":[{\"Children\":[{\"UUID\":\"aaa\",\"DisplayName\":\"Lobby\"},{\"UUID\":\"bbb\",\"DisplayName\":\"Roof\"}]}]}");
-                TourMaker.Image(System.IO.Path.Combine(faro, "scans", "bbb-4096.jpg"), System.Drawing.Color.Blue, 4000, 8);
+                // A scan without a stored resolution (as libgdiplus writes a JPEG).
+                using (var scan = new System.Drawing.Bitmap(4000, 8)) scan.Save(System.IO.Path.Combine(faro, "scans", "bbb-4096.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                 TourMaker.Image(System.IO.Path.Combine(faro, "scans", "aaa-4096.jpg"), System.Drawing.Color.Blue, 100, 8);
             });
             Assert.True(Run(() => lanroLia_SceneManager.currentId != null));
@@ -256,6 +264,8 @@ namespace Tests
             var ids = media.Root.Elements("location").Select(l => (string)l.Attribute("id")).ToList();
             Assert.Equal(new[] { "1_1", "1_2", "1_3" }, ids);
             Assert.Equal(new[] { "Roof", "hall red", "yard" }, titles);
+            Assert.Equal("1_1", media.Root.Element("tourSettings").Element("startPanoramaId").Value);
+            Assert.True(Loaded("1_1"), "the start location is shown");
             // The large FARO scan is resized to 4096 across and named by its place in the workspace.
             using (var scan = System.Drawing.Image.FromFile(System.IO.Path.Combine(tour, "1_1", "2__Roof.jpg")))
                 Assert.Equal(4096, scan.Width);

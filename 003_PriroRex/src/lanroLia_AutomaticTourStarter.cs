@@ -74,10 +74,7 @@ public class lanroLia_AutomaticTourStarter : MonoBehaviour
 
 		if(!System.IO.File.Exists(localPath) && Directory.GetFiles (inputPath).Length == 0)
 		{
-			var tourConfigurator = FindObjectOfType<lanroLia_TourDownloadConfigurator> ();
-
-			tourConfigurator.ErrorText.enabled = true;
-			tourConfigurator.ErrorText.text = "Input folder is empty. Please provide tour media.";
+			DK_GearVRFade.FadeOut(null, "Input folder is empty. Please provide tour media.", false);
 			Debug.Log ("inputPath: " + inputPath.Replace("/","\\"));
 			Process.Start("explorer.exe", "/open," + inputPath.Replace("/","\\"));
 			return;

@@ -261,7 +261,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         om.mediaPath = hsiom.mediaPath;
         om.Enabled = hsiom.enabledOnStart;
         om.allCustomEvents = hsi.allCustomEvents;
-        om.Init();
+       
 
 
         CurrentHotspots.Add(overlaymedia);

@@ -51,15 +51,15 @@ public class lanroLia_SkyboxMesh : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the faces; with destroyTextures their panorama textures are destroyed too.
+    /// Removes the faces; with destroyMaterials their own materials are destroyed too. The textures
+    /// belong to the loader's skybox material, which its cache may show again.
     /// </summary>
-    public void DeleteOldMeshs(bool destroyTextures)
+    public void DeleteOldMeshs(bool destroyMaterials)
     {
         foreach (GameObject face in faces)
         {
-            Material material = face.GetComponent<MeshRenderer>().sharedMaterial;
-            if (destroyTextures && material.mainTexture != null)
-                Destroy(material.mainTexture);
+            if (destroyMaterials)
+                Destroy(face.GetComponent<MeshRenderer>().sharedMaterial);
             Destroy(face);
         }
         faces.Clear();

@@ -81,9 +81,13 @@ public class lanroLia_StartUp : MonoBehaviour
 		}
 		// The device load requested above takes effect at the end of the frame.
 		yield return new WaitForEndOfFrame();
-		// The proxy panel is shown when the stored flag is set or it is forced. Otherwise the
-		// connection check starts at once.
+		// The proxy panel is shown when the stored flag is set, it is forced or proxy.xml enables it.
+		// Otherwise the connection check starts at once.
 		lanroLia_XML.useHTTPProxy = EncryptedPlayerPrefs.GetInt("enc_proxyEnabled", 0) != 0 || forceProxyWindow;
+		if (!lanroLia_XML.useHTTPProxy)
+		{
+			setProxySettingsFromXML();
+		}
 		if (lanroLia_XML.useHTTPProxy)
 		{
 			proxySettings.gameObject.SetActive(value: true);

@@ -575,8 +575,8 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
         string[] locationNames = Directory.GetDirectories(realDataFolderPath, "*_*", SearchOption.TopDirectoryOnly);
         foreach (var item in locationNames)
         {
-            Debug.Log("Found directory: " + item.Remove(0, item.LastIndexOf('\\') + 1));
-            string locationFoundPreviewX = checkLocationForPreviewImage(item.Remove(0, item.LastIndexOf('\\') + 1));
+            Debug.Log("Found directory: " + item.Remove(0, item.LastIndexOfAny(new[] { '\\', '/' }) + 1));
+            string locationFoundPreviewX = checkLocationForPreviewImage(item.Remove(0, item.LastIndexOfAny(new[] { '\\', '/' }) + 1));
             if (locationFoundPreviewX != null)
             {
                 return locationFoundPreviewX;

@@ -330,7 +330,8 @@ namespace BestHTTP
             }
             if (length >= 0) request.ContentLength = length;
             else request.SendChunked = true;
-            request.AllowWriteStreamBuffering = false;
+            // Through a proxy that asks for credentials the body goes again after its 407, so it is kept.
+            request.AllowWriteStreamBuffering = Proxy != null && Proxy.Credentials != null;
             Interlocked.Exchange(ref uploadLength, length);
             using (Stream target = request.GetRequestStream())
             {

@@ -148,7 +148,7 @@ namespace PriroRex
 
                     if (isDir1Valid != isDir2Valid)
                     {
-                        return -10;
+                        return isDir1Valid ? -10 : 10;
                     }
                     else if (!isDir1Valid || dir1.EndsWith("S"))
                     {
@@ -1185,7 +1185,9 @@ namespace PriroRex
             var destImage = new System.Drawing.Bitmap(width, height);
 
             // Copies the source DPI so the resized bitmap keeps the same resolution metadata.
-            destImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+            // libgdiplus reports 0 dpi where GDI+ reports 96 (JPEGs without a density), and 0 is refused.
+            if (image.HorizontalResolution > 0)
+                destImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
             using (var graphics = System.Drawing.Graphics.FromImage(destImage))
             {
