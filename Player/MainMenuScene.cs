@@ -107,6 +107,8 @@ namespace Player
                 c.noculusCrosshairParent = crosshairParent.transform;
                 c.vrCrosshairParent = hud.transform;
             });
+            // The crosshair's trigger meets the collider looked at (the physics stand-in's contact).
+            Physics.gazeTrigger = b.Add<SphereCollider>(crosshair.gameObject, c => c.isTrigger = true);
             b.Add<LANROLIA_LoadOnElementHover>(crosshair.gameObject, h => h.ring = crosshair.GetComponent<Image>() ?? b.Add<Image>(b.Make("Ring", crosshair.gameObject)));
             b.AddWired<lanroLia_HotspotExecuter>(player, h =>
             {
@@ -130,7 +132,13 @@ namespace Player
             var marker = b.Make("CurrentLocationMarker", locationMenu);
             b.Add<Image>(marker);
             menuManager.currentLocationMarker = b.AddWired<lanroLia_CurrentLocationMarker>(marker);
-            b.AddWired<lanroLia_PanelControlLocationMenuCustomizer>(locationMenu, c => c.menuManager = menuManager);
+            // The menu's button is the menu gesture's icon, which places it in the world: it sits beside
+            // the menu, not in the panel that the menu scales to 0 while it is closed.
+            b.AddWired<lanroLia_PanelControlLocationMenuCustomizer>(locationMenu, c =>
+            {
+                c.menuManager = menuManager;
+                c.btnLocationMenu = b.Make("btnLocationMenu", app);
+            });
             var locationPanel = b.AddWired<lanroLia_PanelControl>(locationMenu, p => p.menuManager = menuManager);
             menuManager.panelControlOfLocationMenu = locationPanel;
             var infoPane = b.Make("InfoPane", app);

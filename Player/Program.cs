@@ -11,7 +11,7 @@ namespace Player
 {
     /// <summary>
     /// The engine host's part: sets the paths, builds the scenes that the code loads, runs the frame
-    /// loop and feeds it the start's input commands (one a line: key, click, look, text, wait, quit).
+    /// loop and feeds it the start's input commands (one a line: key, click, look, text, slide, headset, wait, quit).
     /// </summary>
     public class Host
     {
@@ -96,6 +96,14 @@ namespace Player
                     string target = line.Trim().Substring(5).Trim();
                     Physics.lookTarget = target == "none" ? null : Find(target);
                     return true;
+                case "headset":
+                    OVRManager.SetMounted(parts[1] == "on");
+                    return false;
+                case "slide":
+                    string slide = line.Trim().Substring(6).Trim();
+                    int cut = slide.LastIndexOf(' ');
+                    Find(slide.Substring(0, cut)).GetComponent<UnityEngine.UI.Slider>().value = float.Parse(slide.Substring(cut + 1), System.Globalization.CultureInfo.InvariantCulture);
+                    return false;
                 case "text":
                     var field = Find(parts[1]).GetComponent<UnityEngine.UI.InputField>();
                     field.text = parts.Length > 2 ? parts[2] : "";
@@ -138,6 +146,7 @@ namespace Player
             string root = AppDomain.CurrentDomain.BaseDirectory;
             for (int i = 0; i < args.Length - 1; i++)
                 if (args[i] == "--root") root = args[i + 1];
+            Scenes.phoneBuild = args.Contains("--phone");
             Host.SetPaths(root);
             var host = new Host();
             bool inputEnded = false;

@@ -8,6 +8,9 @@ namespace Player
     {
         public static readonly string[] BuildOrder = { "StartUp", "AdvDataDownloaderGearVR", "AdvDataDownloader", "MainMenu" };
 
+        /// <summary>StartUp as the phone build has it (the start's --phone): forceCardboard, into the phone launcher.</summary>
+        public static bool phoneBuild;
+
         public static void Register()
         {
             EngineHost.sceneNames.Clear();
@@ -78,6 +81,7 @@ namespace Player
             var startUp = b.Add<lanroLia_StartUp>(startUpObject, s =>
             {
                 s.tourStarter = tourStarter;
+                s.forceCardboard = phoneBuild;
                 s.ConnectionCheckPanel = checkPanel;
                 s.ConnectionIssue = issue;
                 s.MobileDataWarning = mobile;

@@ -181,7 +181,7 @@ namespace Tests
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the tour starts");
             Assert.True(lanroLia_NetworkMenu.isSingle);
             Assert.False(Network.isServer || Network.isClient);
-            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
+            LookAtMenuButton();
             Assert.Null(GameObject.Find("app_folder/MUMenu/MUMenuButton"));
 
             // From the start again: the N key's page joins the host at the settings' address.
@@ -283,13 +283,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// Presses a button of the multi-user menu: the menu opens as the crosshair reaches it (the
-        /// engine stand-in has no trigger contacts, so the test tells it), then look and click.
+        /// Presses a button of the multi-user menu: the menu opens as the crosshair reaches the menu
+        /// button, then look and click; the viewer looks ahead again.
         /// </summary>
         private void Press(string button)
         {
-            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
+            LookAtMenuButton();
             Send("look app_folder/MUMenu/MUMenuButton/" + button, "wait 2", "key Mouse0", "wait 2");
+            GameObject.Find("Player/CameraMono").transform.localRotation = Quaternion.identity;
+        }
+
+        /// <summary>The viewer looks down, which shows the menu button (the gesture), and looks at it.</summary>
+        private void LookAtMenuButton()
+        {
+            GameObject.Find("Player/CameraMono").transform.localRotation = Quaternion.Euler(25.5f, 0f, 0f);
+            Assert.True(Run(() => GameObject.Find("app_folder/btnLocationMenu").GetComponent<Collider>().enabled), "looking down shows the menu button");
+            Send("look app_folder/btnLocationMenu", "wait 2");
         }
 
         private static string PathOf(Transform t)

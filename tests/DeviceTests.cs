@@ -117,6 +117,9 @@ namespace Tests
         [InlineData(3, lanroLia_CameraManager.screenModes.cardboardMode, "GvrCenter", "cardboard")]
         public void TheSettingsPickTheRig(int oculusMode, lanroLia_CameraManager.screenModes mode, string centerEye, string device)
         {
+            // The inactivity reset of a tour's media.xml (inactivityReset: a second, location 1_2).
+            lanroLia_XML.inactivityResetTime = 1f;
+            lanroLia_XML.inactivityResetLocation = "1_2";
             var cm = StartTour(oculusMode);
             Assert.True(mode == cm.mode, "DBG " + lanroLia_XML.oculusMode + " " + lanroLia_SceneManager.DataFilePath + " " + File.Exists(lanroLia_SceneManager.DataFilePath + "/settings.xml") + " " + lanroLia_XML.spectatorMode + " " + lanroLia_XML.forceSteamVR);
             Assert.Equal(centerEye, cm.CenterCamera.name);
@@ -136,15 +139,24 @@ namespace Tests
             }
             // The high-quality mirror (mode 2 of the settings) shows only with the Oculus rig.
             Assert.Equal(mode == lanroLia_CameraManager.screenModes.oculusMode, cm.customDeviceView.gameObject.activeSelf);
+            if (mode == lanroLia_CameraManager.screenModes.oculusMode)
+            {
+                // With the Oculus rig, the headset put on again after more than the idle time loads the reset location.
+                TestEngine.Send(host, "headset off", "wait 90", "headset on");
+                Assert.True(TestEngine.RunUntil(host, () => lanroLia_SceneManager.currentId == "1_2", 300), "the inactivity reset loads its location");
+            }
             Assert.Empty(EngineHost.exceptions);
         }
 
-        /// <summary>-SteamVRSupport, as the player's command line gives it: OpenVR answers that no headset is there.</summary>
+        /// <summary>
+        /// -SteamVRSupport, as the player's command line gives it: OpenVR answers that no headset is there;
+        /// quit while the video location plays ends the program at once.
+        /// </summary>
         [Fact]
         public void SteamVRSupportFromTheCommandLineMeetsNoHeadset()
         {
             string root = Path.Combine(TestEngine.Root, "steamvr");
-            MakeTour(root, 0);
+            TourMaker.Make(root);
             var start = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player.exe") + "\" -SteamVRSupport --root \"" + root + "\"")
             {
                 UseShellExecute = false,
@@ -154,15 +166,14 @@ namespace Tests
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             var output = new System.Text.StringBuilder();
             Func<string> text = () => { lock (output) return output.ToString(); };
+            bool ended;
             using (var run = Process.Start(start))
             {
                 run.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
                 run.BeginOutputReadLine();
-                run.StandardInput.Write("wait 150\nkey PageDown\nwait 10\nquit\n");
+                run.StandardInput.Write("wait 300\nkey Alpha5\nwait 120\nkey PageDown\nwait 10\nquit\n");
                 run.StandardInput.Close();
-                // The run's media players keep threads that outlive the quit; the log is what counts.
-                for (int i = 0; i < 300 && !run.HasExited && !text().Contains("Init camera copy"); i++) Thread.Sleep(100);
-                run.WaitForExit(3000);
+                ended = run.WaitForExit(40000);
                 if (!run.HasExited) run.Kill();
                 run.WaitForExit();
             }
@@ -170,6 +181,8 @@ namespace Tests
             Assert.Contains("OpenVR: Init failed: Init_HmdNotFound (no headset present).", log);
             Assert.Contains("OCULUS MODE: SteamVR is VR mode: True", log);
             Assert.Contains("Init camera copy", log);
+            Assert.Contains("Pano Video try to play", log);
+            Assert.True(ended, "the program ends on quit");
             Assert.DoesNotContain("\nException:", log);
         }
 
@@ -260,11 +273,12 @@ namespace Tests
             {
                 view.localRotation = Quaternion.Euler(25.5f, 0f, 0f);
                 Assert.True(TestEngine.RunUntil(host, () => button.GetComponent<Collider>().enabled, 120), "looking down shows the button, round " + round);
-                // The crosshair's arrival (told by the test: the stand-in has no trigger contacts) opens the
-                // multi-user menu with its buttons on; the location menu's opening closes it again.
-                mu.OnCrosshairIncoming();
+                // Out along the look down, shown; the crosshair's arrival opens the multi-user menu with its
+                // buttons on; the location menu's opening closes it again.
+                Assert.InRange(Vector3.Distance(button.transform.position, view.position), 4f, 6f);
+                TestEngine.Send(host, "look app_folder/btnLocationMenu", "wait 2");
                 Assert.True(mu.MUMenu.activeSelf && mu.buttons.All(x => x.GetComponent<Collider>().enabled));
-                TestEngine.Send(host, "look app_folder/lanroLia_LocationMenu46/btnLocationMenu", "wait 2", "key Mouse0", "look none");
+                TestEngine.Send(host, "key Mouse0", "look none");
                 Assert.True(TestEngine.RunUntil(host, () => menu.IsFadedIn && !mu.MUMenu.activeSelf, 300), "the button opens the menu");
                 Assert.False(button.GetComponent<Collider>().enabled);
                 view.localRotation = Quaternion.identity;
@@ -288,8 +302,8 @@ namespace Tests
             TourServerStandIn.Customer("MiteTra");
             lanroLia_TourDownloadMenu.isDownloading = false;
             Func<bool> launcher = () => GameObject.Find("Launcher/Menu") != null && GameObject.Find("Launcher/RefreshingTourList") == null;
+            Scenes.phoneBuild = true;
             host.Boot();
-            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = true;
             Assert.True(TestEngine.Run(host, launcher, 15), "the phone launcher is up");
             var licence = UnityEngine.Object.FindObjectOfType<LicenseUiLauncher>().transform;
             TestEngine.Send(host, "click Launcher/EnterCustomerId", "click Launcher/CustomerIdInput/Panel/CustomerId", "key Keypad3", "wait 30");
@@ -298,8 +312,8 @@ namespace Tests
             Assert.True(TestEngine.Run(host, () => licence.localScale.y > 0, 10), "after the edit Keypad 3 opens the licence panel");
 
             lanroLia_XML.forceSteamVR = true;
+            Scenes.phoneBuild = true;
             host.Boot();
-            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = true;
             Assert.True(TestEngine.Run(host, launcher, 15), "the phone launcher is up in VR");
             Assert.True(lanroLia_CameraManager.IsVRModeActiv);
             TestEngine.Send(host, "click Launcher/EnterCustomerId");

@@ -277,8 +277,8 @@ namespace Tests
         /// <summary>Starts the program (scene 0, the online check; a Cardboard build's boot goes to its phone launcher) and waits for the launcher's tour list.</summary>
         private void Boot(bool withTours = true, bool cardboard = false)
         {
+            Scenes.phoneBuild = cardboard;
             host.Boot();
-            UnityEngine.Object.FindObjectOfType<lanroLia_StartUp>().forceCardboard = cardboard;
             Assert.True(Run(() => GameObject.Find("Launcher/Menu") != null && GameObject.Find("Launcher/RefreshingTourList") == null &&
                 (withTours ? Listed().Length > 0 : GameObject.Find("Launcher/NoToursFound") != null)), "the launcher is up");
         }

@@ -608,7 +608,7 @@ namespace Tests
             Assert.True(Run(() => global::Input.allowInput, 300), "the input panel closes");
             Send("click " + PathOf(tabs.allObjects[2].gameObject));
             Assert.True(Run(() => !menu.IsScrolling && Shown().Contains("1_1/ping.wav"), 60), string.Join(",", Shown()));
-            GameObject.Find(Entry("1_1/ping.wav") + "/EditorAttributes(Clone)/Slideshow/SoundRow/Volume").GetComponent<UnityEngine.UI.Slider>().value = 0.25f;
+            Send("slide " + Entry("1_1/ping.wav") + "/EditorAttributes(Clone)/Slideshow/SoundRow/Volume 0.25");
             Run(() => false, 5);
             Assert.Equal("0.25", MediaSpot(3).Element("sound").Attribute("volume").Value);
             Assert.Empty(Exceptions());

@@ -82,9 +82,9 @@ namespace Tests
             Assert.True(Run(() => manager.movie.isPlaying() && slider.slider.value > 0.1f), "the video plays and the slider follows it");
             Assert.True(manager.videoControls.activeInHierarchy, "the video controls show");
             Assert.Equal(2f, slider.Duration, 1);
-            // The seek bar shows when the crosshair comes onto the controls (the trigger that physics would send).
+            // The seek bar shows when the crosshair comes onto the controls.
             Assert.False(slider.slider.gameObject.activeSelf);
-            UnityEngine.Object.FindObjectOfType<lanroLia_Crosshair>().SendMessage("OnTriggerEnter", manager.videoControls.GetComponent<Collider>());
+            Send("look " + Slides + "videoControls", "wait 2");
             Assert.True(slider.slider.gameObject.activeSelf, "the seek bar shows");
             Send("click " + Slides + "videoControls/PlayPause");
             Assert.False(manager.movie.isPlaying());

@@ -77,6 +77,7 @@ namespace Tests
             lanroLia_XML.useHTTPProxy = false;
             lanroLia_XML.debugOutput = false;
             Input.allowInput = true;
+            Scenes.phoneBuild = false;
             lanroLia_MenuManager.currentTypOfEditorList = lanroLia_MenuManager.TypeOfList.editorLocationlist;
             typeof(lanroLia_MenuManager).GetField("currentTypeOfList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
                 .SetValue(null, lanroLia_MenuManager.TypeOfList.editorLocationlist);
@@ -84,6 +85,9 @@ namespace Tests
             lanroLia_NetworkMenu.isSingle = lanroLia_NetworkMenu.isServer = false;
             Network.Reset();
             AssetBundle.UnloadAllAssetBundles(true);
+            // The headset's events keep the handlers of the run before (a new start has none).
+            foreach (var name in new[] { "HMDMounted", "HMDUnmounted" })
+                typeof(OVRManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             foreach (var name in new[] { "editorMode", "unlockedByPassword" })
                 typeof(LANROLIA_Editor).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         }

@@ -282,12 +282,12 @@ namespace Tests
 
             Send("look none", "key X");
             Assert.True(Loaded("1_1"), "X loads the start location");
-            // Next, last and the date steps (the selector's NextPano, LastPano, DateUpPano buttons have no keys here).
-            Scene.Next();
+            // Next, last and the date steps: the selector's NextPano, LastPano and DateUpPano buttons.
+            Send("key Period");
             Assert.True(Loaded("1_2"), "next");
-            Scene.Last();
+            Send("key Comma");
             Assert.True(Loaded("1_1"), "last");
-            Scene.DateUp();
+            Send("key Home");
             Assert.True(Loaded("1_3"), "a date up");
             Send("key Alpha5");
             Assert.True(Loaded("1_5"), "a typed number loads that location");
@@ -323,10 +323,10 @@ namespace Tests
             // The screensaver shows its video while the headset is off, and hides again.
             var saver = lanroLia_ScreenSaver.Instance;
             Assert.NotNull(saver);
-            saver.activate();
+            Send("headset off");
             Assert.True(saver.activationParent.activeSelf);
             Assert.True(Run(() => saver.GetComponentInChildren<lanroLia_MovieManager>().isPlaying()), "the screensaver video plays");
-            saver.deactivate();
+            Send("headset on");
             Assert.False(saver.activationParent.activeSelf);
 
             Scene.automaticMode(0.5f, true);

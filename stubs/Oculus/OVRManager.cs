@@ -1,6 +1,6 @@
 // Stand-in for the Oculus Integration (OVRManager, OVRDisplay): the rig's manager with no headset
-// present. Its Awake makes the display, as the rig's does; the headset is never present and never
-// mounted, so HMDMounted and HMDUnmounted never fire.
+// present. Its Awake makes the display, as the rig's does; the headset is never present. Its proximity
+// sensor is the start's: taking the headset off and putting it on raise HMDUnmounted and HMDMounted.
 using System;
 using UnityEngine;
 
@@ -15,6 +15,13 @@ public class OVRManager : MonoBehaviour
     public static event Action HMDUnmounted;
 
     public bool usePositionTracking = true;
+
+    /// <summary>The headset's proximity sensor, fed by the start: off raises HMDUnmounted, on HMDMounted.</summary>
+    public static void SetMounted(bool mounted)
+    {
+        Action handler = mounted ? HMDMounted : HMDUnmounted;
+        if (handler != null) handler();
+    }
 
     private void Awake()
     {

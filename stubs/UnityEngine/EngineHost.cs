@@ -379,6 +379,7 @@ namespace UnityEngine
                 mb.started = true;
                 Call(mb, "Start", null);
             }
+            Physics.StepTriggers();
             foreach (var mb in Live().Where(b => b.started).ToArray())
                 if (mb.IsAlive && mb.isActiveAndEnabled) Call(mb, "Update", null);
             RunInvokes();
@@ -410,10 +411,11 @@ namespace UnityEngine
             return behaviours.Where(b => b.IsAlive && b.gameObject != null && b.gameObject.activeInHierarchy);
         }
 
-        /// <summary>Sends OnApplicationQuit to every live behaviour, as the engine does on exit.</summary>
+        /// <summary>Sends OnApplicationQuit to every live behaviour, then destroys every object (OnDisable, OnDestroy), as the engine does on exit.</summary>
         public static void Quit()
         {
             foreach (var mb in Live().ToArray()) Call(mb, "OnApplicationQuit", null);
+            foreach (var go in AllGameObjects().Where(g => g.transform.parent == null).ToArray()) DestroyNow(go);
         }
 
         /// <summary>Destroys everything and clears the loop's state, for a fresh run in the same process.</summary>

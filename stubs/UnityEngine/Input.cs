@@ -147,6 +147,19 @@ namespace UnityEngine
                 case "Cancel": return new[] { KeyCode.Escape };
                 // The project's own button (its input manager isn't here): point cloud, both, model.
                 case "switch3DModel": return new[] { KeyCode.M };
+                // The next and previous location, a date up and down (lanroLia_LocationSelector).
+                case "NextPano": return new[] { KeyCode.Period };
+                case "LastPano": return new[] { KeyCode.Comma };
+                case "DateUpPano": return new[] { KeyCode.Home };
+                case "DateDownPano": return new[] { KeyCode.End };
+                // The conference's leading (lanroLia_NetToolPanoTeleport), marker and red dot.
+                case "TeleportMaster": return new[] { KeyCode.F5 };
+                case "MasterSlave": return new[] { KeyCode.F6 };
+                case "Marker": return new[] { KeyCode.Tab };
+                case "Reddot": return new[] { KeyCode.L };
+                // The walking viewer (lanroLia_UserMovement).
+                case "EnableGravity": return new[] { KeyCode.G };
+                case "Sprint": return new[] { KeyCode.CapsLock };
                 default: return new KeyCode[0];
             }
         }
@@ -167,6 +180,10 @@ namespace UnityEngine
                 case "Rotate": return (GetKey(KeyCode.E) ? 1f : 0f) - (GetKey(KeyCode.Q) ? 1f : 0f);
                 // The project's second vertical axis (tilt, point size): Z up, Y down.
                 case "Vertical2": return (GetKey(KeyCode.Z) ? 1f : 0f) - (GetKey(KeyCode.Y) ? 1f : 0f);
+                // The pad's vertical (menu scrolling): Keypad 9 up, Keypad 1 down.
+                case "DigiVert": return (GetKey(KeyCode.Keypad9) ? 1f : 0f) - (GetKey(KeyCode.Keypad1) ? 1f : 0f);
+                // Flying up and down (lanroLia_UserMovement): ] up, [ down.
+                case "FlyVertical": return (GetKey(KeyCode.RightBracket) ? 1f : 0f) - (GetKey(KeyCode.LeftBracket) ? 1f : 0f);
                 default: return 0f;
             }
         }

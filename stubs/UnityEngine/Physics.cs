@@ -1,5 +1,6 @@
 // Stand-in for the engine (UnityEngine): physics without a physics engine. Physics.Raycast hits the
-// object that the start says the viewer looks at (Physics.lookTarget), else nothing; LayerMask with
+// object that the start says the viewer looks at (Physics.lookTarget), else nothing; the trigger
+// collider on the gaze (Physics.gazeTrigger, the crosshair) meets that object's collider; LayerMask with
 // the layer names; Rigidbody, joints and particle systems keep their state; CharacterController.Move
 // moves its transform (no ground, nothing collides).
 using System.Collections.Generic;
@@ -77,7 +78,38 @@ namespace UnityEngine
         /// </summary>
         public static GameObject lookTarget;
 
+        /// <summary>
+        /// The trigger collider that rides on the gaze (the crosshair), set by the start: it meets the
+        /// collider of the object looked at, and both objects get OnTriggerEnter when the look starts,
+        /// OnTriggerStay each frame and OnTriggerExit when it moves on.
+        /// </summary>
+        public static Collider gazeTrigger;
+        private static Collider touching;
+
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        private static bool Live(Collider c)
+        {
+            return c != null && c.IsAlive && c.enabled && c.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>The physics step's trigger messages, before Update; a collider that goes away leaves without OnTriggerExit.</summary>
+        internal static void StepTriggers()
+        {
+            Collider now = null;
+            if (Live(gazeTrigger) && lookTarget != null && lookTarget.activeInHierarchy)
+                foreach (var c in lookTarget.GetComponents<Collider>())
+                    if (c.enabled && c != gazeTrigger) { now = c; break; }
+            if (touching != null && touching != now && Live(touching) && Live(gazeTrigger)) Touch("OnTriggerExit", touching);
+            if (now != null) Touch(now == touching ? "OnTriggerStay" : "OnTriggerEnter", now);
+            touching = now;
+        }
+
+        private static void Touch(string message, Collider other)
+        {
+            gazeTrigger.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+            other.gameObject.SendMessage(message, gazeTrigger, SendMessageOptions.DontRequireReceiver);
+        }
 
         private static bool Cast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
         {
