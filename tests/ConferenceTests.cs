@@ -187,13 +187,17 @@ namespace Tests
         }
 
         /// <summary>
-        /// Presses a button of the multi-user menu: the menu opens as the crosshair reaches it (the
-        /// engine stand-in has no trigger contacts, so the test tells it), then look and click.
+        /// Presses a button of the multi-user menu: the viewer looks down, which shows the menu button
+        /// (the gesture), the menu opens as the crosshair reaches it, then look and click; the viewer
+        /// looks ahead again.
         /// </summary>
         private void Press(string button)
         {
-            UnityEngine.Object.FindObjectOfType<LANROLIA_MUMenu>().OnCrosshairIncoming();
+            GameObject.Find("Player/CameraMono").transform.localRotation = Quaternion.Euler(25.5f, 0f, 0f);
+            Assert.True(Run(() => GameObject.Find("app_folder/btnLocationMenu").GetComponent<Collider>().enabled), "looking down shows the menu button");
+            Send("look app_folder/btnLocationMenu", "wait 2");
             Send("look app_folder/MUMenu/MUMenuButton/" + button, "wait 2", "key Mouse0", "wait 2");
+            GameObject.Find("Player/CameraMono").transform.localRotation = Quaternion.identity;
         }
 
         private void Send(params string[] commands)
