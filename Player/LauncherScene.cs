@@ -50,7 +50,9 @@ namespace Player
             Fader(b, null);
 
             var ui = b.Make("Launcher");
-            b.Add<lanroLia_LauncherXML>(ui);
+            var launcherXml = b.Add<lanroLia_LauncherXML>(ui);
+            // Answers an automatic tour that doesn't exist with a request (below).
+            b.Add<lanroLia_AutomaticTourStarter>(ui, t => t.launcherXML = launcherXml);
             b.Add<lanroLia_UpdateChecker>(ui, u => u.textuis = new[] { Label(b, "Version", ui) });
             var errorText = Label(b, "ErrorText", ui);
             var noWifi = b.Make("NoWifiWarning", ui, false);

@@ -57,13 +57,14 @@ namespace Player
             return poi;
         }
 
-        /// <summary>The panel POI with a headline and a subheadline, its three stretching parts and its editor handle.</summary>
+        /// <summary>The panel POI with a headline and a subheadline, its three stretching parts, its editor handle and its website scraper.</summary>
         private static GameObject AdvancedPoiTemplate(SceneBuilder b)
         {
             var poi = SceneBuilder.Template("AdvancedPOI");
             poi.AddComponent<MeshRenderer>().sharedMaterial = Mat("Unlit/Transparent");
             poi.AddComponent<BoxCollider>();
             var a = poi.AddComponent<lanroLia_AdvancedPOI>();
+            poi.AddComponent<lanroLia_OnlineWebSiteScrawler>();
             a.headline = Part(poi, "Headline", true).GetComponent<TextMesh>();
             a.subheadline = Part(poi, "Subheadline", true).GetComponent<TextMesh>();
             a.leftObject = Part(poi, "Left").transform;

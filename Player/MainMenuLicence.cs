@@ -9,7 +9,7 @@ namespace Player
         /// The licence parts of the MainMenu scene that the core leaves out (job 14): the licence
         /// panel's serial field and submit collider, the branding with its watermark text, the
         /// registration's text box, buy buttons and abort button, the location licence panel (cpybuyui), the splash
-        /// screen and the location logo.
+        /// screen and the location logo; the issue reporter (F4), which reads the licence's name.
         /// </summary>
         static partial void MainMenuLicence(MainMenuContext ctx)
         {
@@ -21,6 +21,7 @@ namespace Player
             var ui = licence.GetComponentInChildren<LicenseUi>(true);
             ui.serial.gameObject.name = "serialInput";
             b.Add<BoxCollider>(ui.submitButton.gameObject);
+            ui.submitButton.onClick.AddListener(ui.submit);
 
             // The branding over an unlicensed location: a pane and its text, faded by lanroLia_Branding.
             var registration = licence.GetComponent<lanroLia_RegistrationProcess>();
@@ -67,6 +68,9 @@ namespace Player
             var logo = b.Make("Logo", ctx.menuManager.gameObject);
             b.Add<Image>(logo);
             b.AddWired<lanroLia_LocationScriptLogoLoader>(logo);
+
+            // F4 sends the output log in debug mode, with the name of cpymngr's licence (job 4).
+            b.Add<lanroLia_IssueReporter>(b.Make("IssueReporter", ctx.app), r => r.cpy = licence.GetComponent<cpymngr>());
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Player
             button.onClick.AddListener(action);
         }
 
-        /// <summary>Slideshows, sounds, overlay media, video controls of the slides and the webcams (jobs 8 and 9).</summary>
+        /// <summary>Slideshows, sounds, overlay media, video controls of the slides and of video locations, and the webcams (jobs 8 and 9).</summary>
         static partial void MainMenuMedia(MainMenuContext ctx)
         {
             SceneBuilder b = ctx.b;
@@ -151,6 +151,29 @@ namespace Player
             OnClick(b, b.Make("Reset", videoControls), videoController.ResetMovie);
             b.Add<BoxCollider>(videoControls);
             b.Add<lanroLia_VidCrtlFadeInSeekbar>(videoControls, f => f.seekbar = seekbar.transform);
+
+            // The video location's controls (shown looking down): the time slider, play/pause with its two
+            // icons, reset, and the seek bar's points (the crosshair shows them) that jump to a 17th each.
+            var locationControls = ctx.app.transform.Find("VideoControls").gameObject;
+            var locationVideo = locationControls.GetComponent<lanroLia_PanelControlVideoControlCustomizer>();
+            // The panel leaves the location as it is: fading the panorama out and in would pause and
+            // play the video that its buttons control.
+            locationControls.GetComponent<lanroLia_PanelControl>().fadeOutHotspotsWhenActive = false;
+            b.AddWired<lanroLia_UITimeSlider>(locationControls);
+            var locationPlayPause = b.Make("PlayPause", locationControls);
+            locationVideo.play = b.Add<Image>(b.Make("Play", locationPlayPause));
+            locationVideo.pause = b.Add<Image>(b.Make("Pause", locationPlayPause));
+            OnClick(b, locationPlayPause, locationVideo.PlayOrPause);
+            OnClick(b, b.Make("Reset", locationControls), locationVideo.ResetMovie);
+            var scrollPoints = new GameObject[17];
+            for (int i = 0; i < scrollPoints.Length; i++)
+            {
+                int index = i;
+                scrollPoints[i] = b.Make("Point" + i, locationVideo.videoScrollBar.ScrollbarMenu);
+                b.Add<BoxCollider>(scrollPoints[i]);
+                OnClick(b, scrollPoints[i], () => locationVideo.setMoviePosition(index));
+            }
+            locationVideo.videoScrollBar.buttons = scrollPoints;
 
             // The page slide's next and previous buttons step through the settings' browser URLs.
             foreach (var mode in new[] { LANROLIA_btnChangeUrl.mode.next, LANROLIA_btnChangeUrl.mode.last })

@@ -232,21 +232,15 @@ namespace Tests
             var version = GameObject.Find("Launcher/Version").GetComponent<Text>();
             Assert.True(Run(() => version.text.EndsWith(" UPDATE AVAILABLE: 1.7.0-1900")));
 
-            // The tour player's issue reporter (F4 in debug mode) and an advanced POI's value cut from a page.
-            var b = new SceneBuilder();
-            var reporter = b.Make("IssueReporter");
-            var licence = b.Add<cpymngr>(reporter, c => c.instantCheck = false);
-            b.Add<lanroLia_IssueReporter>(reporter, r => r.cpy = licence);
-            var poi = b.Make("POI");
-            var text = b.Add<TextMesh>(b.Make("Subheadline", poi));
-            var scraper = b.Add<lanroLia_OnlineWebSiteScrawler>(poi);
-            b.Finish();
-            int refreshes = 0;
-            scraper.StartRefreshingData(TourServerStandIn.Address + "/reports.html", "<b>", "</b>", text, () => refreshes++, 0.2f);
-            Assert.True(Run(() => text.text == "0"));
-
-            Send("key F4");
+            // The tour player: the advanced POI shows the value that it cuts from a page; F4 sends the output log in debug mode.
+            TourMaker.Make(TestEngine.Root, media: TourMaker.OldMedia.Replace("subheadline='of the hall'", "subheadline='of the hall' websiteURL='" +
+                TourServerStandIn.Address + "/reports.html' stringBeforeElement='&lt;b&gt;' stringAfterElement='&lt;/b&gt;' pasteInSubheadline='true' refreshRate='0.2'"));
+            host.Boot();
+            Func<string> shown = () => UnityEngine.Object.FindObjectsOfType<lanroLia_AdvancedPOI>().FirstOrDefault(p => p.name == "POIADV board")?.SubHeadline;
+            Assert.True(Run(() => shown() == "0"), "the POI shows the value");
             string reports = Path.Combine(TourServerStandIn.Folder, "reports");
+            lanroLia_XML.debugOutput = false;
+            Send("key F4");
             Assert.False(Directory.Exists(reports), "outside debug mode F4 sends nothing");
             lanroLia_XML.debugOutput = true;
             Send("key F4");
@@ -254,8 +248,7 @@ namespace Tests
             string report = File.ReadAllText(Directory.GetFiles(reports)[0]);
             Assert.Contains("error_message: Issue Report!", report);
             Assert.Contains("version: 1.6.0-1780", report);
-            Assert.True(Run(() => text.text == "1"), "the value is refreshed");
-            Assert.True(refreshes >= 2);
+            Assert.True(Run(() => shown() == "1"), "the value is refreshed");
             Assert.Empty(EngineHost.exceptions);
         }
 

@@ -180,8 +180,8 @@ namespace Tests
             host.Enqueue("key Keypad3");
             Assert.True(Run(() => ui.unlocker.activeSelf && !ui.locker.activeSelf), "the panel opens locked");
             host.Enqueue("text serialInput 0123456789abcdef0123456789abcdef");
+            host.Enqueue("click app_folder/cpymngr/CopyrightPanel/submitButton");
             Run(() => host.Idle);
-            ui.submit();
             Assert.True(Run(() => ui.message.text == "Error: " + Refusal), "the panel shows the refusal");
             Assert.True(Asked("/vrsuite/deviceactivation.php"));
             Assert.True(ui.unlocker.activeSelf && !ui.locker.activeSelf);

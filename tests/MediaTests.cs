@@ -120,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ASoundLoadsTheNextLocationAtItsEndAndAVideoLocationReturnsAtItsEnd()
+        public void ASoundLoadsTheNextLocationAtItsEndAndAVideoLocationIsControlledAndReturnsAtItsEnd()
         {
             var tour = new MediaTour();
             // Longer than the splash box's four seconds, whose menu pauses the location's video as it opens.
@@ -133,6 +133,7 @@ namespace Tests
             tour.Copy("red.mp4", "streams/red.mp4");
             tour.Text("1_2/live.m3u", "#EXTM3U\n" + new Uri(Path.Combine(tour.Folder, "streams/red.mp4")).AbsoluteUri + "\n");
             tour.SecondLocation = "onPanoEnd=\"loadLocAfterVideo\" goToLoc=\"1_1\" goalPan=\"0\" goalTilt=\"0\"";
+            tour.SecondLocationContent = "<showVideoControls />";
             tour.Write();
             Boot();
             var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>();
@@ -156,8 +157,26 @@ namespace Tests
             // The first location's overlay video played on its own plane through its own movie manager.
             Assert.True(overlayPlayed, "the overlay video plays");
 
-            // The video plays (its times reported as it goes); at its end the goal location loads again.
+            // Its controls show while the viewer looks down: play/pause, reset and a point of the seek bar
+            // (it shows when the crosshair reaches it), each by a click.
             var movie = scene.MovieComponent;
+            const string Controls = "app_folder/VideoControls/";
+            Assert.True(Run(() => movie.isPlaying() && movie.GetTime() > 0.2f));
+            Send("click " + Controls + "PlayPause");
+            float pausedAt = movie.GetTime();
+            GameObject.Find("Player/CameraMono").transform.localRotation = Quaternion.Euler(60f, 0f, 0f);
+            Assert.True(Run(() => GameObject.Find("app_folder/VideoControls").GetComponent<lanroLia_PanelControl>().IsFadedIn), "the controls show");
+            Assert.False(movie.isPlaying(), "paused");
+            Assert.InRange(movie.GetTime(), pausedAt - 0.05f, pausedAt + 0.05f);
+            Send("click " + Controls + "Reset");
+            Assert.True(Run(() => movie.GetTime() < 0.1f), "back to the start");
+            UnityEngine.Object.FindObjectOfType<lanroLia_Crosshair>().SendMessage("OnTriggerEnter", GameObject.Find(Controls + "VideoScrollbar").GetComponent<Collider>());
+            Send("click " + Controls + "VideoScrollbar/ScrollbarMenu/Point8");
+            Assert.True(Run(() => Math.Abs(movie.GetTime() - 8 * movie.GetDuration() / 17) < 0.05f), "the eighth of 17 points");
+            Assert.Equal("1_2", scene.getCurrentLocationId());
+            Send("click " + Controls + "PlayPause");
+
+            // The video plays on (its times reported as it goes); at its end the goal location loads again.
             float played = 0f, duration = 0f;
             Assert.True(Run(() =>
             {
@@ -392,7 +411,7 @@ namespace Tests
     internal class MediaTour
     {
         public readonly string Folder;
-        public string Slideshow = "", Overlay = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "";
+        public string Slideshow = "", Overlay = "", SlideshowAttributes = "playPauseEnabled=\"true\" pictureTime=\"1\"", BackgroundMusic = "", MusicEnd = "", SecondLocation = "", SecondLocationContent = "";
 
         /// <summary>Offline unless asked: online, the start checks the connection against the tour server stand-in.</summary>
         public MediaTour(bool online = false)
@@ -460,7 +479,7 @@ $@"<config>
     </hotspot>
     {Overlay}
   </location>
-  <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation} />
+  <location id=""1_2"" title=""hall_red"" category="""" pan=""0"" tilt=""0"" backgroundMusic="""" panoOnBackgroundEnd="""" volume=""0.6"" {SecondLocation}>{SecondLocationContent}</location>
 </config>");
         }
     }

@@ -106,7 +106,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAutomaticStartTourStartsThatTourInsteadOfTheLauncher()
+        public void AnAutomaticStartTourStartsThatTourInsteadOfTheLauncherAndAMissingOneIsAskedAbout()
         {
             Directory.CreateDirectory(Path.Combine(data, "data_demo", "Input"));
             File.WriteAllText(Path.Combine(data, "settings.xml"),
@@ -115,6 +115,16 @@ namespace Tests
             host.Boot();
             Assert.True(Run(() => Scene == "MainMenu"), "the tour starts");
             Assert.Equal("data_demo", lanroLia_XML.CUSTOMTOURFOLDER);
+
+            // A tour that doesn't exist: the launcher loads and asks about it.
+            File.WriteAllText(Path.Combine(data, "settings.xml"),
+                "<Settings><Parameters><OculusMode>0</OculusMode><automaticStartTour>gone</automaticStartTour></Parameters></Settings>");
+            host.Boot();
+            Assert.True(Run(() => GameObject.Find("Launcher/Request/Headline") != null), "the launcher asks");
+            Assert.Equal("Autostart a Presentation", GameObject.Find("Launcher/Request/Headline").GetComponent<Text>().text);
+            Assert.Contains("\"gone\"", GameObject.Find("Launcher/Request/Question").GetComponent<Text>().text);
+            Send("click Launcher/Request/Center");
+            Assert.Null(GameObject.Find("Launcher/Request"));
         }
 
         [Fact]
