@@ -96,9 +96,10 @@ namespace Tests
             Environment.SetEnvironmentVariable("MASTER_SERVER_HOST", here);
             string repo = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "stubs/MasterServer/masterserver.py"))) repo = Path.GetDirectoryName(repo);
+            Process master = null;
             if (!lan)
             {
-                var master = Start("python3", Path.Combine(repo, "stubs/MasterServer/masterserver.py") + " --host " + here);
+                master = Start("python3", Path.Combine(repo, "stubs/MasterServer/masterserver.py") + " --host " + here);
                 Assert.StartsWith("master server on", master.StandardOutput.ReadLine());
                 // The viewers' online check: a tour server stand-in in their namespace.
                 Start("ip", "netns exec " + ns + " python3 " + Path.Combine(repo, "stubs/TourServer/tourserver.py") + " --port 8480 --root " + TestEngine.Root);
@@ -111,6 +112,7 @@ namespace Tests
                 && UnityEngine.Object.FindObjectOfType<lanroLia_NetworkManager>() != null), "the conference is hosted");
             var players = UnityEngine.Object.FindObjectOfType<lanroLia_NetworkPlayerManager>();
             Assert.True(Run(() => Logs(lan ? "[UDP] Announcing we are a server..." : "Master Server Event: RegistrationSucceeded")));
+            if (!lan) Assert.Equal("registered conference at " + here + ":6666", master.StandardOutput.ReadLine());
             string join = "look app_folder/InfoPane/ServerListMenu/Buttons/ServerButton(Clone)\nwait 2\nkey Mouse0\nwait 5\nlook app_folder/InfoPane/JoinMenu/";
 
             if (!lan)
