@@ -29,6 +29,13 @@ namespace Player
             Application.persistentDataPath = Path.Combine(root, "persistent");
             Application.temporaryCachePath = Path.Combine(root, "temp");
             Directory.CreateDirectory(Application.dataPath);
+            // The player log, where a Windows player keeps it (%AppData%\..\LocalLow\<company>\<product>).
+            Application.companyName = "miteTra";
+            Environment.SetEnvironmentVariable("AppData", Path.Combine(root, "AppData", "Roaming"));
+            string logFolder = Path.Combine(root, "AppData", "LocalLow", Application.companyName, Application.productName);
+            Directory.CreateDirectory(logFolder);
+            var log = new StreamWriter(Path.Combine(logFolder, "output_log.txt")) { AutoFlush = true };
+            Application.logMessageReceived += (text, stackTrace, type) => { lock (log) log.WriteLine(text); };
         }
 
         /// <summary>Queues one input command for the loop.</summary>

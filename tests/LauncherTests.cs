@@ -251,6 +251,7 @@ namespace Tests
             string report = File.ReadAllText(Directory.GetFiles(reports)[0]);
             Assert.Contains("error_message: Issue Report!", report);
             Assert.Contains("version: 1.6.0-1780", report);
+            Assert.Contains("Send a http request: ", report);
             Assert.True(Run(() => shown() == "1"), "the value is refreshed");
             Assert.Empty(EngineHost.exceptions);
         }
