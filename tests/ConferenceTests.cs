@@ -27,7 +27,7 @@ namespace Tests
         private readonly bool useHttpServices = lanroLia_XML.useHttpServices, lanMode = lanroLia_XML.lanMode;
         private readonly string tourFolder = lanroLia_XML.tourFolder;
         // This side of the veth pair (the host and the master server) and the viewer's side.
-        private readonly string ns = "conf" + Process.GetCurrentProcess().Id, here, there;
+        private readonly string ns = "conf" + Process.GetCurrentProcess().Id, net, here, there;
 
         public ConferenceTests()
         {
@@ -41,7 +41,7 @@ namespace Tests
             lanroLia_XML.LeadingMode = false;
             lanroLia_XML.autoJoin = false;
             lanroLia_XML.ipJoin = false;
-            string net = "10." + (100 + Process.GetCurrentProcess().Id % 150) + ".22.";
+            net = "10." + (100 + Process.GetCurrentProcess().Id % 150) + ".22.";
             here = net + "1";
             there = net + "2";
             Application.logMessageReceived += Logged;
@@ -92,7 +92,7 @@ namespace Tests
             Shell("netns exec " + ns + " ip link set " + ns + "b up");
             Shell("netns exec " + ns + " ip link set lo up");
             // Online, the viewers find the host through the master server only (its announcement goes nowhere).
-            Environment.SetEnvironmentVariable("CONFERENCE_BROADCAST_IP", lan ? there : there.Replace(".2", ".3"));
+            Environment.SetEnvironmentVariable("CONFERENCE_BROADCAST_IP", lan ? there : net + "3");
             Environment.SetEnvironmentVariable("MASTER_SERVER_HOST", here);
             string repo = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(repo, "stubs/MasterServer/masterserver.py"))) repo = Path.GetDirectoryName(repo);

@@ -452,7 +452,7 @@ namespace UnityEngine
         private static void Close()
         {
             session++;
-            foreach (var link in links.Values) { link.Write(Frame(Bye, w => { })); link.Close(); }
+            foreach (var link in links.Values.ToArray()) { link.Write(Frame(Bye, w => { })); link.Close(); }
             if (listener != null) listener.Stop();
             listener = null;
             peerType = NetworkPeerType.Disconnected;
