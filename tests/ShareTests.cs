@@ -43,9 +43,7 @@ namespace Tests
         public void TheLoadedTourIsSharedThroughAnUploadSession()
         {
             string tour = TourMaker.Make(TestEngine.Root);
-            host.Boot();
-            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
-                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            BootUntilShown();
             EngineHost.exceptions.Clear();
             var share = lanroLia_ShareTour.Instance;
             Assert.NotNull(share);
@@ -113,9 +111,7 @@ namespace Tests
             string tour = TourMaker.Make(TestEngine.Root);
             byte[] image = File.ReadAllBytes(Path.Combine(tour, "1_1", "1.jpg"));
             TourServerStandIn.Customer("MiteTra");
-            host.Boot();
-            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
-                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            BootUntilShown();
             Assert.False(lanroLia_XML.useHttpServices);
             string media = File.ReadAllText(Path.Combine(tour, "media.xml"));
             EngineHost.exceptions.Clear();
@@ -183,9 +179,7 @@ namespace Tests
             }
             string device = Path.Combine(TestEngine.Root, "device");
             Environment.SetEnvironmentVariable("DEVICE_SYNC_FOLDER", device);
-            host.Boot();
-            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
-                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            BootUntilShown();
             EngineHost.exceptions.Clear();
             var usb = UnityEngine.Object.FindObjectOfType<lanroLia_ShareViaUSB>();
             var label = UnityEngine.Object.FindObjectOfType<lanroLia_Working>().display;
@@ -222,9 +216,7 @@ namespace Tests
         public void TheShareButtonsAskForTheNameAndTheDeviceAndStopAtTheGate()
         {
             string tour = TourMaker.Make(TestEngine.Root);
-            host.Boot();
-            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
-                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
+            BootUntilShown();
             EngineHost.exceptions.Clear();
             if (UnityEngine.EventSystems.EventSystem.current == null)
                 new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
@@ -275,6 +267,14 @@ namespace Tests
             Assert.Equal(lanroLia_ShareTour.shareType.usbAndroidCardboard, usb.GetComponent<lanroLia_CreateAndShareNewTour>().shareType);
             Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(tour), "temp_copy_files")));
             Assert.Empty(EngineHost.exceptions);
+        }
+
+        /// <summary>Starts the made tour and runs until its first location is shown in the main menu.</summary>
+        private void BootUntilShown()
+        {
+            host.Boot();
+            Assert.True(TestEngine.RunUntil(host, () => SceneManager.GetActiveScene().name == "MainMenu" &&
+                UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>()?.getCurrentLocationId() == "1_1", 2000), "the tour is shown");
         }
 
         private static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
