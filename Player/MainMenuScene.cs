@@ -220,7 +220,21 @@ namespace Player
             });
             b.Add<lanroLia_VRTap>(player);
             b.AddWired<lanroLia_LocationSelector>(b.Make("LocationSelector", app), l => l.panelControlOfLocationMenu = locationPanel);
-            b.AddWired<lanroLia_MenuScrolling>(b.Make("PresentationNotes", hud));
+            // The notes' rows, one row height apart (the scroller's font size 24, plus 6), and the row that slides in beside them.
+            var notes = b.Make("PresentationNotes", hud);
+            var noteRows = b.Make("Rows", notes);
+            var noteTexts = new Text[3];
+            for (int i = 0; i < noteTexts.Length; i++)
+            {
+                noteTexts[i] = Label(b, "Row" + i, noteRows);
+                noteTexts[i].transform.localPosition = new Vector3(0, 30 - 30 * i, 0);
+            }
+            b.AddWired<lanroLia_MenuScrolling>(notes, s =>
+            {
+                s.textParent = noteRows.transform;
+                s.TextsInOrder = noteTexts;
+                s.ScrollInText = Label(b, "ScrollInText", notes);
+            });
             var loadInfo = b.Make("LoadingInfo", hud);
             b.AddWired<lanroLia_LoadingInfoNot>(loadInfo);
             b.AddWired<lanroLia_ShowOptionalLoadingNot>(b.Make("OptionalLoadingNotification", hud), n => n.loadInfoNot = loadInfo);

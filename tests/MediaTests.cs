@@ -119,6 +119,33 @@ namespace Tests
             Assert.Empty(Exceptions());
         }
 
+        /// <summary>A location's presentation notes show in the rows and scroll by one note with the DigiVert axis, within the notes.</summary>
+        [Fact]
+        public void ThePresentationNotesScrollByOneNoteWithinTheLocationsNotes()
+        {
+            var tour = new MediaTour();
+            tour.SecondLocationContent = "<notes><note>A</note><note>B</note><note>C</note><note>D</note><note>E</note></notes>";
+            string settings = Path.Combine(Path.GetDirectoryName(tour.Folder), "settings.xml");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("<PresentationNotes>false", "<PresentationNotes>true"));
+            tour.Write();
+            Boot();
+            var scene = UnityEngine.Object.FindObjectOfType<lanroLia_SceneManager>();
+            var notes = Run(() => GameObject.Find("HUD/PresentationNotes"));
+            string Rows() => string.Join(" ", notes.transform.Find("Rows").GetComponentsInChildren<UnityEngine.UI.Text>(true).Select(t => t.text));
+            Assert.True(Run(() => scene.getCurrentLocationId() == "1_1" && !notes.activeSelf), "a location without notes hides them");
+
+            Send("key Period");
+            Assert.True(Run(() => scene.getCurrentLocationId() == "1_2" && notes.activeSelf && Rows() == "A B C"), "the rows show the first notes");
+            // Back at the first note, and on after the animation (one row height at the scroll speed).
+            Send("key Keypad1", "wait 500");
+            Assert.Equal("A B C", Rows());
+            Send("key Keypad9", "wait 500");
+            Assert.Equal("B C D", Rows());
+            Send("key O", "wait 500");
+            Assert.Equal("A B C", Rows());
+            Assert.Empty(Exceptions());
+        }
+
         [Fact]
         public void ASoundLoadsTheNextLocationAtItsEndAndAVideoLocationIsControlledAndReturnsAtItsEnd()
         {
