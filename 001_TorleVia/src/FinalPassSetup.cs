@@ -104,25 +104,24 @@ namespace TorleVia
 				
 				
 				case FinalPassShaderType.Equirectangular:
-					// These modes go through the material overload, so the material it builds is
-					// discarded and the renderer is left untouched. Only whether a shader was
-					// found is reported.
-					return ApplySettings(finalPassShaderType) != null;
+					// These modes go through the material overload, and the material it builds is
+					// put on the renderer.
+					return ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.OmniEdgeBlendShaderAdd:
 					// The && short-circuits, so no material is built while the driver is disabled.
-					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplySettings(finalPassShaderType) != null;
+					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.OmniEdgeBlendShaderMultiply:
-					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplySettings(finalPassShaderType) != null;
+					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.OmniEdgeBlendShaderSubtract:
-					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplySettings(finalPassShaderType) != null;
+					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.EdgeBlender)) && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.ViosoShader:
-					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.OmniVioso)) && ApplySettings(finalPassShaderType) != null;
+					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.OmniVioso)) && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.ViosoShaderFlat:
-					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.OmniVioso)) && ApplySettings(finalPassShaderType) != null;
+					return (!OmniDrivers.DisabledDrivers(OmnityPluginsIDs.OmniVioso)) && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.EdgeBlendVertexColor:
-					return OmnitySDMExtensions.IsRegisteredSuccessful && ApplySettings(finalPassShaderType) != null;
+					return OmnitySDMExtensions.IsRegisteredSuccessful && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				case FinalPassShaderType.EdgeBlendVertexColorPerspective:
-					return OmnitySDMExtensions.IsRegisteredSuccessful && ApplySettings(finalPassShaderType) != null;
+					return OmnitySDMExtensions.IsRegisteredSuccessful && ApplyMaterial(ApplySettings(finalPassShaderType), r);
 				default:
 					Debug.LogError("Could not find " +finalPassShaderType);
 					return false;
@@ -209,7 +208,7 @@ namespace TorleVia
 			// ones included, falls back to mono2net56.
 			string abPath = "";
 			if(Application.unityVersion.StartsWith("4.3")){ abPath = "mono2net43"; 
-			}else if(Application.unityVersion.StartsWith("4") || Application.unityVersion.StartsWith("3") || Application.unityVersion.StartsWith("2")){ abPath = "mono2net4";
+			}else if(Application.unityVersion.StartsWith("4") || Application.unityVersion.StartsWith("3") || Application.unityVersion.StartsWith("2.")){ abPath = "mono2net4";
 			}else if(Application.unityVersion.StartsWith("5.0") ||Application.unityVersion.StartsWith("5.1") || Application.unityVersion.StartsWith("5.2")){ abPath = "mono2net5";
 			}else if(Application.unityVersion.StartsWith("5.3")){ abPath = "mono2net53";
 			}else if(Application.unityVersion.StartsWith("5.4")){ abPath = "mono2net54";
@@ -282,6 +281,18 @@ namespace TorleVia
 		}
 		private static Material UpdateLog(Shader s){
 			return new Material(s);
+		}
+		private static bool ApplyMaterial(Material m, Renderer go){
+			if(m == null){
+				return false;
+			}
+			if(go == null){
+				UnityEngine.Object.Destroy(m);
+				return false;
+			}
+			UnityEngine.Object.Destroy(go.sharedMaterial);
+			go.sharedMaterial = m;
+			return true;
 		}
 		// -----------------------------------------
 		private static bool ApplySettings(string n, Renderer g){
