@@ -835,6 +835,7 @@ namespace TorleVia
                 // This is reached when any export is missing. The message names the Windows file
                 // name on every platform.
                 UnityEngine.Debug.Log("Wrong " + NFDllName + " Version");
+                Destructor();
 
                 #endregion
                 return false;
