@@ -107,6 +107,7 @@ namespace TorleVia.OmnitySDMNamespace
 
             // Vertices must be assigned before triangles, because Unity checks triangle indices
             // against the current vertex count.
+            m.Clear();
             m.vertices = vertices;
             m.triangles = indicies;
             m.uv = uv;
