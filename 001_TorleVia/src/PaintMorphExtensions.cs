@@ -68,7 +68,7 @@ namespace TorleVia
                 // For each string remove the ','
                 // and parse float
                 string[] vectorValues = vectorStrings[i].Split(new char[] { ","[0] });
-                vectors[i] = new Vector3(float.Parse(vectorValues[0]), float.Parse(vectorValues[1]), float.Parse(vectorValues[2]));
+                vectors[i] = new Vector3(float.Parse(vectorValues[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vectorValues[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vectorValues[2], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             return vectors;
