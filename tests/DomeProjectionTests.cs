@@ -95,7 +95,11 @@ namespace Tests
             Assert.Equal(128, v.intensity);
             Assert.Equal(new Vector2(0.5f, 0f), v.uv);
             Assert.Null(MeshVertex.Parse("960 0 128 0.5"));
-            Assert.Throws<FormatException>(() => MeshVertex.Parse("0 0 0.5 0 0"));
+            Assert.Equal(0, MeshVertex.Parse("0 0 0.5 0 0").intensity);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal(new Vector2(0.5f, 0f), MeshVertex.Parse("960 0 128 0.5 0").uv); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             var f = MeshFace.Parse("[1 4 3]");
             Assert.Equal(new[] { 1, 3, 4 }, new[] { f.indicies0, f.indicies1, f.indicies2 });
             Assert.Null(MeshFace.Parse("1 2 x"));

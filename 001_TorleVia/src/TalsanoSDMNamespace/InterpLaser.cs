@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using System.Globalization;
 using TorleVia.OmnitySDMNamespace;
 
 namespace TorleVia.TalsanoSDMNamespace
@@ -87,13 +88,13 @@ namespace TorleVia.TalsanoSDMNamespace
 						int.TryParse(paramdata, out faces);
 						continue;
 					case ("PERSPECTIVE_XOFFSET"):
-						float.TryParse(paramdata, out frustum.XOffset);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.XOffset);
 						continue;
 					case ("PERSPECTIVE_YOFFSET"):
-						float.TryParse(paramdata, out frustum.YOffset);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.YOffset);
 						continue;
 					case ("PERSPECTIVE_ZOFFSET"):
-						float.TryParse(paramdata, out frustum.ZOffset);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.ZOffset);
 						continue;
 					case ("NATIVEXRES"):
 						int.TryParse(paramdata, out NATIVEXRES);
@@ -102,44 +103,44 @@ namespace TorleVia.TalsanoSDMNamespace
 						int.TryParse(paramdata, out NATIVEYRES);
 						continue;
 					case ("ORTHO_LEFT"):
-						float.TryParse(paramdata, out ORTHO_LEFT);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out ORTHO_LEFT);
 						continue;
 					case ("ORTHO_RIGHT"):
-						float.TryParse(paramdata, out ORTHO_RIGHT);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out ORTHO_RIGHT);
 						continue;
 					case ("ORTHO_TOP"):
-						float.TryParse(paramdata, out ORTHO_TOP);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out ORTHO_TOP);
 						continue;
 					case ("ORTHO_BOTTOM"):
-						float.TryParse(paramdata, out ORTHO_BOTTOM);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out ORTHO_BOTTOM);
 						continue;
 					case ("PERSPECTIVE_ROLL"):
 						// The file's roll, pitch and yaw go into differently named frustum fields
 						// (ROLL to ViewAngleC_Pitch, PITCH to ViewAngleB_Yaw, YAW to
 						// ViewAngleA_Roll); the sign and offset corrections after the loop rely on
 						// this mapping.
-						float.TryParse(paramdata, out frustum.ViewAngleC_Pitch);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.ViewAngleC_Pitch);
 						continue;
 					case ("PERSPECTIVE_PITCH"):
-						float.TryParse(paramdata, out frustum.ViewAngleB_Yaw);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.ViewAngleB_Yaw);
 						continue;
 					case ("PERSPECTIVE_YAW"):
-						float.TryParse(paramdata, out frustum.ViewAngleA_Roll);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.ViewAngleA_Roll);
 						continue;
 					case ("PERSPECTIVE_LEFT"):
-						float.TryParse(paramdata, out frustum.LeftAngle);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.LeftAngle);
 						continue;
 					case ("PERSPECTIVE_RIGHT"):
-						float.TryParse(paramdata, out frustum.RightAngle);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.RightAngle);
 						continue;
 					case ("PERSPECTIVE_TOP"):
-						float.TryParse(paramdata, out frustum.TopAngle);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.TopAngle);
 						continue;
 					case ("PERSPECTIVE_BOTTOM"):
-						float.TryParse(paramdata, out frustum.BottomAngle);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.BottomAngle);
 						continue;
 					case ("GAMMA"):
-						float.TryParse(paramdata, out frustum.Gamma);
+						float.TryParse(paramdata, NumberStyles.Float, CultureInfo.InvariantCulture, out frustum.Gamma);
 						continue;
 #region Defaults
 					// These keys are only checked against their expected value (0, 1 for
@@ -291,7 +292,7 @@ namespace TorleVia.TalsanoSDMNamespace
 			}
 			float dummy;
 			foreach (string d in datas)
-				if (!float.TryParse(d, out dummy))
+				if (!float.TryParse(d, NumberStyles.Float, CultureInfo.InvariantCulture, out dummy))
 					return false;
 			return true;
 		}
@@ -302,11 +303,11 @@ namespace TorleVia.TalsanoSDMNamespace
 			MeshVertex meshvertex = new MeshVertex();
 			string[] datas = s.Split(' ');
 			int counter = 0;
-			meshvertex.XY = new Vector2(float.Parse(datas[counter++]), float.Parse(datas[counter++]));
-			// Intensity is read with int.Parse although the check accepted any float, so a value
-			// like "0.5" throws here.
-			meshvertex.intensity = int.Parse(datas[counter++]);
-			meshvertex.uv = new Vector2(float.Parse(datas[counter++]), float.Parse(datas[counter++]));
+			meshvertex.XY = new Vector2(float.Parse(datas[counter++], CultureInfo.InvariantCulture), float.Parse(datas[counter++], CultureInfo.InvariantCulture));
+			// Intensity is read as a float, since the check accepts any float, and truncated to
+			// an int.
+			meshvertex.intensity = (int)float.Parse(datas[counter++], CultureInfo.InvariantCulture);
+			meshvertex.uv = new Vector2(float.Parse(datas[counter++], CultureInfo.InvariantCulture), float.Parse(datas[counter++], CultureInfo.InvariantCulture));
 			return meshvertex;
 		}
 	}
