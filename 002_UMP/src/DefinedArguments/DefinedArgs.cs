@@ -264,7 +264,7 @@ namespace UMP.DefinedArguments
             }
             
             // Any state but Disable adds "--avcodec-hw=any".
-            if (_avcodecHw != ArgsState.Disable)
+            if (_hardwareDecoding != ArgsState.Disable)
             {
                 args.Add(string.Format(_decoding[0] + "={0}", "any"));
             }
