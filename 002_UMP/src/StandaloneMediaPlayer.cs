@@ -367,6 +367,8 @@ namespace UMP
 
         void VideoCleanup(IntPtr opaque)
         {
+            _isFrameReady = false;
+            _videoTextureExist = false;
             if (_videoData != IntPtr.Zero)
             {
                 Marshal.FreeHGlobal(_videoData);
@@ -838,9 +840,9 @@ namespace UMP
         /// <returns>Returns true if subtitle file was set up</returns>
         public override Boolean SetSubtitleFile(Uri path)
         {
-            // Uses AbsolutePath, a local file path, unlike SetDataSource, which passes the full
+            // Uses LocalPath, an unescaped local file path, unlike SetDataSource, which passes the full
             // URI.
-            return _mediaPlayerObj != IntPtr.Zero && _libVLC.Libvlc_video_set_subtitle_file(_mediaPlayerObj, path.AbsolutePath) == 1;
+            return _mediaPlayerObj != IntPtr.Zero && _libVLC.Libvlc_video_set_subtitle_file(_mediaPlayerObj, path.LocalPath) == 1;
         }
 
         /// <summary>
