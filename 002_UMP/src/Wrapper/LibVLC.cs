@@ -71,6 +71,9 @@ namespace UMP.Wrapper
 		[DllImport(LIB_NAME, CallingConvention = CallingConvention.Cdecl)]
 		public static extern void libvlc_media_add_option (IntPtr p_md, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr)] String[] options);
 
+		[DllImport(LIB_NAME, CallingConvention = CallingConvention.Cdecl, EntryPoint = "libvlc_media_add_option")]
+		private static extern void libvlc_media_add_option_single (IntPtr p_md, [MarshalAs(UnmanagedType.LPStr)] String option);
+
 		/// <summary>
 		/// Drops one reference. The media is freed when the last reference goes, so a player that
 		/// was given it keeps it alive.
@@ -386,7 +389,7 @@ namespace UMP.Wrapper
 		private delegate IntPtr libvlc_media_new_path_sign (IntPtr p_instance, [MarshalAs(UnmanagedType.LPStr)] String path);
 
 		[UnmanagedFunctionPointerAttribute(CallingConvention.Cdecl)]
-		private delegate IntPtr libvlc_media_add_option_sign (IntPtr p_md, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr)] String[] options);
+		private delegate IntPtr libvlc_media_add_option_sign (IntPtr p_md, [MarshalAs(UnmanagedType.LPStr)] String option);
 
 		[UnmanagedFunctionPointerAttribute(CallingConvention.Cdecl)]
 		private delegate void libvlc_media_release_sign (IntPtr libvlc_media_inst);
@@ -993,10 +996,12 @@ namespace UMP.Wrapper
 		{
 			if (_libHandler != IntPtr.Zero)
 			{
-				_libvlc_media_add_option (p_md, options);
+				foreach (String option in options)
+					_libvlc_media_add_option (p_md, option);
 			}
 			else
-				libvlc_media_add_option (p_md, options);
+				foreach (String option in options)
+					libvlc_media_add_option_single (p_md, option);
 		}
 
 		public void Libvlc_media_release (IntPtr libvlc_media_inst)
