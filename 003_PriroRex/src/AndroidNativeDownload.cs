@@ -94,7 +94,7 @@ public class AndroidNativeDownload
 
         public void Dispose()
         {
-            Query.Call("close");
+            Query.Dispose();
         }
 
         public AndroidJavaObject Query { get; private set; }
