@@ -63,6 +63,10 @@ public class AndroidNativeNotification {
 			// The builder's setters return the builder, so each result is assigned back to it.
 			AndroidJavaObject notificationBuilder = new AndroidJavaObject("android.support.v4.app.NotificationCompat$Builder", new object[1]{activity});
 
+			// A small icon is required for the notification to be posted; use the application's icon.
+			int smallIcon = activity.Call<AndroidJavaObject>("getApplicationInfo").Get<int>("icon");
+			notificationBuilder = notificationBuilder.Call<AndroidJavaObject>("setSmallIcon", new object[1]{smallIcon});
+
 
             // Check if Title is not null and set our title
 			if(Title != null && Title.Length > 0) {
