@@ -119,7 +119,7 @@ public class LANROLIA_Editor : lanroLia_iInputPanelActivator {
         registrationProcess.resetAllTimerDependendValues();
         lanroLia_RegistrationProcess.brandingTime = 2.0f;
         branding.manuallyStartFadingOutAfterTime();
-        if (editorMode) {
+        if (editorMode && lanroLia_NetworkManager.isLife) {
             lastIsLife = lanroLia_NetworkManager.isLife;
         }
         lanroLia_NetworkManager.isLife = editorMode ? false : lastIsLife;
