@@ -161,13 +161,13 @@ public class lanroLia_MovieManager : MonoBehaviour {
 		// The playlist is read synchronously on the calling thread.
 		if (Path.GetExtension (path) == ".m3u") {
 			string input = File.ReadAllText (path);
-			// The split is on '\n' only, so with CRLF files the URL keeps a trailing '\r'. A file
+			// The split is on '\n' only, and a trailing '\r' from CRLF files is trimmed from the URL. A file
 			// with fewer than two lines throws here.
 			string[] data = input.Split ('\n');
 
 			Debug.Log("Stream input: " + data[0]);
 
-			livestreamData.url = data[1];
+			livestreamData.url = data[1].TrimEnd ('\r');
 			livestreamData.isValidStream = true;
 
 		} else {
