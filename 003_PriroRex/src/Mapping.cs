@@ -123,7 +123,9 @@ public class Mapping
 		// image. If decoding fails the texture stays 1x1 and counts as square.
 		Texture2D texture2D = new Texture2D(1, 1);
 		ImageConversion.LoadImage(texture2D, File.ReadAllBytes(fileInfo.FullName));
-		return texture2D.width == texture2D.height;
+		bool result = texture2D.width == texture2D.height;
+		UnityEngine.Object.DestroyImmediate(texture2D);
+		return result;
 	}
 
 	private bool IsVideoFilename(string filename)
@@ -141,6 +143,7 @@ public class Mapping
 		if (File.Exists(text))
 		{
 			Debug.LogWarning(targetPath + " ist bereits vorhanden. Wird überschrieben.");
+			File.Delete(text);
 		}
 		try
 		{
