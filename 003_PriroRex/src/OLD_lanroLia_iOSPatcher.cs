@@ -58,7 +58,7 @@ public class OLD_lanroLia_iOSPatcher : MonoBehaviour
                 {
                     scale = 4096.0f / patchtexture.width;
                 }
-                else if (patchtexture.height > patchtexture.width)
+                else
                 {
                     scale = 4096.0f / patchtexture.height;
                 }
