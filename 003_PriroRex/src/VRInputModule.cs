@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
+using System.Collections;
 
 using UnityEngine.UI;
 
@@ -170,6 +171,31 @@ public class VRInputModule : BaseInputModule {
 	public void LateUpdate () {
 		checkIFVRInputIsNeeded ();
 
+	}
+
+	private bool vrCheckRunning;
+
+	protected override void OnEnable () {
+		base.OnEnable ();
+		if (!vrCheckRunning) {
+			vrCheckRunning = true;
+			StartCoroutine (watchVRMode ());
+		}
+	}
+
+	protected override void OnDisable () {
+		base.OnDisable ();
+		if (!gameObject.activeInHierarchy) {
+			vrCheckRunning = false;
+		}
+	}
+
+	// Coroutines keep running while the component is disabled, so VR mode is still checked.
+	private IEnumerator watchVRMode () {
+		while (true) {
+			yield return null;
+			checkIFVRInputIsNeeded ();
+		}
 	}
 	/// <summary>
 	/// The module runs only in VR mode; outside VR it stays disabled.

@@ -11,6 +11,8 @@ namespace UnityEngine.EventSystems
     public class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
+        protected virtual void OnEnable() { }
+        protected virtual void OnDisable() { }
     }
 
     public class EventSystem : UIBehaviour
@@ -53,12 +55,12 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        void OnEnable()
+        protected override void OnEnable()
         {
             if (!systems.Contains(this)) systems.Add(this);
         }
 
-        void OnDisable()
+        protected override void OnDisable()
         {
             systems.Remove(this);
         }
