@@ -157,6 +157,7 @@ public class lanroLia_AVProVideoMovie : MonoBehaviour, lanroLia_iMovie
         }
         else
         {
+            init();
             obj.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>()._mediaPlayer = instance.GetComponent<MediaPlayer>();
 
             Material material = obj.GetComponent<RenderHeads.Media.AVProVideo.DisplayUGUI>().material;
