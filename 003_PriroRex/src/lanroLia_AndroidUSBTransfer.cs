@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -36,9 +37,12 @@ public class lanroLia_AndroidUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTrans
 		currentSyncProcess.StartInfo.CreateNoWindow = true;
 		currentSyncProcess.OutputDataReceived += new DataReceivedEventHandler(OutputHandler);
 		currentSyncProcess.ErrorDataReceived += new DataReceivedEventHandler(OutputHandler);
+		currentSyncProcess.EnableRaisingEvents = true;
+		currentSyncProcess.Exited += new EventHandler(ExitedHandler);
 		
 		// A fresh ProcessInfo is created before Start, so the handlers never see null.
 		currentInfo = new ProcessInfo ();
+		outputEnded = false;
 		currentInfo.isProcessing = true;
 		
 		currentSyncProcess.Start();
@@ -55,6 +59,16 @@ public class lanroLia_AndroidUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTrans
 		return value == null ? value : value.Replace("\"", string.Empty);
 	}
 
+	private bool outputEnded;
+
+	private void ExitedHandler(object sender, EventArgs e) {
+		if (!outputEnded) return; // the end of the output finishes the transfer then
+		this.currentInfo.isProcessing = false;
+		if (currentInfo.percantage == 100) {
+			this.currentInfo.isFinished = true;
+		}
+	}
+
 	/// <summary>
 	/// Expects lines of the form "&lt;percent&gt;_&lt;message&gt;", with a comma changed to a dot
 	/// before parsing. For example, "42,5_Copying" gives "42.5" and "Copying". Lines that fail to
@@ -64,12 +78,12 @@ public class lanroLia_AndroidUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTrans
 	                           DataReceivedEventArgs e)
 	{
 		string outP = e.Data;
-		if (outP == null) currentSyncProcess.WaitForExit(1000); // the end of the output comes as the program ends
+		if (outP == null) { outputEnded = true; currentSyncProcess.WaitForExit(1000); } // the end of the output comes as the program ends
 		
 		if (outP != null && outP != string.Empty) {
 			string[] values = outP.Split( '_');
 			float percantage;
-			if (values.Length >= 2 && float.TryParse(values[0].Replace(",", "."), out percantage)) {
+			if (values.Length >= 2 && float.TryParse(values[0].Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out percantage)) {
 				currentInfo.percantage = percantage;
 				currentInfo.message = values[1];
 			}
