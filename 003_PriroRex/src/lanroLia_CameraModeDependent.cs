@@ -26,7 +26,7 @@ public class lanroLia_CameraModeDependent : MonoBehaviour
             Destroy(gameObject);
         }
 
-        if (OnlyOnAndroid)
+        if (OnlyOnAndroid && Application.platform != RuntimePlatform.Android)
         {
          Destroy(gameObject);
         }
