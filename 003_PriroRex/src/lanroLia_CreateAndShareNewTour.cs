@@ -63,7 +63,7 @@ public class lanroLia_CreateAndShareNewTour : lanroLia_iInputPanelActivator
         // The location menu fades out first for every share type.
         locationMenuCustomizer.gameObject.GetComponent<lanroLia_PanelControl>().fadeOut();
 
-        if (shareType == lanroLia_ShareTour.shareType.usbAndroidCardboard || shareType == lanroLia_ShareTour.shareType.usbAndroidGearVR)
+        if (shareType == lanroLia_ShareTour.shareType.usbAndroidCardboard || shareType == lanroLia_ShareTour.shareType.usbAndroidGearVR || shareType == lanroLia_ShareTour.shareType.usbIOS)
         {
             openInputModul();
         }
