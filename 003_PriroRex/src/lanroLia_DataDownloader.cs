@@ -158,6 +158,14 @@ public class lanroLia_DataDownloader : MonoBehaviour {
 					n += read;
 					file.Write(buffer, 0, read);
 				}
+				else if (client.Poll(0, SelectMode.SelectRead) && client.Available == 0) {
+					file.Close();
+					client.Close();
+					this.downloadRunning = false;
+					this.Status = "Download of " + uri + " failed.";
+					downloadButton.interactable = true;
+					yield break;
+				}
 				Debug.Log("Downloaded: " + n + " of " + contentLength + " bytes ...");
 
 				float percentage = (float)Math.Round(n / (float)contentLength * 100.0f, 2);
