@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -26,11 +27,10 @@ public class lanroLia_HotSpotInfoOverlaymedia : lanroLia_HotSpotInfo
 		MatchCollection matchCollection = regex.Matches(cornerString);
 		if (matchCollection.Count == 3)
 		{
-			// float.Parse uses the current culture, so on a comma-decimal system "1.5" can fail or
-			// read differently.
-			float x = float.Parse(matchCollection[0].Value);
-			float y = float.Parse(matchCollection[1].Value);
-			float z = float.Parse(matchCollection[2].Value);
+			// float.Parse uses the invariant culture, so "1.5" reads the same on every system.
+			float x = float.Parse(matchCollection[0].Value, CultureInfo.InvariantCulture);
+			float y = float.Parse(matchCollection[1].Value, CultureInfo.InvariantCulture);
+			float z = float.Parse(matchCollection[2].Value, CultureInfo.InvariantCulture);
 			Vector3 vector = new Vector3(x, y, z);
 			corners.Add(vector);
 		}
