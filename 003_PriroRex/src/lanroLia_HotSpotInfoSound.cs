@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 
 /// <summary>
@@ -30,8 +31,8 @@ public class lanroLia_HotSpotInfoSound : lanroLia_HotSpotInfo
 				value = locationId + "/" + value;
 			}
 			soundPath = value;
-			soundFallOff = float.Parse(xElement.Attribute("falloff").Value);
-			volume = float.Parse(xElement.Attribute("volume").Value);
+			soundFallOff = float.Parse(xElement.Attribute("falloff").Value, CultureInfo.InvariantCulture);
+			volume = float.Parse(xElement.Attribute("volume").Value, CultureInfo.InvariantCulture);
 			if (xElement.Attribute("on_end") != null)
 			{
 				string value2 = xElement.Attribute("on_end").Value.ToLower();
