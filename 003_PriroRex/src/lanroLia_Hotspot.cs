@@ -83,8 +83,8 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
 
     /// <summary>
     /// Setting Hidden toggles collider, icon renderer and label together, so a hidden spot cannot
-    /// be hit by the ray either; it requires hotSpotIcon and textMesh to be set, which init only
-    /// guarantees when a textPrefab exists.
+    /// be hit by the ray either; it requires hotSpotIcon to be set, and the label is toggled only
+    /// when a textMesh exists, which init creates only when a textPrefab exists.
     /// </summary>
     private bool Hidden
     {
@@ -96,7 +96,8 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
         {
             GetComponent<Collider>().enabled = !value;
             this.hotSpotIcon.enabled = !value;
-            this.textMesh.gameObject.SetActive(!value);
+            if (this.textMesh != null)
+                this.textMesh.gameObject.SetActive(!value);
         }
     }
 
