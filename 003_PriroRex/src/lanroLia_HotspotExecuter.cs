@@ -315,6 +315,11 @@ public class lanroLia_HotspotExecuter : MonoBehaviour {
         {
             // On a miss the target is cleared, progress reset and the menu allowed to fade out.
             VRInputModule.SetTargetObject(null, 1f);
+            if (currentSelectableObject != null)
+            {
+                currentSelectableObject.OnHoverLeave();
+                currentSelectableObject = null;
+            }
             if (this.hover != null)
             {
                 this.hover.setPercent(0f);
