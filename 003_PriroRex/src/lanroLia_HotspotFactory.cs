@@ -135,6 +135,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         leaves3DPrefab.SetActive(false);
 
         CurrentHotspots.Clear();
+        clearMaterials();
 
         if (info.backgroundMusic != null && info.backgroundMusic.Length > 0)
         {
@@ -565,9 +566,9 @@ public class lanroLia_HotspotFactory : MonoBehaviour
     {
 
         GameObject c13;
-        // A non-empty headline picks the advanced prefab. The simple POI path below is taken only
-        // when both headline and subheadline are empty.
-        if (hsi.headline != string.Empty)
+        // A non-empty headline or subheadline picks the advanced prefab. The simple POI path below
+        // is taken only when both headline and subheadline are empty.
+        if (hsi.headline != string.Empty || hsi.subheadline != string.Empty)
         {
             c13 = (GameObject)Instantiate(advancedPOIPrefab);
 
@@ -943,7 +944,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         foreach (GameObject hotspot in CurrentHotspots)
         {
             // Any pending auto-load is stopped before the fade begins.
-            lanroLia_PanelButton ppb = hotspot.GetComponent<lanroLia_PanelButton>();
+            lanroLia_PanelButton ppb = hotspot != null ? hotspot.GetComponent<lanroLia_PanelButton>() : null;
             if (ppb != null)
             {
                 ppb.ForceQuitAutoLoad();
