@@ -29,6 +29,9 @@ public class lanroLia_ImageChanger : MonoBehaviour {
 		if (allColorChangerDependableObjects == null) {
 			allColorChangerDependableObjects = GetComponentsInChildren<lanroLia_ColorChanger> ();
 		}
+		if (imageComponent == null) {
+			imageComponent = this.GetComponent<Image> ();
+		}
 
 		if (imageID == 0) {
 			foreach (var item in allColorChangerDependableObjects) {
@@ -80,10 +83,10 @@ public class lanroLia_ImageChanger : MonoBehaviour {
 			}
 		}
 
+		if (imageComponent == null) {
+			imageComponent = this.GetComponent<Image> ();
+		}
 		if (images.Length > 0) {
-			if (imageComponent == null) {
-				imageComponent = this.GetComponent<Image> ();
-			}
 			imageComponent.sprite = images[imageID];
 		} else {
 			if (imageID == 0) {
