@@ -36,6 +36,8 @@ public class lanroLia_InactivityReset : MonoBehaviour {
 
 	void OnDestroy() {
 		camMan.OnCameraModeSet -= OnCameraWasSet;
+		OVRManager.HMDMounted -= HMDMounted;
+		OVRManager.HMDUnmounted -= HMDUnmounted;
 	}
 
 	// Update is called once per frame
