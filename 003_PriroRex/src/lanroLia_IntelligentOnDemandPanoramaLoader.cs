@@ -191,7 +191,7 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 		}
 		// Releases textures of materials just dropped from the cache.
 		Resources.UnloadUnusedAssets();
-		isLoading = true;
+		isLoading = !materials.ContainsKey(id);
 		if (getLocationType(id) == LocationType.panoramaMono)
 		{
 			if (!materials.ContainsKey(id))
@@ -258,7 +258,7 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 			tmpS.SetTexture("_UpTex", texturesS[4]);
 			tmpS.SetTexture("_DownTex", texturesS[5]);
 			// The second eye is cached under the id plus "S".
-			materials.Add(new DirectoryInfo(dir).Name + "S", tmpS);
+			materials[new DirectoryInfo(dir).Name + "S"] = tmpS;
 		}
 		Debug.Log("A SYNC STUFF IS DONE!!");
 		// Cleared only after both eyes are cached, which lets getMaterial trust the cache.
