@@ -179,8 +179,8 @@ public class lanroLia_InternetConnectionCheck : MonoBehaviour
                     }
                     else
                     {
-                        // Here lastCheck stays unchanged, so the result is whatever the previous
-                        // check found, or -1.
+                        // A missing pattern counts as offline.
+                        lastCheck = 0;
                         Debug.LogWarning("Internet ConnectionCheck: Coudln't find Pattern in Downloaded HTML: \"" + searchPattern +  "\". OFFLINE.");
                         Debug.Log("Internet ConnectionCheck: Downloaded HTML: [DOWNLOADEDHTML]" + htmlContent + "[/DOWNLOADEDHTML]");
                         callbackTag = "Pattern Verification";
