@@ -53,11 +53,12 @@ public class lanroLia_ItemBar : MonoBehaviour, lanroLia_OnLocationChangeListener
         public event OnBtnEvents OnBtnEvents;
 
         /// <summary>
-        /// Each call adds the handler again, so calling init more than once makes later events
-        /// reach the handler more than once.
+        /// The handler is removed before it is added, so calling init more than once still
+        /// delivers each later event to the handler once.
         /// </summary>
         public void init()
         {
+            OnBtnEvents -= lanroLia_GlobalCustomEventScript.Instance.OnBtnEventReceived;
             OnBtnEvents += lanroLia_GlobalCustomEventScript.Instance.OnBtnEventReceived;
             OnBtnEvents(this, lanroLia_CustomEvent.EventType.onLoad);
         }
@@ -168,9 +169,12 @@ public class lanroLia_ItemBar : MonoBehaviour, lanroLia_OnLocationChangeListener
     /// </summary>
     private void Awake()
     {
-        // Destroy(this) removes only this component, and instance is still reassigned to it below.
+        // Destroy(this) removes only this component, and the existing instance is kept.
         if (instance != null)
+        {
             Destroy(this);
+            return;
+        }
 
         instance = this;
 
