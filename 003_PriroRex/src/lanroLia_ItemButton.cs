@@ -47,11 +47,12 @@ public class lanroLia_ItemButton : MonoBehaviour, lanroLia_ObservableCustomEvent
 
     /// <summary>
     /// Subscribes to the global handler and raises onLoad on every call. ItemBar calls this again
-    /// on each status change, so the handler builds up one subscription per call.
+    /// on each status change; the handler stays subscribed only once.
     /// </summary>
     public void Init(lanroLia_ItemBar.Item item, lanroLia_SceneManager scene)
     {
         // initialize events
+        OnBtnEvents -= lanroLia_GlobalCustomEventScript.Instance.OnBtnEventReceived;
         OnBtnEvents += lanroLia_GlobalCustomEventScript.Instance.OnBtnEventReceived;
         OnBtnEvents(this, lanroLia_CustomEvent.EventType.onLoad);
 
