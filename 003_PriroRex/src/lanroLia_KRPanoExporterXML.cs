@@ -1006,9 +1006,11 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
 
                     var highMobile = _resize(img, 768, 768);
                     highMobile.Save(dataPath + "/mobile/pano_" + sides[i] + ".jpg", jpgEncoder, myEncoderParameters);
+                    highMobile.Dispose();
 
                     var highTablet = _resize(img, 2048, 2048);
                     highTablet.Save(dataPath + "/pano_" + sides[i] + ".jpg", jpgEncoder, myEncoderParameters);
+                    highTablet.Dispose();
 
                     //Create Thumbnail & preview & logo
                     if (i == 3)
@@ -1032,6 +1034,7 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
 
                         gfx.DrawImage(file, new System.Drawing.Rectangle(0, (orders[i]) * 256, 256, 256));
                     }
+                    file.Dispose();
 
                     img.Dispose();
                     continue;
@@ -1310,6 +1313,7 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
                         // With no text, a plain resized icon is still written per target, but the
                         // hotspot points to the shared default icon.
                         iconPath_new = "icons/defaultHotspot.png";
+                        File.Copy(defaultSl, iconPath + "defaultHotspot.png", true);
                         resized.Dispose();
                     }
 
@@ -1403,6 +1407,7 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
                     else
                     {
                         sloglo = "defaultSlideshow.png";
+                        File.Copy(defaultInfo, iconPath + sloglo, true);
                     }
                     infoImageStory.Dispose();
 
@@ -1452,7 +1457,7 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
 
                         XElement newHotspot;
 
-                        if (filename.EndsWith(".mp4"))
+                        if (filename.ToLower().EndsWith(".mp4"))
                         {
                             //External Programm ffmpeg for reading MetaData
 
