@@ -10,8 +10,9 @@ public class lanroLia_LimitGameObjectToPlatform : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // DisableOnNotIOS always hides the object, whatever the platform; DisableOnIOS never does.
-        if(limitOn == LimitOption.DisableOnNotIOS)
+        // DisableOnNotIOS hides the object when not on iOS; DisableOnIOS hides it on iOS.
+        bool isIOS = Application.platform == RuntimePlatform.IPhonePlayer;
+        if((limitOn == LimitOption.DisableOnNotIOS && !isIOS) || (limitOn == LimitOption.DisableOnIOS && isIOS))
         {
             gameObject.SetActive(false);
         }
