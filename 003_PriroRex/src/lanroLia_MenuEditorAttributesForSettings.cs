@@ -76,13 +76,31 @@ public class lanroLia_MenuEditorAttributesForSettings : MonoBehaviour
             {
                 inputButton.SetActive(false);
                 toggleButton.SetActive(true);
-                changeShowWelcomeText(getIndexOfDictonaryKey(settingsAttributesStruct.allPossibleSettings, settingsAttributesStruct.currentSetting));
+                int welcomeIndex = getIndexOfDictonaryKey(settingsAttributesStruct.allPossibleSettings, settingsAttributesStruct.currentSetting);
+                if (welcomeIndex < settingsAttributesStruct.allPossibleSettings.Count)
+                {
+                    changeShowWelcomeText(welcomeIndex);
+                }
+                else
+                {
+                    currentToggleIndex = welcomeIndex;
+                    toggleButtonText.text = "Invalid";
+                }
             }
             else if (settingsAttributesStruct.isPictureTime)
             {
                 inputButton.SetActive(false);
                 toggleButton.SetActive(true);
-                changePictureTime(getIndexOfDictonaryKey(settingsAttributesStruct.allPossibleSettings, settingsAttributesStruct.currentSetting));
+                int pictureTimeIndex = getIndexOfDictonaryKey(settingsAttributesStruct.allPossibleSettings, settingsAttributesStruct.currentSetting);
+                if (pictureTimeIndex < settingsAttributesStruct.allPossibleSettings.Count)
+                {
+                    changePictureTime(pictureTimeIndex);
+                }
+                else
+                {
+                    currentToggleIndex = pictureTimeIndex;
+                    toggleButtonText.text = "Invalid";
+                }
             }
             else if (settingsAttributesStruct.startLicense)
             {
