@@ -107,7 +107,7 @@ public class lanroLia_MenuGesture : MonoBehaviour {
 					calculateEy = false;
 				}
 
-			if(ey < fc.ForwardDirection.rotation.eulerAngles.y + gestureOffsetXML && ey > fc.ForwardDirection.rotation.eulerAngles.y - gestureOffsetXML && fc.ForwardDirection.rotation.eulerAngles.x > 25 	 && fc.ForwardDirection.rotation.eulerAngles.x < 26  	 )
+			if(Mathf.Abs(Mathf.DeltaAngle(ey, fc.ForwardDirection.rotation.eulerAngles.y)) < gestureOffsetXML && fc.ForwardDirection.rotation.eulerAngles.x > 25 	 && fc.ForwardDirection.rotation.eulerAngles.x < 26  	 )
 			{
 				gestureCompleted = true;
 			}
