@@ -503,7 +503,9 @@ public class lanroLia_MenuManager : MonoBehaviour
                     usbShareTourDependendButtons.SetActive(true);
                     // Waits for the cloud refresh before reading the tour list, so the first page
                     // shows fresh server entries.
+                    isScrolling = true;
                     yield return StartCoroutine(editorAttributeSaver.RefreshToursFromCloud());
+                    isScrolling = false;
                     currentDic = editorAttributeSaver.getAllPossibleToursFromServer();
 
                     if (editorAttributeSaver.checkIfICanConnectToTours())
@@ -1216,7 +1218,7 @@ public class lanroLia_MenuManager : MonoBehaviour
             {
                 currentDict = editorAttributeSaver.getAllPossibleToursFromServer();
             }
-            else if (filterHotspots)
+            else if (filterHotspots && currentTypeOfList == TypeOfList.editorHotSpotList)
             {
                 currentDict = xml.getLocationListWithHotspotConnection(scene.getCurrentLocationId());
             }
@@ -1262,7 +1264,7 @@ public class lanroLia_MenuManager : MonoBehaviour
             {
                 currentDict = editorAttributeSaver.getAllPossibleToursFromServer();
             }
-            else if (filterHotspots)
+            else if (filterHotspots && currentTypeOfList == TypeOfList.editorHotSpotList)
             {
                 currentDict = xml.getLocationListWithHotspotConnection(scene.getCurrentLocationId());
             }
