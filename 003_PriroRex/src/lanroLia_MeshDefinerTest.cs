@@ -67,8 +67,7 @@ public class lanroLia_MeshDefinerTest : MonoBehaviour
                 }
 
                 CreateGameObject(position, m);
-                // Cleared after CreateGameObject, which still reads the first four corners to
-                // place the corner cubes.
+                // Cleared once the plane and its corner cubes have been created.
                 corners.Clear();
                 
                 lanroLia_Notification.Info("Created Mesh");
@@ -163,8 +162,7 @@ public class lanroLia_MeshDefinerTest : MonoBehaviour
 	}
 
     /// <summary>
-    /// Replaces the previous corner cubes; corners must hold at least four points here or indexing
-    /// fails.
+    /// Replaces the previous corner cubes, placed at the four mesh vertices around the given position.
     /// </summary>
     private GameObject CreateGameObject(Vector3 postion, Mesh m)
     {
@@ -182,7 +180,7 @@ public class lanroLia_MeshDefinerTest : MonoBehaviour
         {
             GameObject go = GameObject.CreatePrimitive(PrimitiveType.Cube);
             go.transform.localScale = Vector3.one * 10;
-            go.transform.position = corners[i];
+            go.transform.position = i == 0 ? postion : postion + m.vertices[i];
             go.AddComponent<lanroLia_OverlaymediaPointEdit>();
             // World position is kept while parenting, so the cubes stay where the corners were
             // recorded.
