@@ -136,7 +136,7 @@ public class lanroLia_NetToolMarker : lanroLia_NetworkFunction {
         if (instance != null)
         {
             Destroy(instance);
-            pano = string.Empty;
+            this.pano = string.Empty;
         }
         instance = Instantiate(marker, pos, rot);
         this.pano = pano;
