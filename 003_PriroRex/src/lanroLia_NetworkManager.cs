@@ -226,7 +226,7 @@ public class lanroLia_NetworkManager : MonoBehaviour
         {
             Debug.Log("Network Disconnection: " + info.ToString());
 
-            if (reconnectHostData != null && reconnectTires < reconnectLimit)
+            if (info == NetworkDisconnection.LostConnection && reconnectHostData != null && reconnectTires < reconnectLimit)
             {
                 Debug.Log("Trying to reconnect to last known Server... Try" + reconnectTires + " of " + reconnectLimit);
                 reconnectTires++;
