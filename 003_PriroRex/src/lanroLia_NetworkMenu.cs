@@ -234,6 +234,7 @@ public class lanroLia_NetworkMenu : MonoBehaviour {
 	
 	private void StartServer(){
 		isServer = true;
+		isSingle = false;
 		Scene = toLoadScene;
 
 		loadLevel ();
@@ -274,6 +275,7 @@ public class lanroLia_NetworkMenu : MonoBehaviour {
 	
 	public void JoinServer(HostData hostData){
 		isServer = false;
+		isSingle = false;
 		if (lanroLia_XML.spectatorMode) {
 			lanroLia_CameraModeDependent[] cameraModeDependentObjects = FindObjectsOfType(typeof(lanroLia_CameraModeDependent)) as lanroLia_CameraModeDependent[];
 			foreach(lanroLia_CameraModeDependent mCMD in cameraModeDependentObjects)
