@@ -160,10 +160,10 @@ public class lanroLia_POIEdit : lanroLia_EditFunction
     {
         if (LANROLIA_Editor.EditorMode)
         {
-            // Unlike the other edit functions, this ignores the editing flag and runs editUpdate
-            // every frame in editor mode; editing only records whether the save input has been
-            // seen yet.
-            editing = editUpdate();
+            // Like the other edit functions, this runs editUpdate only while editing; editing
+            // becomes false once the save input has been seen.
+            if (editing)
+                editing = editUpdate();
         }
         else
         {
