@@ -106,7 +106,7 @@ public class lanroLia_PanelButton : lanroLia_Hotspot_behavior {
         // A solid button whose material has a colour is handled as an alpha fade that stays fully
         // opaque.
         if (buttonMode == buttonModes.solid) {
-            if (GetComponent<Renderer>().material.HasProperty("_Color")) {
+            if (useThisRenderer.material.HasProperty("_Color")) {
                 minimum = 1;
                 buttonMode = buttonModes.alphaFade;
             }
