@@ -366,6 +366,8 @@ public class lanroLia_PanelControl : MonoBehaviour {
 
 		if (thisIsAFadeIn) {
 			ManagedGameObjectEnabled = true;
+			if (fadeMode == mode.alphaFade)
+				applyScale (1.0f);
 		}
 
 		isInTransition = true;
@@ -438,11 +440,11 @@ public class lanroLia_PanelControl : MonoBehaviour {
 				customizer.customFadeOut ();
 			}
 			if (refade) {
-				// The chained fadeIn starts a new Fade. This coroutine then still runs the lines
-				// below and sets isInTransition to false and disables the managed object while the
-				// new fade is running.
+				// The chained fadeIn starts a new Fade, so this coroutine ends here and leaves the
+				// managed object and the transition flag to the new fade.
 				fadeIn ();
 				refade = false;
+				yield break;
 			}
 		} else {
 			if (customizer != null) {
