@@ -11,6 +11,8 @@ public class lanroLia_PanelControlNotificationCustomizer : lanroLia_iPanoControl
 
 	private bool dontFadeOutAfterTime;
 
+	private Coroutine fadeOutRoutine;
+
 	public float notificationTime = 5f;
 
 	public Text warningText;
@@ -88,9 +90,14 @@ public class lanroLia_PanelControlNotificationCustomizer : lanroLia_iPanoControl
 	/// </summary>
 	public override void customFadeIn()
 	{
+		if (fadeOutRoutine != null)
+		{
+			StopCoroutine(fadeOutRoutine);
+			fadeOutRoutine = null;
+		}
 		if (!dontFadeOutAfterTime)
 		{
-			StartCoroutine(fadeOutAfterTime(notificationTime));
+			fadeOutRoutine = StartCoroutine(fadeOutAfterTime(notificationTime));
 		}
 	}
 
