@@ -213,8 +213,7 @@ public class lanroLia_PanoramaApplier : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Playback starts in the same call. Volume is set before Play, so a player that is not ready
-	/// may ignore it.
+	/// Playback starts in the same call. Volume is retried each frame until the player accepts it.
 	/// </summary>
 	public void ApplyLocationGraphics(MaterialType type, string path, bool enableSound = true){
 		// remove probe
@@ -241,11 +240,10 @@ public class lanroLia_PanoramaApplier : MonoBehaviour {
 
 		if (pMovie != null) {
 			if (enableSound) {
-				pMovie.SetVolume (1f);
+				StartCoroutine (PlayPanoVideoAndSetVolume (1f, path));
 			} else {
-				pMovie.SetVolume (0f);
+				StartCoroutine (PlayPanoVideoAndSetVolume (0f, path));
 			}
-			pMovie.Play (path);
 			Debug.Log ("Pano Video try to play");
  		}
 		else {
@@ -304,8 +302,8 @@ public class lanroLia_PanoramaApplier : MonoBehaviour {
 		ClearMaterial (storePicMat, true);
 		ClearMaterial (storePicMatS, true);
 
-		ClearMaterial (storeVideoMat, false);
-		ClearMaterial (storeVideoMatS, false);
+		if (storeVideoMat != null) ClearMaterial (storeVideoMat, false);
+		if (storeVideoMatS != null) ClearMaterial (storeVideoMatS, false);
 
 		ClearMaterial (picMonoMat, true);
 		ClearMaterial (monoMat, false);
