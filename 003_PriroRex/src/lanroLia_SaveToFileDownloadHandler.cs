@@ -28,7 +28,10 @@ public class lanroLia_SaveToFileDownloadHandler : DownloadHandlerScript
     public lanroLia_SaveToFileDownloadHandler(byte[] buffer)
         : base(buffer)
     {
-        CreateFileStream();
+        if (TargetFile != null)
+        {
+            CreateFileStream();
+        }
     }
 
     public string TargetFile { get; private set; }
