@@ -22,7 +22,7 @@ public class lanroLia_ServerList : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		nm = GameObject.FindObjectOfType<lanroLia_NetworkMenu>();
-		// Only 10 button slots exist, so an eleventh host overflows the array.
+		// Starts with 10 button slots; grown in Update when more hosts are listed.
 		buttons = new GameObject[10];
 		hostList = new HostData[0];
 	}
@@ -41,6 +41,8 @@ public class lanroLia_ServerList : MonoBehaviour {
 					int j = 0;
 					// Index of the last host already shown; any index above it is a new server.
 					int deleted = hostList.Length - 1;
+
+					if (buttons.Length < toCheckHostList.Length) System.Array.Resize(ref buttons, toCheckHostList.Length);
 
 					for (int i = 0; i < toCheckHostList.Length; i++) 
 					{
