@@ -35,6 +35,7 @@ public class lanroLia_ServerListAdvanced : MonoBehaviour
         buttons = new GameObject[10];
         hostList = new HostData[0];
         localHostData = new List<HostData>();
+        toCheckLocalHostData = localHostData;
         finalHostData = new List<HostData>();
     }
 
@@ -52,6 +53,8 @@ public class lanroLia_ServerListAdvanced : MonoBehaviour
                 // Compares against the merged list, but the loop still walks only the network host
                 // list.
                 int deleted = finalHostData.Count - 1;
+
+                if (buttons.Length < toCheckHostList.Length) System.Array.Resize(ref buttons, toCheckHostList.Length);
 
                 for (int i = 0; i < toCheckHostList.Length; i++)
                 {
@@ -116,8 +119,9 @@ public class lanroLia_ServerListAdvanced : MonoBehaviour
 
             }
         }
-        // localListChanged is never cleared here, so once set the rebuild runs every frame.
+        // Both flags are cleared here; renewHostdata sets them again if a list still differs.
         listChanged = false;
+        localListChanged = false;
     }
 
     /// <summary>
@@ -140,7 +144,8 @@ public class lanroLia_ServerListAdvanced : MonoBehaviour
         hostData.connectedPlayers = 1;
         hostData.passwordProtected = false;
 
-        localHostData.Add(hostData);
+        toCheckLocalHostData = new List<HostData>(toCheckLocalHostData);
+        toCheckLocalHostData.Add(hostData);
     }
 
     public void NoServerFoundButOthersAreLookingToo()
