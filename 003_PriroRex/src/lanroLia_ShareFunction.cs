@@ -26,7 +26,7 @@ public class lanroLia_ShareFunction : MonoBehaviour {
 
     static void SharePC(string subject, string text, string url)
     {
-        // Opens the default mail client; the url is appended without escaping.
-        System.Diagnostics.Process.Start("mailto:?subject=" + System.Uri.EscapeUriString(subject) + "&body= " + System.Uri.EscapeUriString(text) + " " + url);
+        // Opens the default mail client; subject, text and url are escaped for the query.
+        System.Diagnostics.Process.Start("mailto:?subject=" + System.Uri.EscapeDataString(subject) + "&body= " + System.Uri.EscapeDataString(text) + " " + System.Uri.EscapeDataString(url));
     }
 }
