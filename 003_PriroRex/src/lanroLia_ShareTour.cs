@@ -248,6 +248,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
             if (HTTPHelper.HasError(createSessionRequest))
             {
                 HTTPHelper.LogHttpRequestError(createSessionRequest, false);
+                lanroLia_Working.WorkIsDone();
                 yield break;
             }
 
@@ -499,6 +500,7 @@ public class lanroLia_ShareTour : MonoBehaviour {
 			if(iOSIncompatibleFiles != null && iOSIncompatibleFiles.Length > 0) {
 				Debug.LogWarning("This Tour does not support iOS");
 				RemoveFlagOnTour(server, username, password, tourName, "iOS.supported");
+				yield return Ninja.JumpToUnity;
 				lanroLia_Notification.Request("This tour is not supported on iOS. The maximum picture resolution for iOS is 4096x4096 and the maximum video resolution is 3840x3840.", new string[]{"Ok"}, new UnityEngine.Events.UnityEvent[]{iosNotCompatibleRequest});
 			} else {
 				CreateFlagOnTourSafely(server, username, password, tourName, "iOS.supported");
@@ -508,12 +510,16 @@ public class lanroLia_ShareTour : MonoBehaviour {
 			lanroLia_Working.ShowWorkingIcon("Preparing Tour for Transport", false, false);
 
 			yield return Ninja.JumpBack;
-			// Exceptions from the 4 GiB check are not caught in this path and end the coroutine
-			// before the lock is removed.
-			ZipCurrentDataFolder();
+			// A failed 4 GiB check is treated as a file size error; the lock stays on the server.
+			try {
+				ZipCurrentDataFolder();
+			} catch (OverflowException e) {
+				Debug.LogException(e);
+				filesizeError = true;
+			}
 			FileInfo zip = new FileInfo(lanroLia_SceneManager.DataFilePath + "/data.zip");
 			// The FTP path allows only 2100000000 bytes of zip, lower than the session limit.
-			if(zip.Length <= 2100000000L) {
+			if(!filesizeError && zip.Length <= 2100000000L) {
 				yield return Ninja.JumpToUnity;
 				lanroLia_Working.ShowWorkingIcon("Uploading Tour Data", true, false);
 				yield return Ninja.JumpBack;
