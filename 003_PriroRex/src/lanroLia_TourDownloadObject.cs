@@ -698,7 +698,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
                 var request = new HTTPRequest(new Uri(imageurl), HTTPMethods.Head);
                 request.Send();
                 yield return request;
-                if (request.Response.HasHeader("content-length"))
+                if (request.Response != null && request.Response.HasHeader("content-length"))
                 {
                     var t = request.Response.GetHeaderValues("content-length")[0];
                     contentLength = Int64.Parse(t);
@@ -798,6 +798,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
             else
             {
                 Debug.Log("Everything is Upto date...");
+                lanroLia_TourDownloadMenu.isDownloading = false;
                 return;
             }
         }
@@ -1229,7 +1230,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
 
         if (request.State > HTTPRequestStates.Finished)
         {
-            Debug.LogError("Download failed: " + uri + " Code: " + request.Response.StatusCode + ":" + request.Response.Message);
+            Debug.LogError("Download failed: " + uri + " Code: " + (request.Response != null ? request.Response.StatusCode + ":" + request.Response.Message : "no response"));
         }
 
         if (methofAfterFinish != null)
@@ -1257,7 +1258,7 @@ public class lanroLia_TourDownloadObject : MonoBehaviour
         // see no files.xml.
         if (request.State > HTTPRequestStates.Finished || request.Response.StatusCode == 404 || request.Response.StatusCode == 405)
         {
-            Debug.LogError("Download failed: " + uri + " Code: " + request.Response.StatusCode + ":" + request.Response.Message);
+            Debug.LogError("Download failed: " + uri + " Code: " + (request.Response != null ? request.Response.StatusCode + ":" + request.Response.Message : "no response"));
         }
         else
         {
