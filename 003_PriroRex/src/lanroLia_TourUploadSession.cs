@@ -190,14 +190,16 @@ public class lanroLia_TourUploadSession
             request.Send();
             yield return behavior.StartCoroutine(request);
 
-            // Failures are only logged and the loop continues; Response may be null after an
-            // error, so the log line below can throw.
+            // Failures are only logged and the loop continues; the server response is logged
+            // only when there was no error.
             if (HTTPHelper.HasError(request))
             {
                 HTTPHelper.LogHttpRequestError(request, true);
             }
-
-            Debug.Log("Server Response for Meta-Data-Upload: " + request.Response.DataAsText);
+            else
+            {
+                Debug.Log("Server Response for Meta-Data-Upload: " + request.Response.DataAsText);
+            }
         }
 
 
@@ -233,8 +235,10 @@ public class lanroLia_TourUploadSession
             {
                 HTTPHelper.LogHttpRequestError(request, true);
             }
-
-            Debug.Log("Server Response for Upload: " + request.Response.DataAsText);
+            else
+            {
+                Debug.Log("Server Response for Upload: " + request.Response.DataAsText);
+            }
         }
         
         
@@ -262,8 +266,10 @@ public class lanroLia_TourUploadSession
             {
                 HTTPHelper.LogHttpRequestError(request, true);
             }
-
-            Debug.Log("Server Response for Upload: " + request.Response.DataAsText);
+            else
+            {
+                Debug.Log("Server Response for Upload: " + request.Response.DataAsText);
+            }
         }
 
 
