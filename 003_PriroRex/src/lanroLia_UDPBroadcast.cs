@@ -112,6 +112,7 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 
 			if (currentState == enuState.Searching) {
             timeMirror = Time.time;
+				lock (lstReceivedMessages) {
 				foreach (ReceivedMessage objReceivedMessage in lstReceivedMessages) {
 					if (objReceivedMessage.bIsReady == true) {
 						StopSearching ();
@@ -120,6 +121,7 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 						break;
 					}
 				}
+				}
 			}
 	}
 
@@ -127,13 +129,21 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 	{
 		yield return Ninja.JumpBack;
 
-		objUDPClient.BeginReceive (EndAsyncReceive, null);
+		objUDPClient.BeginReceive (EndAsyncReceive, objUDPClient);
 	}
 
 	void EndAsyncReceive (System.IAsyncResult objResult)
 	{
+		UdpClient objClient = (UdpClient)objResult.AsyncState;
 		IPEndPoint objIPEndPoint = new IPEndPoint (IPAddress.Any, 0);
-		byte[] bytReceived = objUDPClient.EndReceive (objResult, ref objIPEndPoint);
+		byte[] bytReceived;
+		try {
+			bytReceived = objClient.EndReceive (objResult, ref objIPEndPoint);
+		} catch (ObjectDisposedException) {
+			return;
+		} catch (SocketException) {
+			return;
+		}
 		if (bytReceived.Length > 0 && objIPEndPoint.Address.ToString ().Equals (ipMirror) == false) {
 			string strReceived = ASCIIEncoding.ASCII.GetString (bytReceived);
 
@@ -142,11 +152,16 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 			objReceived.fTime = timeMirror;
 			objReceived.strIP = objIPEndPoint.Address.ToString ();
 			objReceived.bIsReady = (strReceived == strServerReady ? true : false);
-			lstReceivedMessages.Add (objReceived);
+			lock (lstReceivedMessages) {
+				lstReceivedMessages.Add (objReceived);
+			}
 		}
         if (currentState == enuState.Searching)
         {
-            this.StartCoroutineAsync(BeginAsyncReceive());
+            try {
+                objClient.BeginReceive (EndAsyncReceive, objClient);
+            } catch (ObjectDisposedException) {
+            }
         }
 	}
 
@@ -199,7 +214,7 @@ public class lanroLia_UDPBroadcast : MonoBehaviour {
 
     void StartBroadcastingSession()
     {
-        if (currentState != enuState.NotActive)
+        if (objUDPClient != null)
         {
             StopBroadCasting();
         }
