@@ -111,7 +111,7 @@ public class lanroLia_Version : IComparer<lanroLia_Version> {
 		if (_usA.revision != _usB.revision)
 			return (_usA.revision > _usB.revision ? -1 : 1);
 
-		return 0;
+		return (_usA.build > _usB.build ? -1 : 1);
 	}
 	#region IComparer implementation
 	/// <summary>
