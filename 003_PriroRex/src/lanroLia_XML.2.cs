@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -156,11 +157,11 @@ public partial class lanroLia_XML : MonoBehaviour
             // Custom Crosshair/Laserpointer Size
             if(tourSettings.Element("crosshairSize")!=null)
             {
-                crosshairSize=float.Parse(tourSettings.Element("crosshairSize").Value);
+                crosshairSize=float.Parse(tourSettings.Element("crosshairSize").Value, CultureInfo.InvariantCulture);
             }
             if(tourSettings.Element("laserpointerSize")!=null)
             {
-                laserpointerSize=float.Parse(tourSettings.Element("laserpointerSize").Value);
+                laserpointerSize=float.Parse(tourSettings.Element("laserpointerSize").Value, CultureInfo.InvariantCulture);
             }
             // Settings are replaced with a fresh object on every load, so values from an earlier
             // load are not carried over.
@@ -176,14 +177,14 @@ public partial class lanroLia_XML : MonoBehaviour
             if(automaticPanoChange!=null)
             {
                 changeAutoPano=Boolean.Parse(automaticPanoChange.Attribute("enabled").Value);
-                panoTime=float.Parse(automaticPanoChange.Attribute("panoTime").Value);
+                panoTime=float.Parse(automaticPanoChange.Attribute("panoTime").Value, CultureInfo.InvariantCulture);
             }
 
             // set the textback alpha value
             XElement textBackgroundElement=tourSettings.Element("textBackgroundAlpha");
             if(textBackgroundElement!=null)
             {
-                textBackgroundAlpha=float.Parse(textBackgroundElement.Value);
+                textBackgroundAlpha=float.Parse(textBackgroundElement.Value, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -197,7 +198,7 @@ public partial class lanroLia_XML : MonoBehaviour
                 // backgroundSound must already exist. Looping is forced on whatever the file says,
                 // and the sound loads right away.
                 backgroundSound.path=backgroundMusicNode.Attribute("url").Value;
-                backgroundSound.volumeScale=float.Parse(backgroundMusicNode.Attribute("volume").Value);
+                backgroundSound.volumeScale=float.Parse(backgroundMusicNode.Attribute("volume").Value, CultureInfo.InvariantCulture);
                 backgroundSound.loop=true;
                 backgroundSound.LoadSound();
             }
@@ -239,7 +240,7 @@ public partial class lanroLia_XML : MonoBehaviour
                 }
                 else
                 {
-                    loadSpecificPanoBtnColor=new Color(float.Parse(rAtt.Value)/255f,float.Parse(gAtt.Value)/255f,float.Parse(bAtt.Value)/255f);
+                    loadSpecificPanoBtnColor=new Color(float.Parse(rAtt.Value, CultureInfo.InvariantCulture)/255f,float.Parse(gAtt.Value, CultureInfo.InvariantCulture)/255f,float.Parse(bAtt.Value, CultureInfo.InvariantCulture)/255f);
                 }
                 // The element text, not an attribute, holds the location id the button loads.
                 specificLocationID=specificLocationElement.Value;
@@ -260,7 +261,7 @@ public partial class lanroLia_XML : MonoBehaviour
 					// is the same value used when reset is disabled. An error in "enabled" itself
 					// is not caught here.
 					try {
-						inactivityResetTime = float.Parse (inactivityResetNode.Attribute ("idle_threshold").Value);
+						inactivityResetTime = float.Parse (inactivityResetNode.Attribute ("idle_threshold").Value, CultureInfo.InvariantCulture);
 						// If the time parses but reset_location is missing, the time keeps its
 						// value while the error path sets it back to -1.
 						inactivityResetLocation = inactivityResetNode.Attribute ("reset_location").Value;
@@ -339,7 +340,7 @@ public partial class lanroLia_XML : MonoBehaviour
             XElement gestureOffsetElement=tourSettings.Element("GestureOffset");
             // gestureOffset is changed only when the text parses. On failure TryParse still writes
             // 0 into it.
-            if (gestureOffsetElement != null && float.TryParse(gestureOffsetElement.Value, out gestureOffset)) {
+            if (gestureOffsetElement != null && float.TryParse(gestureOffsetElement.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out gestureOffset)) {
                 Debug.LogWarning("OVERWRITING SETTINGS GESTURE OFFSET: new value -> " + gestureOffset);
             }          
             loadInfoNotes();
@@ -508,15 +509,15 @@ public partial class lanroLia_XML : MonoBehaviour
                 string name=colorNode.Attribute("name").Value;
                 if(name==colorChanger.textureName)
                 {
-                    float r=float.Parse(colorNode.Attribute("r").Value)/255;
-                    float g=float.Parse(colorNode.Attribute("g").Value)/255;
-                    float b=float.Parse(colorNode.Attribute("b").Value)/255;
+                    float r=float.Parse(colorNode.Attribute("r").Value, CultureInfo.InvariantCulture)/255;
+                    float g=float.Parse(colorNode.Attribute("g").Value, CultureInfo.InvariantCulture)/255;
+                    float b=float.Parse(colorNode.Attribute("b").Value, CultureInfo.InvariantCulture)/255;
                     float a=1f;
                     if(colorChanger.useAlpha)
                     {
                         // The alpha is read only when the changer uses alpha. Otherwise it is
                         // fixed at 1.
-                        a=float.Parse(colorNode.Attribute("a").Value)/255;
+                        a=float.Parse(colorNode.Attribute("a").Value, CultureInfo.InvariantCulture)/255;
                     }
                     c=new Color(r,g,b,a);
                     break;
