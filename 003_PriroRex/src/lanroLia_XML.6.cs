@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
+using System.Globalization;
 using PriroRex;
 
 public partial class lanroLia_XML : MonoBehaviour
@@ -93,13 +94,13 @@ public partial class lanroLia_XML : MonoBehaviour
 						int defaultRotation = 0;
 						// Each missing or unparseable goal angle falls back to 0 and is counted.
 						// The count decides useCustomStartRotation further down.
-						if (jumpLoc.Attribute("goalPan") == null || !float.TryParse(jumpLoc.Attribute("goalPan").Value, out xAxisRot))
+						if (jumpLoc.Attribute("goalPan") == null || !float.TryParse(jumpLoc.Attribute("goalPan").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out xAxisRot))
 						{
 							xAxisRot = 0.0f;
 							defaultRotation++;
 						}
 						
-						if (jumpLoc.Attribute("goalTilt") == null || !float.TryParse(jumpLoc.Attribute("goalTilt").Value , out yAxisRot))
+						if (jumpLoc.Attribute("goalTilt") == null || !float.TryParse(jumpLoc.Attribute("goalTilt").Value , NumberStyles.Float, CultureInfo.InvariantCulture, out yAxisRot))
 						{
 							yAxisRot = 0.0f;
 							defaultRotation++;
@@ -220,10 +221,10 @@ public partial class lanroLia_XML : MonoBehaviour
 						}
 						hsi.slideshowFolder = slideshowURL+"/";
 						// The distance attribute is required.
-						hsi.panelDistance = float.Parse( slideshow.Attribute("distance").Value );
+						hsi.panelDistance = float.Parse( slideshow.Attribute("distance").Value, CultureInfo.InvariantCulture );
 						
 						float scale;
-						if (slideshow.Attribute("scale") == null || !float.TryParse(slideshow.Attribute("scale").Value, out scale)) {
+						if (slideshow.Attribute("scale") == null || !float.TryParse(slideshow.Attribute("scale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out scale)) {
 							scale = 1.0f;
 							
 							// Only an absent scale is written back into the document, and the tour
@@ -243,7 +244,7 @@ public partial class lanroLia_XML : MonoBehaviour
 							hsi.autoStart = false;
 						}
 						
-						if (slideshow.Attribute("pictureTime") == null || !float.TryParse(slideshow.Attribute("pictureTime").Value, out hsi.pictureTime )) {
+						if (slideshow.Attribute("pictureTime") == null || !float.TryParse(slideshow.Attribute("pictureTime").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out hsi.pictureTime )) {
 							hsi.pictureTime = 3.0f;
 						}
 						
@@ -331,15 +332,15 @@ public partial class lanroLia_XML : MonoBehaviour
 						hsi.type3D = effect3D.Attribute("type3D").Value;
 
 						if(hsi.type3D.Equals("snow") || hsi.type3D.Equals("leaves")){
-							hsi.emission = float.Parse( effect3D.Attribute("emission").Value );
+							hsi.emission = float.Parse( effect3D.Attribute("emission").Value, CultureInfo.InvariantCulture );
 						}
 						
 						// this one requires different positioning setting values.
 						if( hsi.type3D.Equals("lensFlare") ){
 							// Lens flares bypass AssignPositionSetup. They take pan with its sign
 							// flipped and tilt as stored, and both are required.
-							hsi.pan = -float.Parse(h.Attribute("pan").Value);			
-							hsi.tilt = float.Parse(h.Attribute("tilt").Value);
+							hsi.pan = -float.Parse(h.Attribute("pan").Value, CultureInfo.InvariantCulture);			
+							hsi.tilt = float.Parse(h.Attribute("tilt").Value, CultureInfo.InvariantCulture);
 						}
 
 						loadedHotspots.Add(hsi);
@@ -374,9 +375,9 @@ public partial class lanroLia_XML : MonoBehaviour
 						
 						if( x != null && y != null && z != null )
 						{
-							hsi.startPosition = new Vector3( (float)float.Parse( x.Value ),
-					                                (float)float.Parse( y.Value ),
-					                                (float)float.Parse( z.Value ));
+							hsi.startPosition = new Vector3( (float)float.Parse( x.Value, CultureInfo.InvariantCulture ),
+					                                (float)float.Parse( y.Value, CultureInfo.InvariantCulture ),
+					                                (float)float.Parse( z.Value, CultureInfo.InvariantCulture ));
 						}
 						
 						loadedHotspots.Add(hsi);
@@ -398,12 +399,12 @@ public partial class lanroLia_XML : MonoBehaviour
 	
 						// These five numbers and modelIndex are required, and any missing one
 						// throws.
-						hsi.rotObjdistance = float.Parse(rotatableObj3D.Attribute("distance").Value);
+						hsi.rotObjdistance = float.Parse(rotatableObj3D.Attribute("distance").Value, CultureInfo.InvariantCulture);
 
-						hsi.lookRadius = float.Parse(rotatableObj3D.Attribute("lookRadius").Value);
-						hsi.tiltRadius = float.Parse(rotatableObj3D.Attribute("tiltRadius").Value);
-						hsi.rotationSpeed = float.Parse(rotatableObj3D.Attribute("rotationSpeed").Value);
-						hsi.closeRadius = float.Parse(rotatableObj3D.Attribute("closeRadius").Value);
+						hsi.lookRadius = float.Parse(rotatableObj3D.Attribute("lookRadius").Value, CultureInfo.InvariantCulture);
+						hsi.tiltRadius = float.Parse(rotatableObj3D.Attribute("tiltRadius").Value, CultureInfo.InvariantCulture);
+						hsi.rotationSpeed = float.Parse(rotatableObj3D.Attribute("rotationSpeed").Value, CultureInfo.InvariantCulture);
+						hsi.closeRadius = float.Parse(rotatableObj3D.Attribute("closeRadius").Value, CultureInfo.InvariantCulture);
 						hsi.modelIndex = Int32.Parse(rotatableObj3D.Attribute("modelIndex").Value);
 						hsi.allowRotX = GetAttributeFromXElement(rotatableObj3D, "allowXRotation", true);
 						hsi.allowRotY = GetAttributeFromXElement(rotatableObj3D, "allowYRotation", true);
@@ -415,7 +416,7 @@ public partial class lanroLia_XML : MonoBehaviour
 							hsi.runtimePath = rotatableObj3D.Attribute("modelURL").Value;
 							
                             // A custom model without a readable scale falls back to 0.01.
-                            if( rotatableObj3D.Attribute("scale") == null || !float.TryParse(rotatableObj3D.Attribute("scale").Value, out hsi.ObjScale))
+                            if( rotatableObj3D.Attribute("scale") == null || !float.TryParse(rotatableObj3D.Attribute("scale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out hsi.ObjScale))
                             {
                                 hsi.ObjScale = 0.01f;
                             }
@@ -482,7 +483,7 @@ public partial class lanroLia_XML : MonoBehaviour
 
                                 if( poi.Attribute("refreshRate") != null )
                                 {
-                                    hsi.refreshRate = float.Parse(poi.Attribute("refreshRate").Value);
+                                    hsi.refreshRate = float.Parse(poi.Attribute("refreshRate").Value, CultureInfo.InvariantCulture);
                                 }
                             }
                             else
@@ -592,15 +593,15 @@ public partial class lanroLia_XML : MonoBehaviour
         float y = 0f;
         float z = 0f;
 
-        if (element.Attribute(xAttName) == null || !float.TryParse(element.Attribute(xAttName).Value, out x))
+        if (element.Attribute(xAttName) == null || !float.TryParse(element.Attribute(xAttName).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out x))
         {
             x = 0f;
         }
-        if (element.Attribute(yAttName) == null || !float.TryParse(element.Attribute(yAttName).Value, out y))
+        if (element.Attribute(yAttName) == null || !float.TryParse(element.Attribute(yAttName).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out y))
         {
             y = 0f;
         }
-        if (element.Attribute(zAttName) == null || !float.TryParse(element.Attribute(zAttName).Value, out z))
+        if (element.Attribute(zAttName) == null || !float.TryParse(element.Attribute(zAttName).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out z))
         {
             z = 0f;
         }
@@ -689,11 +690,11 @@ public partial class lanroLia_XML : MonoBehaviour
                 soundSlideSpot.slideSpotType = lanroLia_HotSpotInfoSlideshow.SlideShowSpotInfo.SlideSpotType.sound;
 
                 // We accept bad parameters for location, no need to throw an exception
-                if (!float.TryParse(soundSlideSpotElement.Attribute("posx").Value, out soundSlideSpot.posX)) soundSlideSpot.posX = 0f;
-                if (!float.TryParse(soundSlideSpotElement.Attribute("posy").Value, out soundSlideSpot.posY)) soundSlideSpot.posY = 0f;
+                if (!float.TryParse(soundSlideSpotElement.Attribute("posx").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out soundSlideSpot.posX)) soundSlideSpot.posX = 0f;
+                if (!float.TryParse(soundSlideSpotElement.Attribute("posy").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out soundSlideSpot.posY)) soundSlideSpot.posY = 0f;
 
                 // If scale can't be read, revert to 1
-                if (!float.TryParse(soundSlideSpotElement.Attribute("scale").Value, out soundSlideSpot.scale)) soundSlideSpot.scale = 1f;
+                if (!float.TryParse(soundSlideSpotElement.Attribute("scale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out soundSlideSpot.scale)) soundSlideSpot.scale = 1f;
                 // The other attributes must be present, so we let the exception jump
                 soundSlideSpot.correspondingFile = soundSlideSpotElement.Attribute("corresponding_file").Value;                
                 soundSlideSpot.icon = soundSlideSpotElement.Attribute("icon").Value;
@@ -755,11 +756,11 @@ public partial class lanroLia_XML : MonoBehaviour
                 iconSlideSpot.slideSpotType = lanroLia_HotSpotInfoSlideshow.SlideShowSpotInfo.SlideSpotType.icon;
 
                 // We accept bad parameters for location, no need to throw an exception
-                if (!float.TryParse(iconSlideSpotElement.Attribute("posx").Value, out iconSlideSpot.posX)) iconSlideSpot.posX = 0f;
-                if (!float.TryParse(iconSlideSpotElement.Attribute("posy").Value, out iconSlideSpot.posY)) iconSlideSpot.posY = 0f;
+                if (!float.TryParse(iconSlideSpotElement.Attribute("posx").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out iconSlideSpot.posX)) iconSlideSpot.posX = 0f;
+                if (!float.TryParse(iconSlideSpotElement.Attribute("posy").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out iconSlideSpot.posY)) iconSlideSpot.posY = 0f;
 
                 // If scale can't be read, revert to 1
-                if (!float.TryParse(iconSlideSpotElement.Attribute("scale").Value, out iconSlideSpot.scale)) iconSlideSpot.scale = 1f;
+                if (!float.TryParse(iconSlideSpotElement.Attribute("scale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out iconSlideSpot.scale)) iconSlideSpot.scale = 1f;
 
                 // The other attributes must be present, so we let the exception jump
                 iconSlideSpot.correspondingFile = iconSlideSpotElement.Attribute("corresponding_file").Value;
@@ -793,11 +794,11 @@ public partial class lanroLia_XML : MonoBehaviour
                 textSlideSpot.slideSpotType = lanroLia_HotSpotInfoSlideshow.SlideShowSpotInfo.SlideSpotType.text;
 
                 // We accept bad parameters for location, no need to throw an exception
-                if (!float.TryParse(textSlideSpotElement.Attribute("posx").Value, out textSlideSpot.posX)) textSlideSpot.posX = 0f;
-                if (!float.TryParse(textSlideSpotElement.Attribute("posy").Value, out textSlideSpot.posY)) textSlideSpot.posY = 0f;
+                if (!float.TryParse(textSlideSpotElement.Attribute("posx").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out textSlideSpot.posX)) textSlideSpot.posX = 0f;
+                if (!float.TryParse(textSlideSpotElement.Attribute("posy").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out textSlideSpot.posY)) textSlideSpot.posY = 0f;
 
                 // If scale can't be read, revert to 1
-                if (!float.TryParse(textSlideSpotElement.Attribute("scale").Value, out textSlideSpot.scale)) textSlideSpot.scale = 1f;
+                if (!float.TryParse(textSlideSpotElement.Attribute("scale").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out textSlideSpot.scale)) textSlideSpot.scale = 1f;
 
                 // The other attributes must be present, so we let the exception jump
                 textSlideSpot.correspondingFile = textSlideSpotElement.Attribute("corresponding_file").Value;
@@ -826,7 +827,7 @@ public partial class lanroLia_XML : MonoBehaviour
                 }
 
                 // fontsize must be present. Only an unreadable value falls back to 12.
-                if (!float.TryParse(textSlideSpotElement.Attribute("fontsize").Value, out textSlideSpot.fontsize)) textSlideSpot.fontsize = 12f;                
+                if (!float.TryParse(textSlideSpotElement.Attribute("fontsize").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out textSlideSpot.fontsize)) textSlideSpot.fontsize = 12f;                
 
                 // An empty textcolor is ignored, so the default colour stays in place.
                 if (textSlideSpotElement.Attribute("textcolor") != null && textSlideSpotElement.Attribute("textcolor").Value != string.Empty)
