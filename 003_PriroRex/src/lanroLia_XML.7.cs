@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Net.FtpClient;
 using System.Xml.Linq;
 using System.IO;
+using System.Globalization;
 using PriroRex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,7 +29,7 @@ public partial class lanroLia_XML : MonoBehaviour
         float scale;
         // A present and parseable scaleH is used as it stands; the empty block keeps the parsed
         // value.
-        if (h.Attribute("scaleH") != null && float.TryParse(h.Attribute("scaleH").Value, out scale)) { }
+        if (h.Attribute("scaleH") != null && float.TryParse(h.Attribute("scaleH").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out scale)) { }
         else
         {
             // A scaleH that is missing or does not parse falls back to 1, but only a missing one
@@ -46,7 +47,7 @@ public partial class lanroLia_XML : MonoBehaviour
         hsi.scale = scale;
 
         float distancec;
-        if (h.Attribute("distanceH") != null && float.TryParse(h.Attribute("distanceH").Value, out distancec)) { }
+        if (h.Attribute("distanceH") != null && float.TryParse(h.Attribute("distanceH").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out distancec)) { }
         else
         {
             // Same rule as for the scale: a missing or unparseable distanceH gives 17, and only a
@@ -75,8 +76,8 @@ public partial class lanroLia_XML : MonoBehaviour
     {
         // Pan is stored with its sign flipped, so a stored pan of 30 gives hsi.pan -30. Both
         // attributes must be present and parse, or this throws.
-        hsi.pan = -float.Parse(h.Attribute("pan").Value);
-        hsi.tilt = float.Parse(h.Attribute("tilt").Value);
+        hsi.pan = -float.Parse(h.Attribute("pan").Value, CultureInfo.InvariantCulture);
+        hsi.tilt = float.Parse(h.Attribute("tilt").Value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -391,9 +392,9 @@ public partial class lanroLia_XML : MonoBehaviour
             // enabled, scale, time and headDistance must all be present and parse, or loading
             // throws.
             showInfoNote = Boolean.Parse(loadingInfoNotesSettings.Attribute("enabled").Value);
-            scaleForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("scale").Value);
-            timeForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("time").Value);
-            distanceForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("headDistance").Value);
+            scaleForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("scale").Value, CultureInfo.InvariantCulture);
+            timeForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("time").Value, CultureInfo.InvariantCulture);
+            distanceForLoadingNotification = float.Parse(loadingInfoNotesSettings.Attribute("headDistance").Value, CultureInfo.InvariantCulture);
 
             // Pick up new attribute, and create it, if not found
             XAttribute showAlwaysAtt = loadingInfoNotesSettings.Attribute("showAlways");
