@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -33,9 +34,12 @@ public class lanroLia_iOSUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTransfer 
 		currentSyncProcess.StartInfo.CreateNoWindow = true;
 		currentSyncProcess.OutputDataReceived += new DataReceivedEventHandler(OutputHandler);
 		currentSyncProcess.ErrorDataReceived += new DataReceivedEventHandler(OutputHandler);
+		currentSyncProcess.EnableRaisingEvents = true;
+		currentSyncProcess.Exited += new EventHandler(ExitedHandler);
 		
 		// Created before Start, so the output handlers never see null.
 		currentInfo = new ProcessInfo ();
+		outputEnded = false;
 		currentInfo.isProcessing = true;
 		
 		currentSyncProcess.Start();
@@ -43,6 +47,16 @@ public class lanroLia_iOSUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTransfer 
 		currentSyncProcess.BeginOutputReadLine();
 		currentSyncProcess.BeginErrorReadLine();
 		
+	}
+
+	private bool outputEnded;
+
+	private void ExitedHandler(object sender, EventArgs e) {
+		if (!outputEnded) return; // the end of the output finishes the transfer then
+		this.currentInfo.isProcessing = false;
+		if (currentInfo.percantage == 100) {
+			this.currentInfo.isFinished = true;
+		}
 	}
 
 	private static string StripQuotes(string value) {
@@ -57,12 +71,12 @@ public class lanroLia_iOSUSBTransfer : MonoBehaviour, lanroLia_iUSBFileTransfer 
 	                           DataReceivedEventArgs e)
 	{
 		string outP = e.Data;
-		if (outP == null) currentSyncProcess.WaitForExit(1000); // the end of the output comes as the program ends
+		if (outP == null) { outputEnded = true; currentSyncProcess.WaitForExit(1000); } // the end of the output comes as the program ends
 		
 		if (outP != null && outP != string.Empty) {
 			string[] values = outP.Split( '_');
 			float percantage;
-			if (values.Length >= 2 && float.TryParse(values[0].Replace(",", "."), out percantage)) {
+			if (values.Length >= 2 && float.TryParse(values[0].Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out percantage)) {
 				this.currentInfo.percantage = percantage;
 				this.currentInfo.message = values[1];
 			}
