@@ -62,7 +62,7 @@ public class lanroLia_PanelControlFadeInOnDegree : MonoBehaviour {
 
                 // Opening needs the heading within 3 degrees of the anchor; once faded in it stays
                 // within 45 degrees.
-                if (ey < observingDirectionY + 3 && ey > observingDirectionY - 3 || (pc.IsFadedIn &&  ax > 40 && ax < 75)  &&  ey < observingDirectionY + 45 && ey > observingDirectionY - 45) {
+                if (Mathf.Abs(Mathf.DeltaAngle(ey, observingDirectionY)) < 3 || (pc.IsFadedIn &&  ax > 40 && ax < 75)  &&  Mathf.Abs(Mathf.DeltaAngle(ey, observingDirectionY)) < 45) {
                     if (!pc.IsEnabled) {
                         pc.fadeIn();
                     }
