@@ -61,6 +61,12 @@ public class lanroLia_ScreenSaver : MonoBehaviour {
 	{
 	}
 
+	private void OnDestroy()
+	{
+		OVRManager.HMDUnmounted -= activate;
+		OVRManager.HMDMounted -= deactivate;
+	}
+
 	public void activate()
 	{
 		Debug.Log("Activate Screensaver: " + screensaverFilesFound);
