@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
@@ -639,12 +640,12 @@ public partial class lanroLia_XML : MonoBehaviour
 						float goodpan;
 						float goodtilt;
 						int correctGoalPos = 0;
-						if (locationElement.Attribute("goalPan") == null || !float.TryParse(locationElement.Attribute("goalPan").Value, out goodpan))
+						if (locationElement.Attribute("goalPan") == null || !float.TryParse(locationElement.Attribute("goalPan").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out goodpan))
 						{
 							goodpan = 0;
 							correctGoalPos++;
 						}
-						if (locationElement.Attribute("goalTilt") == null || !float.TryParse(locationElement.Attribute("goalTilt").Value, out goodtilt))
+						if (locationElement.Attribute("goalTilt") == null || !float.TryParse(locationElement.Attribute("goalTilt").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out goodtilt))
 						{
 							goodtilt = 0;
 							correctGoalPos++;
@@ -657,8 +658,8 @@ public partial class lanroLia_XML : MonoBehaviour
 						if (correctGoalPos == 2)
 						{
 							//Use the given pan and tilt from the hotspot
-							goodpan = float.Parse(hotspot.Attribute("pan").Value);
-							goodtilt = float.Parse(hotspot.Attribute("tilt").Value);
+							goodpan = float.Parse(hotspot.Attribute("pan").Value, CultureInfo.InvariantCulture);
+							goodtilt = float.Parse(hotspot.Attribute("tilt").Value, CultureInfo.InvariantCulture);
 						}
 
 						//Set position output
@@ -719,13 +720,13 @@ public partial class lanroLia_XML : MonoBehaviour
 				//Change it if its a number
 
 				float pan;
-				if (element.Attribute("pan") == null || !float.TryParse(element.Attribute("pan").Value, out pan))
+				if (element.Attribute("pan") == null || !float.TryParse(element.Attribute("pan").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out pan))
 					pan = 0;
 				float tilt;
-				if (element.Attribute("tilt") == null || !float.TryParse(element.Attribute("tilt").Value, out tilt))
+				if (element.Attribute("tilt") == null || !float.TryParse(element.Attribute("tilt").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out tilt))
 					tilt = 0;
 				float northCorrection;
-				if (element.Attribute("northCorrection") == null || !float.TryParse(element.Attribute("northCorrection").Value, out northCorrection))
+				if (element.Attribute("northCorrection") == null || !float.TryParse(element.Attribute("northCorrection").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out northCorrection))
 					northCorrection = 0;
 				// Find the attribute that decides what to do at the end of the pano/video
 				if (element.Attribute("onPanoEnd") != null)
@@ -760,8 +761,8 @@ public partial class lanroLia_XML : MonoBehaviour
 
 					//Now set the rotation
 					float goalPan, goalTilt;
-					goalPan = float.Parse(element.Attribute("goalPan").Value);
-					goalTilt = float.Parse(element.Attribute("goalTilt").Value);
+					goalPan = float.Parse(element.Attribute("goalPan").Value, CultureInfo.InvariantCulture);
+					goalTilt = float.Parse(element.Attribute("goalTilt").Value, CultureInfo.InvariantCulture);
 
 					//Corrections:
 					goalPan += 90;
@@ -794,7 +795,7 @@ public partial class lanroLia_XML : MonoBehaviour
                 //we try to load the actual volume, and set it to 0.6f if it does not exist.. as 0 does not seem to work anymore
                 if (element.Attribute("volume") != null)
                 {
-                    float volume = float.Parse(element.Attribute("volume").Value);
+                    float volume = float.Parse(element.Attribute("volume").Value, CultureInfo.InvariantCulture);
                     info.volume = volume;
                 }
                 //if there are no attributes at element "volume", add them through xml with value 0.6f
@@ -868,7 +869,7 @@ public partial class lanroLia_XML : MonoBehaviour
 					if (xAttr != null && yAttr != null && zAttr != null)
 					{
 						//Save position
-						info.startPosition = new Vector3(float.Parse(xAttr.Value.ToString()), float.Parse(yAttr.Value.ToString()), float.Parse(zAttr.Value.ToString()));
+						info.startPosition = new Vector3(float.Parse(xAttr.Value.ToString(), CultureInfo.InvariantCulture), float.Parse(yAttr.Value.ToString(), CultureInfo.InvariantCulture), float.Parse(zAttr.Value.ToString(), CultureInfo.InvariantCulture));
 					}
 				}
 
