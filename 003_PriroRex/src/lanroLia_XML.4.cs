@@ -2,6 +2,7 @@ using PriroRex;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -699,7 +700,7 @@ public partial class lanroLia_XML : MonoBehaviour
             {
                 // The hotspot text is set to the target's title, so that renaming the target can
                 // later update it.
-                miteTraTourGenerator.createLocationHotspotInSpecificLocation(locationsDoc, currentID, selfID, pan.ToString(), tilt.ToString(), getTitleByID(selfID), getDefaultValue("location", true), getDefaultValue("location", false), "0", "0");
+                miteTraTourGenerator.createLocationHotspotInSpecificLocation(locationsDoc, currentID, selfID, pan.ToString(CultureInfo.InvariantCulture), tilt.ToString(CultureInfo.InvariantCulture), getTitleByID(selfID), getDefaultValue("location", true), getDefaultValue("location", false), "0", "0");
             }
             else if (linkType == 2)
             {
@@ -901,11 +902,11 @@ public partial class lanroLia_XML : MonoBehaviour
             if (locationIdToFind.Equals(locationId))
             {
                 XAttribute volumeAttribute = location.Attribute("volume");
-                // The float is compared by its current-culture string, so "0,5" and "0.5" count as
-                // different. This also throws if the location has no volume attribute.
-                if (volumeAttribute.Value != volume.ToString())
+                // The float is compared by its invariant string. This throws if the location has no
+                // volume attribute.
+                if (volumeAttribute.Value != volume.ToString(CultureInfo.InvariantCulture))
                 {
-                    volumeAttribute.Value = volume.ToString();
+                    volumeAttribute.Value = volume.ToString(CultureInfo.InvariantCulture);
                     saveTour();
                     hasChanged = true;
                 }
@@ -946,9 +947,9 @@ public partial class lanroLia_XML : MonoBehaviour
                         // This throws if the hotspot at that index has no sound element or no
                         // volume attribute.
                         XAttribute volumeAttribute = soundElement.Attribute("volume");
-                        if (volumeAttribute.Value != volume.ToString())
+                        if (volumeAttribute.Value != volume.ToString(CultureInfo.InvariantCulture))
                         {
-                            volumeAttribute.Value = volume.ToString();
+                            volumeAttribute.Value = volume.ToString(CultureInfo.InvariantCulture);
                             saveTour();
                             hasChanged = true;
                         }
