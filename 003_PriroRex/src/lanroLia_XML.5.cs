@@ -1,5 +1,6 @@
 using PriroRex;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -97,7 +98,7 @@ public partial class lanroLia_XML : MonoBehaviour {
 
             if (oneLocationId.Equals(locationId)) {
                 // save old northcorrection to calculate difference
-                if (loc.Attribute("northCorrection") != null && float.TryParse(loc.Attribute("northCorrection").Value, out prevNorthCorrection)) {
+                if (loc.Attribute("northCorrection") != null && float.TryParse(loc.Attribute("northCorrection").Value, NumberStyles.Float, CultureInfo.InvariantCulture, out prevNorthCorrection)) {
                 }
                 else {
                     prevNorthCorrection = 0;
@@ -146,10 +147,10 @@ public partial class lanroLia_XML : MonoBehaviour {
                         float goalPan = 0;
                         float goalTilt = 0;
                         if (goalPanAttribute != null) {
-                            goalPan = float.Parse(goalPanAttribute.Value);
+                            goalPan = float.Parse(goalPanAttribute.Value, CultureInfo.InvariantCulture);
                         }
                         if (goalTiltAttribute != null) {
-                            goalTilt = float.Parse(goalTiltAttribute.Value);
+                            goalTilt = float.Parse(goalTiltAttribute.Value, CultureInfo.InvariantCulture);
                         }
 
                         // Turn around 360 is the same, so no value over 360 necessary
@@ -201,8 +202,8 @@ public partial class lanroLia_XML : MonoBehaviour {
                     // Every hotspot here must carry parseable pan and tilt attributes or
                     // float.Parse throws midway, leaving earlier hotspots already changed but
                     // unsaved.
-                    float h_pan = float.Parse(h.Attribute("pan").Value);
-                    float h_tilt = float.Parse(h.Attribute("tilt").Value);
+                    float h_pan = float.Parse(h.Attribute("pan").Value, CultureInfo.InvariantCulture);
+                    float h_tilt = float.Parse(h.Attribute("tilt").Value, CultureInfo.InvariantCulture);
 
                     // Turn around 360 is the same, so no value over 360 necessary
                     h_pan -= pan;  // Negative because I don't need the relative value but the absolute value from start position when checking corrections
