@@ -122,8 +122,10 @@ namespace Tests
             Faces(Path.Combine(tour, "1_2"), i => "shot" + i + ".png");
             Directory.CreateDirectory(Path.Combine(tour, "1_3"));
             File.Copy(Path.Combine(TourMaker.DataFolder, "red.mp4"), Path.Combine(tour, "1_3/pano.mp4"));
-            WriteMedia(Location("1_1", "Cube", "", ""), Location("1_2", "Sphere", "", ""), Location("1_3", "Video", "", ""));
+            WriteMedia(Location("1_1", "Cube", "", Link("1_2", "", false)), Location("1_2", "Sphere", "", ""), Location("1_3", "Video", "", ""));
             var root = Export();
+            // A link without text points at the default icon, which the export writes.
+            Assert.True(File.Exists(Path.Combine(tour, "KRPano/icons/defaultHotspot.png")));
 
             string panos = Path.Combine(tour, "KRPano/panos");
             Assert.Equal(new[] { "mobile", "en.png", "pano_b.jpg", "pano_d.jpg", "pano_f.jpg", "pano_l.jpg", "pano_r.jpg", "pano_u.jpg", "preview.jpg", "thumb.jpg" }, Listing(Path.Combine(panos, "1_1.tiles")));

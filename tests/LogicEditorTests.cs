@@ -502,14 +502,15 @@ namespace Tests
             // For each object: the viewer turns its head, gazes at it and presses Return; the object follows the view and is saved there.
             var picks = new (int spot, GameObject handle)[]
             {
+                (2, UnityEngine.Object.FindObjectOfType<lanroLia_POIEdit>().gameObject),
                 (1, Spot(1)),
                 (3, UnityEngine.Object.FindObjectOfType<lanroLia_advPOIEdit>().gameObject),
                 (4, UnityEngine.Object.FindObjectOfType<lanroLia_SoundEdit>().gameObject),
                 (5, Spot(5)),
                 (6, UnityEngine.Object.FindObjectOfType<lanroLia_RotatableObjectEdit>().gameObject),
                 (7, UnityEngine.Object.FindObjectOfType<lanroLia_EffectEdit>().gameObject),
-                (2, UnityEngine.Object.FindObjectOfType<lanroLia_POIEdit>().gameObject),
             };
+            var pans = new Dictionary<int, string>();
             float turn = 10f;
             foreach (var pick in picks)
             {
@@ -520,7 +521,10 @@ namespace Tests
                 Run(() => false, 10);
                 Assert.Equal(-view.y, float.Parse(MediaSpot(pick.spot).Attribute("pan").Value), 2);
                 Assert.Equal(view.x, float.Parse(MediaSpot(pick.spot).Attribute("tilt").Value), 3);
+                pans[pick.spot] = MediaSpot(pick.spot).Attribute("pan").Value;
             }
+            // A POI follows the view only while it is picked up.
+            Assert.All(pans, p => Assert.Equal(p.Value, MediaSpot(p.Key).Attribute("pan").Value));
             // The overlay's corners: J marks where the view points, U lays out the mesh with an overlay point on each corner.
             foreach (float y in new[] { 0f, 30f, 30f, 0f })
             {
@@ -541,6 +545,12 @@ namespace Tests
             lanroLia_Tools.SphericalToCartesian(275f, at.y, at.x, out expected);
             Assert.True(Vector3.Distance(expected, corner.position) < 0.01f, corner.position + " " + expected);
             Assert.True(Logged("<overlaymedia path=\"\" p1=\"" + corner.position.x + ", " + corner.position.y + ", " + corner.position.z + "\""), "the overlay's line holds the moved corner");
+
+            // Two corners are a rectangle's opposite corners.
+            head.rotation = Quaternion.Euler(-20f, 0f, 0f);
+            Send("key J", "wait 1");
+            head.rotation = Quaternion.Euler(20f, 30f, 0f);
+            Send("key J", "wait 1", "key U", "wait 2");
 
             Send("key LeftControl E");
             Assert.True(Run(() => !LANROLIA_Editor.EditorMode, 10), "Ctrl+E closes the editor");

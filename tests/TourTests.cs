@@ -277,7 +277,8 @@ namespace Tests
         [Fact]
         public void Job7_TheTourIsNavigatedByGazeKeysAndAutomaticMode()
         {
-            Start("Preload");
+            // The yard has a POI with only a subheadline: an advanced POI.
+            Start("Preload", media: TourMaker.OldMedia.Replace("<hotspot text='back'", "<hotspot text='sign' pan='90' tilt='0'><poi headline='' subheadline='Exit' /></hotspot><hotspot text='back'"));
             Assert.True(Loaded("1_1"));
             var factory = UnityEngine.Object.FindObjectOfType<lanroLia_HotspotFactory>();
             var spawned = factory.getAllHotspots().Select(h => h.name).ToList();
@@ -289,6 +290,7 @@ namespace Tests
             Assert.Equal(12, link.GetComponentInChildren<lanroLia_CustomTextureLoader>().GetComponent<Renderer>().material.GetTexture("_MainTex").width);
             Send("look " + ObjectPath(link), "wait 5", "key Mouse0");
             Assert.True(Loaded("1_2"), "the gaze on the link loads its target");
+            Assert.Contains("POIADV sign", factory.getAllHotspots().Select(h => h.name));
 
             Send("look none", "key X");
             Assert.True(Loaded("1_1"), "X loads the start location");
@@ -500,15 +502,24 @@ namespace Tests
         [Fact]
         public void MenuTakesTheTourCustomColours()
         {
+            // media.xml's numbers have a dot also where the machine's culture writes a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { TheToursCustomColours(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        private void TheToursCustomColours()
+        {
             Start(media: TourMaker.OldMedia.Replace("<customColors active='false' />",
-                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='0' b='0' a='255' /></customColors>")
+                "<customColors active='true'><colorEntry name='menuTextHighlighted' r='255' g='127.5' b='0' a='255' /></customColors>")
                 .Replace("</tourSettings>", "<SpecificLocationButton enabled='true' r='0' g='0' b='255'>1_3</SpecificLocationButton></tourSettings>"));
             Assert.True(Loaded("1_1"));
             var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
             OpenMenu(menu);
             var yard = menu.getCurrentTextEntries().First(t => t.text == "Yard");
             yard.GetComponent<lanroLia_LocationHover>().OnHoverStay();
-            Assert.Equal(Color.red, yard.color);
+            Assert.Equal(new Color(1f, 0.5f, 0f), yard.color);
             // The colour the tour lacks is written back to media.xml with the changer's default.
             Assert.True(Run(() => File.ReadAllText(Path.Combine(tour, "media.xml")).Contains("name=\"menuText\"")));
             // The menu's button to the tour's chosen location, in its colour, loads it and closes the menu.
