@@ -375,9 +375,9 @@ public partial class lanroLia_XML : MonoBehaviour
 						
 						if( x != null && y != null && z != null )
 						{
-							hsi.startPosition = new Vector3( (float)float.Parse( x.Value, CultureInfo.InvariantCulture ),
-					                                (float)float.Parse( y.Value, CultureInfo.InvariantCulture ),
-					                                (float)float.Parse( z.Value, CultureInfo.InvariantCulture ));
+							hsi.startPosition = new Vector3( float.Parse( x.Value, CultureInfo.InvariantCulture ),
+					                                float.Parse( y.Value, CultureInfo.InvariantCulture ),
+					                                float.Parse( z.Value, CultureInfo.InvariantCulture ));
 						}
 						
 						loadedHotspots.Add(hsi);
