@@ -29,7 +29,7 @@ namespace Player
         }
 
         /// <summary>
-        /// Job 16: the rigs that lanroLia_CameraManager chooses between (the Oculus rig's anchors,
+        /// The rigs that lanroLia_CameraManager chooses between (the Oculus rig's anchors,
         /// Cardboard through lanroLia_VRCameraGoogle, SteamVR), the custom device view that copies
         /// the chosen camera, the head gestures, the gaze input module. The mono rig, the OVR rig
         /// and OVRManager are the core's.

@@ -6,7 +6,7 @@ namespace Player
     public static partial class Scenes
     {
         /// <summary>
-        /// The licence parts of the MainMenu scene that the core leaves out (job 14): the licence
+        /// The licence parts of the MainMenu scene that the core leaves out: the licence
         /// panel's serial field and submit collider, the branding with its watermark text, the
         /// registration's text box, buy buttons and abort button, the location licence panel (cpybuyui), the splash
         /// screen and the location logo; the issue reporter (F4), which reads the licence's name.
@@ -69,7 +69,7 @@ namespace Player
             b.Add<Image>(logo);
             b.AddWired<lanroLia_LocationScriptLogoLoader>(logo);
 
-            // F4 sends the output log in debug mode, with the name of cpymngr's licence (job 4).
+            // F4 sends the output log in debug mode, with the name of cpymngr's licence.
             b.Add<lanroLia_IssueReporter>(b.Make("IssueReporter", ctx.app), r => r.cpy = licence.GetComponent<cpymngr>());
         }
     }

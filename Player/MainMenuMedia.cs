@@ -43,7 +43,7 @@ namespace Player
             button.onClick.AddListener(action);
         }
 
-        /// <summary>Slideshows, sounds, overlay media, video controls of the slides and of video locations, and the webcams (jobs 8 and 9).</summary>
+        /// <summary>Slideshows, sounds, overlay media, video controls of the slides and of video locations, and the webcams.</summary>
         static partial void MainMenuMedia(MainMenuContext ctx)
         {
             SceneBuilder b = ctx.b;

@@ -6,7 +6,7 @@ namespace Player
     public static partial class Scenes
     {
         /// <summary>
-        /// Job 13: lanroLia_ShareTour, which shares the loaded tour with the tour server (the editor's
+        /// lanroLia_ShareTour, which shares the loaded tour with the tour server (the editor's
         /// attribute saver finds it below the app, so it is made before the editor parts). Sharing is
         /// gated by the Android/iOS unlock of cpymngr; with the licence server refusing, it says
         /// "Device is not unlocked.". lanroLia_Working is the HUD's busy label that it writes its steps to.

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Conference (job 15): several viewers in one tour, one program each. The test's engine hosts; the
+    /// Conference: several viewers in one tour, one program each. The test's engine hosts; the
     /// viewers are Player processes that the test starts and drives through their standard input, each
     /// in a network namespace of its own joined to this one by a veth pair (the conference's ports are
     /// fixed, and the LAN announcement goes to the viewer's address).

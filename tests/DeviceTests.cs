@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 16: the camera rigs, the viewer's movement, the global Input class, gestures, the device scripts.</summary>
+    /// <summary>The camera rigs, the viewer's movement, the global Input class, gestures, the device scripts.</summary>
     [Collection("engine")]
     public class DeviceTests : IDisposable
     {

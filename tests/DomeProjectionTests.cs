@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>001's jobs 17 to 20 as the example program runs them, then the calibration rules and the
+    /// <summary>001's licence, shaders, calibration and interface library as the example program runs them, then the calibration rules and the
     /// feature gates: with no activation every feature gives its locked result.</summary>
     [Collection("engine")]
     public class DomeProjectionTests : IDisposable
@@ -33,9 +33,9 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17MadeUpReplyCodeAndWrongCobraActivationAreRefused()
+        public void MadeUpReplyCodeAndWrongCobraActivationAreRefused()
         {
-            var r = Program.Job17(Data("MitebexLicense.xml"), Data("serial.ini"));
+            var r = Program.LicenceAndActivation(Data("MitebexLicense.xml"), Data("serial.ini"));
             // The request code: the MD5 of the native machine code, empty with no native library.
             Assert.Contains("deviceID:d41d8cd98f00b204e9800998ecf8427e", (string)r["licence read"]);
             Assert.Contains("feature:OmniSpout:invalid", (string)r["licence read"]);
@@ -50,21 +50,21 @@ namespace Tests
         }
 
         [Fact]
-        public void Job18ShaderBundleIsAbsentAndEndsInTheFatalErrorWindow()
+        public void ShaderBundleIsAbsentAndEndsInTheFatalErrorWindow()
         {
-            var r = Program.Job18();
+            var r = Program.FinalPassShaders();
             Assert.StartsWith("ended in NullReferenceException", (string)r["Init"]);
             Assert.Equal(false, r["isDoneLoading"]);
             Assert.All(r.Where(p => p.Key.StartsWith("ApplySettings(")), p => Assert.True(Equals(p.Value, false) || p.Value == null));
-            // The Cobra mode's refusal: no serial.ini yet, or a wrong activation in it (job 17).
+            // The Cobra mode's refusal: no serial.ini yet, or a wrong activation in it.
             Assert.Contains("Cobra", (string)r["FatalErrorExtension window"]);
             Assert.Contains("support@vendor.example", (string)r["FatalErrorExtension window"]);
         }
 
         [Fact]
-        public void Job19CalibrationStaysBehindItsGate()
+        public void CalibrationStaysBehindItsGate()
         {
-            var r = Program.Job19(Data("DEI"));
+            var r = Program.CalibrationAndWarp(Data("DEI"));
             Assert.Null(r["GetProjectors"]);
             Assert.Equal("[]", r["GetActiveProjectorMask"]);
             Assert.Equal("no mesh", r["OmnitySDMMeshMono.Read"]);
@@ -74,9 +74,9 @@ namespace Tests
         }
 
         [Fact]
-        public void Job20NativeLibraryAbsentClipboardHookUnsetImageLoaded()
+        public void NativeLibraryAbsentClipboardHookUnsetImageLoaded()
         {
-            var r = Program.Job20(Data("image.png"));
+            var r = Program.InterfaceLibraryClipboardAndImages(Data("image.png"));
             Assert.Equal(false, r["API.NFMemoryAccessInit()"]);
             Assert.Equal(false, r["API.NFMemoryAccessAdquireLock(160, 160)"]);
             Assert.Equal("\"\"", r["API.NFMemoryAccessCode()"]);

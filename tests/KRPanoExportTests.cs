@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 12: the K key exports the loaded tour to KRPano; which files a location type yields; how the labels are sized.</summary>
+    /// <summary>The K key exports the loaded tour to KRPano; which files a location type yields; how the labels are sized.</summary>
     [Collection("engine")]
     public class KRPanoExportTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The launcher (job 3) and the update check, issue report and scraped value (job 4), against the tour server stand-in.</summary>
+    /// <summary>The launcher and the update check, issue report and scraped value, against the tour server stand-in.</summary>
     [Collection("engine")]
     public class LauncherTests : IDisposable
     {

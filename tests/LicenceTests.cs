@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 14 in the tour player: the licence server stand-in refuses everything and the purchase
+    /// The licences in the tour player: the licence server stand-in refuses everything and the purchase
     /// host answers unpaid, so every flow ends locked (a free licence) and says why.
     /// </summary>
     [Collection("engine")]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Tour logic (job 10) and the in-tour editor (job 11) on a made tour, through the MainMenu scene.</summary>
+    /// <summary>Tour logic and the in-tour editor on a made tour, through the MainMenu scene.</summary>
     [Collection("engine")]
     public class LogicEditorTests : IDisposable
     {
@@ -139,7 +139,7 @@ namespace Tests
                 .Where(s => s.GlobalSpotID == id).Select(s => ((MonoBehaviour)s).gameObject).FirstOrDefault();
         }
 
-        // ---- job 10 ----
+        // ---- tour logic ----
 
         [Fact]
         public void TourLogicRunsFromTheHotspotsAndItsSaveDataComesBack()
@@ -319,7 +319,7 @@ namespace Tests
         }
 
 
-        // ---- job 11 ----
+        // ---- editor ----
 
         private XElement Media { get { return XDocument.Load(Path.Combine(Tour, "media.xml")).Root; } }
 

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Slideshows (job 8), sound and video (job 9) in the tour player, on a tour made here.</summary>
+    /// <summary>Slideshows, sound and video in the tour player, on a tour made here.</summary>
     [Collection("engine")]
     public class MediaTests : IDisposable
     {

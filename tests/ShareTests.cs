@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 13: sharing the loaded tour with the tour server, behind the licence gate.</summary>
+    /// <summary>Sharing the loaded tour with the tour server, behind the licence gate.</summary>
     [Collection("engine")]
     public class ShareTests : IDisposable
     {

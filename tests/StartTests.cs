@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Boot (job 1) and proxy (job 2): scene 0 through the start's loop, against the tour server stand-in.</summary>
+    /// <summary>Boot and proxy: scene 0 through the start's loop, against the tour server stand-in.</summary>
     [Collection("engine")]
     public class StartTests : IDisposable
     {

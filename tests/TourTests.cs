@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Load, show and navigate a tour (jobs 5, 6 and 7) through the MainMenu scene, on a tour made for the run.</summary>
+    /// <summary>Load, show and navigate a tour through the MainMenu scene, on a tour made for the run.</summary>
     [Collection("engine")]
     public class TourTests : IDisposable
     {
@@ -86,7 +86,7 @@ namespace Tests
         [InlineData("Preload")]
         [InlineData("OnDemand")]
         [InlineData("IntelligentOnDemand")]
-        public void Job6_EachKindOfLocationIsShownThroughEachLoader(string loadingMode)
+        public void EachKindOfLocationIsShownThroughEachLoader(string loadingMode)
         {
             Start(loadingMode);
             Assert.True(Loaded("1_1"), "the start location is shown");
@@ -148,7 +148,7 @@ namespace Tests
         [Theory]
         [InlineData("Preload")]
         [InlineData("OnDemand")]
-        public void Job6_ARealtime3DLocationLoadsTheSceneOfItsBundle(string loadingMode)
+        public void ARealtime3DLocationLoadsTheSceneOfItsBundle(string loadingMode)
         {
             Start(loadingMode, media: TourMaker.OldMedia.Replace("</config>",
                 "<location id='1_7' title='Harbor' category='Upper' pan='0' tilt='0' backgroundMusic='' dateUpId='' dateDownId='' />" +
@@ -216,7 +216,7 @@ namespace Tests
         [InlineData("allOver", "1,2,3,4,5,6")]
         [InlineData("byCategory", "1,2,1,2,3,4")]
         [InlineData("locationID", "1_1,1_2,1_3,1_4,1_5,1_6")]
-        public void Job5_TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
+        public void TheTourIsLoadedUpgradedAndNumbered(string runtimeIDType, string numbers)
         {
             Start("OnDemand", runtimeIDType);
             Assert.True(Loaded("1_1"));
@@ -235,7 +235,7 @@ namespace Tests
 
         /// <summary>Loose images in Input/ and a FARO export become location folders and a new media.xml with next and back links.</summary>
         [Fact]
-        public void Job5_AnInputFolderAndAFaroExportAreImported()
+        public void AnInputFolderAndAFaroExportAreImported()
         {
             // media.xml's start location no longer exists: the first location is the start.
             string defaults = "<DefaultScale>0.3</DefaultScale><DefaultDistance>6</DefaultDistance>";
@@ -275,7 +275,7 @@ namespace Tests
 
         /// <summary>Every hotspot kind is spawned; a gaze on the link loads its target; keys move between locations; automatic mode advances.</summary>
         [Fact]
-        public void Job7_TheTourIsNavigatedByGazeKeysAndAutomaticMode()
+        public void TheTourIsNavigatedByGazeKeysAndAutomaticMode()
         {
             // The yard has a POI with only a subheadline: an advanced POI.
             Start("Preload", media: TourMaker.OldMedia.Replace("<hotspot text='back'", "<hotspot text='sign' pan='90' tilt='0'><poi headline='' subheadline='Exit' /></hotspot><hotspot text='back'"));
@@ -353,7 +353,7 @@ namespace Tests
         /// model with the view (without a headset no dead zone); a click on the ring closes it and brings the button back.
         /// </summary>
         [Fact]
-        public void Job7_ARotatable3DObjectOpensTurnsAndClosesItsViewer()
+        public void ARotatable3DObjectOpensTurnsAndClosesItsViewer()
         {
             // The fifth model is the one loaded from the tour's folder.
             Start("Preload", media: TourMaker.OldMedia.Replace("modelIndex='0'", "modelIndex='4' modelURL='vase.obj'"),
@@ -386,7 +386,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// The main menu's tour list (job 3) shows each local tour with its two previews (1_1/1.jpg, 1_2/1.jpg); opened by
+        /// The main menu's tour list shows each local tour with its two previews (1_1/1.jpg, 1_2/1.jpg); opened by
         /// the start page's button it switches the pictures, and a click on the second tour's entry changes the tour.
         /// </summary>
         [Fact]
@@ -434,7 +434,7 @@ namespace Tests
         /// location again, turning the view back to the location's start.
         /// </summary>
         [Fact]
-        public void Job7_TheMainMenuPagesAndTheRecenterButton()
+        public void TheMainMenuPagesAndTheRecenterButton()
         {
             string settings = Path.Combine(TestEngine.Root, "VR-Suite", "settings.xml");
             Start("Preload", files: dir => File.WriteAllText(settings, File.ReadAllText(settings).Replace("<ShowTourButton>true", "<ShowTourButton>false")));

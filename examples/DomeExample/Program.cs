@@ -29,7 +29,7 @@ namespace DomeExample
 
     /// <summary>
     /// The example for 001_TorleVia (dome projection), a library for a dome core that this program
-    /// doesn't hold: it runs jobs 17 to 20 on the files named on the command line and prints what came
+    /// doesn't hold: it runs the licence, shader, calibration and interface-library checks on the files named on the command line and prints what came
     /// back. It does the engine host's part (the folders, the frame loop) and no more.
     /// </summary>
     public static class Program
@@ -46,10 +46,10 @@ namespace DomeExample
             string root;
             if (!named.TryGetValue("root", out root)) root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dome-run");
             SetPaths(root);
-            Job17(named["licence"], named["serial"]).Print(Console.Out);
-            Job18().Print(Console.Out);
-            Job19(named["dei"]).Print(Console.Out);
-            Job20(named["png"]).Print(Console.Out);
+            LicenceAndActivation(named["licence"], named["serial"]).Print(Console.Out);
+            FinalPassShaders().Print(Console.Out);
+            CalibrationAndWarp(named["dei"]).Print(Console.Out);
+            InterfaceLibraryClipboardAndImages(named["png"]).Print(Console.Out);
             EngineHost.Quit();
             return 0;
         }
@@ -86,10 +86,10 @@ namespace DomeExample
             return fatal.message;
         }
 
-        /// <summary>Job 17: the feature licence (MitebexLicense.xml) and the Cobra activation (serial.ini).</summary>
-        public static Report Job17(string licenceFile, string serialFile)
+        /// <summary>The feature licence (MitebexLicense.xml) and the Cobra activation (serial.ini).</summary>
+        public static Report LicenceAndActivation(string licenceFile, string serialFile)
         {
-            var r = new Report("job17");
+            var r = new Report("licence");
             // Where SimpleActivation reads the licence: Mitebex/Omnity below the persistent data folder.
             string dir = Path.Combine(Application.persistentDataPath, "Mitebex", "Omnity");
             Directory.CreateDirectory(dir);
@@ -134,10 +134,10 @@ namespace DomeExample
             return r;
         }
 
-        /// <summary>Job 18: the final-pass shaders. The encrypted shader bundle isn't here and its key is a placeholder.</summary>
-        public static Report Job18()
+        /// <summary>The final-pass shaders. The encrypted shader bundle isn't here and its key is a placeholder.</summary>
+        public static Report FinalPassShaders()
         {
-            var r = new Report("job18");
+            var r = new Report("shaders");
             var runner = new GameObject("DomeRunner").AddComponent<DomeRunner>();
             var screen = runner.gameObject.AddComponent<MeshRenderer>();
             int seen = EngineHost.exceptions.Count;
@@ -156,10 +156,10 @@ namespace DomeExample
             return r;
         }
 
-        /// <summary>Job 19: calibration and warp, on the Scalable Display (DEI) folder named.</summary>
-        public static Report Job19(string dei)
+        /// <summary>Calibration and warp, on the Scalable Display (DEI) folder named.</summary>
+        public static Report CalibrationAndWarp(string dei)
         {
-            var r = new Report("job19");
+            var r = new Report("calibration");
             Environment.SetEnvironmentVariable("SCALABLE_DISPLAY_DEI", Path.GetFullPath(dei));
             var projectors = OmnitySDMExtensions.GetProjectors(false, true);
             r.Add("GetProjectors", projectors == null ? null : string.Join("; ", projectors.Select(p => Path.GetFileName(p.file) + " " + p.rect + " mask " + p.maskFilenameURL)));
@@ -211,10 +211,10 @@ namespace DomeExample
             return r;
         }
 
-        /// <summary>Job 20: the Cobra interface library (absent here), the fatal-error window, the clipboard and images.</summary>
-        public static Report Job20(string png)
+        /// <summary>The Cobra interface library (absent here), the fatal-error window, the clipboard and images.</summary>
+        public static Report InterfaceLibraryClipboardAndImages(string png)
         {
-            var r = new Report("job20");
+            var r = new Report("interface");
             var mem = new NFDistorterInterfaceDLL.API.NFDISTORTER_SHAREDMEM();
             r.Add("API.NFMemoryAccessInit()", NFDistorterInterfaceDLL.API.NFMemoryAccessInit());
             r.Add("API.NFMemoryAccessSetWarping(true)", NFDistorterInterfaceDLL.API.NFMemoryAccessSetWarping(true));
