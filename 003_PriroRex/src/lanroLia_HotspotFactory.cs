@@ -226,9 +226,9 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         }
         else if(hsi.color.a != 0)
         {
-            Renderer r5 = edit.GetComponentInChildren<Renderer>();
-            hsi.color.a = r5.material.color.a;
-            r5.material.color = hsi.color;
+            Renderer iconRenderer = edit.GetComponentInChildren<Renderer>();
+            hsi.color.a = iconRenderer.material.color.a;
+            iconRenderer.material.color = hsi.color;
         }
 
         edit.allCustomEvents = hsi.allCustomEvents;
@@ -274,51 +274,51 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
     private void Spawn3DObject(lanroLia_HotSpotInfo hsi)
     {
-        GameObject r3 = Instantiate(rotatable3DPrefab);
+        GameObject rotatableObject = Instantiate(rotatable3DPrefab);
 
-        lanroLia_EditFunction r3edits = r3.GetComponent<lanroLia_EditFunction>();
+        lanroLia_EditFunction editFunction = rotatableObject.GetComponent<lanroLia_EditFunction>();
 
-        lanroLia_btnActivateRotatableR3D r3s = r3.GetComponent<lanroLia_btnActivateRotatableR3D>();
+        lanroLia_btnActivateRotatableR3D rotatable = rotatableObject.GetComponent<lanroLia_btnActivateRotatableR3D>();
 
 
-        r3s.invisible = hsi.visiblity == IconVisiblity.Hidden;
-        r3s.distance = hsi.rotObjdistance;
-        r3s.lookRadius = hsi.lookRadius;
-        r3s.closeRadius = hsi.closeRadius;
-        r3s.tiltRadius = hsi.tiltRadius;
-        r3s.rotationSpeed = hsi.rotationSpeed;
-        r3s.modelIndex = hsi.modelIndex;
-        r3s.runtimePath = hsi.runtimePath;
-        r3s.ObjScale = hsi.ObjScale;
-        r3s.ObjRotation = hsi.ObjRotation;
-        r3s.shaderIndex = hsi.ObjShaderIndex;
-        r3s.ObjPosition = hsi.ObjPosition;
+        rotatable.invisible = hsi.visiblity == IconVisiblity.Hidden;
+        rotatable.distance = hsi.rotObjdistance;
+        rotatable.lookRadius = hsi.lookRadius;
+        rotatable.closeRadius = hsi.closeRadius;
+        rotatable.tiltRadius = hsi.tiltRadius;
+        rotatable.rotationSpeed = hsi.rotationSpeed;
+        rotatable.modelIndex = hsi.modelIndex;
+        rotatable.runtimePath = hsi.runtimePath;
+        rotatable.ObjScale = hsi.ObjScale;
+        rotatable.ObjRotation = hsi.ObjRotation;
+        rotatable.shaderIndex = hsi.ObjShaderIndex;
+        rotatable.ObjPosition = hsi.ObjPosition;
 
-        r3s.description = hsi.name;
+        rotatable.description = hsi.name;
 
-        r3s.allowRotX = hsi.allowRotX;
-        r3s.allowRotY = hsi.allowRotY;
-        r3s.allowRotZ = hsi.allowRotZ;
+        rotatable.allowRotX = hsi.allowRotX;
+        rotatable.allowRotY = hsi.allowRotY;
+        rotatable.allowRotZ = hsi.allowRotZ;
 
 
         if(hsi.iconName != null && hsi.iconName != string.Empty)
         {
-            r3s.customMaterial = scene.getIcon(hsi.iconName);
+            rotatable.customMaterial = scene.getIcon(hsi.iconName);
         }
 
-        if (r3edits != null)
+        if (editFunction != null)
         {
-            r3edits.hotspotIndex = hsi.hotSpotIndex;
+            editFunction.hotspotIndex = hsi.hotSpotIndex;
         }
 
-        Vector3 pos5 = Vector3.zero;
+        Vector3 position = Vector3.zero;
         // Rotatable objects always sit at radius 8, whatever hsi.distance is.
-        lanroLia_Tools.SphericalToCartesian(8f, hsi.pan, hsi.tilt, out pos5);
-        r3.transform.position = pos5;
+        lanroLia_Tools.SphericalToCartesian(8f, hsi.pan, hsi.tilt, out position);
+        rotatableObject.transform.position = position;
 
-        r3s.init();
+        rotatable.init();
 
-        CurrentHotspots.Add(r3);
+        CurrentHotspots.Add(rotatableObject);
     }
 
 
@@ -340,10 +340,10 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
 
 
-            Vector3 pos5 = Vector3.zero;
+            Vector3 position = Vector3.zero;
             // The lens flare gets no position of its own. It only turns toward a point at radius
             // 10 in the pan/tilt direction.
-            lanroLia_Tools.SphericalToCartesian(10f, hsi.pan, hsi.tilt, out pos5);
+            lanroLia_Tools.SphericalToCartesian(10f, hsi.pan, hsi.tilt, out position);
             lanroLia_EditFunction edit = lensFlare3DPrefab.GetComponent<lanroLia_3DEffectEditor>().edit;
             if (edit != null)
             {
@@ -351,7 +351,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
                 edit.gameObject.SetActive(false);
             }
-            lensFlare3DPrefab.transform.LookAt(pos5);
+            lensFlare3DPrefab.transform.LookAt(position);
         }
 
         if (hsi.type3D.Equals("leaves"))
@@ -365,24 +365,24 @@ public class lanroLia_HotspotFactory : MonoBehaviour
     {
         lanroLia_HotSpotInfoSound hsis = (lanroLia_HotSpotInfoSound)hsi;
 
-        GameObject soundS = (GameObject)Instantiate(SoundHotSpotPrefab);
-        Vector3 pos10 = Vector3.zero;
+        GameObject soundObject = (GameObject)Instantiate(SoundHotSpotPrefab);
+        Vector3 position = Vector3.zero;
 
-        lanroLia_Sound s = soundS.GetComponent<lanroLia_Sound>();
+        lanroLia_Sound s = soundObject.GetComponent<lanroLia_Sound>();
 
-        lanroLia_EditFunction s2 = s.GetComponentInChildren<lanroLia_EditFunction>();
-        if (s2 != null)
+        lanroLia_EditFunction editFunction = s.GetComponentInChildren<lanroLia_EditFunction>();
+        if (editFunction != null)
         {
-            s2.hotspotIndex = hsi.hotSpotIndex;
+            editFunction.hotspotIndex = hsi.hotSpotIndex;
 
             if (!LANROLIA_Editor.EditorMode)
             {
-                s2.gameObject.SetActive(false);
+                editFunction.gameObject.SetActive(false);
             }
         }
         // Positional sounds always sit at radius 7.
-        lanroLia_Tools.SphericalToCartesian(7f, hsi.pan, hsi.tilt, out pos10);
-        s.transform.position = pos10;
+        lanroLia_Tools.SphericalToCartesian(7f, hsi.pan, hsi.tilt, out position);
+        s.transform.position = position;
 
         s.volumeScale = hsis.volume;
         s.path = hsis.soundPath;
@@ -406,16 +406,16 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
     private void SpawnRealtime3DLocation(lanroLia_HotSpotInfo hsi)
     {
-        GameObject mediaS6 = (GameObject)Instantiate(HotSpotPrefab);
+        GameObject hotspotObject = (GameObject)Instantiate(HotSpotPrefab);
 
-        lanroLia_Hotspot buttons = mediaS6.GetComponent<lanroLia_Hotspot>();
+        lanroLia_Hotspot buttons = hotspotObject.GetComponent<lanroLia_Hotspot>();
 
         buttons.GlobalSpotID = hsi.globalSpotID;
 
-        lanroLia_EditFunction ebs3 = buttons.GetComponent<lanroLia_EditFunction>();
-        if (ebs3 != null)
+        lanroLia_EditFunction editFunction = buttons.GetComponent<lanroLia_EditFunction>();
+        if (editFunction != null)
         {
-            ebs3.hotspotIndex = hsi.hotSpotIndex;
+            editFunction.hotspotIndex = hsi.hotSpotIndex;
         }
 
         buttons.hotSpotID = hsi.name;
@@ -429,7 +429,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         buttons.useCustomStartRotation = hsi.useCustomStartRotation;
 
 
-        Vector3 pos3 = Vector3.zero;
+        Vector3 position = Vector3.zero;
 
 
 
@@ -440,10 +440,10 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
 
         buttons.buttonDistance = hsi.distance * 1.3f;
-        lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out pos3);
+        lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out position);
 
         buttons.startPosition = hsi.startPosition;
-        buttons.transform.position = pos3;
+        buttons.transform.position = position;
 
 
         if (hsi.iconName != null && hsi.iconName != string.Empty)
@@ -452,47 +452,47 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
             if (hsi.color.a != 0)
             {
-                Renderer r5 = buttons.GetComponentInChildren<Renderer>();
-                hsi.color.a = r5.material.color.a;
-                r5.material.color = hsi.color;
+                Renderer iconRenderer = buttons.GetComponentInChildren<Renderer>();
+                hsi.color.a = iconRenderer.material.color.a;
+                iconRenderer.material.color = hsi.color;
                 // The emission colour takes the same RGB, but keeps the alpha the emission already
                 // had.
-                hsi.color.a = r5.material.GetColor("_Emission").a;
-                r5.material.SetColor("_Emission", hsi.color);
+                hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+                iconRenderer.material.SetColor("_Emission", hsi.color);
 
             }
         }
         else if (hsi.color.a != 0)
         {
-            Renderer r6 = buttons.GetComponentInChildren<Renderer>();
-            hsi.color.a = r6.material.color.a;
-            r6.material.color = hsi.color;
-            hsi.color.a = r6.material.GetColor("_Emission").a;
-            r6.material.SetColor("_Emission", hsi.color);
+            Renderer iconRenderer = buttons.GetComponentInChildren<Renderer>();
+            hsi.color.a = iconRenderer.material.color.a;
+            iconRenderer.material.color = hsi.color;
+            hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+            iconRenderer.material.SetColor("_Emission", hsi.color);
         }
 
-        CurrentHotspots.Add(mediaS6);
+        CurrentHotspots.Add(hotspotObject);
         buttons.init();
 
     }
     private void SpawnLocationHotspot(lanroLia_HotSpotInfo hsi)
     {
-        GameObject mediaS5 = (GameObject)Instantiate(HotSpotPrefab);
+        GameObject hotspotObject = (GameObject)Instantiate(HotSpotPrefab);
         // Hiding disables the renderers of direct children only. Every direct child must have a
         // Renderer.
         if (hsi.visiblity == IconVisiblity.Hidden)
         {
-            foreach (Transform child in mediaS5.transform)
+            foreach (Transform child in hotspotObject.transform)
             {
                 child.GetComponent<Renderer>().enabled = false;
             }
         }
-        lanroLia_Hotspot buttons = mediaS5.GetComponent<lanroLia_Hotspot>();
+        lanroLia_Hotspot buttons = hotspotObject.GetComponent<lanroLia_Hotspot>();
         buttons.GlobalSpotID = hsi.globalSpotID;
-        lanroLia_EditFunction ebs2 = buttons.GetComponent<lanroLia_EditFunction>();
-        if (ebs2 != null)
+        lanroLia_EditFunction editFunction = buttons.GetComponent<lanroLia_EditFunction>();
+        if (editFunction != null)
         {
-            ebs2.hotspotIndex = hsi.hotSpotIndex;
+            editFunction.hotspotIndex = hsi.hotSpotIndex;
         }
         buttons.realtime3DChapter = hsi.realtime3DChapter;
 
@@ -512,7 +512,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
         buttons.allCustomEvents = hsi.allCustomEvents;
 
-        Vector3 pos2 = Vector3.zero;
+        Vector3 position = Vector3.zero;
 
 
         // Tour points always use the tour colour from the XML, replacing any colour given in the
@@ -532,16 +532,16 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
             if (hsi.color.a != 0)
             {
-                Renderer r5 = buttons.GetComponentInChildren<Renderer>();
-                hsi.color.a = r5.material.color.a;
-                r5.material.color = hsi.color;
+                Renderer iconRenderer = buttons.GetComponentInChildren<Renderer>();
+                hsi.color.a = iconRenderer.material.color.a;
+                iconRenderer.material.color = hsi.color;
             }
         }
         else if (hsi.color.a != 0)
         {
-            Renderer r5 = buttons.GetComponentInChildren<Renderer>();
-            hsi.color.a = r5.material.color.a;
-            r5.material.color = hsi.color;
+            Renderer iconRenderer = buttons.GetComponentInChildren<Renderer>();
+            hsi.color.a = iconRenderer.material.color.a;
+            iconRenderer.material.color = hsi.color;
            buttons.GetComponentInChildren<lanroLia_CustomTextureLoader>().enabled = true;
         } else
         {
@@ -556,51 +556,51 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
 
         buttons.buttonDistance = hsi.distance * 1.3f;
-        lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out pos2);
-        buttons.transform.position = pos2;
-        CurrentHotspots.Add(mediaS5);
+        lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out position);
+        buttons.transform.position = position;
+        CurrentHotspots.Add(hotspotObject);
         buttons.init();
     }
 
     private void SpawnPOI(lanroLia_HotSpotInfo hsi)
     {
 
-        GameObject c13;
+        GameObject poiObject;
         // A non-empty headline or subheadline picks the advanced prefab. The simple POI path below
         // is taken only when both headline and subheadline are empty.
         if (hsi.headline != string.Empty || hsi.subheadline != string.Empty)
         {
-            c13 = (GameObject)Instantiate(advancedPOIPrefab);
+            poiObject = (GameObject)Instantiate(advancedPOIPrefab);
 
         }
         else
         {
-            c13 = (GameObject)Instantiate(pointOfInterestPrefab);
+            poiObject = (GameObject)Instantiate(pointOfInterestPrefab);
         }
 
 
 
         if (hsi.visiblity == IconVisiblity.Hidden)
         {
-            foreach (Transform child in c13.transform)
+            foreach (Transform child in poiObject.transform)
             {
                 child.GetComponent<Renderer>().enabled = false;
             }
         }
 
 
-        CurrentHotspots.Add(c13);
+        CurrentHotspots.Add(poiObject);
 
         if (hsi.headline == string.Empty && hsi.subheadline == string.Empty)
         {
 
-            lanroLia_PointOfInterest pois = c13.GetComponent<lanroLia_PointOfInterest>();
-            lanroLia_EditFunction ebs13 = pois.GetComponentInChildren<lanroLia_EditFunction>();
+            lanroLia_PointOfInterest pois = poiObject.GetComponent<lanroLia_PointOfInterest>();
+            lanroLia_EditFunction editFunction = pois.GetComponentInChildren<lanroLia_EditFunction>();
 
-            if (ebs13 != null)
+            if (editFunction != null)
             {
                 Debug.Log("PointOfInterest: Hotspotindex ist nicht null und: " + hsi.hotSpotIndex);
-                ebs13.hotspotIndex = hsi.hotSpotIndex;
+                editFunction.hotspotIndex = hsi.hotSpotIndex;
             }
 
             if (hsi.iconName != null && hsi.iconName != string.Empty)
@@ -609,21 +609,21 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
                 if (hsi.color.a != 0)
                 {
-                    Renderer r7 = pois.GetComponentInChildren<Renderer>();
-                    hsi.color.a = r7.material.color.a;
-                    r7.material.color = hsi.color;
-                    hsi.color.a = r7.material.GetColor("_Emission").a;
-                    r7.material.SetColor("_Emission", hsi.color);
+                    Renderer iconRenderer = pois.GetComponentInChildren<Renderer>();
+                    hsi.color.a = iconRenderer.material.color.a;
+                    iconRenderer.material.color = hsi.color;
+                    hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+                    iconRenderer.material.SetColor("_Emission", hsi.color);
 
                 }
             }
             else if(hsi.color.a != 0)
             {
-                Renderer r7 = pois.GetComponentInChildren<Renderer>();
-                hsi.color.a = r7.material.color.a;
-                r7.material.color = hsi.color;
-                hsi.color.a = r7.material.GetColor("_Emission").a;
-                r7.material.SetColor("_Emission", hsi.color);
+                Renderer iconRenderer = pois.GetComponentInChildren<Renderer>();
+                hsi.color.a = iconRenderer.material.color.a;
+                iconRenderer.material.color = hsi.color;
+                hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+                iconRenderer.material.SetColor("_Emission", hsi.color);
             }
 
             pois.hotSpotID = hsi.name;
@@ -639,10 +639,10 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
             pois.transform.localScale *= hsi.scale; //increase size.
 
-            Vector3 pos7 = Vector3.zero;
+            Vector3 position = Vector3.zero;
             pois.PoiDistance = hsi.distance * 1.3f;
-            lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out pos7);
-            pois.transform.position = pos7;
+            lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out position);
+            pois.transform.position = position;
 
             pois.hotSpotFactory = this;
             pois.init();
@@ -650,72 +650,72 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         else
         {
 
-            lanroLia_AdvancedPOI pois2 = c13.GetComponent<lanroLia_AdvancedPOI>();
-            pois2.GlobalSpotID = hsi.globalSpotID;
+            lanroLia_AdvancedPOI advancedPoi = poiObject.GetComponent<lanroLia_AdvancedPOI>();
+            advancedPoi.GlobalSpotID = hsi.globalSpotID;
 
-            lanroLia_EditFunction ebs13 = pois2.GetComponentInChildren<lanroLia_EditFunction>();
+            lanroLia_EditFunction editFunction = advancedPoi.GetComponentInChildren<lanroLia_EditFunction>();
 
-            if (ebs13 != null)
+            if (editFunction != null)
             {
-                ebs13.hotspotIndex = hsi.hotSpotIndex;
+                editFunction.hotspotIndex = hsi.hotSpotIndex;
             }
 
-            pois2.hotSpotID = hsi.name;
-            pois2.startTime = hsi.startTime;
-            pois2.endTime = hsi.endTime;
-            pois2.temporaryHotspot = hsi.temporaryHotspot;
+            advancedPoi.hotSpotID = hsi.name;
+            advancedPoi.startTime = hsi.startTime;
+            advancedPoi.endTime = hsi.endTime;
+            advancedPoi.temporaryHotspot = hsi.temporaryHotspot;
 
 
-            pois2.allCustomEvents = hsi.allCustomEvents;
+            advancedPoi.allCustomEvents = hsi.allCustomEvents;
 
 
-            lanroLia_advPOIEdit eButtons = pois2.GetComponentInChildren<lanroLia_advPOIEdit>();
-            eButtons.oScale = pois2.transform.localScale;
+            lanroLia_advPOIEdit eButtons = advancedPoi.GetComponentInChildren<lanroLia_advPOIEdit>();
+            eButtons.oScale = advancedPoi.transform.localScale;
             // A subheadline enlarges the panel by 1.2, for example scale 1.5 becomes 1.8. The edit
             // scale factor and the real scale must use the same factor.
             eButtons.scaleFactor = hsi.scale * (hsi.subheadline != null && hsi.subheadline.Length > 0? 1.2f : 1f);
 
-            pois2.transform.localScale *= hsi.scale * (hsi.subheadline != null && hsi.subheadline.Length > 0 ? 1.2f : 1f); //increase size.
+            advancedPoi.transform.localScale *= hsi.scale * (hsi.subheadline != null && hsi.subheadline.Length > 0 ? 1.2f : 1f); //increase size.
 
-            Vector3 pos7 = Vector3.zero;
-            pois2.PoiDistance = hsi.distance * 1.3f;
-            lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out pos7);
-            pois2.transform.position = pos7;
+            Vector3 position = Vector3.zero;
+            advancedPoi.PoiDistance = hsi.distance * 1.3f;
+            lanroLia_Tools.SphericalToCartesian(hsi.distance * 1.3f, hsi.pan, hsi.tilt, out position);
+            advancedPoi.transform.position = position;
 
-            pois2.hotSpotFactory = this;
-            pois2.useWebSiteScrawler = hsi.useWebSiteScrawler;
-            if (pois2.useWebSiteScrawler)
+            advancedPoi.hotSpotFactory = this;
+            advancedPoi.useWebSiteScrawler = hsi.useWebSiteScrawler;
+            if (advancedPoi.useWebSiteScrawler)
             {
 
 
-                pois2.websiteURL = hsi.websiteURL;
-                pois2.stringWebsiteBefore = hsi.stringWebsiteBefore;
-                pois2.stringWebsiteAfter = hsi.stringWebsiteAfter;
-                pois2.pasteInSubheadline = hsi.websitePasteInSubheadline;
-                pois2.refreshRate = hsi.refreshRate;
+                advancedPoi.websiteURL = hsi.websiteURL;
+                advancedPoi.stringWebsiteBefore = hsi.stringWebsiteBefore;
+                advancedPoi.stringWebsiteAfter = hsi.stringWebsiteAfter;
+                advancedPoi.pasteInSubheadline = hsi.websitePasteInSubheadline;
+                advancedPoi.refreshRate = hsi.refreshRate;
             }
 
 
-            pois2.Headline = hsi.headline;
-            pois2.SubHeadline = hsi.subheadline;
+            advancedPoi.Headline = hsi.headline;
+            advancedPoi.SubHeadline = hsi.subheadline;
 
             // lateInit runs after init, once headline and subheadline are assigned.
-            pois2.init();
-            pois2.lateInit();
+            advancedPoi.init();
+            advancedPoi.lateInit();
         }
     }
 
     private void spawnBackgroundMusic(lanroLia_LocationInfo info)
     {
-        GameObject soundS = (GameObject)Instantiate(SoundHotSpotPrefab);
+        GameObject soundObject = (GameObject)Instantiate(SoundHotSpotPrefab);
         // Background music has no edit handle, so the handle from the prefab is removed.
-        Destroy(soundS.GetComponentInChildren<lanroLia_EditFunction>().gameObject);
-        Vector3 pos10 = Vector3.zero;
+        Destroy(soundObject.GetComponentInChildren<lanroLia_EditFunction>().gameObject);
+        Vector3 position = Vector3.zero;
 
-        lanroLia_Sound s = soundS.GetComponent<lanroLia_Sound>();
+        lanroLia_Sound s = soundObject.GetComponent<lanroLia_Sound>();
         s.volumeScale = info.volume;
-        lanroLia_Tools.SphericalToCartesian(7f, 0f, 0f, out pos10);
-        s.transform.position = pos10;
+        lanroLia_Tools.SphericalToCartesian(7f, 0f, 0f, out position);
+        s.transform.position = position;
 
         s.path = info.backgroundMusic;
         // Plays everywhere and always loops. When panoOnBackgroundEnd is set, the end of the track
@@ -734,15 +734,15 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
     private void SpawnSlideshowSpot(lanroLia_HotSpotInfo hsi)
     {
-        GameObject mediaS = (GameObject)Instantiate(MediaHotSpotPrefab);
+        GameObject hotspotObject = (GameObject)Instantiate(MediaHotSpotPrefab);
 
-        lanroLia_btnSlideshow buttonss = mediaS.GetComponent<lanroLia_btnSlideshow>();
+        lanroLia_btnSlideshow buttonss = hotspotObject.GetComponent<lanroLia_btnSlideshow>();
 
 
-        lanroLia_EditFunction ebs = buttonss.GetComponent<lanroLia_EditFunction>();
-        if (ebs != null)
+        lanroLia_EditFunction editFunction = buttonss.GetComponent<lanroLia_EditFunction>();
+        if (editFunction != null)
         {
-            ebs.hotspotIndex = hsi.hotSpotIndex;
+            editFunction.hotspotIndex = hsi.hotSpotIndex;
         }
         lanroLia_HotSpotInfoSlideshow hsiL = (lanroLia_HotSpotInfoSlideshow)hsi;
 
@@ -762,10 +762,10 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         buttonss.showNextAndBackButton = hsiL.showNextAndBackButton;
 
 
-        if (hsi.iconType == lanroLia_HotSpotInfo.IconType.rotation) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.rotate; }
-        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.fade) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
-        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.solid) { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.solid; }
-        else { mediaS.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
+        if (hsi.iconType == lanroLia_HotSpotInfo.IconType.rotation) { hotspotObject.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.rotate; }
+        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.fade) { hotspotObject.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
+        else if (hsi.iconType == lanroLia_HotSpotInfo.IconType.solid) { hotspotObject.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.solid; }
+        else { hotspotObject.GetComponent<lanroLia_PanelButton>().buttonMode = lanroLia_PanelButton.buttonModes.alphaFade; }
 
 
 
@@ -797,21 +797,21 @@ public class lanroLia_HotspotFactory : MonoBehaviour
 
             if (hsi.color.a != 0)
             {
-                Renderer r5 = buttonss.GetComponentInChildren<Renderer>();
-                hsi.color.a = r5.material.color.a;
-                r5.material.color = hsi.color;
-                hsi.color.a = r5.material.GetColor("_Emission").a;
-                r5.material.SetColor("_Emission", hsi.color);
+                Renderer iconRenderer = buttonss.GetComponentInChildren<Renderer>();
+                hsi.color.a = iconRenderer.material.color.a;
+                iconRenderer.material.color = hsi.color;
+                hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+                iconRenderer.material.SetColor("_Emission", hsi.color);
             }
         }
         else if (hsi.color.a != 0)
         {
 
-            Renderer r5 = buttonss.GetComponentInChildren<Renderer>();
-            hsi.color.a = r5.material.color.a;
-            r5.material.color = hsi.color;
-            hsi.color.a = r5.material.GetColor("_Emission").a;
-            r5.material.SetColor("_Emission", hsi.color);
+            Renderer iconRenderer = buttonss.GetComponentInChildren<Renderer>();
+            hsi.color.a = iconRenderer.material.color.a;
+            iconRenderer.material.color = hsi.color;
+            hsi.color.a = iconRenderer.material.GetColor("_Emission").a;
+            iconRenderer.material.SetColor("_Emission", hsi.color);
 
             buttonss.GetComponentInChildren<lanroLia_CustomTextureLoader>().enabled = true;
 
@@ -833,7 +833,7 @@ public class lanroLia_HotspotFactory : MonoBehaviour
         buttonss.showLoadLocButton = hsiL.showLoadLocButton;
         buttonss.autoOpenSlideshow = hsiL.autoOpenSlideshow;
 
-        CurrentHotspots.Add(mediaS);
+        CurrentHotspots.Add(hotspotObject);
         buttonss.init();
     }
 
