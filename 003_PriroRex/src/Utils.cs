@@ -22,24 +22,24 @@ public static class Utils
 
 	public static FileInfo[] GetFilesInNumericalOrder(DirectoryInfo dirInfo)
 	{
-		Dictionary<string, FileInfo> dictionary = new Dictionary<string, FileInfo>();
-		List<string> list = new List<string>();
+		Dictionary<string, FileInfo> filesByName = new Dictionary<string, FileInfo>();
+		List<string> fileNames = new List<string>();
 		foreach (FileInfo fileInfo in dirInfo.GetFiles())
 		{
-			dictionary[fileInfo.Name] = fileInfo;
-			list.Add(fileInfo.Name);
+			filesByName[fileInfo.Name] = fileInfo;
+			fileNames.Add(fileInfo.Name);
 		}
-		FileInfo[] array = new FileInfo[list.Count];
+		FileInfo[] sortedFiles = new FileInfo[fileNames.Count];
 		// The count check matters because CustomSort would throw on an empty list.
-		if (list.Count > 0)
+		if (fileNames.Count > 0)
 		{
-			int num = 0;
-			foreach (string item in list.CustomSort())
+			int index = 0;
+			foreach (string item in fileNames.CustomSort())
 			{
-				array[num] = dictionary[item];
-				num++;
+				sortedFiles[index] = filesByName[item];
+				index++;
 			}
 		}
-		return array;
+		return sortedFiles;
 	}
 }

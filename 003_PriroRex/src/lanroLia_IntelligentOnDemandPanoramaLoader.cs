@@ -72,15 +72,15 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 	/// </summary>
 	private void saveLocationType(string id)
 	{
-		string text = setPath + "/" + id;
-		if (!Directory.Exists(text))
+		string locationDir = setPath + "/" + id;
+		if (!Directory.Exists(locationDir))
 		{
 			locationTypes.Add(id, LocationType.realtime);
 			return;
 		}
-		if (!File.Exists(text + "/1.jpg"))
+		if (!File.Exists(locationDir + "/1.jpg"))
 		{
-			string[] files = Directory.GetFiles(text, "*.mp4");
+			string[] files = Directory.GetFiles(locationDir, "*.mp4");
 			if (files.Length > 0)
 			{
 				if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
@@ -94,7 +94,7 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 			}
 			else
 			{
-				files = Directory.GetFiles(text, "*.avi");
+				files = Directory.GetFiles(locationDir, "*.avi");
 				if (files.Length > 0)
 				{
 					if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
@@ -108,7 +108,7 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 				}
 			}
 		}
-		else if (!Directory.Exists(text + "S"))
+		else if (!Directory.Exists(locationDir + "S"))
 		{
 			locationTypes.Add(id, LocationType.panoramaMono);
 		}
@@ -124,47 +124,47 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 	/// </summary>
 	private void LoadPanoramaFiles(string id)
 	{
-		string text = setPath + "/" + id;
-		if (!Directory.Exists(text))
+		string locationDir = setPath + "/" + id;
+		if (!Directory.Exists(locationDir))
 		{
 			Debug.Log("No directory found, assuming its realtime 3d");
 			return;
 		}
-		if (!File.Exists(text + "/1.jpg"))
+		if (!File.Exists(locationDir + "/1.jpg"))
 		{
-			string[] files = Directory.GetFiles(text, "*.mp4");
+			string[] files = Directory.GetFiles(locationDir, "*.mp4");
 			if (files.Length > 0)
 			{
 				// Both branches store the same file; the stereo split is decided only by the
 				// location type.
 				if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
 				{
-					movies.Add(new DirectoryInfo(text).Name, files[0]);
+					movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 				}
 				else
 				{
-					movies.Add(new DirectoryInfo(text).Name, files[0]);
+					movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 				}
 			}
 			else
 			{
-				files = Directory.GetFiles(text, "*.avi");
+				files = Directory.GetFiles(locationDir, "*.avi");
 				if (files.Length > 0)
 				{
 					if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
 					{
-						movies.Add(new DirectoryInfo(text).Name, files[0]);
+						movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 					}
 					else
 					{
-						movies.Add(new DirectoryInfo(text).Name, files[0]);
+						movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 					}
 				}
 			}
 		}
 		else
 		{
-			StartCoroutine(loadMaterialAsync(id, text));
+			StartCoroutine(loadMaterialAsync(id, locationDir));
 		}
 	}
 
@@ -300,13 +300,13 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 		Dictionary<string, string> allIcons = xml.getAllIcons();
 		foreach (string key in allIcons.Keys)
 		{
-			string text = allIcons[key];
-			WWW wWW = new WWW("file://" + setPath + "/" + text);
-			wWW.threadPriority = ThreadPriority.High;
-			while (!wWW.isDone)
+			string iconFile = allIcons[key];
+			WWW iconRequest = new WWW("file://" + setPath + "/" + iconFile);
+			iconRequest.threadPriority = ThreadPriority.High;
+			while (!iconRequest.isDone)
 			{
 			}
-			Texture2D texture = wWW.texture;
+			Texture2D texture = iconRequest.texture;
 			// Icons are drawn at 70% opacity with a grey emission.
 			Material material = new Material(Shader.Find("Transparent/VertexLit"));
 			material.color = new Color(1f, 1f, 1f, 0.7f);
@@ -332,37 +332,37 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 	/// </summary>
 	private void forceLoadPanoramaFilesNow(string id)
 	{
-		string text = setPath + "/" + id;
-		if (!Directory.Exists(text))
+		string locationDir = setPath + "/" + id;
+		if (!Directory.Exists(locationDir))
 		{
 			return;
 		}
-		if (!File.Exists(text + "/1.jpg"))
+		if (!File.Exists(locationDir + "/1.jpg"))
 		{
-			string[] files = Directory.GetFiles(text, "*.mp4");
+			string[] files = Directory.GetFiles(locationDir, "*.mp4");
 			if (files.Length > 0)
 			{
 				if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
 				{
-					movies.Add(new DirectoryInfo(text).Name, files[0]);
+					movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 				}
 				else
 				{
-					movies.Add(new DirectoryInfo(text).Name, files[0]);
+					movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 				}
 			}
 			else
 			{
-				files = Directory.GetFiles(text, "*.avi");
+				files = Directory.GetFiles(locationDir, "*.avi");
 				if (files.Length > 0)
 				{
 					if (Path.GetFileName(files[0]).ToLower().Contains("stereo"))
 					{
-						movies.Add(new DirectoryInfo(text).Name, files[0]);
+						movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 					}
 					else
 					{
-						movies.Add(new DirectoryInfo(text).Name, files[0]);
+						movies.Add(new DirectoryInfo(locationDir).Name, files[0]);
 					}
 				}
 			}
@@ -370,39 +370,39 @@ public class lanroLia_IntelligentOnDemandPanoramaLoader : MonoBehaviour, lanroLi
 		else
 		{
 			Material material = new Material(Shader.Find("RenderFX/Skybox"));
-			Texture2D[] array = new Texture2D[6];
-			for (int i = 0; i < array.Length; i++)
+			Texture2D[] faceTextures = new Texture2D[6];
+			for (int i = 0; i < faceTextures.Length; i++)
 			{
-				WWW wWW = new WWW("file://" + text + "/" + (i + 1) + ".jpg");
-				wWW.threadPriority = ThreadPriority.High;
-				array[i] = wWW.texture;
-				array[i].wrapMode = TextureWrapMode.Clamp;
+				WWW faceRequest = new WWW("file://" + locationDir + "/" + (i + 1) + ".jpg");
+				faceRequest.threadPriority = ThreadPriority.High;
+				faceTextures[i] = faceRequest.texture;
+				faceTextures[i].wrapMode = TextureWrapMode.Clamp;
 			}
-			material.SetTexture("_FrontTex", array[0]);
-			material.SetTexture("_BackTex", array[2]);
-			material.SetTexture("_LeftTex", array[1]);
-			material.SetTexture("_RightTex", array[3]);
-			material.SetTexture("_UpTex", array[4]);
-			material.SetTexture("_DownTex", array[5]);
-			materials.Add(new DirectoryInfo(text).Name, material);
-			if (Directory.Exists(text + "S"))
+			material.SetTexture("_FrontTex", faceTextures[0]);
+			material.SetTexture("_BackTex", faceTextures[2]);
+			material.SetTexture("_LeftTex", faceTextures[1]);
+			material.SetTexture("_RightTex", faceTextures[3]);
+			material.SetTexture("_UpTex", faceTextures[4]);
+			material.SetTexture("_DownTex", faceTextures[5]);
+			materials.Add(new DirectoryInfo(locationDir).Name, material);
+			if (Directory.Exists(locationDir + "S"))
 			{
-				Material material2 = new Material(Shader.Find("RenderFX/Skybox"));
-				Texture2D[] array2 = new Texture2D[6];
-				for (int j = 0; j < array2.Length; j++)
+				Material stereoMaterial = new Material(Shader.Find("RenderFX/Skybox"));
+				Texture2D[] stereoFaceTextures = new Texture2D[6];
+				for (int j = 0; j < stereoFaceTextures.Length; j++)
 				{
-					WWW wWW2 = new WWW("file://" + text + "S/" + (j + 1) + ".jpg");
-					wWW2.threadPriority = ThreadPriority.High;
-					array2[j] = wWW2.texture;
-					array2[j].wrapMode = TextureWrapMode.Clamp;
+					WWW stereoFaceRequest = new WWW("file://" + locationDir + "S/" + (j + 1) + ".jpg");
+					stereoFaceRequest.threadPriority = ThreadPriority.High;
+					stereoFaceTextures[j] = stereoFaceRequest.texture;
+					stereoFaceTextures[j].wrapMode = TextureWrapMode.Clamp;
 				}
-				material2.SetTexture("_FrontTex", array2[0]);
-				material2.SetTexture("_BackTex", array2[2]);
-				material2.SetTexture("_LeftTex", array2[1]);
-				material2.SetTexture("_RightTex", array2[3]);
-				material2.SetTexture("_UpTex", array2[4]);
-				material2.SetTexture("_DownTex", array2[5]);
-				materials.Add(new DirectoryInfo(text).Name + "S", material2);
+				stereoMaterial.SetTexture("_FrontTex", stereoFaceTextures[0]);
+				stereoMaterial.SetTexture("_BackTex", stereoFaceTextures[2]);
+				stereoMaterial.SetTexture("_LeftTex", stereoFaceTextures[1]);
+				stereoMaterial.SetTexture("_RightTex", stereoFaceTextures[3]);
+				stereoMaterial.SetTexture("_UpTex", stereoFaceTextures[4]);
+				stereoMaterial.SetTexture("_DownTex", stereoFaceTextures[5]);
+				materials.Add(new DirectoryInfo(locationDir).Name + "S", stereoMaterial);
 			}
 		}
 	}

@@ -25,10 +25,10 @@ public class lanroLia_Tools
 	{
 		tilt = Deg2Rad(tilt);
 		pan = Deg2Rad(pan);
-		float num = radius * Mathf.Cos(tilt);
-		outCart.x = num * Mathf.Cos(pan);
+		float horizontalRadius = radius * Mathf.Cos(tilt);
+		outCart.x = horizontalRadius * Mathf.Cos(pan);
 		outCart.y = radius * Mathf.Sin(tilt);
-		outCart.z = num * Mathf.Sin(pan);
+		outCart.z = horizontalRadius * Mathf.Sin(pan);
 	}
 
 	public static bool checkIfASCII(string inputString)
@@ -50,10 +50,10 @@ public class lanroLia_Tools
 		// the current culture. An unknown color name gives black.
 		if (color.Contains(","))
 		{
-			string[] array = color.Split(',');
-			return new Color(float.Parse(array[0]) / 255f, float.Parse(array[1]) / 255f, float.Parse(array[2]) / 255f);
+			string[] rgbParts = color.Split(',');
+			return new Color(float.Parse(rgbParts[0]) / 255f, float.Parse(rgbParts[1]) / 255f, float.Parse(rgbParts[2]) / 255f);
 		}
-		System.Drawing.Color color2 = System.Drawing.Color.FromName(color);
-		return new Color((float)(int)color2.R / 255f, (float)(int)color2.G / 255f, (float)(int)color2.B / 255f);
+		System.Drawing.Color namedColor = System.Drawing.Color.FromName(color);
+		return new Color((float)(int)namedColor.R / 255f, (float)(int)namedColor.G / 255f, (float)(int)namedColor.B / 255f);
 	}
 }
