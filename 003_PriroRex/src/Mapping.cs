@@ -139,16 +139,16 @@ public class Mapping
 		string sourceFileName = Path.Combine(sourceDirectory, sourceName);
 		// targetPath is relative to sourceDirectory, so the target folder must already exist under
 		// it.
-		string text = Path.Combine(sourceDirectory, targetPath);
-		if (File.Exists(text))
+		string targetFullPath = Path.Combine(sourceDirectory, targetPath);
+		if (File.Exists(targetFullPath))
 		{
 			Debug.LogWarning(targetPath + " ist bereits vorhanden. Wird überschrieben.");
-			File.Delete(text);
+			File.Delete(targetFullPath);
 		}
 		try
 		{
 			Debug.Log(sourceName + "  ->  " + targetPath);
-			File.Move(sourceFileName, text);
+			File.Move(sourceFileName, targetFullPath);
 		}
 		catch (Exception ex)
 		{
@@ -168,22 +168,22 @@ public class Mapping
 		this.targetFolder = targetFolder;
 		if (type == ItemType.Directory)
 		{
-			string text = Path.Combine(sourceDirectory, targetFolder);
+			string targetDir = Path.Combine(sourceDirectory, targetFolder);
 			string path = Path.Combine(sourceDirectory, sourceName);
 			DirectoryInfo directoryInfo = new DirectoryInfo(path);
 			FileInfo[] files = directoryInfo.GetFiles();
 			foreach (FileInfo fileInfo in files)
 			{
-				string destFileName = Path.Combine(text, fileInfo.Name);
+				string destFileName = Path.Combine(targetDir, fileInfo.Name);
 				Debug.Log(fileInfo.FullName + "  ->  " + destFileName);
 				fileInfo.MoveTo(destFileName);
 			}
 			DirectoryInfo[] directories = directoryInfo.GetDirectories();
-			foreach (DirectoryInfo directoryInfo2 in directories)
+			foreach (DirectoryInfo subDirectory in directories)
 			{
-				string destDirName = Path.Combine(text, directoryInfo2.Name);
-				Debug.Log(directoryInfo2.FullName + "  ->  " + destDirName);
-				Directory.Move(directoryInfo2.FullName, destDirName);
+				string destDirName = Path.Combine(targetDir, subDirectory.Name);
+				Debug.Log(subDirectory.FullName + "  ->  " + destDirName);
+				Directory.Move(subDirectory.FullName, destDirName);
 			}
 			// Directory.Delete without recursion only works here because every file and subfolder
 			// was moved out first.
@@ -193,17 +193,17 @@ public class Mapping
 		{
 			// A video whose name held an '@' part gets its own subfolder named after that part.
 			// Any existing folder of that name is deleted together with its contents first.
-			bool flag = !sourceName.Equals(individualName, StringComparison.OrdinalIgnoreCase);
-			if (flag)
+			bool hasIndividualName = !sourceName.Equals(individualName, StringComparison.OrdinalIgnoreCase);
+			if (hasIndividualName)
 			{
 				targetFolder = Path.Combine(targetFolder, Path.GetFileNameWithoutExtension(individualName));
-				string text2 = Path.Combine(sourceDirectory, targetFolder);
-				if (Directory.Exists(text2))
+				string videoFolder = Path.Combine(sourceDirectory, targetFolder);
+				if (Directory.Exists(videoFolder))
 				{
-					Debug.Log(text2 + " existiert bereits. Wird gelöscht.");
-					Directory.Delete(text2, recursive: true);
+					Debug.Log(videoFolder + " existiert bereits. Wird gelöscht.");
+					Directory.Delete(videoFolder, recursive: true);
 				}
-				Directory.CreateDirectory(text2);
+				Directory.CreateDirectory(videoFolder);
 			}
 			targetPath = Path.Combine(targetFolder, individualName);
 			MoveFileToTargetPath();
@@ -224,13 +224,13 @@ public class Mapping
 			Match match = sCubePicReg.Match(fileName);
 			if (match.Success)
 			{
-				string text = match.Groups[1].ToString();
-				bool flag = HasCubeImagesForBasename(text, fileInfos, squareImageFilenames);
+				string cubeBaseName = match.Groups[1].ToString();
+				bool hasAllCubeFaces = HasCubeImagesForBasename(cubeBaseName, fileInfos, squareImageFilenames);
 				// Names containing "stereo" are never grouped as cube faces, even when all six
 				// faces exist.
-				if (flag && !text.ToLower().Contains("stereo"))
+				if (hasAllCubeFaces && !cubeBaseName.ToLower().Contains("stereo"))
 				{
-					baseName = text;
+					baseName = cubeBaseName;
 					// For example, "Room3.JPG" becomes individual name "3.JPG" inside the folder
 					// for base "Room".
 					individualName = match.Groups[2] + Path.GetExtension(fileName);
@@ -239,20 +239,20 @@ public class Mapping
 		}
 		else if (type == ItemType.Audio)
 		{
-			Match match2 = sAudioReg.Match(fileName);
-			if (match2.Success)
+			Match audioMatch = sAudioReg.Match(fileName);
+			if (audioMatch.Success)
 			{
-				baseName = match2.Groups[1].ToString();
-				individualName = match2.Groups[2] + Path.GetExtension(fileName);
+				baseName = audioMatch.Groups[1].ToString();
+				individualName = audioMatch.Groups[2] + Path.GetExtension(fileName);
 			}
 		}
 		else if (type == ItemType.Video)
 		{
-			Match match3 = sVideoReg.Match(fileName);
-			if (match3.Success)
+			Match videoMatch = sVideoReg.Match(fileName);
+			if (videoMatch.Success)
 			{
-				baseName = match3.Groups[1].ToString();
-				individualName = match3.Groups[2] + Path.GetExtension(fileName);
+				baseName = videoMatch.Groups[1].ToString();
+				individualName = videoMatch.Groups[2] + Path.GetExtension(fileName);
 			}
 		}
 	}

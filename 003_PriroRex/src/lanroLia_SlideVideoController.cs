@@ -129,16 +129,16 @@ public class lanroLia_SlideVideoController : lanroLia_OnCrosshairIncoming
 					if (item.Key.GetType() == typeof(Text))
 					{
 						Text text = (Text)item.Key;
-						Color color2 = text.color;
-						color2.a = index;
-						text.color = color2;
+						Color textColor = text.color;
+						textColor.a = index;
+						text.color = textColor;
 					}
 					if (item.Key.GetType() == typeof(Material))
 					{
 						Material material = (Material)item.Key;
-						Color color3 = material.color;
-						color3.a = index;
-						material.color = color3;
+						Color materialColor = material.color;
+						materialColor.a = index;
+						material.color = materialColor;
 					}
 				}
 			}
@@ -166,16 +166,16 @@ public class lanroLia_SlideVideoController : lanroLia_OnCrosshairIncoming
 					if (item.Key.GetType() == typeof(Text))
 					{
 						Text text = (Text)item.Key;
-						Color color2 = text.color;
-						color2.a = index;
-						text.color = color2;
+						Color textColor = text.color;
+						textColor.a = index;
+						text.color = textColor;
 					}
 					if (item.Key.GetType() == typeof(Material))
 					{
 						Material material = (Material)item.Key;
-						Color color3 = material.color;
-						color3.a = index;
-						material.color = color3;
+						Color materialColor = material.color;
+						materialColor.a = index;
+						material.color = materialColor;
 					}
 				}
 			}
@@ -185,20 +185,20 @@ public class lanroLia_SlideVideoController : lanroLia_OnCrosshairIncoming
 
 	private void collectAllMaterialsAndFadeValues()
 	{
-		Graphic component = GetComponent<Graphic>();
-		if (component != null)
+		Graphic graphic = GetComponent<Graphic>();
+		if (graphic != null)
 		{
 			// The child loop below includes this transform again, so it uses the indexer to
 			// overwrite instead of Add, which would throw.
-			allMaterialsAndFadeValues.Add(component, component.color.a);
+			allMaterialsAndFadeValues.Add(graphic, graphic.color.a);
 		}
-		Transform[] componentsInChildren = GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		Transform[] children = GetComponentsInChildren<Transform>();
+		foreach (Transform child in children)
 		{
-			component = transform.GetComponent<Graphic>();
-			if (component != null)
+			graphic = child.GetComponent<Graphic>();
+			if (graphic != null)
 			{
-				allMaterialsAndFadeValues[component] = component.color.a;
+				allMaterialsAndFadeValues[graphic] = graphic.color.a;
 			}
 		}
 		Renderer component2 = GetComponent<Renderer>();
@@ -208,10 +208,10 @@ public class lanroLia_SlideVideoController : lanroLia_OnCrosshairIncoming
 			// is the one faded.
 			allMaterialsAndFadeValues.Add(component2.material, component2.material.color.a);
 		}
-		componentsInChildren = GetComponentsInChildren<Transform>();
-		foreach (Transform transform2 in componentsInChildren)
+		children = GetComponentsInChildren<Transform>();
+		foreach (Transform child in children)
 		{
-			component2 = transform2.GetComponent<Renderer>();
+			component2 = child.GetComponent<Renderer>();
 			if (component2 != null)
 			{
 				allMaterialsAndFadeValues[component2.material] = component2.material.color.a;
