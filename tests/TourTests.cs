@@ -240,7 +240,7 @@ namespace Tests
             // media.xml's start location no longer exists: the first location is the start.
             string defaults = "<DefaultScale>0.3</DefaultScale><DefaultDistance>6</DefaultDistance>";
             Start("OnDemand", "allOver", "<config><tourSettings><startPanoramaId>9_9</startPanoramaId><mediaVersion>140</mediaVersion></tourSettings>" +
-                "<TourGeneratorDefaultValues><location>" + defaults + "</location><location-tour>" + defaults + "</location-tour></TourGeneratorDefaultValues></config>", dir =>
+                "<TourGeneratorDefaultValues><location>" + defaults + "</location><location-tour>" + defaults + "</location-tour><slideshow>" + defaults + "</slideshow></TourGeneratorDefaultValues></config>", dir =>
             {
                 string input = System.IO.Path.Combine(dir, "Input");
                 TourMaker.Image(System.IO.Path.Combine(input, "hall red.jpg"), System.Drawing.Color.Red, 32, 16);
@@ -253,6 +253,9 @@ namespace Tests
                 // A scan without a stored resolution (as libgdiplus writes a JPEG).
                 using (var scan = new System.Drawing.Bitmap(4000, 8)) scan.Save(System.IO.Path.Combine(faro, "scans", "bbb-4096.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                 TourMaker.Image(System.IO.Path.Combine(faro, "scans", "aaa-4096.jpg"), System.Drawing.Color.Blue, 100, 8);
+                // A location folder already there, named with more than its numbers, whose gallery's name has an umlaut.
+                TourMaker.Image(System.IO.Path.Combine(dir, "2_1b", "pano.jpg"), System.Drawing.Color.Gray, 32, 16);
+                TourMaker.Image(System.IO.Path.Combine(dir, "2_1b", "Gäste", "a.jpg"), System.Drawing.Color.Gray, 8, 8);
             });
             Assert.True(Run(() => lanroLia_SceneManager.currentId != null));
             var media = XDocument.Load(System.IO.Path.Combine(tour, "media.xml"));
@@ -262,8 +265,9 @@ namespace Tests
             Assert.False(Directory.Exists(System.IO.Path.Combine(tour, "Input", "WebShareCloudData")));
             Assert.All(media.Root.Elements("location"), l => Assert.NotEmpty(l.Elements("hotspot")));
             var ids = media.Root.Elements("location").Select(l => (string)l.Attribute("id")).ToList();
-            Assert.Equal(new[] { "1_1", "1_2", "1_3" }, ids);
-            Assert.Equal(new[] { "Roof", "hall red", "yard" }, titles);
+            Assert.Equal(new[] { "1_1", "1_2", "1_3", "2_1b" }, ids);
+            Assert.Equal(new[] { "Roof", "hall red", "yard", "2_1b" }, titles);
+            Assert.Equal("Gaeste/", (string)media.Root.Elements("location").Last().Descendants("slideshow").Single().Attribute("url"));
             Assert.Equal("1_1", media.Root.Element("tourSettings").Element("startPanoramaId").Value);
             Assert.True(Loaded("1_1"), "the start location is shown");
             // The large FARO scan is resized to 4096 across and named by its place in the workspace.

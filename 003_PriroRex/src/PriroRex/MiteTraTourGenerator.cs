@@ -55,35 +55,31 @@ namespace PriroRex
         public string[] SortLocationIdArray(string[] ids)
         {
             // Sorts the array in place and returns the same instance. Pattern-matching names that
-            // do not end in "S" are ordered numerically by their first number, then by their
-            // second.
+            // do not end in "S" come first, ordered numerically by their first number, then by
+            // their second; the other names follow in no set order.
             System.Array.Sort(ids, delegate (string dir1, string dir2)
             {
                 dir1 = Path.GetFileName(dir1);
                 dir2 = Path.GetFileName(dir2);
 
-                bool isDir1Valid = rgx.IsMatch(dir1);
-                bool isDir2Valid = rgx.IsMatch(dir2);
+                bool isDir1Valid = rgx.IsMatch(dir1) && !dir1.EndsWith("S");
+                bool isDir2Valid = rgx.IsMatch(dir2) && !dir2.EndsWith("S");
 
                 if (isDir1Valid != isDir2Valid)
                 {
-                    return -10;
+                    return isDir1Valid ? -10 : 10;
                 }
-                else if (!isDir1Valid || dir1.EndsWith("S"))
+                else if (!isDir1Valid)
                 {
-                    return 10;
+                    return 0;
                 }
-                else if (!isDir2Valid || dir2.EndsWith("S"))
-                {
-                    return -10;
-                }
-                string[] r1 = dir1.Split('_');
-                string[] r2 = dir2.Split('_');
-                // Both parts around the first underscore must parse as integers. For example,
-                // "3_12" gives (3, 12), which sorts after "3_9", whereas plain string order would
-                // put it before.
-                int[] numbers1 = { Int32.Parse(r1[0]), Int32.Parse(r1[1]) };
-                int[] numbers2 = { Int32.Parse(r2[0]), Int32.Parse(r2[1]) };
+                GroupCollection r1 = rgx.Match(dir1).Groups;
+                GroupCollection r2 = rgx.Match(dir2).Groups;
+                // The two numbers of the first number_number sequence are compared as integers.
+                // For example, "3_12" gives (3, 12), which sorts after "3_9", whereas plain string
+                // order would put it before.
+                int[] numbers1 = { Int32.Parse(r1[1].Value), Int32.Parse(r1[3].Value) };
+                int[] numbers2 = { Int32.Parse(r2[1].Value), Int32.Parse(r2[3].Value) };
 
                 if (numbers1[0] < numbers2[0]) { return -1; }
                 if (numbers1[0] > numbers2[0]) { return 1; }
@@ -143,25 +139,21 @@ namespace PriroRex
                     dir1 = Path.GetFileName(dir1);
                     dir2 = Path.GetFileName(dir2);
 
-                    bool isDir1Valid = rgx.IsMatch(dir1);
-                    bool isDir2Valid = rgx.IsMatch(dir2);
+                    bool isDir1Valid = rgx.IsMatch(dir1) && !dir1.EndsWith("S");
+                    bool isDir2Valid = rgx.IsMatch(dir2) && !dir2.EndsWith("S");
 
                     if (isDir1Valid != isDir2Valid)
                     {
                         return isDir1Valid ? -10 : 10;
                     }
-                    else if (!isDir1Valid || dir1.EndsWith("S"))
+                    else if (!isDir1Valid)
                     {
-                        return 10;
+                        return 0;
                     }
-                    else if (!isDir2Valid || dir2.EndsWith("S"))
-                    {
-                        return -10;
-                    }
-                    string[] r1 = dir1.Split('_');
-                    string[] r2 = dir2.Split('_');
-                    int[] numbers1 = { Int32.Parse(r1[0]), Int32.Parse(r1[1]) };
-                    int[] numbers2 = { Int32.Parse(r2[0]), Int32.Parse(r2[1]) };
+                    GroupCollection r1 = rgx.Match(dir1).Groups;
+                    GroupCollection r2 = rgx.Match(dir2).Groups;
+                    int[] numbers1 = { Int32.Parse(r1[1].Value), Int32.Parse(r1[3].Value) };
+                    int[] numbers2 = { Int32.Parse(r2[1].Value), Int32.Parse(r2[3].Value) };
 
                     if (numbers1[0] < numbers2[0]) { return -1; }
                     if (numbers1[0] > numbers2[0]) { return 1; }
@@ -204,9 +196,9 @@ namespace PriroRex
                 // linking to removed ids.
                 RemoveInvalidLocationsByList(xml, ids);
                 RemoveInvalidHotspotsFromXML(xml, ids);
-                // The first sorted directory is only a fallback start scene. AddStartPanoramaId
+                // The first valid location id is only a fallback start scene. AddStartPanoramaId
                 // applies it only when the stored start id is no longer valid.
-                string firstPanoramaId = Path.GetFileNameWithoutExtension(dirs[0]);
+                string firstPanoramaId = ids.Count > 0 ? ids[0] : "1_1";
                 AddStartPanoramaId(xml.Root, firstPanoramaId, ids);
             }
         }
@@ -663,7 +655,7 @@ namespace PriroRex
                  "MS3D", "NDO","NFF", "OBJ", "OFF", "OGEX", "PLY", "Q3D","Q3S", "RAW", "SCN", "SIB", "SMD", "STL", "TER",
                  "VTA", "X", "X3D ","XGL", "ZGL"
                 };
-                string[] dataFiles = Directory.GetFiles(folder);
+                string[] dataFiles = Directory.GetFiles(Path.GetDirectoryName(folder.TrimEnd('/', '\\')) + "/" + url);
                 string modelPath = string.Empty;
                 foreach (string file in dataFiles)
                 {
