@@ -236,11 +236,21 @@ namespace Tests
             Assert.True(Run(() => version.text.EndsWith(" UPDATE AVAILABLE: 1.7.0-1900")));
 
             // The tour player: the advanced POI shows the value that it cuts from a page; F4 sends the output log in debug mode.
+            // A second one reads a page that is missing at first, then lacks its end marker: it keeps asking.
+            string scraped = " stringBeforeElement='&lt;b&gt;' stringAfterElement='&lt;/b&gt;' pasteInSubheadline='true' refreshRate='0.2'";
             TourMaker.Make(TestEngine.Root, media: TourMaker.OldMedia.Replace("subheadline='of the hall'", "subheadline='of the hall' websiteURL='" +
-                TourServerStandIn.Address + "/reports.html' stringBeforeElement='&lt;b&gt;' stringAfterElement='&lt;/b&gt;' pasteInSubheadline='true' refreshRate='0.2'"));
+                TourServerStandIn.Address + "/reports.html'" + scraped).Replace("<hotspot text='board'", "<hotspot text='page' pan='120' tilt='0'><poi headline='Page' subheadline='-' websiteURL='" +
+                TourServerStandIn.Address + "/page.html'" + scraped + " /></hotspot><hotspot text='board'"));
             host.Boot();
-            Func<string> shown = () => UnityEngine.Object.FindObjectsOfType<lanroLia_AdvancedPOI>().FirstOrDefault(p => p.name == "POIADV board")?.SubHeadline;
+            Func<string, string> shownBy = name => UnityEngine.Object.FindObjectsOfType<lanroLia_AdvancedPOI>().FirstOrDefault(p => p.name == name)?.SubHeadline;
+            Func<string> shown = () => shownBy("POIADV board");
             Assert.True(Run(() => shown() == "0"), "the POI shows the value");
+            Func<int> pageRequests = () => TourServerStandIn.Requests.Count(r => r == "GET /page.html");
+            int missing = pageRequests();
+            TourServerStandIn.Put("page.html", "<b>7 and no end");
+            Assert.True(Run(() => pageRequests() > missing + 1), "the page is asked for again");
+            TourServerStandIn.Put("page.html", "<b>7</b>");
+            Assert.True(Run(() => shownBy("POIADV page") == "7"), "the page's value arrives");
             string reports = Path.Combine(TourServerStandIn.Folder, "reports");
             lanroLia_XML.debugOutput = false;
             Send("key F4");

@@ -45,22 +45,26 @@ public class lanroLia_OnlineWebSiteScrawler : MonoBehaviour {
             else
             {
                 int indexBeforeElement = html.IndexOf(wordBeforeElement) + wordBeforeElement.Length;
-                string restHTML = html.Substring(indexBeforeElement);
+                string restHTML = html.Contains(wordBeforeElement) ? html.Substring(indexBeforeElement) : string.Empty;
                 int indexAfterElement = restHTML.IndexOf(wordAfterElement);
-                string webElement = restHTML.Substring(0, indexAfterElement);
+                // A page without both markers leaves the text as it is until the next refresh.
+                if (html.Contains(wordBeforeElement) && indexAfterElement >= 0)
+                {
+                    string webElement = restHTML.Substring(0, indexAfterElement);
 
-                text.text = webElement;
+                    text.text = webElement;
 
-                callBack();
-
-                yield return new WaitForSeconds(refreshRateInSeconds);
-                refreshData();
+                    callBack();
+                }
             }
         }
         else
         {
             Debug.Log("WebsiteScrawler: Internet ConnectionCheck: request is null");
         }
+
+        yield return new WaitForSeconds(refreshRateInSeconds);
+        refreshData();
     }
 
 	public static bool HasError( BestHTTP.HTTPRequest request)
