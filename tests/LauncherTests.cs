@@ -194,6 +194,13 @@ namespace Tests
             Assert.Equal("DE", PlayerPrefs.GetString("cstmr_lang", ""));
             Send("click Launcher/Language", "click Launcher/LanguageMenu/All");
             Assert.True(Run(() => Listed().Length == 6 && GameObject.Find("Launcher/Language/Label").GetComponent<Text>().text == "All"));
+
+            // A refresh while the list is still being built replaces that build: the page holds each tour once.
+            var menu = UnityEngine.Object.FindObjectOfType<lanroLia_TourDownloadMenu>();
+            menu.RefreshMenu();
+            menu.RefreshMenu();
+            Assert.False(Run(() => Listed().Length > 6, 5), string.Join(",", Listed()));
+            Assert.Equal(6, Listed().Length);
             Assert.Empty(EngineHost.exceptions);
         }
 

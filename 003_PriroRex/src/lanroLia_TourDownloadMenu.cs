@@ -137,16 +137,16 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
     public void RefreshMenu()
     {
         Debug.Log("Refresh menu");
-        StopCoroutine(InitTourMenu());
-        StartCoroutine(InitTourMenu());
+        StopCoroutine("InitTourMenu");
+        StartCoroutine("InitTourMenu");
     }
 
     public void PageTurnLeft() {
         Debug.Log("Page turn left.");
         if (currentPage - 1 >= 0){
             currentPage--;
-            StopCoroutine(InitTourMenu());
-            StartCoroutine(InitTourMenu());
+            StopCoroutine("InitTourMenu");
+            StartCoroutine("InitTourMenu");
         }
     }
 
@@ -154,8 +154,8 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
         Debug.Log("Page turn right.");
         if (currentPage + 1 <= maxPage){
             currentPage++;
-            StopCoroutine(InitTourMenu());
-            StartCoroutine(InitTourMenu());
+            StopCoroutine("InitTourMenu");
+            StartCoroutine("InitTourMenu");
         }
     }
 
@@ -503,6 +503,7 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
 			}
 			else
 			{
+				ScrollView.enabled = true;
 				RectTransform scrollViewRectTransform = (RectTransform)ScrollView.transform;
 				scrollViewRectTransform.offsetMin = new Vector2(scrollViewRectTransform.offsetMin.x, -index * offset);
 				scrollViewRectTransform.offsetMax = new Vector2 (scrollViewRectTransform.offsetMax.x, 0);
@@ -561,14 +562,15 @@ public class lanroLia_TourDownloadMenu : MonoBehaviour
 
         yield return request;
 
+        requestedFiles = null;
         try
         {
-            string result = request.Response.DataAsText;
-
             if (request.State != HTTPRequestStates.Finished)
             {
-                Debug.LogError("WWW ERROR:" + request.Response.Message);
+                Debug.LogError("WWW ERROR:" + request.State);
+                yield break;
             }
+            string result = request.Response.DataAsText;
 
             var doc = XDocument.Parse(result);
             List<string> ret = new List<string>();
