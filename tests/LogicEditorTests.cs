@@ -338,7 +338,8 @@ namespace Tests
         [Fact]
         public void TheEditorMovesAndSavesTheToursObjects()
         {
-            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")));
+            MakeTour("", "", Location("1_1", "hall", Link(1, "1_2") + Universal(5, "")), Location("1_2", "court", Link(2, "1_1")),
+                Location("1_3", "annex", Link(3, "1")).Replace("'halls'", "'hallsway'"));
             Start();
             NetworkObject();
             Send("key LeftControl E");
@@ -372,6 +373,8 @@ namespace Tests
             Send("look app_folder/NorthCorrection", "wait 2", "key Return", "wait 5");
             Run(() => false, 10);
             Assert.Equal(-view.y % 360, float.Parse(Media.Elements("location").First().Attribute("northCorrection").Value), 3);
+            // A link that names the hall by its short id turns with it.
+            Assert.Equal(view.y % 360, float.Parse(MediaSpot(3).Element("location").Attribute("goalPan").Value), 3);
 
             // The menu editor: the name buttons, the headline button and the add-POI button ask through the input panel.
             var menu = UnityEngine.Object.FindObjectOfType<lanroLia_MenuManager>();
@@ -433,7 +436,7 @@ namespace Tests
             Click(PathOf(tabs.allObjects[0].gameObject));
             Shows("hall", "courtyard");
             Click(PathOf(menu.categoryBackButton));
-            Shows("halls");
+            Shows("halls", "hallsway");
             Ask("halls", "Location/CategoryRow/Name/Button/Changer", "rooms");
             Shows("hall", "courtyard");                           // the menu opens the current location's category again
             Send("look " + Entry("hall"), "wait 5");
@@ -453,7 +456,7 @@ namespace Tests
             var locations = Media.Elements("location").ToList();
             Assert.NotNull(locations[0].Element("showVideoControls"));
             Assert.Equal("courtyard", locations[1].Attribute("title").Value);
-            Assert.Equal(new[] { "rooms/wing", "rooms" }, locations.Select(l => l.Attribute("category").Value));
+            Assert.Equal(new[] { "rooms/wing", "rooms", "hallsway" }, locations.Select(l => l.Attribute("category").Value));
             Assert.Equal("0.25", locations[1].Attribute("volume").Value);
             Assert.Equal("To the court", MediaSpot(1).Attribute("text").Value);
             Assert.Equal("onHoverOnly", MediaSpot(1).Attribute("visibility").Value);

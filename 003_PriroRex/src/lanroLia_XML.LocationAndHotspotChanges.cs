@@ -17,15 +17,14 @@ using UnityEngine.EventSystems;
 public partial class lanroLia_XML : MonoBehaviour {
 
     /// <summary>
-    /// Replaces the old name inside the category string, so a name that is a substring of another
-    /// category is changed there too; e.g. renaming "Hall" also turns "Hallway" into the new name
-    /// plus "way".
+    /// Replaces the old name where it is a whole part of the category path, so renaming "Hall"
+    /// leaves "Hallway" as it is.
     /// </summary>
     public void setCategoryName(string oldCategoryName, string newCategoryName) {
         List<XElement> locationsToChange = getElementsOfLocationsWithContainsACategoryName(oldCategoryName);
         foreach (XElement locationElement in locationsToChange) {
             string categoryString = locationElement.Attribute("category").Value;
-            string changedStringCategory = categoryString.Replace(oldCategoryName, newCategoryName);
+            string changedStringCategory = string.Join("/", categoryString.Split('/').Select(part => part == oldCategoryName ? newCategoryName : part).ToArray());
             locationElement.Attribute("category").Value = changedStringCategory;
         }
         saveTour();
@@ -127,8 +126,7 @@ public partial class lanroLia_XML : MonoBehaviour {
         IEnumerable<XElement> locList = locationsDoc.Root.Elements("location");
 
         foreach (var loc in locList) {
-            // Short ids are padded as "1_<n>" before matching, but the target id read from each
-            // hotspot is not padded, so a short target id in the file never matches.
+            // Short ids are padded as "1_<n>" before matching, on both sides.
             if (locationId.Length < 3) {
                 locationId = "1_" + int.Parse(locationId);
             }
@@ -140,6 +138,9 @@ public partial class lanroLia_XML : MonoBehaviour {
                 XElement locationElement = h.Element("location");
                 if (locationElement != null) { // no location Element then no target so no rotation necessary
                     string id = locationElement.Attribute("id").Value;
+                    if (id.Length < 3) {
+                        id = "1_" + int.Parse(id);
+                    }
                     if (id == locationId) {
                         XAttribute goalPanAttribute = locationElement.Attribute("goalPan");
                         XAttribute goalTiltAttribute = locationElement.Attribute("goalTilt");
