@@ -23,7 +23,10 @@ namespace Tests
     <hotspot text='music'><sound file='a.mp3'/></hotspot>
     <hotspot text='show'><slideshow url='s/'/></hotspot>
   </location>
-  <location id='1_2' title='Two' backgroundMusic='' loadLocAfterVideo='false'/>
+  <location id='1_2' title='Two' backgroundMusic='' loadLocAfterVideo='false'>
+    <hotspot text='back'><location id='1_1'/></hotspot>
+    <hotspot text='back again'><location id='1_1'/></hotspot>
+  </location>
 </config>";
 
         public PatchChainTests()
@@ -65,6 +68,7 @@ namespace Tests
             Assert.Null(first.Attribute("loadLocAfterVideo"));
             var hotspots = first.Elements("hotspot").ToList();
             Assert.Equal("0", (string)hotspots[0].Element("location").Attribute("goalPan"));
+            Assert.All(doc.Root.Elements("location").Last().Descendants("location"), link => Assert.Equal("0", (string)link.Attribute("goalTilt")));
             Assert.Equal("a note", (string)hotspots[1].Element("poi").Attribute("headline"));
             Assert.Equal("0.8", (string)hotspots[2].Element("sound").Attribute("volume"));
             Assert.Equal("true", (string)hotspots[3].Element("slideshow").Attribute("closable"));

@@ -33,11 +33,8 @@ public class lanroLia_Patch48To98: lanroLia_iXMLPatcher
             }
 
 
-            // Only the first hotspot of each location gets default goalPan and goalTilt values of
-            // 0.
-            XElement hotspot = location.Element("hotspot");
-
-            if (location.Element("hotspot") != null)
+            // Every link of each location gets default goalPan and goalTilt values of 0.
+            foreach (XElement hotspot in location.Elements("hotspot"))
             {
                 XElement link = hotspot.Element("location");
 
