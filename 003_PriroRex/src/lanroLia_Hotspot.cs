@@ -379,7 +379,7 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
                 StartCoroutine("FadeText", true);
             }
         }
-        else
+        else if (iconChange != null)
         {
             iconChange.localScale = new Vector3(.75f, 0.75f, .75f);
         }
@@ -395,7 +395,7 @@ public class lanroLia_Hotspot : lanroLia_Execute, lanroLia_ObservableCustomEvent
                 StartCoroutine("FadeText",false);
             }
 		}
-		else
+		else if (iconChange != null)
 		{
 			iconChange.localScale = new Vector3(0, 0, 0);
 		}

@@ -73,7 +73,7 @@ public class lanroLia_UniversalSpot : lanroLia_Execute ,lanroLia_ObservableCusto
 
 	public override void OnCrosshairIncoming()
 	{
-		if (isInEditMode)
+		if (isInEditMode && iconChange != null)
 		{
 			iconChange.localScale = new Vector3(0.75f, 0.75f,0.75f);
 		}
@@ -107,7 +107,7 @@ public class lanroLia_UniversalSpot : lanroLia_Execute ,lanroLia_ObservableCusto
 
 	public override void OnCrosshairLeaving()
 	{
-		if (isInEditMode)
+		if (isInEditMode && iconChange != null)
 		{
 			iconChange.localScale = new Vector3(0, 0, 0);
 		}

@@ -397,10 +397,8 @@ public class lanroLia_btnSlideshow : lanroLia_Execute, lanroLia_ObservableCustom
             }
         }
 
-        if(LANROLIA_Editor.EditorMode)
+        if(LANROLIA_Editor.EditorMode && iconChange != null)
         {
-                // In editor mode this needs iconChange, which exists only when iconChangerPrefab
-                // is set.
                 iconChange.localScale = new Vector3(0.0467f, 0.0467f, 0.0467f);
         }
     }
@@ -416,7 +414,7 @@ public class lanroLia_btnSlideshow : lanroLia_Execute, lanroLia_ObservableCustom
             }
         }
 
-        if (LANROLIA_Editor.EditorMode)
+        if (LANROLIA_Editor.EditorMode && iconChange != null)
         {
                 iconChange.localScale = new Vector3(0f, 0f, 0f);
         }
