@@ -234,6 +234,7 @@ public class lanroLia_TourUploadSession
             if (HTTPHelper.HasError(request))
             {
                 HTTPHelper.LogHttpRequestError(request, true);
+                yield break;
             }
             else
             {
@@ -265,6 +266,7 @@ public class lanroLia_TourUploadSession
             if (HTTPHelper.HasError(request))
             {
                 HTTPHelper.LogHttpRequestError(request, true);
+                yield break;
             }
             else
             {
