@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LANROLIA_AssignCurrentEventMonoCamera : MonoBehaviour {
+public class lanroLia_AssignCurrentEventMonoCamera : MonoBehaviour {
 
     void Start() {
         var canvas = GetComponent<Canvas>();
