@@ -122,7 +122,7 @@ namespace Tests
             Faces(Path.Combine(tour, "1_2"), i => "shot" + i + ".png");
             Directory.CreateDirectory(Path.Combine(tour, "1_3"));
             File.Copy(Path.Combine(TourMaker.DataFolder, "red.mp4"), Path.Combine(tour, "1_3/pano.mp4"));
-            WriteMedia(Location("1_1", "Cube", "", Link("1_2", "", false)), Location("1_2", "Sphere", "", ""), Location("1_3", "Video", "", ""));
+            WriteMedia(Location("1_1", "Cube", "", Link("1_2", null, false)), Location("1_2", "Sphere", "", ""), Location("1_3", "Video", "", ""));
             var root = Export();
             // A link without text points at the default icon, which the export writes.
             Assert.True(File.Exists(Path.Combine(tour, "KRPano/icons/defaultHotspot.png")));
@@ -278,7 +278,7 @@ namespace Tests
 
         private static string Link(string to, string text, bool tourHotspot)
         {
-            return $"<hotspot text=\"{text}\" scaleH=\"0.3\" distanceH=\"6\" pan=\"0\" tilt=\"-15\" tourHotspot=\"{(tourHotspot ? "true" : "false")}\" color=\"\" icon=\"\" " +
+            return $"<hotspot {(text == null ? "" : $"text=\"{text}\" ")}scaleH=\"0.3\" distanceH=\"6\" pan=\"0\" tilt=\"-15\" tourHotspot=\"{(tourHotspot ? "true" : "false")}\" color=\"\" icon=\"\" " +
                 $"visibility=\"visible\" iconType=\"auto\" hideText=\"false\"><location id=\"{to}\" goalPan=\"0\" goalTilt=\"0\" /></hotspot>";
         }
 

@@ -1329,9 +1329,8 @@ public class lanroLia_KRPanoExporterXML : MonoBehaviour
                     string atv_new;
                     float goalL = 0f;
 
-                    // Read without a null check, unlike the text read above, so link hotspots are
-                    // expected to carry a text attribute.
-                    var textH = hotspot.Attribute("text").Value;
+                    // Like the text read above, a missing text attribute counts as empty.
+                    var textH = (textLink != null) ? textLink.Value : string.Empty;
 
                     // The jump target's view is corrected by the north correction of the
                     // destination location, looked up in defaultlist. A location without the
